@@ -1,0 +1,10 @@
+using System;
+namespace ElbeRel
+{
+	public class EventArgsSelection : EventArgs
+	{
+        public int MediaID { get; set; }
+        public bool Deselected { get; set; }
+		public bool Result { get; set; }
+	}
+}
