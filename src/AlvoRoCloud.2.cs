@@ -164,7 +164,7 @@ namespace ElbeRel
         private string GetSearchTerms()
         {
             LinearLayout advanced_layout = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tag_cloud_advanced_layout);
-            EditText textbox = mPlayerActivity.FindViewById<EditText>(Resource.Id.tag_cloud_search_box);
+            EditText textbox = mPlayerActivity.FindViewById<EditText>(Resource.Id.tagCloudSearchBox);
             EditText all_string = mPlayerActivity.FindViewById<EditText>(Resource.Id.tag_cloud_search_all);
             EditText hashtag_string = mPlayerActivity.FindViewById<EditText>(Resource.Id.tag_cloud_search_hashtags);
             EditText quote_string = mPlayerActivity.FindViewById<EditText>(Resource.Id.tag_cloud_search_quotes);
@@ -247,7 +247,7 @@ namespace ElbeRel
                 // Forcing a refetch brings excluded domains saved from another device into effect
                 // before this search; the call is a blocking HTTP post on the current thread.
                 FetchOptions(true);
-                mWebViewClientGui.DoSearch(search_terms, "0", play_new_search : true, hide: hide, exact: exact);
+                mWebViewClientGui.DoSearch(search_terms, "0", manual : true, sort: hide, include: exact);
            
         }
 

@@ -131,7 +131,7 @@ namespace ElbeRel
             Button tagCloudHomeHistory = mPlayerActivity.FindViewById<Button>(Resource.Id.tagCloudHomeHistory);
             tagCloudHomeHistory.Typeface = mContext.main_bold_font;
             tagCloudClearButton.Typeface = mContext.main_bold_font;
-            Button tagCloudAlerts = mPlayerActivity.FindViewById<Button>(Resource.Id.tagCloudAlerts);
+            Button tagCloudAlerts = mPlayerActivity.FindViewById<Button>(Resource.Id.tagCloudAlertsButton);
             tagCloudAlerts.Typeface = mContext.main_bold_font;
             Button tagCloudAutopilots = mPlayerActivity.FindViewById<Button>(Resource.Id.tagCloudAutopilots);
             tagCloudAutopilots.Typeface = mContext.main_bold_font;
@@ -302,6 +302,7 @@ namespace ElbeRel
             }
             else if (filter == 3)
             {
+                AddManageAlerts();
                 foreach (string id in mAlertsHelper.all_topics.Keys)
                 {
                     // Blank ids and the id "0" are skipped. "0" is the marker for "no alert" in

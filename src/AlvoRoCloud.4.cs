@@ -20,7 +20,7 @@ using Android.Graphics.Drawables;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.Views.InputMethods;
-using Com.Alvoro.Caldenor;
+using com.alvoro.caldenor;
 using Android.Gms.Analytics;
 using Com.Google.Android.Gms.Analytics.Identifier;
 using Newtonsoft.Json.Bson;
@@ -32,7 +32,7 @@ using Environment = Android.OS.Environment;
 
 namespace ElbeRel
 {
-    partial class AlvoRoCloud : ObservableHorizontalScrollView.IOnScrollListener, ObservableVerticalScrollView.IOnScrollListener
+    partial class AlvoRoCloud : ObservableHorizontalScrollView.OnScrollListener, ObservableVerticalScrollView.OnScrollListener
     {
 
         /// <summary>
@@ -338,7 +338,7 @@ namespace ElbeRel
             var notificationToggle = mPlayerActivity.FindViewById<FrameLayout>(Resource.Id.notification_toggle_bg);
             var approvedToggle = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tag_cloud_edit_bulk_submit);
             var submitButton = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tag_cloud_edit_submit);
-            var deleteButton = mPlayerActivity.FindViewById<Button>(Resource.Id.tag_cloud_edit_delete);
+            var deleteButton = mPlayerActivity.FindViewById<Button>(Resource.Id.tagCloudEditDelete);
 
             var previewTV = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tag_preview_tv);
 
@@ -562,7 +562,7 @@ namespace ElbeRel
             var notificationToggle = mPlayerActivity.FindViewById<FrameLayout>(Resource.Id.notification_toggle_bg);
             var approvedToggle = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tag_cloud_edit_bulk_submit);
             var submitButton = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tag_cloud_edit_submit);
-            var deleteButton = mPlayerActivity.FindViewById<Button>(Resource.Id.tag_cloud_edit_delete);
+            var deleteButton = mPlayerActivity.FindViewById<Button>(Resource.Id.tagCloudEditDelete);
 
             videoOverlay.Visibility = ViewStates.Visible;
             searchresults.Visibility = ViewStates.Visible;
@@ -730,6 +730,48 @@ namespace ElbeRel
             }
 
         }
+        /// <summary>
+        /// Hides the three columns of the submission form.
+        /// </summary>
+        public void CloseEditPostSubmision()
+        {
+            mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.submitCenterForm).Visibility = ViewStates.Gone;
+            mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.submitLeftCenterForm).Visibility = ViewStates.Gone;
+            mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.submitRightCenterForm).Visibility = ViewStates.Gone;
+        }
+
+        /// <summary>
+        /// Keeps the editor's text in the post being edited; approve also approves it. Approved
+        /// posts are saved, so they survive a restart.
+        /// </summary>
+        public void SavePostEditChanges(bool approve)
+        {
+            var post = (Post)posts[current_post_id];
+            if (post == null)
+            {
+                return;
+            }
+            post.message = tagCloudEditEntry.Text;
+            if (approve && !post.approved)
+            {
+                post.approved = true;
+                post.approved_order = post_approved_order++;
+            }
+            SaveApprovedPosts();
+        }
+
+        /// <summary>
+        /// Adds one post to the edit list: its text, link and hashtags.
+        /// </summary>
+        public void DrawPostEntry(string media_id)
+        {
+            var post = (Post)posts[media_id];
+            var entry = new TextView(mContext);
+            entry.Typeface = mContext.main_font;
+            entry.Text = post.message + "\n" + post.url + "\n" + string.Join(" ", post.existing_hashtags.Concat(post.hashtags));
+            tagCloudEditLayout.AddView(entry);
+        }
+
         /// <summary>
         /// Ascending by approved_order. Posts with equal order may appear in any order, because
         /// List.Sort is not stable.

@@ -47,13 +47,13 @@ namespace ElbeRel
                 ShowWPSlide();
                 return;
             }
-            TelritroAndroidHelper.LogDebug("AlvoRoCloud ShowEditPostSubmission " + bulkSubmitSettings.fields.Count());
+            MondoAndroidHelper.LogDebug("AlvoRoCloud ShowEditPostSubmission " + bulkSubmitSettings.fields.Count());
             // On an empty fields array a blank entry is created so every later fields[0] access
             // has a target. The list strings start empty and the default indexes start at -1,
             // meaning nothing is selected yet.
             if(bulkSubmitSettings.fields.Count() == 0)
             {
-                TelritroAndroidHelper.LogDebug("AlvoRoCloud ShowEditPostSubmission no current field");
+                MondoAndroidHelper.LogDebug("AlvoRoCloud ShowEditPostSubmission no current field");
                 AlvoRoCloud.Fields new_field = new AlvoRoCloud.Fields();
                 new_field.feeds = "";
                 new_field.default_feed = -1;
@@ -505,7 +505,7 @@ namespace ElbeRel
             // only when that date is later. For example, at 10:00 the default is 12:00; a project
             // dated 15:00 moves the start to 15:00, while one dated 11:00 leaves it at 12:00.
             current_start_date = DateTime.Now.AddHours(2).ToLocalTime();
-            TelritroAndroidHelper.LogDebug("AlvoRoCloud ShowEditPostSubmission start date " + (bulkSubmitSettings.services[service_index].service_flags & 4) + " - " + bulkSubmitSettings.fields[0].default_project + " - " + project_start_dates.Count());
+            MondoAndroidHelper.LogDebug("AlvoRoCloud ShowEditPostSubmission start date " + (bulkSubmitSettings.services[service_index].service_flags & 4) + " - " + bulkSubmitSettings.fields[0].default_project + " - " + project_start_dates.Count());
             if (project_start_dates.Count() > bulkSubmitSettings.fields[0].default_project && (bulkSubmitSettings.services[service_index].service_flags & 4) > 0 && bulkSubmitSettings.fields[0].default_project > -1 && project_start_dates[bulkSubmitSettings.fields[0].default_project] != "")
             {
                 // The stored date string is parsed with the current culture and then marked as
@@ -566,7 +566,7 @@ namespace ElbeRel
             {
                 bulkSubmitSettings.fields[0].default_schedule = 0;
             }
-            TelritroAndroidHelper.LogDebug("AlvoRoCloud ShowEditPostSubmission schedules " + schedule_titles.Count());
+            MondoAndroidHelper.LogDebug("AlvoRoCloud ShowEditPostSubmission schedules " + schedule_titles.Count());
             for (int i = 0; i < schedule_titles.Count(); i++)
             {
                 LinearLayout center_item = mPlayerActivity.LayoutInflater.Inflate(Resource.Layout.submit_select_item, schedule_list, false) as LinearLayout;
@@ -645,6 +645,96 @@ namespace ElbeRel
             {
                 wordpress_template_form.Visibility = ViewStates.Gone;
             }
+        }
+
+        /// <summary>
+        /// Feeds, campaigns, the delete prompt and the profile lists are shared with the autopilot
+        /// editor, whose methods work on the same fields. A choice is saved and the form redrawn.
+        /// </summary>
+        void EditFeed(int position)
+        {
+            mAutopilot.EditFeed(position);
+        }
+
+        void SelectFeed(int position)
+        {
+            mAutopilot.SelectFeed(position);
+            SaveSubmitFields();
+            ShowEditPostSubmission(1);
+        }
+
+        void EditCampaign(int position)
+        {
+            mAutopilot.EditCampaign(position);
+        }
+
+        void SelectCampaign(int position)
+        {
+            mAutopilot.SelectCampaign(position);
+            SaveSubmitFields();
+            ShowEditPostSubmission(1);
+        }
+
+        void OpenConfirmDelete(int type, int position)
+        {
+            mAutopilot.OpenConfirmDelete(type, position);
+        }
+
+        bool DrawBufferProfiles()
+        {
+            return mAutopilot.DrawBufferProfiles();
+        }
+
+        bool DrawSpredfastProfiles()
+        {
+            return mAutopilot.DrawSpredfastProfiles();
+        }
+
+        void EditProject(int position)
+        {
+            editting_project = true;
+            bulkSubmitSettings.fields[0].default_project = position;
+            mPlayerActivity.FindViewById<EditText>(Resource.Id.submitProjectAdd).Text = project_titles[position];
+            mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.submitProjectAddForm).Visibility = ViewStates.Visible;
+        }
+
+        void SelectProject(int position)
+        {
+            editting_project = false;
+            bulkSubmitSettings.fields[0].default_project = position;
+            SaveSubmitFields();
+            ShowEditPostSubmission(1);
+        }
+
+        void EditSchedule(int position)
+        {
+            SelectSchedule(position);
+        }
+
+        void SelectSchedule(int position)
+        {
+            bulkSubmitSettings.fields[0].default_schedule = position;
+            SaveSubmitFields();
+            ShowEditPostSubmission(1);
+        }
+
+        /// <summary>
+        /// Shows current_start_date on the spinners: its day among the 30 offered from today and
+        /// the time slot of its hour.
+        /// </summary>
+        void SetStartDate()
+        {
+            Spinner date_spinner = mPlayerActivity.FindViewById<Spinner>(Resource.Id.tagCloudStartDateSpinner);
+            Spinner time_spinner = mPlayerActivity.FindViewById<Spinner>(Resource.Id.tagCloudStartTimeSpinner);
+            date_spinner.SetSelection(System.Math.Min(29, (current_start_date.Date - DateTime.Now.Date).Days));
+            time_spinner.SetSelection(current_start_date.Hour * time_spinner.Count / 24);
+        }
+
+        void UpdateStartDate()
+        {
+            Spinner date_spinner = mPlayerActivity.FindViewById<Spinner>(Resource.Id.tagCloudStartDateSpinner);
+            Spinner time_spinner = mPlayerActivity.FindViewById<Spinner>(Resource.Id.tagCloudStartTimeSpinner);
+            current_start_date = DateTime.Now.Date.AddDays(date_spinner.SelectedItemPosition).AddHours(24.0 * time_spinner.SelectedItemPosition / time_spinner.Count);
         }
     }
 }

@@ -20,7 +20,6 @@ using Android.Text.Format;
 using Android.Graphics.Drawables;
 using Android.Support.V4.Graphics.Drawable;
 using static ElbeRel.WebViewClientGuiControls;
-using System.Json;
 using Flurl.Http;
 using Flurl.Http.Configuration;
 using Plugin.FilePicker;
@@ -29,8 +28,7 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using static ElbeRel.TelritroAlertsHelper;
-using System.Web.Script.Serialization;
+using static ElbeRel.MondoAlertsHelper;
 using System.Timers;
 using Java.Lang;
 
@@ -43,7 +41,7 @@ namespace ElbeRel
         /// be an CaldeNorApp or creating this class throws InvalidCastException.
         /// </summary>
         CaldeNorApp mContext = (CaldeNorApp)Android.App.Application.Context;
-        public TelritroAlertsHelper mAlertsHelper;
+        public MondoAlertsHelper mAlertsHelper;
         private System.Timers.Timer mTimerUISetupTimeout;
         private bool interface_timeout = false;
         public Activity mPlayerActivity;
@@ -178,7 +176,7 @@ namespace ElbeRel
 
         public AlvoRoCloud()
         {
-            TelritroAndroidHelper.LogDebug("AlvoRoCloud instanced");
+            MondoAndroidHelper.LogDebug("AlvoRoCloud instanced");
         }
 
         /// <summary>
@@ -188,7 +186,7 @@ namespace ElbeRel
         /// </summary>
         public void EraseTagCloud()
         {
-            TelritroAndroidHelper.LogDebug("AlvoRoCloud erased");
+            MondoAndroidHelper.LogDebug("AlvoRoCloud erased");
             tagCloudScrollView = null;
             tagCloudScrollViewVertical = null;
             tagCloudObjectLayout = null;
@@ -209,6 +207,281 @@ namespace ElbeRel
         {
             mWebViewClientGui.CloseUI();
 
+        }
+
+        /// <summary>
+        /// Runs on every open: finds the views the fields hold. The first run also creates the
+        /// autopilot and alerts helpers and wires the controls, so opening again stacks nothing.
+        /// </summary>
+        public void initializeTagCloud(WebViewClientGuiControls guicontrol, View view)
+        {
+            mWebViewClientGui = guicontrol;
+            // view is null when coming back from another screen; the activity found before is kept.
+            if (view != null && view.Context is Activity)
+            {
+                mPlayerActivity = (Activity)view.Context;
+            }
+            tagCloudLayout = mPlayerActivity.FindViewById<FrameLayout>(Resource.Id.tagCloudLayout);
+            carouselLayout = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.carouselLayout);
+            tagCloudTopSectionLayout = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tagCloudTopSectionLayout);
+            tagCloudTagCloudLayout = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tagCloudTagCloudLayout);
+            tagCloudScrollContainer = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tag_cloud_scroll_container);
+            tagCloudSearchBox = mPlayerActivity.FindViewById<TextView>(Resource.Id.tagCloudSearchBox);
+            tagCloudEditPage = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tagCloudEditPage);
+            tagCloudEditLayout = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tagCloudEditLayout);
+            tagCloudEditEntry = mPlayerActivity.FindViewById<EditText>(Resource.Id.tagCloudEditEntry);
+            tagCloudEditOverlay = mPlayerActivity.FindViewById<ImageView>(Resource.Id.tagCloudEditOverlay);
+            tagCloudEditEditLayout = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tagCloudEditEditLayout);
+            tagCloudEditEntryCounter = mPlayerActivity.FindViewById<TextView>(Resource.Id.tagCloudEditEntryCounter);
+            if (mAutopilot != null)
+            {
+                return;
+            }
+
+            var prefs = Application.Context.GetSharedPreferences("CaldeNor.Prefs", FileCreationMode.Private);
+            show_search_popup_setting = prefs.GetInt("showSearchPopup", 0);
+            option_schedule_checked = prefs.GetBoolean("option_schedule_checked", false);
+            LoadSaveApprovedPosts();
+
+            mAlertsHelper = new MondoAlertsHelper(mPlayerActivity, false);
+            mAlertsHelper.OnTopicsFinished += (sender, e) =>
+            {
+                mWebViewClientGui.OpenTagCloud(null, mWebViewClientGui.UiState);
+                DrawTagCloud(3);
+            };
+            mAutopilot = new Autopilot(this);
+            // A blank autopilot lets the shared feed, campaign and profile methods run before the
+            // autopilot editor was ever opened.
+            mAutopilot.ResetCurrentAutopilot();
+            mAutopilot.OnAutopilotFinished += (sender, e) =>
+            {
+                mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.linearlayoutAutopilotOuter).Visibility = ViewStates.Gone;
+                mWebViewClientGui.OpenTagCloud(null, mWebViewClientGui.UiState);
+                DrawTagCloud(4);
+            };
+
+            int[] tabs = { Resource.Id.tagCloudTrending, Resource.Id.tagCloudFavorites, Resource.Id.tagCloudHomeHistory, Resource.Id.tagCloudAlertsButton, Resource.Id.tagCloudAutopilots };
+            for (int i = 0; i < tabs.Length; i++)
+            {
+                int filter = i;
+                mPlayerActivity.FindViewById<Button>(tabs[i]).Click += (sender, e) => { DrawTagCloud(filter); };
+            }
+            mPlayerActivity.FindViewById<Button>(Resource.Id.tagCloudSearchButton).Click += (sender, e) => { show_search_popup(); };
+            mPlayerActivity.FindViewById<EditText>(Resource.Id.tagCloudSearchBox).EditorAction += (sender, e) => { show_search_popup(); };
+            mPlayerActivity.FindViewById<Button>(Resource.Id.search_popup_button).Click += (sender, e) => { hide_search_popup(); };
+            mPlayerActivity.FindViewById<Button>(Resource.Id.easy_search_undo).Click += (sender, e) => { toggleEasySearch(true); };
+            mPlayerActivity.FindViewById<Button>(Resource.Id.normal_search).Click += (sender, e) => { toggleEasySearch(false); };
+            mPlayerActivity.FindViewById<Button>(Resource.Id.tagCloudExcludeDomainButton).Click += (sender, e) => { AddExcludedDomain(); };
+            mPlayerActivity.FindViewById<Button>(Resource.Id.tagCloudOptionClearHistoryButton).Click += (sender, e) =>
+            {
+                UpdateHistoryClear();
+                mWebViewClientGui.ClearHistory();
+            };
+            mPlayerActivity.FindViewById<Button>(Resource.Id.tagCloudOptionChangeEmailButton).Click += (sender, e) =>
+            {
+                mWebViewClientGui.mCurrentScreen = WebViewClientGuiControls.player_screens.changeemail;
+                mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.options_change_email_box).Visibility = ViewStates.Gone;
+                mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.options_change_email_matte_layout).Visibility = ViewStates.Visible;
+            };
+            mPlayerActivity.FindViewById<Button>(Resource.Id.tagCloudOptionChangeEmailSubmitButton).Click += (sender, e) =>
+            {
+                mWebViewClientGui.ChangeEmailAddress(mPlayerActivity.FindViewById<EditText>(Resource.Id.tagCloudOptionChangeEmailText).Text.Trim());
+                CloseChangeEmail();
+            };
+            mPlayerActivity.FindViewById<Button>(Resource.Id.tagCloudSubmitUrlSend).Click += (sender, e) =>
+            {
+                SubmitURL(mPlayerActivity.FindViewById<EditText>(Resource.Id.tagCloudSubmitUrlText).Text.Trim());
+            };
+            mPlayerActivity.FindViewById<Button>(Resource.Id.tagCloudEditSubmitButton).Click += (sender, e) =>
+            {
+                FetchServices();
+                ShowEditPostSubmission(1);
+            };
+            mPlayerActivity.FindViewById<Button>(Resource.Id.tagCloudEditAproveButton).Click += (sender, e) => { ReopenEditScreen(true); };
+        }
+
+        public void OnScrollChanged(ObservableHorizontalScrollView view)
+        {
+            mWebViewClientGui.updateUITimeout(tagCloudLayout);
+        }
+
+        public void OnScrollChanged(ObservableVerticalScrollView view)
+        {
+            mWebViewClientGui.updateUITimeout(tagCloudLayout);
+        }
+
+        /// <summary>
+        /// Reads the submission services and the saved fields from the server. bulkSubmitSettings
+        /// is never left null, so callers can read its arrays.
+        /// </summary>
+        public void FetchServices()
+        {
+            try
+            {
+                MondoHTTPRequest mhttp = new MondoHTTPRequest();
+                string response = mhttp.SendHTTPPost(bulk_submit_url, "id=" + mContext.RegistrationKey + "&get_services=1");
+                MondoAndroidHelper.LogDebug("FetchServices Response:" + response);
+                if (!string.IsNullOrEmpty(response) && response != "1")
+                {
+                    bulkSubmitSettings = JsonConvert.DeserializeObject<BulkSubmitsettings>(response);
+                }
+            }
+            catch (System.Exception e)
+            {
+                MondoAndroidHelper.LogException("AlvoRoCloud FetchServices", e);
+            }
+            if (bulkSubmitSettings == null)
+            {
+                bulkSubmitSettings = new BulkSubmitsettings();
+            }
+        }
+
+        /// <summary>
+        /// Sends the chosen feeds, projects, campaigns and schedules (fields[0]) to the server.
+        /// </summary>
+        public void SaveSubmitFields()
+        {
+            try
+            {
+                string post = "id=" + mContext.RegistrationKey + "&save_fields=" + System.Web.HttpUtility.UrlEncode(JsonConvert.SerializeObject(bulkSubmitSettings.fields[0]));
+                MondoHTTPRequest mhttp = new MondoHTTPRequest();
+                MondoAndroidHelper.LogDebug("SaveSubmitFields Response:" + mhttp.SendHTTPPost(bulk_submit_url, post));
+            }
+            catch (System.Exception e)
+            {
+                MondoAndroidHelper.LogException("AlvoRoCloud SaveSubmitFields", e);
+            }
+        }
+
+        public void ShowWPSlide()
+        {
+            Toast toast = Toast.MakeText(mPlayerActivity, "Connect your WordPress site to CaldeNor before choosing WordPress", ToastLength.Long);
+            toast.SetGravity(GravityFlags.Center, 0, 0);
+            toast.Show();
+        }
+
+        /// <summary>
+        /// A new search starts a new queue, so posts that were not approved are dropped.
+        /// </summary>
+        public void CleanTweets()
+        {
+            foreach (string key in new ArrayList(posts.Keys))
+            {
+                if (!((Post)posts[key]).approved)
+                {
+                    posts.Remove(key);
+                }
+            }
+            current_post_id = "";
+        }
+
+        public void RedrawTopicKeywords()
+        {
+            if (mAutopilot != null) mAutopilot.DrawAllKeywords();
+        }
+
+        public class TagCloudEntry
+        {
+            public float score;
+            public float age;
+            public string search_terms;
+        }
+
+        public class ViewHolder : Java.Lang.Object
+        {
+            public string search_terms;
+            public string alert_id;
+        }
+
+        public class Post
+        {
+            public string alert_id { get; set; }
+            public string search_terms { get; set; }
+            public string media_id { get; set; }
+            public string message { get; set; }
+            public string url { get; set; }
+            public bool approved { get; set; }
+            public int id { get; set; }
+            public int approved_order { get; set; }
+            public List<string> hashtags { get; set; }
+            public List<string> existing_hashtags { get; set; }
+        }
+
+        public class BulkSubmitsettings
+        {
+            public Fields[] fields = new Fields[0];
+            public Service[] services = new Service[0];
+            public WpFields wp_fields;
+        }
+
+        public class Service
+        {
+            public int service_id;
+            public string service_name;
+            public int service_flags;
+        }
+
+        public class Fields
+        {
+            public string feeds;
+            public int default_feed;
+            public int default_feed_filter;
+            public string projects;
+            public string project_start_dates;
+            public int default_project;
+            public string campaigns;
+            public int default_campaign;
+            public string schedules;
+            public int default_schedule;
+            public string schedule_entries;
+            public int default_service;
+        }
+
+        public class WpFields
+        {
+            public WpUser[] user_list;
+            public WpCategory[] category_list;
+        }
+
+        public class WpUser
+        {
+            public string user_id;
+            public string name;
+        }
+
+        public class WpCategory
+        {
+            public string name;
+            public string term_id;
+        }
+
+        public class Schedules
+        {
+        }
+
+        public class SpredfastCompany
+        {
+            public string id;
+            public string name;
+            public string environment;
+        }
+
+        public class SpredfastInitiative
+        {
+            public string id;
+            public string company_id;
+            public string company_environment;
+            public string name;
+        }
+
+        public class SpredfastAccount
+        {
+            public string id;
+            public string company_id;
+            public string initiative_id;
+            public string name;
+            public string service;
+            public string accountType;
         }
 
     }

@@ -58,7 +58,7 @@ namespace ElbeRel
 				TextView autopilotEmptyStateButton 			= mAlvoRoCloud.mPlayerActivity.FindViewById<TextView>		(Resource.Id.textviewEmptyStateButton);
 				autopilotEmptyStateButton.Typeface 			= context.main_font;
 
-				EditText autopilotTitle						= mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>		(Resource.Id.edittextAutopilotTitle);
+				EditText autopilotTitle						= mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>		(Resource.Id.autopilotTitle);
 				autopilotTitle.Typeface						= context.main_font;
 				autopilotTitle.FocusChange 					+= delegate 
 				{
@@ -105,7 +105,7 @@ namespace ElbeRel
 				ageAdapter.SetDropDownViewResource			(Resource.Layout.spinner);
 				autopilotAgeList.Adapter 					= ageAdapter;
 
-				Spinner autopilotFrequencyList				= mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner> (Resource.Id.spinnerAutopilotFrequency);
+				Spinner autopilotFrequencyList				= mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner> (Resource.Id.autopilotService);
 				List<string> frequencyList 					= new List<string> ();
 				// This placeholder takes position 0, so spinner position p maps to services[p -
 				// 1]. For example, position 3 is services[2], and position 0 means no service is
@@ -126,8 +126,8 @@ namespace ElbeRel
 					ShowServiceFields();
 				};
 
-				Spinner autopilotTextPostsCategoryList		= mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner> (Resource.Id.spinnerAutopilotTextPostsCategory);
-				Spinner autopilotTextPostsUserList			= mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner> (Resource.Id.spinnerAutopilotTextPostsAuthor);
+				Spinner autopilotTextPostsCategoryList		= mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner> (Resource.Id.autopilotWPCategoryPicker);
+				Spinner autopilotTextPostsUserList			= mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner> (Resource.Id.autopilotWPUserPicker);
 				// With no wp_fields the two text-post spinners get no adapter and no handlers, so
 				// they stay empty.
 				if (mAlvoRoCloud.bulkSubmitSettings.wp_fields != null)
@@ -166,7 +166,7 @@ namespace ElbeRel
 
 				LinearLayout autopilotAdvancedSearchLayout 		= mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.linearlayoutAutopilotAdvancedSearch);
 				LinearLayout autopilotEasySearchLayout 			= mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.linearlayoutAutopilotEasySearch);
-				EditText autopilotKeywordEntry					= mAlvoRoCloud.mPlayerActivity.FindViewById<EditText> (Resource.Id.edittextAutopilotKeyword);
+				EditText autopilotKeywordEntry					= mAlvoRoCloud.mPlayerActivity.FindViewById<EditText> (Resource.Id.autopilotKeywordEntry);
 				autopilotKeywordEntry.Typeface					= context.main_bold_font;
 				autopilotKeywordEntry.FocusChange 				+= delegate 
 				{
@@ -342,7 +342,7 @@ namespace ElbeRel
 
 				Button autopilotSaveButton 					= mAlvoRoCloud.mPlayerActivity.FindViewById<Button> (Resource.Id.autopilotSave);
 				autopilotSaveButton.Typeface 				= context.main_bold_font;
-				Button autopilotDeleteButton 				= mAlvoRoCloud.mPlayerActivity.FindViewById<Button> (Resource.Id.autopilotDelete);
+				Button autopilotDeleteButton 				= mAlvoRoCloud.mPlayerActivity.FindViewById<Button> (Resource.Id.autopilotDeleteButton);
 				autopilotDeleteButton.Typeface 				= context.main_bold_font;
 				Button autopilotCancelButton 				= mAlvoRoCloud.mPlayerActivity.FindViewById<Button> (Resource.Id.autopilotNoExit);
 				autopilotCancelButton.Typeface 				= context.main_bold_font;
@@ -409,7 +409,7 @@ namespace ElbeRel
 				// Autopilot Text Posts Feed Picker
 				TextView autopilotTextPostsFeedsTitle 				= mAlvoRoCloud.mPlayerActivity.FindViewById<TextView> (Resource.Id.textviewAutopilotTextPostsFeedTitle);
 				LinearLayout autopilotFeedPicker 					= mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.linearlayoutAutopilotTextPostsFeedList);
-				EditText autopilotFeedText 							= mAlvoRoCloud.mPlayerActivity.FindViewById<EditText> (Resource.Id.autopilotTextPostsFeedEntry);
+				EditText autopilotFeedText 							= mAlvoRoCloud.mPlayerActivity.FindViewById<EditText> (Resource.Id.autopilotFeedText);
 				autopilotFeedText.Typeface							= context.main_font;
 				LinearLayout autopilotFeedTextLayout 				= mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.linearlayoutAutopilotTextPostFeedText);
 				TextView autopilotTextPostsFeedTextButton			= mAlvoRoCloud.mPlayerActivity.FindViewById<TextView> (Resource.Id.textviewAutopilotTextPostFeedTextAdd);
@@ -479,7 +479,7 @@ namespace ElbeRel
 				// Autopilot Campaign Picker
 				TextView autopilotTextPostsCampaignsTitle 			= mAlvoRoCloud.mPlayerActivity.FindViewById<TextView> (Resource.Id.textviewAutopilotTextPostsCampaignTitle);
 				LinearLayout autopilotCampaignPicker 				= mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.linearlayoutAutopilotTextPostsCampaignList);
-				EditText autopilotCampaignText 						= mAlvoRoCloud.mPlayerActivity.FindViewById<EditText> (Resource.Id.autopilotTextPostsCampaignEntry);
+				EditText autopilotCampaignText 						= mAlvoRoCloud.mPlayerActivity.FindViewById<EditText> (Resource.Id.autopilotCampaignText);
 				LinearLayout autopilotCampaignTextLayout 			= mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.linearlayoutAutopilotTextPostCampaignText);
 				TextView autopilotTextPostsCampaignTextButton		= mAlvoRoCloud.mPlayerActivity.FindViewById<TextView> (Resource.Id.textviewAutopilotTextPostCampaignTextAdd);
 				LinearLayout autopilotCurrentCampaignLayout 		= mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.linearLayoutAutopilotTextPostsCampaignCurrent);
@@ -545,7 +545,7 @@ namespace ElbeRel
 				};
 
 				// Autopilot Article Hashtags
-				LinearLayout autopilotHashtagsLayout 				= mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.linearlayoutAutopilotHashtags);
+				LinearLayout autopilotHashtagsLayout 				= mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.autopilotHashtagsLayout);
 				// Starts hidden, so the first toggle tap turns hashtags on.
 				autopilotHashtagsLayout.Visibility 					= ViewStates.Gone;
 
@@ -576,7 +576,7 @@ namespace ElbeRel
 					}
 				};
 
-				EditText autopilotHashtagsEntry 					= mAlvoRoCloud.mPlayerActivity.FindViewById<EditText> (Resource.Id.autopilotHashtagEntry);
+				EditText autopilotHashtagsEntry 					= mAlvoRoCloud.mPlayerActivity.FindViewById<EditText> (Resource.Id.autopilotHashtagsEntry);
 				autopilotHashtagsEntry.Typeface					= mContext.main_font;
 				autopilotHashtagsEntry.EditorAction 				+= delegate(object sender, TextView.EditorActionEventArgs e) 
 				{

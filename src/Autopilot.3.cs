@@ -160,7 +160,7 @@ namespace ElbeRel
 						tagCloudTopBarLayout.Visibility = Android.Views.ViewStates.Gone;
 						tagCloudTagCloudTitle.Visibility = Android.Views.ViewStates.Gone;
 
-						LinearLayout autopilotslide = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilotslide);
+						LinearLayout autopilotslide = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilotSlide);
 
 						LinearLayout settingsslide = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.settingsslide);
 
@@ -501,7 +501,7 @@ namespace ElbeRel
 								// args.
 								autopilotErrorSlide.Visibility = Android.Views.ViewStates.Gone;
 
-								LinearLayout mAutopilotSlide = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilotslide);
+								LinearLayout mAutopilotSlide = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilotSlide);
 								LinearLayout mSettingsSlide = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.settingsslide);
 
 								mAutopilotSlide.Visibility = Android.Views.ViewStates.Visible;
@@ -535,7 +535,7 @@ namespace ElbeRel
 		{
 			LinearLayout webview = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.webviewLayout);
 
-			LinearLayout autopilotslide = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilotslide);
+			LinearLayout autopilotslide = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilotSlide);
 			LinearLayout settingsslide = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.settingsslide);
 			LinearLayout tagCloudSlide = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tagCloudSlide);
 			LinearLayout connectslide = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.connectslide);
@@ -687,7 +687,7 @@ namespace ElbeRel
 		{
 			mAlvoRoCloud.mWebViewClientGui.UITimeoutTimerStop();
 
-			Android.Webkit.WebView webview = mAlvoRoCloud.mPlayerActivity.FindViewById<Android.Webkit.WebView>(Resource.Id.autopilotSlideWebview);
+			Android.Webkit.WebView webview = mAlvoRoCloud.mPlayerActivity.FindViewById<Android.Webkit.WebView>(Resource.Id.autopilotSlideWebView);
 			// The intro page is a web page and is loaded with JavaScript enabled.
 			webview.Settings.JavaScriptEnabled = true;
 			webview.LoadUrl("https://www.player.example/autopilot.html");

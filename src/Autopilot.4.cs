@@ -120,7 +120,7 @@ namespace ElbeRel
                 }
                 current_autopilot = loaded;
 
-                Spinner mService = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_service);
+                Spinner mService = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilotService);
                 for (int i = 0; i < mAlvoRoCloud.bulkSubmitSettings.services.Length; i++)
                 {
                     if(mAlvoRoCloud.bulkSubmitSettings.services[i].service_id.ToString() == current_autopilot.service)
@@ -186,7 +186,7 @@ namespace ElbeRel
                 }
                 current_autopilot = loaded;
 
-                Spinner mService = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_service);
+                Spinner mService = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilotService);
                 for (int i = 0; i < mAlvoRoCloud.bulkSubmitSettings.services.Length; i++)
                 {
                     if (mAlvoRoCloud.bulkSubmitSettings.services[i].service_id.ToString() == current_autopilot.service)
@@ -205,11 +205,11 @@ namespace ElbeRel
                 categories = new JArray();
 
                 ResetCurrentAutopilot();
-                Spinner mService = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_service);
+                Spinner mService = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilotService);
                 mService.SetSelection(0);
             }
 
-            Spinner mUser = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_wordpress_user);
+            Spinner mUser = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilotWPUserPicker);
             // The user spinner is touched only when WordPress fields are loaded. Position 0 is the
             // placeholder and user_list[i] sits at position i + 1. No match leaves the placeholder
             // selected.
@@ -279,7 +279,7 @@ namespace ElbeRel
             }
             MondoAndroidHelper.LogDebug("Autopilot hasthags " + JsonConvert.SerializeObject(hashtags));
 
-            LinearLayout mUTMSettings = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.auto_pilot_UTM_settings);
+            LinearLayout mUTMSettings = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilotHashtagsLayout);
             // The UTM settings block is shown only when hashtags.active is exactly 1.
             if (hashtags.active == 1)
             {
@@ -290,21 +290,21 @@ namespace ElbeRel
                 mUTMSettings.Visibility = ViewStates.Gone;
             }
             
-            EditText AutopilotTitle = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilot_title);
-            Button AutopilotDelete = mAlvoRoCloud.mPlayerActivity.FindViewById<Button>(Resource.Id.autopilot_delete);
+            EditText AutopilotTitle = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotTitle);
+            Button AutopilotDelete = mAlvoRoCloud.mPlayerActivity.FindViewById<Button>(Resource.Id.autopilotDeleteButton);
             AutopilotTitle.Text = current_autopilot.title;
             AutopilotDelete.Visibility = ViewStates.Visible;
 
-            EditText mAutopilotEmail = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.auto_pilot_email);
+            EditText mAutopilotEmail = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotEmail);
             mAutopilotEmail.Text = current_autopilot.email;
 
-            CheckBox mautopilot_email_0 = mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilot_email_0);
-            CheckBox mautopilot_email_1 = mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilot_email_1);
-            CheckBox mautopilot_email_2 = mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilot_email_2);
-            CheckBox mautopilot_email_3 = mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilot_email_3);
-            CheckBox mautopilot_email_4 = mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilot_email_4);
-            CheckBox mautopilot_email_5 = mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilot_email_5);
-            CheckBox mautopilot_email_6 = mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilot_email_6);
+            CheckBox mautopilot_email_0 = mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilotEmail_0);
+            CheckBox mautopilot_email_1 = mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilotEmail_1);
+            CheckBox mautopilot_email_2 = mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilotEmail_2);
+            CheckBox mautopilot_email_3 = mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilotEmail_3);
+            CheckBox mautopilot_email_4 = mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilotEmail_4);
+            CheckBox mautopilot_email_5 = mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilotEmail_5);
+            CheckBox mautopilot_email_6 = mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilotEmail_6);
             mautopilot_email_0.Checked = (current_autopilot.email_0 == "1");
             mautopilot_email_1.Checked = (current_autopilot.email_1 == "1");
             mautopilot_email_2.Checked = (current_autopilot.email_2 == "1");
@@ -333,7 +333,7 @@ namespace ElbeRel
             // spinner selection changes.
             mAlvoRoCloud.FetchServices();
 
-            Spinner mService = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_service);
+            Spinner mService = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilotService);
             int service_index = mService.SelectedItemPosition - 1;
             // WordPress (service 15) needs wp_fields. Without them, the selection falls back to
             // the placeholder and the WordPress setup slide is shown in its place.
@@ -538,7 +538,7 @@ namespace ElbeRel
         {
             if (current_autopilot == null) { return; }
 
-            Spinner spinnerCustom = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.keyword_drop_down);
+            Spinner spinnerCustom = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilotHashtagSearchPicker);
             List<string> tabHeadings = new List<string>();
             tabHeadings.Add("Select Search Term...");
             tabHeadings.Add("All Posts");
@@ -627,7 +627,7 @@ namespace ElbeRel
         /// </summary>
         private bool AddKeyword(string text)
         {
-            EditText keyword = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.keyword_entry);
+            EditText keyword = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotKeywordEntry);
             if (text.Trim() == "")
             {
                 return false;
@@ -751,7 +751,7 @@ namespace ElbeRel
         /// </summary>
         private bool AddCategories()
         {
-            Spinner mSpinner = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_category_drop_down);
+            Spinner mSpinner = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilotWPCategoryPicker);
             AlvoRoCloud.WpCategory selectedCategory = mAlvoRoCloud.bulkSubmitSettings.wp_fields.category_list[mSpinner.SelectedItemPosition-1];
             string name = selectedCategory.name;
             if (name.Trim() == "")
@@ -800,7 +800,7 @@ namespace ElbeRel
         {
             if (current_autopilot == null) { return; }
 
-            LinearLayout outerLayout = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilot_excludeDomains_list);
+            LinearLayout outerLayout = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilotDomainsLayout);
             outerLayout.RemoveAllViews();
 
             AddDomainRow();
@@ -815,7 +815,7 @@ namespace ElbeRel
         }
         private void AddDomainRow()
         {
-            LinearLayout domainRow = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilot_excludeDomains_list);
+            LinearLayout domainRow = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilotDomainsLayout);
             LinearLayout domainLayout = new LinearLayout(mContext);
             LinearLayout.LayoutParams layoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent);
             domainRow.AddView(domainLayout, layoutParams);

@@ -32,7 +32,7 @@ namespace ElbeRel
 		{
 			MondoAndroidHelper.LogDebug("Autopilot AddDomainItem adding  " + domain);
 
-			LinearLayout domainLayout = this.mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilot_domain_layout);
+			LinearLayout domainLayout = this.mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilotDomainsLayout);
 			LinearLayout scroll = this.mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.create_autopilotScroll);
 			LinearLayout l = this.mAlvoRoCloud.mPlayerActivity.LayoutInflater.Inflate(Resource.Layout.domain_row, null, false) as LinearLayout;
 			LinearLayout.LayoutParams buttonParams = new LinearLayout.LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
@@ -91,7 +91,7 @@ namespace ElbeRel
 
 		private Boolean AddDomain(String text)
 		{
-			EditText topic_domain = this.mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.topic_domain);
+			EditText topic_domain = this.mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotDomainEntry);
 
 			// Blank or whitespace-only input returns false and leaves the field and keyboard as
 			// they are.
@@ -719,7 +719,7 @@ namespace ElbeRel
 		}
 		private void AddHashtag()
 		{
-			EditText new_hashtag_tb = this.mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.hashtag_keyword);
+			EditText new_hashtag_tb = this.mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotHashtagsEntry);
 			String new_hashtag = new_hashtag_tb.Text.Trim().Replace("#", "");
 
 			// The blank check runs on the raw trimmed text, before '#' characters are stripped.

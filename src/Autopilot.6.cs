@@ -38,7 +38,7 @@ namespace ElbeRel
             temp_hashtags = new AutopilotHashtagEntries();
 
             EditText hashtag = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilot_add_tag);
-            Spinner search_term = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_search_terms_spinner);
+            Spinner search_term = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilotHashtagSearchPicker);
 
             // Position 0 means nothing is selected, and position 1 stands for the shared "every
             // post" set. Keyword entries start at position 2, so keyword index = position - 2.
@@ -127,7 +127,7 @@ namespace ElbeRel
             temp_hashtag_id = id;
 
             ScrollView hashtag_list_scroll = mAlvoRoCloud.mPlayerActivity.FindViewById<ScrollView>(Resource.Id.autopilot_hashtags_list_scroll);
-            LinearLayout hashtag_list = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilot_hashtags_list);
+            LinearLayout hashtag_list = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilotHashtagsList);
 
             ViewGroup.LayoutParams scroll_params = hashtag_list_scroll.LayoutParameters;
             // The height is reset to wrap-content before the rows are rebuilt, so a cap set for an
@@ -167,7 +167,7 @@ namespace ElbeRel
 
             EditHashtagSetVariableCount();
 
-            TelritroAndroidHelper.LogDebug("EditHashtag fixed: " + temp_hashtags.fixedHashtags.Length + " variable: " + temp_hashtags.variableHashtags.Length);
+            MondoAndroidHelper.LogDebug("EditHashtag fixed: " + temp_hashtags.fixedHashtags.Length + " variable: " + temp_hashtags.variableHashtags.Length);
 
             // Fixed and variable tags are merged into one alphabetical list. value 0 marks a fixed
             // tag and 1 a variable one. Each row's handlers carry a SortType copy so they know
@@ -194,7 +194,7 @@ namespace ElbeRel
 
             for (int i = 0; i < allHashtags.Count; i++)
             {
-                TelritroAndroidHelper.LogDebug("EditHashtag hashtag: start");
+                MondoAndroidHelper.LogDebug("EditHashtag hashtag: start");
                 LinearLayout container = new LinearLayout(mContext);
                 LinearLayout.LayoutParams containerParam = new LinearLayout.LayoutParams(
                                 LinearLayout.LayoutParams.MatchParent,
@@ -282,12 +282,12 @@ namespace ElbeRel
                     RemoveHashtagItem((SortType)btn.GetTag(Resource.String.tag_glance));
                 };
 
-                TelritroAndroidHelper.LogDebug("EditHashtag hashtag: " + allHashtags[i].text + "  " + allHashtags[i].value);
+                MondoAndroidHelper.LogDebug("EditHashtag hashtag: " + allHashtags[i].text + "  " + allHashtags[i].value);
             }
 
             hashtag_list_scroll.RequestLayout();
             hashtag_list_scroll.Measure(0, 0);
-            TelritroAndroidHelper.LogDebug("EditHashtag measure: " + hashtag_list_scroll.MeasuredHeight + ":  " + Android.App.Application.Context.Resources.DisplayMetrics.HeightPixels + " - " + (int)(Math.Round(250.0f * Android.App.Application.Context.Resources.DisplayMetrics.Density)));
+            MondoAndroidHelper.LogDebug("EditHashtag measure: " + hashtag_list_scroll.MeasuredHeight + ":  " + Android.App.Application.Context.Resources.DisplayMetrics.HeightPixels + " - " + (int)(Math.Round(250.0f * Android.App.Application.Context.Resources.DisplayMetrics.Density)));
             // The list is capped at the screen height minus 250 dp, leaving room for the title,
             // the variable-count row and the buttons. On a 1920 px screen at density 3 the cap is
             // 1920 - 750 = 1170 px; a shorter list keeps the wrap-content height set at the top.
@@ -297,7 +297,7 @@ namespace ElbeRel
                 scroll_params.Height = (Android.App.Application.Context.Resources.DisplayMetrics.HeightPixels - (int)(Math.Round(250.0f * Android.App.Application.Context.Resources.DisplayMetrics.Density)));
                 hashtag_list_scroll.LayoutParameters = scroll_params;
                 hashtag_list_scroll.RequestLayout();
-                TelritroAndroidHelper.LogDebug("EditHashtag resized: " + hashtag_list_scroll.MeasuredHeight);
+                MondoAndroidHelper.LogDebug("EditHashtag resized: " + hashtag_list_scroll.MeasuredHeight);
             }
         }
 
@@ -310,7 +310,7 @@ namespace ElbeRel
             List<string> fixedHashtagsList = temp_hashtags.fixedHashtags.ToList<string>();
             List<string> variableHashtagsList = temp_hashtags.variableHashtags.ToList<string>();
 
-            TelritroAndroidHelper.LogDebug("ToggleHashtagItem: " + data.text + "  " + data.value);
+            MondoAndroidHelper.LogDebug("ToggleHashtagItem: " + data.text + "  " + data.value);
             if (data.value == 0)
             {
                 fixedHashtagsList.Remove(data.text);
@@ -337,7 +337,7 @@ namespace ElbeRel
             List<string> fixedHashtagsList = temp_hashtags.fixedHashtags.ToList<string>();
             List<string> variableHashtagsList = temp_hashtags.variableHashtags.ToList<string>();
 
-            TelritroAndroidHelper.LogDebug("RemoveHashtagItem: " + data.text + "  " + data.value);
+            MondoAndroidHelper.LogDebug("RemoveHashtagItem: " + data.text + "  " + data.value);
             if (data.value == 0)
             {
                 fixedHashtagsList.Remove(data.text);
@@ -426,15 +426,15 @@ namespace ElbeRel
         /// </summary>
         public void SaveBeforeAuthorize()
         {
-            TelritroAndroidHelper.LogDebug("Autopilot SaveBeforeAuthorize ");
+            MondoAndroidHelper.LogDebug("Autopilot SaveBeforeAuthorize ");
 
-            Spinner services = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_destinations_spinner);
+            Spinner services = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilotService);
             if (services.SelectedItemPosition == 0)
             {
                 return;
             }
 
-            EditText title = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilot_title);
+            EditText title = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotTitle);
             current_autopilot.title = title.Text.Trim();
             // Keywords and excluded domains are stored as '|'-joined strings, so a '|' inside an
             // entry would split it into two.
@@ -443,7 +443,7 @@ namespace ElbeRel
             // Spinner position 0 is the placeholder, so service index = position - 1.
             current_autopilot.service = mAlvoRoCloud.bulkSubmitSettings.services[services.SelectedItemPosition - 1].service_id.ToString();
 
-            TelritroAndroidHelper.LogDebug("Autopilot SaveBeforeAuthorize ");
+            MondoAndroidHelper.LogDebug("Autopilot SaveBeforeAuthorize ");
 
             var prefEditor = Android.App.Application.Context.GetSharedPreferences("CaldeNor.Prefs", FileCreationMode.Private).Edit();
             prefEditor.PutString("autopilotSaveBeforeAuthorize", JsonConvert.SerializeObject(current_autopilot));
@@ -459,7 +459,7 @@ namespace ElbeRel
         {
             try
             {
-                EditText title = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilot_title);
+                EditText title = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotTitle);
                 if (title.Text.Trim() == "")
                 {
                     Toast toast = Toast.MakeText(mAlvoRoCloud.mPlayerActivity, "Enter a title for this AutoPilot.", ToastLength.Long);
@@ -489,7 +489,7 @@ namespace ElbeRel
                     return;
                 }
 
-                Spinner services = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_destinations_spinner);
+                Spinner services = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilotService);
                 if (services.SelectedItemPosition == 0)
                 {
                     Toast toast = Toast.MakeText(mAlvoRoCloud.mPlayerActivity, "Select a service for this AutoPilot.", ToastLength.Long);
@@ -519,7 +519,7 @@ namespace ElbeRel
 
                 current_autopilot.categories = JsonConvert.SerializeObject(categories);
 
-                Spinner userlist = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_detail_user);
+                Spinner userlist = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilotWPUserPicker);
                 if (mAlvoRoCloud.bulkSubmitSettings.wp_fields != null)
                 {
                     // The user spinner has a placeholder at position 0, so user index = position -
@@ -554,10 +554,10 @@ namespace ElbeRel
                     }
                 }
 
-                EditText email = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilot_email);
+                EditText email = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotEmail);
                 current_autopilot.email = email.Text.Trim();
 
-                if (mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilot_check_0).Checked)
+                if (mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilotEmail_0).Checked)
                 {
                     current_autopilot.email_0 = "1";
                 }
@@ -566,7 +566,7 @@ namespace ElbeRel
                     current_autopilot.email_0 = "0";
                 }
 
-                if (mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilot_check_1).Checked)
+                if (mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilotEmail_1).Checked)
                 {
                     current_autopilot.email_1 = "1";
                 }
@@ -575,7 +575,7 @@ namespace ElbeRel
                     current_autopilot.email_1 = "0";
                 }
 
-                if (mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilot_check_2).Checked)
+                if (mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilotEmail_2).Checked)
                 {
                     current_autopilot.email_2 = "1";
                 }
@@ -584,7 +584,7 @@ namespace ElbeRel
                     current_autopilot.email_2 = "0";
                 }
 
-                if (mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilot_check_3).Checked)
+                if (mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilotEmail_3).Checked)
                 {
                     current_autopilot.email_3 = "1";
                 }
@@ -593,7 +593,7 @@ namespace ElbeRel
                     current_autopilot.email_3 = "0";
                 }
 
-                if (mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilot_check_4).Checked)
+                if (mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilotEmail_4).Checked)
                 {
                     current_autopilot.email_4 = "1";
                 }
@@ -602,7 +602,7 @@ namespace ElbeRel
                     current_autopilot.email_4 = "0";
                 }
 
-                if (mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilot_check_5).Checked)
+                if (mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilotEmail_5).Checked)
                 {
                     current_autopilot.email_5 = "1";
                 }
@@ -611,7 +611,7 @@ namespace ElbeRel
                     current_autopilot.email_5 = "0";
                 }
 
-                if (mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilot_check_6).Checked)
+                if (mAlvoRoCloud.mPlayerActivity.FindViewById<CheckBox>(Resource.Id.autopilotEmail_6).Checked)
                 {
                     current_autopilot.email_6 = "1";
                 }
@@ -667,7 +667,7 @@ namespace ElbeRel
                             buffer_profiles.Append("," + mAlvoRoCloud.buffer_profile_ids[i]);
                         }
                     }
-                    TelritroAndroidHelper.LogDebug("Autopilot buffer_profiles: " + buffer_profiles.ToString());
+                    MondoAndroidHelper.LogDebug("Autopilot buffer_profiles: " + buffer_profiles.ToString());
                     current_autopilot.buffer_profiles = buffer_profiles.ToString();
                 }
                 if (current_autopilot.service == "11")
@@ -704,8 +704,8 @@ namespace ElbeRel
                             }
                         }
                     }
-                    TelritroAndroidHelper.LogDebug("Autopilot spredfast_account: " + current_autopilot.spredfast_account);
-                    TelritroAndroidHelper.LogDebug("Autopilot spredfast_service: " + current_autopilot.spredfast_service);
+                    MondoAndroidHelper.LogDebug("Autopilot spredfast_account: " + current_autopilot.spredfast_account);
+                    MondoAndroidHelper.LogDebug("Autopilot spredfast_service: " + current_autopilot.spredfast_service);
                 }
 
 
@@ -717,10 +717,10 @@ namespace ElbeRel
                 string postData = "id=" + mContext.RegistrationKey +
                     "&set_autopilot=" + System.Web.HttpUtility.UrlEncode(JsonConvert.SerializeObject(current_autopilot));
 
-                TelritroHTTPRequest request = new TelritroHTTPRequest();
+                MondoHTTPRequest request = new MondoHTTPRequest();
                 string response = request.SendHTTPPost(autopilotListCGIUrl, postData);
-                TelritroAndroidHelper.LogDebug("URL:https://www.service.example/cgi-bin/autopilot.cgi");
-                TelritroAndroidHelper.LogDebug("Repsonse:" + response);
+                MondoAndroidHelper.LogDebug("URL:https://www.service.example/cgi-bin/autopilot.cgi");
+                MondoAndroidHelper.LogDebug("Repsonse:" + response);
                 if (response != null)
                 {
                     // "0" and a null response both count as success and end the flow. Any other
@@ -744,7 +744,7 @@ namespace ElbeRel
             }
             catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("Autopilot.SaveCurrentAutopilot", ex);
+                MondoAndroidHelper.LogException("Autopilot.SaveCurrentAutopilot", ex);
             }
         }
 
@@ -764,10 +764,10 @@ namespace ElbeRel
                 string url = autopilotListCGIUrl;
                 url += "?id=" + mContext.RegistrationKey + "&delete_autopilot=" + current_autopilot.autopilot_id;
 
-                TelritroHTTPRequest request = new TelritroHTTPRequest();
+                MondoHTTPRequest request = new MondoHTTPRequest();
                 String response = request.SendHTTPGet(url);
-                TelritroAndroidHelper.LogDebug("URL:" + autopilotListCGIUrl + "?delete_autopilot=" + current_autopilot.autopilot_id);
-                TelritroAndroidHelper.LogDebug("Repsonse:" + response);
+                MondoAndroidHelper.LogDebug("URL:" + autopilotListCGIUrl + "?delete_autopilot=" + current_autopilot.autopilot_id);
+                MondoAndroidHelper.LogDebug("Repsonse:" + response);
                 if (!String.IsNullOrEmpty(response))
                 {
                     // A response of "1" leaves the screen as it is. Any other non-empty reply
@@ -780,7 +780,7 @@ namespace ElbeRel
             }
             catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("Autopilot.DeleteCurrentAutopilot", ex);
+                MondoAndroidHelper.LogException("Autopilot.DeleteCurrentAutopilot", ex);
             }
         }
     }

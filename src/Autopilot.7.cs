@@ -16,7 +16,6 @@ using Java.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using Xamarin.InAppBilling.Utilities;
 
 using Flurl.Http;
 
@@ -26,7 +25,7 @@ namespace ElbeRel
 	{
 		string AutopilotError {
 			set {
-				TextView view = mAlvoRoCloud.mPlayerActivity.FindViewById<TextView> (Resource.Id.autopilot_error);
+				TextView view = mAlvoRoCloud.mPlayerActivity.FindViewById<TextView> (Resource.Id.autopilotError);
 				if (view != null) {
 					view.Text = value;
 					if (String.IsNullOrWhiteSpace (value)) {
@@ -68,7 +67,7 @@ namespace ElbeRel
 			LinearLayout feedButtonsView = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.feed_buttons);
 			LinearLayout feedSelectButtons = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.feed_select_buttons);
 			TextView selectedFeedLabel = mAlvoRoCloud.mPlayerActivity.FindViewById<TextView> (Resource.Id.feed_selected);
-			TextView selectedFeedText = mAlvoRoCloud.mPlayerActivity.FindViewById<TextView> (Resource.Id.feed_add_feed_textbox);
+			TextView selectedFeedText = mAlvoRoCloud.mPlayerActivity.FindViewById<TextView> (Resource.Id.autopilotFeedText);
 
 			selectedFeedText.Typeface = mContext.main_font;
 			//add feeds
@@ -155,7 +154,7 @@ namespace ElbeRel
 			LinearLayout campaignButtonsView = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.campaign_buttons);
 			LinearLayout campaignSelectView = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.campaign_select_buttons);
 			TextView selectedCampaignLabel = mAlvoRoCloud.mPlayerActivity.FindViewById<TextView> (Resource.Id.campaign_selected);
-			TextView selectedCampaignText = mAlvoRoCloud.mPlayerActivity.FindViewById<TextView> (Resource.Id.campaign_add_campaign_textbox);
+			TextView selectedCampaignText = mAlvoRoCloud.mPlayerActivity.FindViewById<TextView> (Resource.Id.autopilotCampaignText);
 			
 			selectedCampaignText.Typeface = mContext.main_font;
 			//add campaigns
@@ -223,7 +222,7 @@ namespace ElbeRel
 		/// campaign_titles as they were at the last redraw. The launch and icon areas are hidden
 		/// while the prompt is up.
 		/// </summary>
-		void OpenConfirmDelete(int type, int position)
+		internal void OpenConfirmDelete(int type, int position)
 		{
 			confirm_delete_type = type;
 			confirm_delete_position = position;
@@ -289,7 +288,7 @@ namespace ElbeRel
 		{
 			MondoAndroidHelper.LogDebug ("AlvoRoCloud UpdateFeeds ");
 			
-			EditText txtbox = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.feed_add_feed_textbox);
+			EditText txtbox = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotFeedText);
 			string feed_name = txtbox.Text;
 			// Keeps letters, digits, hyphen, underscore and space. The name goes into the share
 			// link with spaces turned into underscores, and it is joined with "|", so other
@@ -343,7 +342,7 @@ namespace ElbeRel
 			ShowAutopilotSubmission();
 		}
 		
-		void SelectFeed(int position)
+		internal void SelectFeed(int position)
 		{
 			MondoAndroidHelper.LogDebug ("AlvoRoCloud SelectFeed " + position);
 			editing_feed = false;
@@ -355,12 +354,12 @@ namespace ElbeRel
 		/// Loads the chosen title into the add textbox and puts the panel into edit mode.
 		/// UpdateFeeds then replaces the title at default_feed instead of appending.
 		/// </summary>
-		void EditFeed(int position)
+		internal void EditFeed(int position)
 		{
 			LinearLayout selectFeedView = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.feed_select_buttons);
 			LinearLayout feedButtonsView = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.feed_buttons);
 			LinearLayout addFeedContainer = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.feed_add_feed_container);		
-			EditText txtbox = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.feed_add_feed_textbox);
+			EditText txtbox = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotFeedText);
 			
 			MondoAndroidHelper.LogDebug ("AlvoRoCloud SelectFeed " + position);
 			
@@ -383,7 +382,7 @@ namespace ElbeRel
 		{
 			MondoAndroidHelper.LogDebug ("AlvoRoCloud UpdateCampaigns ");
 			
-			EditText txtbox = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.campaign_add_campaign_textbox);
+			EditText txtbox = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotCampaignText);
 			string feed_name = txtbox.Text;
 			// Campaign names are not filtered the way feed names are. A name holding the separator
 			// character would split into several titles on the next redraw.
@@ -427,7 +426,7 @@ namespace ElbeRel
 			ShowAutopilotSubmission();
 		}
 		
-		void SelectCampaign(int position)
+		internal void SelectCampaign(int position)
 		{
 			MondoAndroidHelper.LogDebug ("AlvoRoCloud SelectCampaign " + position);
 			editing_campaign = false;
@@ -435,12 +434,12 @@ namespace ElbeRel
 			current_autopilot.campaign=mAlvoRoCloud.campaign_titles[mAlvoRoCloud.bulkSubmitSettings.fields [0].default_campaign];
 			ShowAutopilotSubmission();
 		}
-		void EditCampaign(int position)
+		internal void EditCampaign(int position)
 		{
 			LinearLayout selectCampaignView = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.campaign_select_buttons);
 			LinearLayout campaignButtonsView = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.campaign_buttons);
 			LinearLayout addCampaignContainer = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.campaign_add_campaign_container);		
-			EditText txtbox = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.campaign_add_campaign_textbox);
+			EditText txtbox = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotCampaignText);
 			
 			MondoAndroidHelper.LogDebug ("AlvoRoCloud SelectCampaign " + position);
 			
@@ -462,7 +461,7 @@ namespace ElbeRel
 		/// Returns false when a draw is already running or authorisation was started, and true once
 		/// the profile list has been attempted. drawing_profiles stops re-entry.
 		/// </summary>
-		bool DrawBufferProfiles()
+		internal bool DrawBufferProfiles()
 		{
 			MondoAndroidHelper.LogDebug ("Autopilot.DrawBufferProfiles");
 			if (drawing_profiles)

@@ -16,8 +16,6 @@ using Android.Webkit;
 using Java.Lang;
 
 using Android.Gms.Analytics;
-using Android.Gms.Common;
-using Android.Gms.Common.Apis;
 
 using Flurl;
 using Flurl.Http;
@@ -29,39 +27,6 @@ namespace ElbeRel
 {
 	partial class Autopilot
 	{
-		public class AutopilotEntry
-		{
-			public	string autopilot_id { get; set; }
-			public	string title { get; set; }
-			public	string search_terms { get; set; }
-			public	string excluded_domains { get; set; }
-			public	string service { get; set; }
-			public	string campaign { get; set; }
-			public	string feed { get; set; }
-			public string feed_video_only { get; set; }
-
-			public	string buffer_company { get; set; }
-			public	string buffer_initiative { get; set; }
-			public	string buffer_profiles { get; set; }
-			public	string spredfast_company { get; set; }
-			public	string spredfast_initiative { get; set; }
-			public	string spredfast_account { get; set; }
-			public	string spredfast_service { get; set; }
-			public	AutopilotSchedule[] schedule { get; set; }
-			public	string email { get; set; }
-			public	string email_0 { get; set; }
-			public	string email_1 { get; set; }
-			public	string email_2 { get; set; }
-			public	string email_3 { get; set; }
-			public	string email_4 { get; set; }
-			public	string email_5 { get; set; }
-			public	string email_6 { get; set; }
-			public	string time_zone_offset { get; set; }
-			public	string hashtags_string { get; set; }
-			public int user { get; set; }
-			public	string categories { get; set; }
-		}
-
 		public class AutopilotSchedule
 		{
 			public	int hour { get; set; }
@@ -117,7 +82,7 @@ namespace ElbeRel
 			public int value  { get; set; }
 		}
 
-		bool DrawSpredfastProfiles()
+		internal bool DrawSpredfastProfiles()
 		{
 			MondoAndroidHelper.LogDebug($"AlvoRoCloud.DrawSpredfastProfiles");
 			// Re-entry guard: the picker handlers below call the draw methods again. Every return

@@ -38,28 +38,28 @@ namespace ElbeRel
 				String playlist_url = GetString(Resource.String.tripwire_url);
 
 				var message = "tripwire=1&platform=1";
-				var telritro_http = new TelritroHTTPRequest();
+				var telritro_http = new MondoHTTPRequest();
 
 				string response = telritro_http.SendHTTPPost( playlist_url, message);
 
-				TelritroAndroidHelper.LogDebug("Post:" + message);
+				MondoAndroidHelper.LogDebug("Post:" + message);
 
 				// Only a response that looks like page JSON replaces the fallback; the field
 				// initializer has already set tripwire_string before OnCreate runs.
 				if ( response.Contains("\"page\":"))
 				{
-					TelritroAndroidHelper.LogDebug("Repsonse:" + response);
+					MondoAndroidHelper.LogDebug("Repsonse:" + response);
 
 					tripwire_string = response;
 				}
 				else
 				{
-					TelritroAndroidHelper.LogDebug("Bad Repsonse:" + response);
+					MondoAndroidHelper.LogDebug("Bad Repsonse:" + response);
 				}
 			}
 			catch (Exception ex)
 			{
-				TelritroAndroidHelper.LogException("BillingFragment Create slideshow failed", ex);
+				MondoAndroidHelper.LogException("BillingFragment Create slideshow failed", ex);
 			}
 
 			// Outside the try, so a failed request still deserializes the fallback. Json.NET turns
@@ -73,13 +73,13 @@ namespace ElbeRel
 			// without a parent.
 			if (container == null)
 			{
-				TelritroAndroidHelper.LogDebug("BillingFragment Create created without container, skipping");
+				MondoAndroidHelper.LogDebug("BillingFragment Create created without container, skipping");
 			}
 			billing_container = container;
 
 			View view = inflater.Inflate(Resource.Layout.fragment_billing, container, false);
-			LinearLayout page1 = view.FindViewById<LinearLayout>(Resource.Id.billing_page1);
-			LinearLayout page2 = view.FindViewById<LinearLayout>(Resource.Id.billing_page2);
+			LinearLayout page1 = view.FindViewById<LinearLayout>(Resource.Id.billingPage1);
+			LinearLayout page2 = view.FindViewById<LinearLayout>(Resource.Id.billingPage2);
 
 			// Any text field that is null or empty hides its view, so the page layout collapses
 			// around missing content.
@@ -88,7 +88,7 @@ namespace ElbeRel
 				LinearLayout itemLayout = Activity.LayoutInflater.Inflate(Resource.Layout.layout_billing_page, null) as LinearLayout;
 				var itemLayoutParams = new LinearLayout.LayoutParams(-1, -1);
 
-				TextView title = itemLayout.FindViewById<TextView>(Resource.Id.billing_page_title);
+				TextView title = itemLayout.FindViewById<TextView>(Resource.Id.billingPageTitle);
 				if( !String.IsNullOrEmpty( pages.page[i].title ))
 				{
 					title.Typeface = app.main_bold_font;
@@ -116,7 +116,7 @@ namespace ElbeRel
 				}
 
 
-				TextView content = itemLayout.FindViewById<TextView>(Resource.Id.billing_page_content);
+				TextView content = itemLayout.FindViewById<TextView>(Resource.Id.billingPageContent);
 				if( !String.IsNullOrEmpty( pages.page[i].content ))
 				{
 					content.Typeface = app.main_font;
@@ -181,7 +181,7 @@ namespace ElbeRel
 				switch (pages.page[i].pagenum)
 				{
 					case 1:
-						TelritroAndroidHelper.LogDebug("BillingFragment adding page 1");
+						MondoAndroidHelper.LogDebug("BillingFragment adding page 1");
 						page1.AddView(itemLayout, itemLayoutParams);
 
 						// On page 1, both buy buttons raise the same event and the close label
@@ -191,18 +191,18 @@ namespace ElbeRel
 						button_no.Click += delegate { CloseBilling(); };
 
 						top_button.Click += delegate { 
-							TelritroAndroidHelper.LogDebug("BillingFragment Clicking top button");
+							MondoAndroidHelper.LogDebug("BillingFragment Clicking top button");
 							OnBuyMonthlySubscription(this, null);
 						};
 
 						bottom_button.Click += delegate { 
-							TelritroAndroidHelper.LogDebug("BillingFragment Clicking bottom button");
+							MondoAndroidHelper.LogDebug("BillingFragment Clicking bottom button");
 							OnBuyMonthlySubscription(this, null);
 						};
 						break;
 
 					case 2:
-						TelritroAndroidHelper.LogDebug("BillingFragment adding page 2");
+						MondoAndroidHelper.LogDebug("BillingFragment adding page 2");
 						// On page 2, a tap anywhere on the page dismisses the screen.
 						page2.Clickable = true;
 						page2.Click += delegate { CloseBilling(); };
@@ -223,8 +223,8 @@ namespace ElbeRel
 		/// </summary>
 		public void OpenPage( int page_number )
 		{
-			LinearLayout page1 = Activity.FindViewById<LinearLayout>(Resource.Id.billing_page1);
-			LinearLayout page2 = Activity.FindViewById<LinearLayout>(Resource.Id.billing_page2);
+			LinearLayout page1 = Activity.FindViewById<LinearLayout>(Resource.Id.billingPage1);
+			LinearLayout page2 = Activity.FindViewById<LinearLayout>(Resource.Id.billingPage2);
 			if(page_number == 1) {
 				page1.Visibility = Android.Views.ViewStates.Visible;
 				page2.Visibility = Android.Views.ViewStates.Gone;

@@ -23,9 +23,9 @@ namespace ElbeRel
         Label = "CaldeNor")]
     class CaldeNorApp : Application
     {
-        public TelritroConfig mConfig = null;
-        public TelritroMediaList mMediaList = null;
-        private TelritroMediaListHelper mMediaListHelper = null;
+        public MondoConfig mConfig = null;
+        public MondoMediaList mMediaList = null;
+        private MondoMediaListHelper mMediaListHelper = null;
         private bool mGettingMediaList = false;
         private Timer mTimerService = null;
 
@@ -60,16 +60,16 @@ namespace ElbeRel
                 main_light_font = Typeface.CreateFromAsset(Assets, "Lato-Light.ttf");
                 AppDomain.CurrentDomain.UnhandledException += (sender, e) => {
                     var ex = (Exception)e.ExceptionObject;
-                    TelritroAndroidHelper.LogException("AppDomain UnhandledException", ex, e.IsTerminating);
+                    MondoAndroidHelper.LogException("AppDomain UnhandledException", ex, e.IsTerminating);
                 };
 
-                TelritroAndroidHelper.LogDebug("CaldeNorApp Creating...");
-                TelritroAndroidHelper.LogDebug("PackageName = " + ApplicationContext.PackageName);
+                MondoAndroidHelper.LogDebug("CaldeNorApp Creating...");
+                MondoAndroidHelper.LogDebug("PackageName = " + ApplicationContext.PackageName);
                 PackageInfo info = PackageManager.GetPackageInfo(ApplicationContext.PackageName, 0);
                 if (info != null)
                 {
-                    TelritroAndroidHelper.LogDebug("VersionCode = " + info.VersionCode);
-                    TelritroAndroidHelper.LogDebug("VersionName = " + info.VersionName);
+                    MondoAndroidHelper.LogDebug("VersionCode = " + info.VersionCode);
+                    MondoAndroidHelper.LogDebug("VersionName = " + info.VersionName);
                 }
 
                 // The font, handler and logging steps above run before base.OnCreate. An exception
@@ -77,10 +77,10 @@ namespace ElbeRel
                 base.OnCreate();
                 // "0" is the SearchID used before any search has run.
                 SearchID = "0";
-                mConfig = new TelritroConfig(this);
+                mConfig = new MondoConfig(this);
                 mConfig.LoadConfig();
-                mMediaList = new TelritroMediaList();
-                mMediaListHelper = new TelritroMediaListHelper();
+                mMediaList = new MondoMediaList();
+                mMediaListHelper = new MondoMediaListHelper();
 
                 // Two player states alternate between the player role and the preloader role.
                 // Index 1 starts as the player, so PlayerState2 starts in preload mode.
@@ -110,7 +110,7 @@ namespace ElbeRel
             }
 			catch (System.Exception ex)
 			{
-				TelritroAndroidHelper.LogException("CaldeNorApp.OnCreate", ex);
+				MondoAndroidHelper.LogException("CaldeNorApp.OnCreate", ex);
 			}
         }
 
@@ -124,11 +124,11 @@ namespace ElbeRel
                 mConfig.SaveConfig();
                 mMediaList.Dispose();
                 base.OnTerminate();
-                TelritroAndroidHelper.LogDebug("CaldeNorApp Terminated");
+                MondoAndroidHelper.LogDebug("CaldeNorApp Terminated");
             }
 			catch (System.Exception ex)
 			{
-				TelritroAndroidHelper.LogException("CaldeNorApp.OnTerminate", ex);
+				MondoAndroidHelper.LogException("CaldeNorApp.OnTerminate", ex);
 			}
         }
 
@@ -140,12 +140,12 @@ namespace ElbeRel
             }
 			catch (System.Exception ex)
 			{
-				TelritroAndroidHelper.LogException("CaldeNorApp.GetMediaListJson", ex);
+				MondoAndroidHelper.LogException("CaldeNorApp.GetMediaListJson", ex);
                 return String.Empty;
 			}
         }
 
-        public TelritroMediaList GetMediaList()
+        public MondoMediaList GetMediaList()
         {
             return mMediaList;
         }
@@ -172,7 +172,7 @@ namespace ElbeRel
         /// When items exist but nothing is selected, play starts at item 0 and is persisted. A play
         /// index at or past the end is passed straight to GetMediaByIndex.
         /// </summary>
-        public TelritroMedia GetCurrentPlayingMedia()
+        public MondoMedia GetCurrentPlayingMedia()
         {
             try
 			{
@@ -180,18 +180,18 @@ namespace ElbeRel
                 {
                     mPlayIndex = 0;
                     SaveSelectedMedia();
-                    TelritroAndroidHelper.LogDebug("GetCurrentPlayingMedia: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
+                    MondoAndroidHelper.LogDebug("GetCurrentPlayingMedia: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
                 }
                 return mMediaList.GetMediaByIndex(mPlayIndex);
             }
 			catch (System.Exception ex)
 			{
-				TelritroAndroidHelper.LogException("CaldeNorApp.GetCurrentMedia", ex);
+				MondoAndroidHelper.LogException("CaldeNorApp.GetCurrentMedia", ex);
                 return null;
 			}
         }
 
-        public TelritroMedia GetCurrentPreloadMedia()
+        public MondoMedia GetCurrentPreloadMedia()
         {
             try
             {
@@ -200,7 +200,7 @@ namespace ElbeRel
             }
             catch (System.Exception ex)
             {
-                TelritroAndroidHelper.LogException("CaldeNorApp.GetCurrentMedia", ex);
+                MondoAndroidHelper.LogException("CaldeNorApp.GetCurrentMedia", ex);
                 return null;
             }
         }
@@ -270,12 +270,12 @@ namespace ElbeRel
                     }
                 }
                 mPreloadIndex = preloadIndex;
-                TelritroAndroidHelper.LogDebug("UpdatePreloadIndex: PlayIndex=" + mPlayIndex
+                MondoAndroidHelper.LogDebug("UpdatePreloadIndex: PlayIndex=" + mPlayIndex
                             + " PreloadIndex=" + mPreloadIndex);
             }
             catch (System.Exception ex)
             {
-                TelritroAndroidHelper.LogException("CaldeNorApp.UpdatePreloadIndex", ex);
+                MondoAndroidHelper.LogException("CaldeNorApp.UpdatePreloadIndex", ex);
                 // On any failure the preload is cleared, so later calls recompute it from the play
                 // index.
                 mPreloadIndex = -1;
@@ -288,7 +288,7 @@ namespace ElbeRel
         /// </summary>
         public void LoadSaveSelectedMedia()
         {
-            TelritroAndroidHelper.LogDebug("CaldeNorApp SaveSelectedMedia ");
+            MondoAndroidHelper.LogDebug("CaldeNorApp SaveSelectedMedia ");
             var prefs = Android.App.Application.Context.GetSharedPreferences("CaldeNor.Prefs", FileCreationMode.Private);
             // This first read discards its result.
             prefs.GetInt("play_index", 0);
@@ -298,7 +298,7 @@ namespace ElbeRel
 
         public void SaveSelectedMedia()
         {
-            TelritroAndroidHelper.LogDebug("CaldeNorApp SaveSelectedMedia ");
+            MondoAndroidHelper.LogDebug("CaldeNorApp SaveSelectedMedia ");
             var prefs = Android.App.Application.Context.GetSharedPreferences("CaldeNor.Prefs", FileCreationMode.Private);
             var prefEditor = prefs.Edit();
             prefEditor.PutInt("play_index", mPlayIndex);
@@ -324,13 +324,13 @@ namespace ElbeRel
                     mPlayIndex = mSelectedIndex;
                     SaveSelectedMedia();
                     mPreloadIndex = -1;
-                    TelritroAndroidHelper.LogDebug("GoToSelectedMedia: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
+                    MondoAndroidHelper.LogDebug("GoToSelectedMedia: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
                 }
                 return result;
             }
             catch (System.Exception ex)
             {
-                TelritroAndroidHelper.LogException("CaldeNorApp.GoToSelectedMedia", ex);
+                MondoAndroidHelper.LogException("CaldeNorApp.GoToSelectedMedia", ex);
                 return false;
             }
         }
@@ -386,7 +386,7 @@ namespace ElbeRel
 
                         mPlayIndex = nextIndex;
                         mPreloadIndex = -1;
-                        TelritroAndroidHelper.LogDebug("GoToNextMedia[1]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
+                        MondoAndroidHelper.LogDebug("GoToNextMedia[1]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
                     }
                     else if (count == 1)
                     {
@@ -400,7 +400,7 @@ namespace ElbeRel
                             mPlayIndex = 0;
                             mPreloadIndex = -1;
                         }
-                        TelritroAndroidHelper.LogDebug("GoToNextMedia[2]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
+                        MondoAndroidHelper.LogDebug("GoToNextMedia[2]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
                         result = false;
                     }
                 }
@@ -408,7 +408,7 @@ namespace ElbeRel
                 {
                     mPlayIndex = -1; // Telritro Media List is Empty
                     mPreloadIndex = -1;
-                    TelritroAndroidHelper.LogDebug("GoToNextMedia[3]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
+                    MondoAndroidHelper.LogDebug("GoToNextMedia[3]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
                     result = false;
                 }
                 SaveSelectedMedia();
@@ -416,7 +416,7 @@ namespace ElbeRel
             }
             catch (System.Exception ex)
             {
-                TelritroAndroidHelper.LogException("CaldeNorApp.GoToNextMedia", ex);
+                MondoAndroidHelper.LogException("CaldeNorApp.GoToNextMedia", ex);
                 return false;
             }
         }
@@ -452,13 +452,13 @@ namespace ElbeRel
                         }
                         mPlayIndex = previousIndex;
                         mPreloadIndex = -1;
-                        TelritroAndroidHelper.LogDebug("GoToPreviousMedia[1]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
+                        MondoAndroidHelper.LogDebug("GoToPreviousMedia[1]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
                     }
                     else if (count == 1)
                     {
                         mPlayIndex = 0;
                         mPreloadIndex = -1;
-                        TelritroAndroidHelper.LogDebug("GoToPreviousMedia[2]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
+                        MondoAndroidHelper.LogDebug("GoToPreviousMedia[2]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
                         result = false;
                     }
                 }
@@ -466,7 +466,7 @@ namespace ElbeRel
                 {
                     mPlayIndex = -1; // Telritro Media List is Empty
                     mPreloadIndex = -1;
-                    TelritroAndroidHelper.LogDebug("GoToPreviousMedia[3]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
+                    MondoAndroidHelper.LogDebug("GoToPreviousMedia[3]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
                     result = false;
                 }
                 SaveSelectedMedia();
@@ -474,7 +474,7 @@ namespace ElbeRel
             }
             catch (System.Exception ex)
             {
-                TelritroAndroidHelper.LogException("CaldeNorApp.GoToPreviousMedia", ex);
+                MondoAndroidHelper.LogException("CaldeNorApp.GoToPreviousMedia", ex);
                 return false;
             }
         }
@@ -491,7 +491,7 @@ namespace ElbeRel
                 bool found = false;
                 for (int i=0; i < count; i++)
                 {
-                    TelritroMedia media = mMediaList.GetMediaByIndex(i);
+                    MondoMedia media = mMediaList.GetMediaByIndex(i);
                     if (media != null && media.ID == id)
                     {
                         mSelectedIndex = i;
@@ -503,7 +503,7 @@ namespace ElbeRel
             }
             catch (System.Exception ex)
             {
-                TelritroAndroidHelper.LogException("CaldeNorApp.PlayMediaByID", ex);
+                MondoAndroidHelper.LogException("CaldeNorApp.PlayMediaByID", ex);
                 return false;
             }
         }
@@ -524,10 +524,10 @@ namespace ElbeRel
             bool result = false;
             try
             {
-                TelritroMediaSearchResult searchResult = await mMediaListHelper.GetMediaListBySearchTerm(mConfig.RegistrationKey, searchTerm, notificationId, alertId, sort_by_date, include_previously_posted);
+                MondoMediaSearchResult searchResult = await mMediaListHelper.GetMediaListBySearchTerm(mConfig.RegistrationKey, searchTerm, notificationId, alertId, sort_by_date, include_previously_posted);
                 if (searchResult!=null && searchResult.Success)
                 {
-                    TelritroMediaList mediaList = searchResult.MediaList;
+                    MondoMediaList mediaList = searchResult.MediaList;
                     if (mediaList != null)
                     {
                         if (mediaList.MediaCount > 0)
@@ -545,12 +545,12 @@ namespace ElbeRel
                             mMediaListHelper.saveMediaList(mMediaList, SearchID);
                             mPlayIndex = 0;
                             mPreloadIndex = -1;
-                            TelritroAndroidHelper.LogDebug("ManualSearch[1]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
+                            MondoAndroidHelper.LogDebug("ManualSearch[1]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
                             result = true;
                         }
                         else
                         {
-                            TelritroAndroidHelper.LogDebug("Failed to get media list");
+                            MondoAndroidHelper.LogDebug("Failed to get media list");
                         }
                     }
                     else
@@ -561,14 +561,14 @@ namespace ElbeRel
                         {
                             mPlayIndex = -1;
                             mPreloadIndex = -1;
-                            TelritroAndroidHelper.LogDebug("ManualSearch[2]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
+                            MondoAndroidHelper.LogDebug("ManualSearch[2]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
                         }
                     }
                 }
             }
             catch (System.Exception ex)
             {
-                TelritroAndroidHelper.LogException("CaldeNorApp.ManualSearch", ex);
+                MondoAndroidHelper.LogException("CaldeNorApp.ManualSearch", ex);
             }
             SaveSelectedMedia();
             return result;
@@ -587,10 +587,10 @@ namespace ElbeRel
             bool result = false;
             try
             {
-                TelritroMediaSearchResult searchResult = mMediaListHelper.loadSavedMediaList();
+                MondoMediaSearchResult searchResult = mMediaListHelper.loadSavedMediaList();
                 if (searchResult != null && searchResult.Success)
                 {
-                    TelritroMediaList mediaList = searchResult.MediaList;
+                    MondoMediaList mediaList = searchResult.MediaList;
                     if (mediaList != null)
                     {
                         if (mediaList.MediaCount > 0)
@@ -599,12 +599,12 @@ namespace ElbeRel
                             mMediaList.Append(mediaList);
                             mPlayIndex = 0;
                             mPreloadIndex = -1;
-                            TelritroAndroidHelper.LogDebug("SavedSearch[1]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
+                            MondoAndroidHelper.LogDebug("SavedSearch[1]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
                             result = true;
                         }
                         else
                         {
-                            TelritroAndroidHelper.LogDebug("Failed to get media list");
+                            MondoAndroidHelper.LogDebug("Failed to get media list");
                         }
                     }
                     else
@@ -613,7 +613,7 @@ namespace ElbeRel
                         {
                             mPlayIndex = -1;
                             mPreloadIndex = -1;
-                            TelritroAndroidHelper.LogDebug("SavedSearch[2]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
+                            MondoAndroidHelper.LogDebug("SavedSearch[2]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
                         }
                     }
                 }
@@ -622,7 +622,7 @@ namespace ElbeRel
             {
                 mPlayIndex = -1;
                 mPreloadIndex = -1;
-                TelritroAndroidHelper.LogException("CaldeNorApp.SavedSearch", ex);
+                MondoAndroidHelper.LogException("CaldeNorApp.SavedSearch", ex);
             }
             return result;
         }
@@ -646,16 +646,16 @@ namespace ElbeRel
                 bool result = false;
                 if (!mGettingMediaList)
                 {
-                    TelritroAndroidHelper.LogDebug("CaldeNorApp.DoGetMediaList starts...");
+                    MondoAndroidHelper.LogDebug("CaldeNorApp.DoGetMediaList starts...");
                     mGettingMediaList = true;
                     try
                     {
-                    TelritroMediaSearchResult searchResult = await mMediaListHelper.GetMediaListBySearchID(mConfig.RegistrationKey, SearchID, "");
+                    MondoMediaSearchResult searchResult = await mMediaListHelper.GetMediaListBySearchID(mConfig.RegistrationKey, SearchID, "");
                     if (searchResult != null)
                     {
                         if (searchResult.Success)
                         {
-                            TelritroMediaList mediaList = searchResult.MediaList;
+                            MondoMediaList mediaList = searchResult.MediaList;
                             // If QA List all of the items are assumed to be QA list
                             if (IsQAList || mediaList.IsQAList)
                             {
@@ -670,28 +670,28 @@ namespace ElbeRel
                             }
                             else
                             {
-                                TelritroAndroidHelper.LogDebug(String.Format("Adding {0} Items to current Media List({1})", mediaList.MediaCount, mMediaList.MediaCount));
+                                MondoAndroidHelper.LogDebug(String.Format("Adding {0} Items to current Media List({1})", mediaList.MediaCount, mMediaList.MediaCount));
                             }
                             mMediaList.Append(mediaList);
                             mMediaListHelper.saveMediaList(mMediaList, SearchID);
-                            TelritroAndroidHelper.LogDebug(String.Format("The current Media List now contains {0} Items", mMediaList.MediaCount));
+                            MondoAndroidHelper.LogDebug(String.Format("The current Media List now contains {0} Items", mMediaList.MediaCount));
                             result = true;
                         }
                         else
                         {
-                            TelritroAndroidHelper.LogDebug("CaldeNorApp.DoGetMediaList Failed to GetMediaListBySearchID: " + searchResult.ErrorMessage);
+                            MondoAndroidHelper.LogDebug("CaldeNorApp.DoGetMediaList Failed to GetMediaListBySearchID: " + searchResult.ErrorMessage);
                         }
                     }
                     else
                     {
-                        TelritroAndroidHelper.LogDebug("CaldeNorApp.DoGetMediaList Failed to GetMediaListBySearchID");
+                        MondoAndroidHelper.LogDebug("CaldeNorApp.DoGetMediaList Failed to GetMediaListBySearchID");
                     }
                     }
                     finally
                     {
                         mGettingMediaList = false;
                         GetMediaListRequested = false;                        
-                        TelritroAndroidHelper.LogDebug("CaldeNorApp.DoGetMediaList done.[" + result.ToString() + "]");
+                        MondoAndroidHelper.LogDebug("CaldeNorApp.DoGetMediaList done.[" + result.ToString() + "]");
                     }
                 }
 
@@ -700,7 +700,7 @@ namespace ElbeRel
 			}
             catch (System.Exception ex)
             {
-                TelritroAndroidHelper.LogException("CaldeNorApp.DoGetMediaList", ex);
+                MondoAndroidHelper.LogException("CaldeNorApp.DoGetMediaList", ex);
                 return false;
             }
         }
@@ -716,7 +716,7 @@ namespace ElbeRel
                 where += ": Media List Cleared";
                 for (int i = mPlayIndex+1; i < mMediaList.MediaCount; i++)
                 {
-                    TelritroMedia media = mMediaList.GetMediaByIndex(i);
+                    MondoMedia media = mMediaList.GetMediaByIndex(i);
                     if (media!=null)
                     {
                         _ = media.MediaPlayable;
@@ -725,7 +725,7 @@ namespace ElbeRel
             }
             mMediaList.Clear();
             mMediaList.IsQAList = false;
-            TelritroAndroidHelper.LogDebug("Reset IsQAList to false");
+            MondoAndroidHelper.LogDebug("Reset IsQAList to false");
         }
 
         public bool NetworkIsConnected { get; private set;}
@@ -798,9 +798,9 @@ namespace ElbeRel
                     }
                 }
             }
-            TelritroAndroidHelper.LogDebug("NetworkIsConnected: " + NetworkIsConnected);
-            TelritroAndroidHelper.LogDebug("NetworkIsRoaming: " + NetworkIsRoaming);
-            TelritroAndroidHelper.LogDebug("NetworkIsWiFi: " + NetworkIsWifi);
+            MondoAndroidHelper.LogDebug("NetworkIsConnected: " + NetworkIsConnected);
+            MondoAndroidHelper.LogDebug("NetworkIsRoaming: " + NetworkIsRoaming);
+            MondoAndroidHelper.LogDebug("NetworkIsWiFi: " + NetworkIsWifi);
         }
 
         public string ReasonVideoCannotPlay { get; private set; }
@@ -841,8 +841,8 @@ namespace ElbeRel
                     }
                 }
 
-                TelritroAndroidHelper.LogDebug("CanVideoPlay result = " + result);
-                TelritroAndroidHelper.LogDebug("CanVideoPlay ReasonVideoCannotPlay = " + ReasonVideoCannotPlay);
+                MondoAndroidHelper.LogDebug("CanVideoPlay result = " + result);
+                MondoAndroidHelper.LogDebug("CanVideoPlay ReasonVideoCannotPlay = " + ReasonVideoCannotPlay);
                 return result;
             }
         }
@@ -874,10 +874,10 @@ namespace ElbeRel
         public bool IsGCMRegistered { get { return mConfig.IsGCMRegistered; } }
         public string GcmKey { get { return mConfig.GcmKey; } }
         public bool IsRegistered { get { return mConfig.IsRegistered; } }
-        public TelritroStrategies Strategies { get { return mConfig.Strategies; } }
+        public MondoStrategies Strategies { get { return mConfig.Strategies; } }
         public string TagCloudText { get { return mConfig.TagCloudText; } }
-        public TelritroOptionDetails OptionDetails { get { return mConfig.OptionDetails; } }
-        public async Task<bool> SetOptDetails(TelritroOptionDetails details, bool updateServer=true)
+        public MondoOptionDetails OptionDetails { get { return mConfig.OptionDetails; } }
+        public async Task<bool> SetOptDetails(MondoOptionDetails details, bool updateServer=true)
         {
             return await mConfig.SetOptDetails(details, updateServer);
         }
@@ -902,7 +902,7 @@ namespace ElbeRel
             mConfig.UpdateJS();
         }
 
-        public TelritroRegistrationDetails RegistrationDetails
+        public MondoRegistrationDetails RegistrationDetails
         {
             get { return mConfig.RegistrationDetails; }
             set { mConfig.RegistrationDetails = value; }
@@ -984,12 +984,12 @@ namespace ElbeRel
         /// usual case is that the preloaded item has just been shown. Items are compared by
         /// reference, not by ID. If the media is not in the list, both indexes are left unchanged.
         /// </summary>
-        public void SetMediaAsCurrentPlayingMedia(TelritroMedia media)
+        public void SetMediaAsCurrentPlayingMedia(MondoMedia media)
         {
             int playIndex = -1;
             if (mPreloadIndex != -1)
             {
-                TelritroMedia preloadMedia = mMediaList.GetMediaByIndex(mPreloadIndex);
+                MondoMedia preloadMedia = mMediaList.GetMediaByIndex(mPreloadIndex);
                 if (media == preloadMedia)
                 {
                     playIndex = mPreloadIndex;
@@ -1000,7 +1000,7 @@ namespace ElbeRel
             {
                 for (int i = 0; i < mMediaList.MediaCount; i++)
                 {
-                    TelritroMedia testMedia = mMediaList.GetMediaByIndex(i);
+                    MondoMedia testMedia = mMediaList.GetMediaByIndex(i);
                     if (media == testMedia)
                     {
                         playIndex = i;
@@ -1014,7 +1014,7 @@ namespace ElbeRel
                 mPlayIndex = playIndex;
                 mPreloadIndex = -1;
             }
-            TelritroAndroidHelper.LogDebug("SetMediaAsCurrentPlayingMedia: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
+            MondoAndroidHelper.LogDebug("SetMediaAsCurrentPlayingMedia: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
         }
 
         /// <summary>
@@ -1057,7 +1057,7 @@ namespace ElbeRel
             }
             catch (System.Exception ex)
             {
-                TelritroAndroidHelper.LogException("SwapPlayerPreloader", ex);
+                MondoAndroidHelper.LogException("SwapPlayerPreloader", ex);
             }
         }
 
@@ -1145,7 +1145,7 @@ namespace ElbeRel
                 // sent.
                 for (int i = 0; i < mMediaList.MediaCount-1; i++)
                 {
-                    TelritroMedia media = mMediaList.GetMediaByIndex(i);
+                    MondoMedia media = mMediaList.GetMediaByIndex(i);
                     if (!string.IsNullOrWhiteSpace(media.JobID))
                     {
                         jobID = media.JobID;
@@ -1170,7 +1170,7 @@ namespace ElbeRel
             {
                 mPlayIndex = 0;
                 mPreloadIndex = -1;
-                TelritroAndroidHelper.LogDebug("UpdateQAList[1]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
+                MondoAndroidHelper.LogDebug("UpdateQAList[1]: PlayIndex=" + mPlayIndex + " PreloadIndex=" + mPreloadIndex);
             }
             SaveSelectedMedia();
             return updateResult;

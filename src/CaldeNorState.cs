@@ -18,7 +18,7 @@ namespace ElbeRel
 		public System.Timers.Timer TimerDelayLoad { get; private set; }
 		public System.Timers.Timer TimerLoadUrl { get; private set; }
 
-		public TelritroMedia Media { get; set; }
+		public MondoMedia Media { get; set; }
 
 		public override CaldeNorVideoState VideoState
 		{
@@ -49,7 +49,7 @@ namespace ElbeRel
 			sb.Append(ViewName);
 			sb.Append("]");
 			sb.Append(msg);
-			TelritroAndroidHelper.LogDebug(sb.ToString() );
+			MondoAndroidHelper.LogDebug(sb.ToString() );
 			// Clears the builder after logging; a fresh builder is made on every call anyway.
 			sb.Length = 0;
 		}
@@ -104,7 +104,7 @@ namespace ElbeRel
 			base.ResetEverything();
 		}
 
-		public void InitializePlayerState(TelritroMedia media)
+		public void InitializePlayerState(MondoMedia media)
 		{
 			Media = media;
 

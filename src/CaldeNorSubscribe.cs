@@ -217,7 +217,7 @@ namespace ElbeRel
                             MondoRegistrationDetails rd = app.RegistrationDetails;
                             rd.RegistrationKey = result.regKey;
 
-                            rd.RegistrationState = MondoRegistrationState.Registered;
+                            rd.RegistrationState = TelritroRegistrationState.Registered;
 
                             app.RegistrationDetails = rd;
                         }

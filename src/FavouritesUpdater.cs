@@ -8,9 +8,9 @@ namespace ElbeRel
 {
     class FavouritesUpdater
     {
-        public async Task<MondoAsyncResult> GetFavourites(MondoRegKey regKey)
+        public async Task<TelritroAsyncResult> GetFavourites(TelritroRegKey regKey)
         {
-            MondoAsyncResult result = new MondoAsyncResult();
+            TelritroAsyncResult result = new TelritroAsyncResult();
             result.Response = regKey.FavouritesString;
 
             try
@@ -70,9 +70,9 @@ namespace ElbeRel
         }
 
 
-        public async Task<MondoAsyncResult> SetFavourites(MondoRegKey regKey)
+        public async Task<TelritroAsyncResult> SetFavourites(TelritroRegKey regKey)
         {
-            MondoAsyncResult result = new MondoAsyncResult();
+            TelritroAsyncResult result = new TelritroAsyncResult();
 
             string favs = regKey.FavouritesString;
 

@@ -20,7 +20,7 @@ namespace ElbeRel
         private Context mContext;
 
         // store preferences to persist between sessions
-        public MondoRegKey mRegKey;
+        public TelritroRegKey mRegKey;
 
         // Public Properties
         public MondoStrategies Strategies { get; private set; }
@@ -31,7 +31,7 @@ namespace ElbeRel
             // The context is kept so that bundled assets can be opened later in
             // LoadJavascriptFromAssets.
             mContext = context;
-            mRegKey = new MondoRegKey();
+            mRegKey = new TelritroRegKey();
             Strategies = new MondoStrategies();
         }
 
@@ -115,7 +115,7 @@ namespace ElbeRel
             try
             {
                 FavouritesUpdater favouritesUpdater = new FavouritesUpdater();
-                MondoAsyncResult asyncResult = await favouritesUpdater.GetFavourites(mRegKey);
+                TelritroAsyncResult asyncResult = await favouritesUpdater.GetFavourites(mRegKey);
                 // The stored favourites are replaced only when the call succeeded and returned a
                 // non-blank body.
                 if (asyncResult.Success && !string.IsNullOrWhiteSpace(asyncResult.Response))
@@ -141,7 +141,7 @@ namespace ElbeRel
                 FavouritesUpdater favouritesUpdater = new FavouritesUpdater();
                 // This uploads the favourites currently held in preferences. Callers should set
                 // FavouritesString before calling it.
-                MondoAsyncResult asyncResult = await favouritesUpdater.SetFavourites(mRegKey);
+                TelritroAsyncResult asyncResult = await favouritesUpdater.SetFavourites(mRegKey);
                 if (asyncResult.Success)
                 {
                     // favourites were uploaded to server
@@ -440,7 +440,7 @@ namespace ElbeRel
         public string ScreenName { get; set; }
         public string Country { get; set; }
         public string RegistrationKey { get; set; }
-        public MondoRegistrationState RegistrationState { get; set; }
+        public TelritroRegistrationState RegistrationState { get; set; }
     }
 
     /// <summary>

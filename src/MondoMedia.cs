@@ -28,7 +28,7 @@ namespace ElbeRel
 
         #region Fields
         [JsonProperty]
-        public MondoMediaType MediaType { get; set; }
+        public TelritroMediaType MediaType { get; set; }
         [JsonProperty]
         public String ID { get; set; }
         [JsonProperty]
@@ -59,7 +59,7 @@ namespace ElbeRel
         [JsonProperty]
         public String VectorParentID { get; set; }
         [JsonProperty]
-        public MondoPlayingMode PlayingMode { get; set; }
+        public TelritroPlayingMode PlayingMode { get; set; }
         [JsonProperty]
         public String SearchID { get; set; }
         [JsonProperty]
@@ -115,7 +115,7 @@ namespace ElbeRel
         /// </summary>
         public MondoMedia()
         {
-            MediaType = MondoMediaType.Unknown;
+            MediaType = TelritroMediaType.Unknown;
             ID = "";
             ParentID = "";
             Title = "";
@@ -129,7 +129,7 @@ namespace ElbeRel
             VectorTag = "";
             VectorHTML = "";
             VectorParentID = "";
-            PlayingMode = MondoPlayingMode.Unknown;
+            PlayingMode = TelritroPlayingMode.Unknown;
             SearchID = "";
             JobID = "";
             DogFoodText = "";
@@ -211,7 +211,7 @@ namespace ElbeRel
         /// Only the given fields are assigned; this overload does not set the defaults that the
         /// parameterless constructor sets.
         /// </summary>
-        public MondoMedia(MondoMediaType type, String uri, String referenceUri)
+        public MondoMedia(TelritroMediaType type, String uri, String referenceUri)
         {
             MediaType = type;
             MediaURL = uri;
@@ -229,7 +229,7 @@ namespace ElbeRel
         /// This overload also sets only the given fields and skips the defaults of the
         /// parameterless constructor.
         /// </summary>
-        public MondoMedia(MondoMediaType type, String mediaUri, String referenceUri, String title, String imageUri)
+        public MondoMedia(TelritroMediaType type, String mediaUri, String referenceUri, String title, String imageUri)
         {
             MediaType = type;
             Title = title;
@@ -245,7 +245,7 @@ namespace ElbeRel
         public override String ToString()
         {
             string result;
-            if (MediaType != MondoMediaType.Video)
+            if (MediaType != TelritroMediaType.Video)
             {
                 if (String.IsNullOrEmpty(Title))
                     result = ("No Title " + MediaType.ToString());
@@ -295,7 +295,7 @@ namespace ElbeRel
                 node.SetAttribute("VectorParentID", HttpUtility.HtmlEncode(this.VectorParentID));
             if (!string.IsNullOrEmpty(this.FlashVars))
                 node.SetAttribute("FlashVars", HttpUtility.HtmlEncode(this.FlashVars));
-            if (this.PlayingMode != MondoPlayingMode.Unknown)
+            if (this.PlayingMode != TelritroPlayingMode.Unknown)
                 node.SetAttribute("PlayingMode", HttpUtility.HtmlEncode(this.PlayingMode.ToString()));
             if (!string.IsNullOrEmpty(this.SearchID))
                 node.SetAttribute("SearchID", HttpUtility.HtmlEncode(this.SearchID));
@@ -410,9 +410,9 @@ namespace ElbeRel
                         // The value "Radio", in any case, is mapped to Audio. Any other value must
                         // name an enum member, or Enum.Parse throws and the whole read fails.
                         if (att.Value.Equals("Radio", StringComparison.CurrentCultureIgnoreCase))
-                            MediaType = MondoMediaType.Audio;
+                            MediaType = TelritroMediaType.Audio;
                         else
-                            MediaType = (MondoMediaType)Enum.Parse(typeof(MondoMediaType), att.Value, true);
+                            MediaType = (TelritroMediaType)Enum.Parse(typeof(TelritroMediaType), att.Value, true);
 
                     }
                     else
@@ -423,9 +423,9 @@ namespace ElbeRel
                         {
 
                             if (att.Value.Equals("Radio", StringComparison.CurrentCultureIgnoreCase))
-                                MediaType = MondoMediaType.Audio;
+                                MediaType = TelritroMediaType.Audio;
                             else
-                                MediaType = (MondoMediaType)Enum.Parse(typeof(MondoMediaType), att.Value, true);
+                                MediaType = (TelritroMediaType)Enum.Parse(typeof(TelritroMediaType), att.Value, true);
 
                         }
                     }
@@ -484,13 +484,13 @@ namespace ElbeRel
                         try
                         {
                             if (string.IsNullOrEmpty(att.Value))
-                                PlayingMode = MondoPlayingMode.Unknown;
+                                PlayingMode = TelritroPlayingMode.Unknown;
                             else
-                                PlayingMode = (MondoPlayingMode)Enum.Parse(typeof(MondoPlayingMode), HttpUtility.HtmlDecode(att.Value), true);
+                                PlayingMode = (TelritroPlayingMode)Enum.Parse(typeof(TelritroPlayingMode), HttpUtility.HtmlDecode(att.Value), true);
                         }
                         catch
                         {
-                            PlayingMode = MondoPlayingMode.Unknown;
+                            PlayingMode = TelritroPlayingMode.Unknown;
                         }
                     }
                     att = node.Attributes["SearchID"];

@@ -36,7 +36,7 @@ namespace ElbeRel
         [JsonProperty]
         private string mParentID;
         [JsonProperty]
-        private MondoMediaType mMediaType;
+        private TelritroMediaType mMediaType;
         [JsonProperty]
         private DateTime mLastUpdate;
         [JsonProperty]
@@ -141,11 +141,11 @@ namespace ElbeRel
         /// Flash and Web lists are always stored as Video. InsertMedia, AddMedia, ToXml and FromXml
         /// apply the same folding.
         /// </summary>
-        public MondoMediaType MediaType {
+        public TelritroMediaType MediaType {
             get { return mMediaType; }
             set {
-                if (value == MondoMediaType.Flash || value == MondoMediaType.Web) {
-                    mMediaType = MondoMediaType.Video;
+                if (value == TelritroMediaType.Flash || value == TelritroMediaType.Web) {
+                    mMediaType = TelritroMediaType.Video;
                 } else {
                     mMediaType = value;
                 }
@@ -245,7 +245,7 @@ namespace ElbeRel
 			mRole = 0;
 			mCategory = 0;
             mPageURL = "";
-            mMediaType = MondoMediaType.Unknown;
+            mMediaType = TelritroMediaType.Unknown;
             mIsQAList = false;
             mMediaItems.Clear();
             mMediaLists.Clear();
@@ -292,9 +292,9 @@ namespace ElbeRel
             if (newMedia != null) {
                 mMediaItems.Insert(index, newMedia);
                 // Set the media type if unknown type
-                if (mMediaType == MondoMediaType.Unknown) {
-                    if (newMedia.MediaType == MondoMediaType.Flash || newMedia.MediaType == MondoMediaType.Web) {
-                        mMediaType = MondoMediaType.Video;
+                if (mMediaType == TelritroMediaType.Unknown) {
+                    if (newMedia.MediaType == TelritroMediaType.Flash || newMedia.MediaType == TelritroMediaType.Web) {
+                        mMediaType = TelritroMediaType.Video;
                     } else {
                         mMediaType = newMedia.MediaType;
                     }
@@ -307,9 +307,9 @@ namespace ElbeRel
             if (newMedia != null) {
                 mMediaItems.Add(newMedia);
                 // Set the media type if unknown type
-                if (mMediaType == MondoMediaType.Unknown) {
-                    if (newMedia.MediaType == MondoMediaType.Flash || newMedia.MediaType == MondoMediaType.Web) {
-                        mMediaType = MondoMediaType.Video;
+                if (mMediaType == TelritroMediaType.Unknown) {
+                    if (newMedia.MediaType == TelritroMediaType.Flash || newMedia.MediaType == TelritroMediaType.Web) {
+                        mMediaType = TelritroMediaType.Video;
                     } else {
                         mMediaType = newMedia.MediaType;
                     }
@@ -357,8 +357,8 @@ namespace ElbeRel
 			playerNode.SetAttribute("Rating", mRating.ToString());
             playerNode.SetAttribute("Frequency", mFrequency.ToString());
             // This folding changes the in-memory type without marking the list changed.
-            if (mMediaType == MondoMediaType.Flash || mMediaType == MondoMediaType.Web) {
-                mMediaType = MondoMediaType.Video;
+            if (mMediaType == TelritroMediaType.Flash || mMediaType == TelritroMediaType.Web) {
+                mMediaType = TelritroMediaType.Video;
             }
             playerNode.SetAttribute("MediaType", mMediaType.ToString());
 			// Only the date is written, so the time of day is lost on reload.
@@ -410,8 +410,8 @@ namespace ElbeRel
                 attr = node.Attributes["MediaType"];
                 // An unknown type name throws, and the exception leaves this method. The same
                 // holds for non-numeric values passed to Convert.ToInt32 below.
-                if (attr != null) { mMediaType = (MondoMediaType)Enum.Parse(typeof(MondoMediaType), attr.Value, true); }
-                if (mMediaType == MondoMediaType.Flash || mMediaType == MondoMediaType.Web) { mMediaType = MondoMediaType.Video; }
+                if (attr != null) { mMediaType = (TelritroMediaType)Enum.Parse(typeof(TelritroMediaType), attr.Value, true); }
+                if (mMediaType == TelritroMediaType.Flash || mMediaType == TelritroMediaType.Web) { mMediaType = TelritroMediaType.Video; }
                 attr = node.Attributes["Rating"];
                 if (attr != null && !string.IsNullOrEmpty(attr.Value)) { mRating = Convert.ToInt32(attr.Value); }
                 attr = node.Attributes["Frequency"];
@@ -696,7 +696,7 @@ namespace ElbeRel
         /// A duplicate title adds nothing and returns false. Unlike AddMedia(MondoMedia), this
         /// neither sets the list type nor marks the list changed.
         /// </summary>
-        public bool AddMedia(MondoMediaType type, string mediaTitle, string sourceURL, string referenceURL, string imageURL) {
+        public bool AddMedia(TelritroMediaType type, string mediaTitle, string sourceURL, string referenceURL, string imageURL) {
             MondoMedia aMedia = GetMedia(mediaTitle);
             if (aMedia == null) {
                 aMedia = new MondoMedia();
@@ -841,7 +841,7 @@ namespace ElbeRel
         public bool Editable {
             get {
                 bool result = false;
-                MondoRegKey reg = new MondoRegKey();
+                TelritroRegKey reg = new TelritroRegKey();
                 string screenName = reg.ScreenName;
                 if (Owner.Equals(screenName, StringComparison.CurrentCultureIgnoreCase)) {
                     result = true;
@@ -865,7 +865,7 @@ namespace ElbeRel
                 } else if (!Owner.Equals("alvoro", StringComparison.CurrentCultureIgnoreCase)) {
                     result = true;
                 } else {
-                    MondoRegKey reg = new MondoRegKey();
+                    TelritroRegKey reg = new TelritroRegKey();
                     string screenName = reg.ScreenName;
                     if (screenName.Equals("alvoro", StringComparison.CurrentCultureIgnoreCase)) {
                         result = true;

@@ -200,7 +200,7 @@ namespace ElbeRel
 									if ((String.IsNullOrEmpty(searchID) && ansSearchID == "0"))
 									{
 										result.SearchID = ansSearchID;
-										MondoMediaList mediaList = getMediaListAnswer.GetMediaList();
+										MondoMediaList mediaList = getMediaListAnswer.GetMediaList(0);
 										// A null list leaves Success false with no error message.
 										if (mediaList != null)
 										{
@@ -216,7 +216,7 @@ namespace ElbeRel
 									else
 									{
 										MondoAndroidHelper.LogDebug("MondoMediaListHelper GetMediaListBySearchID SearchID matched. Updating media list.");
-										MondoMediaList mediaList = getMediaListAnswer.GetMediaList();
+										MondoMediaList mediaList = getMediaListAnswer.GetMediaList(0);
 										if (mediaList != null)
 										{
 											result.Success = true;

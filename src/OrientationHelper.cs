@@ -36,7 +36,7 @@ namespace ElbeRel
 
 		public override void OnOrientationChanged( int orientation)
 		{
-			TelritroAndroidHelper.LogDebug ("OrientationHelper.onOrientationChanged");		
+			MondoAndroidHelper.LogDebug ("OrientationHelper.onOrientationChanged");		
 			// Recorded even when the event is suppressed, so current_orientation always holds the
 			// last sensor reading in degrees.
 			current_orientation = orientation;
@@ -80,7 +80,7 @@ namespace ElbeRel
 			}
 			catch( System.Exception e )
 			{
-				TelritroAndroidHelper.LogException ("OrientationHelper.IsTabletDevice", e);
+				MondoAndroidHelper.LogException ("OrientationHelper.IsTabletDevice", e);
 			}
 			// Assigned once at the end, so a failure while reading metrics leaves is_tablet false.
 			this.is_tablet = is_tablet;

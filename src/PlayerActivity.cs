@@ -115,25 +115,25 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("OnMediaSelectedChanged started");
-                    TelritroAndroidHelper.LogDebug("OnMediaSelectedChanged ended");
+                    MondoAndroidHelper.LogDebug("OnMediaSelectedChanged started");
+                    MondoAndroidHelper.LogDebug("OnMediaSelectedChanged ended");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("mWebViewClientGui.OnMediaSelectedChanged", e1);
+                    MondoAndroidHelper.LogException("mWebViewClientGui.OnMediaSelectedChanged", e1);
                 }
             };
             mWebViewClientGui.OnCurrentMediaChanged += (object sender, EventArgs e) => 
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("OnCurrentMediaChanged started");
+                    MondoAndroidHelper.LogDebug("OnCurrentMediaChanged started");
                     PlaySelectedMedia();
-                    TelritroAndroidHelper.LogDebug("OnCurrentMediaChanged ended");
+                    MondoAndroidHelper.LogDebug("OnCurrentMediaChanged ended");
                 }
                 catch (Exception exc1)
                 {
-                    TelritroAndroidHelper.LogException("mWebViewClientGui.OnCurrentMediaChanged", exc1 );
+                    MondoAndroidHelper.LogException("mWebViewClientGui.OnCurrentMediaChanged", exc1 );
                 }
             };
             mWebViewClientGui.OnSearchTermChanged += async (object sender, EventArgsUI e) =>
@@ -160,7 +160,7 @@ namespace ElbeRel
                     }
 
                     CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
-                    TelritroAndroidHelper.LogDebug( "Manual Search: " + e.ManualSearch.ToString() + " Search Term: " + e.SearchTerm );
+                    MondoAndroidHelper.LogDebug( "Manual Search: " + e.ManualSearch.ToString() + " Search Term: " + e.SearchTerm );
                     if (mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.SelectTag)
                     {
                         if( e.ManualSearch )
@@ -212,19 +212,19 @@ namespace ElbeRel
                         // the new term can appear.
                         if( e.ManualSearch )
                         {
-                            TelritroAndroidHelper.LogDebug( "Manual Search performed. Reload Cloud Tag");
+                            MondoAndroidHelper.LogDebug( "Manual Search performed. Reload Cloud Tag");
                             await app.GetTagCloudText(true);
                         }
                         else
                         {
-                            TelritroAndroidHelper.LogDebug("Tag Search performed.");
+                            MondoAndroidHelper.LogDebug("Tag Search performed.");
                         }
                         
                     }
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("mWebViewClientGui.OnGTermChanged", e1);
+                    MondoAndroidHelper.LogException("mWebViewClientGui.OnGTermChanged", e1);
                 }
             };
             mWebViewClientGui.OnGetMoreMediaList += async (object sender, EventArgs e) =>
@@ -255,7 +255,7 @@ namespace ElbeRel
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("PlayerActivity.GetMoreMediaList", e1);
+                    MondoAndroidHelper.LogException("PlayerActivity.GetMoreMediaList", e1);
                 }
             };
             mWebViewClientGui.OnSaveOptions += (object sender, EventArgs e) =>
@@ -278,7 +278,7 @@ namespace ElbeRel
                         CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
                         try
                         {
-                            TelritroOptionDetails aOptions = app.OptionDetails;
+                            MondoOptionDetails aOptions = app.OptionDetails;
                             string[] options = mWebViewClientGui.UiOptions.Split(',' );
                             aOptions.VideoPlayingOnlyDuringWifi = (options[0] == "1");
                             aOptions.VideoPlayingDuringRoaming = (options[1] == "1");
@@ -296,7 +296,7 @@ namespace ElbeRel
                         }
                         catch (Exception e2)
                         {
-                            TelritroAndroidHelper.LogException("PlayerActivity.OnSaveOptions", e2);
+                            MondoAndroidHelper.LogException("PlayerActivity.OnSaveOptions", e2);
                         }
 
                     }).ContinueWith((Task<Task> task) =>
@@ -314,7 +314,7 @@ namespace ElbeRel
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("PlayerActivity.OnSaveOptions", e1);
+                    MondoAndroidHelper.LogException("PlayerActivity.OnSaveOptions", e1);
                 }
             };
             mWebViewClientGui.OnOpenBilling += (object sender, EventArgs e1) =>
@@ -352,7 +352,7 @@ namespace ElbeRel
                         RunOnUiThread( async () =>
                         {
 
-                            TelritroAccountHelper account = new TelritroAccountHelper();
+                            MondoAccountHelper account = new MondoAccountHelper();
                             bool result = await account.ClearSearchHistory( app.RegistrationKey );
                             if( ! result )
                             {
@@ -377,7 +377,7 @@ namespace ElbeRel
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("PlayerActivity.OnClearHistory", e1);
+                    MondoAndroidHelper.LogException("PlayerActivity.OnClearHistory", e1);
                 }
             };
             mWebViewClientGui.OnDomModeStarted += (object sender, EventArgs e1) =>
@@ -420,7 +420,7 @@ namespace ElbeRel
 
             mWebViewClientGui.OnSetOrientation += (Object sender, EventArgsOrientation e) =>
             {
-                TelritroAndroidHelper.LogDebug("PlayActivity OnSetOrientation - " + e.requested_orientation + " - " + e.screen_orientation );
+                MondoAndroidHelper.LogDebug("PlayActivity OnSetOrientation - " + e.requested_orientation + " - " + e.screen_orientation );
             };
 
             mWebViewClientGui.OnCloseEditPanel += (object sender, EventArgs e1) =>
@@ -439,7 +439,7 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("TimerLoadUrlGui Elapsed.");
+                    MondoAndroidHelper.LogDebug("TimerLoadUrlGui Elapsed.");
                     if (PlayerInForeground)
                     {
                         if (mWebViewClientGui.LoadingUrl)
@@ -454,7 +454,7 @@ namespace ElbeRel
                             if (mWebViewClientGui.TimeLoadUrl.AddSeconds(10) < DateTime.Now)
                             {
                                 mTimerLoadUrlGui.Stop();
-                                TelritroAndroidHelper.LogDebug("TimerLoadUrlGui loading after 10 second");
+                                MondoAndroidHelper.LogDebug("TimerLoadUrlGui loading after 10 second");
                             }
                         }
                     }
@@ -462,7 +462,7 @@ namespace ElbeRel
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("TimerLoadUrlGui.Elapsed", e1);
+                    MondoAndroidHelper.LogException("TimerLoadUrlGui.Elapsed", e1);
                 }
             };
 
@@ -472,7 +472,7 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("TimerLoadUrl1 Elapsed.");
+                    MondoAndroidHelper.LogDebug("TimerLoadUrl1 Elapsed.");
                     if (PlayerInForeground)
                     {
                         CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
@@ -505,7 +505,7 @@ namespace ElbeRel
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("TimerLoadUrl1.Elapsed", e1);
+                    MondoAndroidHelper.LogException("TimerLoadUrl1.Elapsed", e1);
                 }
             };
 
@@ -515,7 +515,7 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("TimerLoadUrl2 Elapsed.");
+                    MondoAndroidHelper.LogDebug("TimerLoadUrl2 Elapsed.");
                     if (PlayerInForeground)
                     {
                         CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
@@ -546,7 +546,7 @@ namespace ElbeRel
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("TimerLoadUrl2.Elapsed", e1);
+                    MondoAndroidHelper.LogException("TimerLoadUrl2.Elapsed", e1);
                 }
             };
         }
@@ -559,7 +559,7 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("TimerDelayedLoad1 Elapsed.");
+                    MondoAndroidHelper.LogDebug("TimerDelayedLoad1 Elapsed.");
                     if (PlayerInForeground)
                     {
                         CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
@@ -576,8 +576,8 @@ namespace ElbeRel
                                     // If the media element is not found yet, the timer is
                                     // restarted, so this retries every 2 s until
                                     // LocateMediaElement succeeds or the view is unloaded.
-                                    bool resutlt = playerState.ViewClient.LocateMediaElement(playerState.WebView, TelritroAndroidSoundHelper.HasSound, "DelayedLoad1.Elapsed" );
-                                    TelritroAndroidHelper.LogDebug("TimerDelayedLoad1 LocateMediaElement returns: " + resutlt.ToString() );
+                                    bool resutlt = playerState.ViewClient.LocateMediaElement(playerState.WebView, MondoAndroidSoundHelper.HasSound, "DelayedLoad1.Elapsed" );
+                                    MondoAndroidHelper.LogDebug("TimerDelayedLoad1 LocateMediaElement returns: " + resutlt.ToString() );
                                     if (! resutlt )
                                     {
                                         mTimerDelayedLoad1.Start();
@@ -590,7 +590,7 @@ namespace ElbeRel
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("TimerDelayedLoad1.Elapsed", e1);
+                    MondoAndroidHelper.LogException("TimerDelayedLoad1.Elapsed", e1);
                 }
             };
 
@@ -601,7 +601,7 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("TimerDelayedLoad2 Elapsed.");
+                    MondoAndroidHelper.LogDebug("TimerDelayedLoad2 Elapsed.");
                     if (PlayerInForeground)
                     {
                         CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
@@ -615,7 +615,7 @@ namespace ElbeRel
                                     mTimerDelayedLoad2.Stop();
                                     // This is the same retry as the player-1 timer, but at a 1 s
                                     // period for the second view.
-                                    if (!playerState.ViewClient.LocateMediaElement(playerState.WebView, TelritroAndroidSoundHelper.HasSound, "DelayedLoad2.Elapsed"))
+                                    if (!playerState.ViewClient.LocateMediaElement(playerState.WebView, MondoAndroidSoundHelper.HasSound, "DelayedLoad2.Elapsed"))
                                     {
                                         mTimerDelayedLoad2.Start();
                                     }
@@ -627,7 +627,7 @@ namespace ElbeRel
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("TimerDelayedLoad2.Elapsed", e1);
+                    MondoAndroidHelper.LogException("TimerDelayedLoad2.Elapsed", e1);
                 }
             };
         }
@@ -650,7 +650,7 @@ namespace ElbeRel
                             try
                             {
                                 mTimerFrameVideoElapsing = true;
-                                TelritroAndroidHelper.LogDebug("TimerFrameVideo Elapsed.");
+                                MondoAndroidHelper.LogDebug("TimerFrameVideo Elapsed.");
                                 if (PlayerInForeground)
                                 {
                                     CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
@@ -670,7 +670,7 @@ namespace ElbeRel
                                             }
                                             else if ((currentWebView != null) && (thePlayerViewController != null))
                                             {
-                                                thePlayerViewController.UpdateFrameVideoStatus(currentWebView, TelritroAndroidSoundHelper.HasSound, "FrameVideo.Elapsed" );
+                                                thePlayerViewController.UpdateFrameVideoStatus(currentWebView, MondoAndroidSoundHelper.HasSound, "FrameVideo.Elapsed" );
                                             }
                                         }
                                     }
@@ -684,7 +684,7 @@ namespace ElbeRel
                     }
                     catch (Exception e1)
                     {
-                        TelritroAndroidHelper.LogException("TimerFrameVideo.Elapsed", e1);
+                        MondoAndroidHelper.LogException("TimerFrameVideo.Elapsed", e1);
                     }
                 });
             };
@@ -698,7 +698,7 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("TimerVideoEnding Elapsed.");
+                    MondoAndroidHelper.LogDebug("TimerVideoEnding Elapsed.");
                     if (PlayerInForeground)
                     {
                         mTimerVideoEnding.Stop();
@@ -721,7 +721,7 @@ namespace ElbeRel
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("TimerVideoEnding.Elapsed", e1);
+                    MondoAndroidHelper.LogException("TimerVideoEnding.Elapsed", e1);
                 }
             };
         }
@@ -734,7 +734,7 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("TimerVideoUnplayablePending Elapsed.");
+                    MondoAndroidHelper.LogDebug("TimerVideoUnplayablePending Elapsed.");
                     if (PlayerInForeground)
                     {
                         mTimerVideoUnplayablePending.Stop();
@@ -749,7 +749,7 @@ namespace ElbeRel
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("TimerVideoUnplayablePending.Elapsed", e1);
+                    MondoAndroidHelper.LogException("TimerVideoUnplayablePending.Elapsed", e1);
                 }
             };
         }
@@ -762,7 +762,7 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("TimerDelayedSwap Elapsed.");
+                    MondoAndroidHelper.LogDebug("TimerDelayedSwap Elapsed.");
                     if ((mWebViewClientGui.UiState != (int)WebViewClientGuiControls.UIState.SelectTag) && (mWebViewClientGui.UiState != (int)WebViewClientGuiControls.UIState.EditScreen))
                     {
                         mTimerDelayedPlayNextMedia.Stop();
@@ -772,7 +772,7 @@ namespace ElbeRel
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("TimerHideUiState2.Elapsed", e1);
+                    MondoAndroidHelper.LogException("TimerHideUiState2.Elapsed", e1);
                 }
             };
         }
@@ -783,7 +783,7 @@ namespace ElbeRel
             mTimerCountdownAd.Enabled = false;
             mTimerCountdownAd.Elapsed += (object sender, System.Timers.ElapsedEventArgs e) =>
             {
-                TelritroAndroidHelper.LogDebug("mTimerCountdownAd Elapsed.");
+                MondoAndroidHelper.LogDebug("mTimerCountdownAd Elapsed.");
                 RunOnUiThread(() =>
                 {
                     try
@@ -808,7 +808,7 @@ namespace ElbeRel
                     }
                     catch (Exception e1)
                     {
-                        TelritroAndroidHelper.LogException("TimerHideUiState2.Elapsed", e1);
+                        MondoAndroidHelper.LogException("TimerHideUiState2.Elapsed", e1);
                     }
                 });
             };
@@ -859,7 +859,7 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("TimerUITimeout Elapsed.");
+                    MondoAndroidHelper.LogDebug("TimerUITimeout Elapsed.");
                     // "now" is whole seconds since the Unix epoch (UTC), the same unit as
                     // ui_timeout_date. The UI closes only once more than 8 s have passed since
                     // that stamp. Example: with ui_timeout_date = 1000, the UI stays open at now =
@@ -869,7 +869,7 @@ namespace ElbeRel
                     {
                         if (now > (ui_timeout_date + MinTimeUiState2ShownAfterExitingInSeconds))
                         {
-                            TelritroAndroidHelper.LogDebug("TimerUITimeout closing UI.");
+                            MondoAndroidHelper.LogDebug("TimerUITimeout closing UI.");
                             mWebViewClientGui.send_interaction();
                             mWebViewClientGui.CloseUI();
                         }
@@ -877,14 +877,14 @@ namespace ElbeRel
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("TimerUITimeout.Elapsed", e1);
+                    MondoAndroidHelper.LogException("TimerUITimeout.Elapsed", e1);
                 }
             };
         }
 
         void AppTrackTiming( DateTime refTime, string cat, string name, string label )
         {
-            TelritroAndroidHelper.LogDebug("AppTrackTiming(" + cat + "," + name + "," + label + ")" );
+            MondoAndroidHelper.LogDebug("AppTrackTiming(" + cat + "," + name + "," + label + ")" );
 
             DateTime now = DateTime.Now;
 
@@ -907,92 +907,92 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnVideoUnplayable started");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnVideoUnplayable started");
                     CaldeNorState playerState1 = sender as CaldeNorState;
                     HandleUnplayableVideo(playerState1);
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnVideoUnplayable ended");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnVideoUnplayable ended");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException(logPrefix + "OnVideoUnplayable", e1);
+                    MondoAndroidHelper.LogException(logPrefix + "OnVideoUnplayable", e1);
                 }
             };
             viewClient.OnVideoNotFound += (object sender, EventArgs e) =>
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnVideoNotFound started");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnVideoNotFound started");
                     CaldeNorState playerState1 = sender as CaldeNorState;
                     HandleVideoNotFound(playerState1);
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnVideoNotFound ended");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnVideoNotFound ended");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException(logPrefix + "OnVideoNotFound", e1);
+                    MondoAndroidHelper.LogException(logPrefix + "OnVideoNotFound", e1);
                 }
             };
             viewClient.OnVideoUnplayablePending += (object sender, EventArgs e) =>
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnVideoUnplayablePending started on WebView");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnVideoUnplayablePending started on WebView");
                     // The timer is started only if idle, so repeated pending events do not push
                     // the 10 s deadline further out.
                     if (!mTimerVideoUnplayablePending.Enabled)
                     {
                         mTimerVideoUnplayablePending.Start();
                     }
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnVideoUnplayablePending ended");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnVideoUnplayablePending ended");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException(logPrefix + "OnVideoUnplayablePending", e1);
+                    MondoAndroidHelper.LogException(logPrefix + "OnVideoUnplayablePending", e1);
                 }
             };
             viewClient.OnVideoEnding += (object sender, EventArgs e) =>
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnVideoEnding started on WebView");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnVideoEnding started on WebView");
                     // As above, repeated ending events keep the first 4 s deadline instead of
                     // restarting it.
                     if (!mTimerVideoEnding.Enabled)
                     {
                         mTimerVideoEnding.Start();
                     }
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnVideoEnding ended");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnVideoEnding ended");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException(logPrefix + "OnVideoEnding", e1);
+                    MondoAndroidHelper.LogException(logPrefix + "OnVideoEnding", e1);
                 }
             };
             viewClient.OnVideoStarted += async (object sender, EventArgs e) =>
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnVideoStarted started");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnVideoStarted started");
                     // A video that starts after an "ending" signal cancels that pending end; the
                     // log entry assumes an ad preceded it.
                     if (mTimerVideoEnding.Enabled)
                     {
-                        TelritroAndroidHelper.LogDebug(logPrefix + "Cancel VideoEnding - presume Video Started after Ads.");
+                        MondoAndroidHelper.LogDebug(logPrefix + "Cancel VideoEnding - presume Video Started after Ads.");
                         mTimerVideoEnding.Stop();
                     }
                     if (mTimerVideoUnplayablePending.Enabled)
                     {
-                        TelritroAndroidHelper.LogDebug(logPrefix + "Cancel Unplayable Pending.");
+                        MondoAndroidHelper.LogDebug(logPrefix + "Cancel Unplayable Pending.");
                         mTimerVideoUnplayablePending.Stop();
                     }
                     CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
-                    TelritroMedia media = app.PlayerStatePlayer.Media;
+                    MondoMedia media = app.PlayerStatePlayer.Media;
                     AppTrackTiming( this.mDateTimePlayerStart, "Media", "VideoStarted", media.ID + "_" + media.ParentID + "_" + media.AdID );
                     RunOnUiThread(() =>
                     {
                         mBusyAnimation.show_busy_animation(false);
                         mLayoutPlayer.Invalidate();
                     });
-                    TelritroAndroidHelper.LogDebug(logPrefix + " VideoStarted: UiState = " + mWebViewClientGui.UiState.ToString());
+                    MondoAndroidHelper.LogDebug(logPrefix + " VideoStarted: UiState = " + mWebViewClientGui.UiState.ToString());
                     if( app.IsQAList )
                     {
                         // In QA mode, reaching VideoStarted counts as a pass (result 1) and is
@@ -1012,13 +1012,13 @@ namespace ElbeRel
                     CaldeNorState ps = app.PlayerStatePlayer;
                     if ((ps != null) && (ps.WebView != null))
                     {
-                        TelritroAndroidHelper.LogDebug(logPrefix + "OnVideoStarted WebView.IsHardwareAccelerated=" + ps.WebView.IsHardwareAccelerated.ToString());
+                        MondoAndroidHelper.LogDebug(logPrefix + "OnVideoStarted WebView.IsHardwareAccelerated=" + ps.WebView.IsHardwareAccelerated.ToString());
                     }
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnVideoStarted ended");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnVideoStarted ended");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException(logPrefix + "OnVideoStarted", e1);
+                    MondoAndroidHelper.LogException(logPrefix + "OnVideoStarted", e1);
                 }
             };
             viewClient.OnRefreshPlayer += (object sender, EventArgs e) =>
@@ -1040,46 +1040,46 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnDelayedLoad started");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnDelayedLoad started");
                     CaldeNorState playerState1 = sender as CaldeNorState;
                     if (playerState1 != null)
                     {
                         playerState1.StartDelayLoadTimer();
                     }
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnDelayedLoad ended");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnDelayedLoad ended");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException(logPrefix + "OnDelayedLoad", e1);
+                    MondoAndroidHelper.LogException(logPrefix + "OnDelayedLoad", e1);
                 }
             };
             viewClient.OnStartFrameVideoUpdate += (object sender, EventArgs e) =>
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnStartFrameVideoUpdate started");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnStartFrameVideoUpdate started");
                     if (!mTimerFrameVideo.Enabled)
                     {
                         mTimerFrameVideo.Start();
                     }
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnStartFrameVideoUpdate ended");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnStartFrameVideoUpdate ended");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException(logPrefix + "OnStartFrameVideoUpdate", e1);
+                    MondoAndroidHelper.LogException(logPrefix + "OnStartFrameVideoUpdate", e1);
                 }
             };
             viewClient.OnFrameVideoEnded += (object sender, EventArgs e) =>
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnFrameVideoEnded started");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnFrameVideoEnded started");
                     PlayNextMedia(logPrefix + "HandleFrameVideoEnded");
-                    TelritroAndroidHelper.LogDebug(logPrefix + "OnFrameVideoEnded ended");
+                    MondoAndroidHelper.LogDebug(logPrefix + "OnFrameVideoEnded ended");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException(logPrefix + "OnFrameVideoEnded", e1);
+                    MondoAndroidHelper.LogException(logPrefix + "OnFrameVideoEnded", e1);
                 }
             };
             // The player state must hold its view, clients and timers before the clients are
@@ -1119,7 +1119,7 @@ namespace ElbeRel
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("PlayerActivity.ConfigureWebViewPlayer", e1);
+                    MondoAndroidHelper.LogException("PlayerActivity.ConfigureWebViewPlayer", e1);
                 }
                 view.SetBackgroundColor(Android.Graphics.Color.Argb(255, 0, 0, 0));
             }
@@ -1137,7 +1137,7 @@ namespace ElbeRel
 
         public override void OnBackPressed()
         {
-            TelritroAndroidHelper.LogDebug("PlayActivity OnBackPressed...");
+            MondoAndroidHelper.LogDebug("PlayActivity OnBackPressed...");
 
             // Back leaves the app only while a video is playing or loading, or on the top-level
             // tag cloud. Everywhere else it is handed to the GUI to step back one screen.
@@ -1150,7 +1150,7 @@ namespace ElbeRel
                     // ExiterActivity to clear the task from recents.
                     mExitOnDestory = true;
                     this.FinishAffinity();
-                    TelritroAndroidHelper.LogDebug("PlayActivity OnBackPressed Done");
+                    MondoAndroidHelper.LogDebug("PlayActivity OnBackPressed Done");
             }
             else
             {
@@ -1166,26 +1166,26 @@ namespace ElbeRel
             {
                 mOrientationHelper = new OrientationHelper(Android.App.Application.Context);
                 mOrientationHelper.SetDevice();
-                TelritroAndroidHelper.LogDebug("PlayActivity OnCreate...");
+                MondoAndroidHelper.LogDebug("PlayActivity OnCreate...");
                 base.OnCreate(bundle);
-                TelritroAndroidHelper.LogDebug("PlayActivity set TelritroAndroidSoundHelper.PlayerAudioManager");
+                MondoAndroidHelper.LogDebug("PlayActivity set TelritroAndroidSoundHelper.PlayerAudioManager");
                 // The sound helper keeps static references to the audio manager and this activity.
                 // They are set before any view can ask for sound state.
-                TelritroAndroidSoundHelper.PlayerAudioManager = (AudioManager)this.GetSystemService(Context.AudioService);
-                TelritroAndroidHelper.LogDebug("PlayActivity set TelritroAndroidSoundHelper.PlayerActivity");
-                TelritroAndroidSoundHelper.PlayerActivity = this;
+                MondoAndroidSoundHelper.PlayerAudioManager = (AudioManager)this.GetSystemService(Context.AudioService);
+                MondoAndroidHelper.LogDebug("PlayActivity set TelritroAndroidSoundHelper.PlayerActivity");
+                MondoAndroidSoundHelper.PlayerActivity = this;
                 CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
-                TelritroAndroidHelper.LogDebug("PlayActivity set mWifiConnectivity");
+                MondoAndroidHelper.LogDebug("PlayActivity set mWifiConnectivity");
                 mWifiConnectivity = new AndroidWifiConnectivity();
-                TelritroAndroidHelper.LogDebug("PlayActivity set mWifiConnectivity.NetworkStatusChanged");
+                MondoAndroidHelper.LogDebug("PlayActivity set mWifiConnectivity.NetworkStatusChanged");
                 mWifiConnectivity.NetworkStatusChanged += (sender, e) => {
-                    TelritroAndroidHelper.LogDebug("PlayActivity event WifiStatusChanged");
+                    MondoAndroidHelper.LogDebug("PlayActivity event WifiStatusChanged");
                     WifiStatusChanged(sender, e);
                 };
-                TelritroAndroidHelper.LogDebug("PlayActivity Remove title bar");
+                MondoAndroidHelper.LogDebug("PlayActivity Remove title bar");
                 // The no-title feature must be requested before SetContentView, or Android throws.
                 this.RequestWindowFeature(WindowFeatures.NoTitle);
-                TelritroAndroidHelper.LogDebug("PlayActivity SetContentView");
+                MondoAndroidHelper.LogDebug("PlayActivity SetContentView");
                 SetContentView(Resource.Layout.Screen_PlayerOrient );
                 TextView slabel1 = FindViewById<TextView>(Resource.Id.UiSate2LblDomainName);
                 TextView slabel2 = FindViewById<TextView>(Resource.Id.UiSate2LblMediaTitle);
@@ -1203,19 +1203,19 @@ namespace ElbeRel
                 ad_title_label.Typeface = app.main_bold_font;
                 ad_media_info_label.Typeface = app.main_bold_font;
                 ad_countdown_label.Typeface = app.main_bold_font;
-                TelritroAndroidHelper.LogDebug("OK1");
+                MondoAndroidHelper.LogDebug("OK1");
                 mLayoutPlayer = FindViewById<Android.Widget.FrameLayout>(Resource.Id.MainView);
-                mLayoutOverlay = FindViewById<Android.Widget.FrameLayout>(Resource.Id.LayoutOverlay);
+                mLayoutOverlay = FindViewById<Android.Widget.FrameLayout>(Resource.Id.layoutOverlay);
                 mWebViewGui = FindViewById<Android.Widget.LinearLayout>(Resource.Id.LayoutWebViewGui);
-                TelritroAndroidHelper.LogDebug("OK2");
+                MondoAndroidHelper.LogDebug("OK2");
                 mLayoutUiState2 = FindViewById<Android.Widget.FrameLayout>(Resource.Id.UiState2);
                 mLayoutUiStateAd = FindViewById<Android.Widget.FrameLayout>(Resource.Id.UiStateAd);
                 mCarouselLayout = FindViewById<Android.Widget.LinearLayout>(Resource.Id.carouselLayout);
-                mTagCloudLayout = FindViewById<Android.Widget.FrameLayout>(Resource.Id.tagcloud_layout);
-                TelritroAndroidHelper.LogDebug("OK3");
-                TelritroAndroidHelper.LogDebug("OK4");
+                mTagCloudLayout = FindViewById<Android.Widget.FrameLayout>(Resource.Id.tagCloudLayout);
+                MondoAndroidHelper.LogDebug("OK3");
+                MondoAndroidHelper.LogDebug("OK4");
                 mCountDownAd = new CountDown();
-                TelritroAndroidHelper.LogDebug("OK5");
+                MondoAndroidHelper.LogDebug("OK5");
 				
                 // The billing fragment must be found before FInitializeWebViewClientGui, which
                 // subscribes to its events.
@@ -1247,21 +1247,21 @@ namespace ElbeRel
                 }
                 else
                 {
-                    TelritroAndroidHelper.LogDebug("OnCreate: Intent.Extras = null");
+                    MondoAndroidHelper.LogDebug("OnCreate: Intent.Extras = null");
                     mNotificationSearchTerm = string.Empty;
                     mNotificationSearchId = string.Empty;
                     mWebViewClientGui.mNotificationAlertId = string.Empty;
                 }
-                TelritroAndroidHelper.LogDebug("OnCreate: search_terms=" + mNotificationSearchTerm);
-                TelritroAndroidHelper.LogDebug("OnCreate: notificationId=" + mNotificationSearchId);
-                TelritroAndroidHelper.LogDebug("OnCreate: alertId=" + mWebViewClientGui.mNotificationAlertId);
+                MondoAndroidHelper.LogDebug("OnCreate: search_terms=" + mNotificationSearchTerm);
+                MondoAndroidHelper.LogDebug("OnCreate: notificationId=" + mNotificationSearchId);
+                MondoAndroidHelper.LogDebug("OnCreate: alertId=" + mWebViewClientGui.mNotificationAlertId);
                 if (mWebViewClientGui != null)
                 {
-                    TelritroAndroidHelper.LogDebug("OnCreate: UIState=" + mWebViewClientGui.UiState);
+                    MondoAndroidHelper.LogDebug("OnCreate: UIState=" + mWebViewClientGui.UiState);
                 }
                 else
                 {
-                    TelritroAndroidHelper.LogDebug("OnCreate: UIState=null");
+                    MondoAndroidHelper.LogDebug("OnCreate: UIState=null");
                 }
                 FInitializeTimerLoadUrl();
                 FInitializeTimerDelayedLoad();
@@ -1271,7 +1271,7 @@ namespace ElbeRel
                 FInitializeTimerDelayedPlayNextMedia();
                 FInitializeTimerCountDownAd();
                 FInitializeTimerDelayedPreload();
-                TelritroAndroidHelper.LogDebug("OK6");
+                MondoAndroidHelper.LogDebug("OK6");
                 ImageButton imgBtnClose = FindViewById<ImageButton>(Resource.Id.imgBntCloseWebView );
                 imgBtnClose.Click += (object sender, EventArgs e) =>
                 {
@@ -1282,7 +1282,7 @@ namespace ElbeRel
                 {
                     AdTargetClicked();
                 };
-                TelritroAndroidHelper.LogDebug("OK7");
+                MondoAndroidHelper.LogDebug("OK7");
 
                 navigate_open_buttons = FindViewById<RelativeLayout>( Resource.Id.navigate_open_buttons );
 
@@ -1316,7 +1316,7 @@ namespace ElbeRel
 
                 mHamburgerView.Click += (object sender, EventArgs e) =>
                 {
-                    TelritroAndroidHelper.LogDebug("OnHandleSwipeTop sender "+sender.GetType());
+                    MondoAndroidHelper.LogDebug("OnHandleSwipeTop sender "+sender.GetType());
                     // Outside playing and loading, the button closes the open panel instead of
                     // opening one.
                     if ((mWebViewClientGui.UiState != (int)WebViewClientGuiControls.UIState.WaitForPageReady) &&
@@ -1339,7 +1339,7 @@ namespace ElbeRel
 
                 edit_open_button.Click += (object sender, EventArgs e) =>
                 {
-                    TelritroAndroidHelper.LogDebug("OnHandleSwipeTop sender " + sender.GetType());
+                    MondoAndroidHelper.LogDebug("OnHandleSwipeTop sender " + sender.GetType());
                     if ((mWebViewClientGui.UiState != (int)WebViewClientGuiControls.UIState.WaitForPageReady) &&
                         (mWebViewClientGui.UiState != (int)WebViewClientGuiControls.UIState.Playing))
                     {
@@ -1361,7 +1361,7 @@ namespace ElbeRel
 
                 bulk_open_button.Click += (object sender, EventArgs e) =>
                 {
-                    TelritroAndroidHelper.LogDebug("bulk_open_button.click sender " + sender.GetType());
+                    MondoAndroidHelper.LogDebug("bulk_open_button.click sender " + sender.GetType());
                     if ((mWebViewClientGui.UiState != (int)WebViewClientGuiControls.UIState.WaitForPageReady) &&
                         (mWebViewClientGui.UiState != (int)WebViewClientGuiControls.UIState.Playing))
                     {
@@ -1381,7 +1381,7 @@ namespace ElbeRel
 
                 search_open_button.Click += (object sender, EventArgs e) =>
                 {
-                    TelritroAndroidHelper.LogDebug("search_open_button.click sender " + sender.GetType());
+                    MondoAndroidHelper.LogDebug("search_open_button.click sender " + sender.GetType());
                     if ((mWebViewClientGui.UiState != (int)WebViewClientGuiControls.UIState.WaitForPageReady) &&
                         (mWebViewClientGui.UiState != (int)WebViewClientGuiControls.UIState.Playing))
                     {
@@ -1394,7 +1394,7 @@ namespace ElbeRel
                     }
                 };
 
-                TelritroAndroidHelper.LogDebug("OK8");
+                MondoAndroidHelper.LogDebug("OK8");
                 mLayoutWebView = FindViewById<Android.Widget.FrameLayout>(Resource.Id.webview_layout);
                 Android.Widget.FrameLayout.LayoutParams parms = new Android.Widget.FrameLayout.LayoutParams(Android.Widget.FrameLayout.LayoutParams.MatchParent, Android.Widget.FrameLayout.LayoutParams.MatchParent);
                 // This is view 1, visible and bound to PlayerState1, with its own timers.
@@ -1423,13 +1423,13 @@ namespace ElbeRel
                 WebViewClientPlayer viewClient2 = new WebViewClientPlayer();
                 FInitializeWebViewPlayer("WebViewPlayer2", webView2, chromeClient1, viewClient2, mTimerDelayedLoad2, mTimerLoadUrl2, app.PlayerState2, "[2]");
                 mLayoutWebView.RequestLayout();
-                TelritroAndroidHelper.LogDebug("OK9");
+                MondoAndroidHelper.LogDebug("OK9");
 
                 mBusyAnimation = new BusyAnimation(this);
                 mLayoutMessageScreen = new MessageScreenLayout(this);
 
                 mLayoutMessageScreen.HideMessage();
-                TelritroAndroidHelper.LogDebug("PlayActivity OnCreate...Done");
+                MondoAndroidHelper.LogDebug("PlayActivity OnCreate...Done");
                 app.TrackEvent("PlayerActivity", "Created", string.Empty);
                 // Only the field is created here. The timer stays disabled until something starts
                 // it.
@@ -1437,7 +1437,7 @@ namespace ElbeRel
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.OnCreate", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.OnCreate", e1);
             }
         }
 
@@ -1448,7 +1448,7 @@ namespace ElbeRel
             {
                 return;
             }
-            TelritroAndroidHelper.LogDebug("PlayActivity show_navigation_buttons ");
+            MondoAndroidHelper.LogDebug("PlayActivity show_navigation_buttons ");
             navigate_open_buttons.Visibility = ViewStates.Visible;
             mHamburgerView.SetImageResource(Resource.Drawable.hamburger_open_button_normal);
             mHamburgerView.Invalidate();
@@ -1488,7 +1488,7 @@ namespace ElbeRel
 
         public void hide_navigation_buttons()
         {
-            TelritroAndroidHelper.LogDebug("PlayActivity hide_navigation_buttons ");
+            MondoAndroidHelper.LogDebug("PlayActivity hide_navigation_buttons ");
             navigate_open_buttons.Visibility = ViewStates.Gone;
             mNavigatePrevView.Visibility = ViewStates.Gone;
             mNavigateNextView.Visibility = ViewStates.Gone;
@@ -1528,7 +1528,7 @@ namespace ElbeRel
                         hide_popup();
                     });
                 };
-                TelritroOptionDetails option_details = app.OptionDetails;
+                MondoOptionDetails option_details = app.OptionDetails;
                 option_details.ShowedShareCallout = true;
                 app.SetOptDetails(option_details, false);
             }
@@ -1546,7 +1546,7 @@ namespace ElbeRel
                         hide_popup();
                     });
                 };
-                TelritroOptionDetails option_details = app.OptionDetails;
+                MondoOptionDetails option_details = app.OptionDetails;
                 option_details.ShowedEditCallout = true;
                 app.SetOptDetails(option_details, false);
             }
@@ -1555,7 +1555,7 @@ namespace ElbeRel
             mTimerPopupTimeout.Interval = 10000;
             mTimerPopupTimeout.Enabled = false;
             mTimerPopupTimeout.Elapsed += (object obj, System.Timers.ElapsedEventArgs elapsed) => {
-                TelritroAndroidHelper.LogDebug("PlayActivity show_popup timeout ");
+                MondoAndroidHelper.LogDebug("PlayActivity show_popup timeout ");
                 RunOnUiThread(() =>
                 {
                     hide_popup();
@@ -1589,7 +1589,7 @@ namespace ElbeRel
             mTimerPopupFadeTimeout.Interval = 1000;
             mTimerPopupFadeTimeout.Enabled = false;
             mTimerPopupFadeTimeout.Elapsed += (object obj, System.Timers.ElapsedEventArgs elapsed) => {
-                TelritroAndroidHelper.LogDebug("PlayActivity hide_popup timeout ");
+                MondoAndroidHelper.LogDebug("PlayActivity hide_popup timeout ");
                 RunOnUiThread(() =>
                 {
                     popup_pointer.Visibility = ViewStates.Gone;
@@ -1606,14 +1606,14 @@ namespace ElbeRel
         public override void OnConfigurationChanged(Configuration newConfig)
         {
             base.OnConfigurationChanged(newConfig);
-            TelritroAndroidHelper.LogDebug("PlayActivity OnConfigurationChanged " + newConfig.Orientation + " - " + mOrientationHelper.requested_orientation );
+            MondoAndroidHelper.LogDebug("PlayActivity OnConfigurationChanged " + newConfig.Orientation + " - " + mOrientationHelper.requested_orientation );
             mWebViewClientGui.ResizeScreenElements(this);
         }
         protected override void OnNewIntent(Intent intent)
         {
             try
             {
-                TelritroAndroidHelper.LogDebug("PlayActivity OnNewIntent...");
+                MondoAndroidHelper.LogDebug("PlayActivity OnNewIntent...");
                 base.OnNewIntent(intent);
                 Bundle extras = intent.Extras;
                 if (extras != null)
@@ -1624,36 +1624,36 @@ namespace ElbeRel
                 }
                 else
                 {
-                    TelritroAndroidHelper.LogDebug("OnNewIntent: Intent.Extras = null");
+                    MondoAndroidHelper.LogDebug("OnNewIntent: Intent.Extras = null");
                     mNotificationSearchTerm = string.Empty;
                     mNotificationSearchId = string.Empty;
                     mWebViewClientGui.mNotificationAlertId = string.Empty;
                 }
-                TelritroAndroidHelper.LogDebug("OnNewIntent: search_terms=" + mNotificationSearchTerm);
-                TelritroAndroidHelper.LogDebug("OnNewIntent: notificationId=" + mNotificationSearchId);
-                TelritroAndroidHelper.LogDebug("OnNewIntent: alertId=" + mWebViewClientGui.mNotificationAlertId);
+                MondoAndroidHelper.LogDebug("OnNewIntent: search_terms=" + mNotificationSearchTerm);
+                MondoAndroidHelper.LogDebug("OnNewIntent: notificationId=" + mNotificationSearchId);
+                MondoAndroidHelper.LogDebug("OnNewIntent: alertId=" + mWebViewClientGui.mNotificationAlertId);
                 if (mWebViewClientGui != null)
                 {
-                    TelritroAndroidHelper.LogDebug("OnNewIntent: UIState=" + mWebViewClientGui.UiState);
+                    MondoAndroidHelper.LogDebug("OnNewIntent: UIState=" + mWebViewClientGui.UiState);
                 }
                 else
                 {
-                    TelritroAndroidHelper.LogDebug("OnNewIntent: UIState=null");
+                    MondoAndroidHelper.LogDebug("OnNewIntent: UIState=null");
                 }
-                TelritroAndroidHelper.LogDebug("PlayActivity OnNewIntent...Done");
+                MondoAndroidHelper.LogDebug("PlayActivity OnNewIntent...Done");
                 CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
                 app.TrackEvent("PlayerActivity", "NewItent", mNotificationSearchTerm);
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.OnNewIntent", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.OnNewIntent", e1);
             }
         }
         protected override void OnStart()
         {
             try
             {
-                TelritroAndroidHelper.LogDebug("PlayActivity Started");
+                MondoAndroidHelper.LogDebug("PlayActivity Started");
                 PlayerStopped = false;
                 PlayerInForeground = true;
                 mWifiConnectivity.OnStartUp();
@@ -1663,15 +1663,15 @@ namespace ElbeRel
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.OnStart", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.OnStart", e1);
             }
         }
         public override void OnLowMemory()
         {
-            TelritroAndroidHelper.LogDebug("PlayerActivity.OnLowMemory called.");
+            MondoAndroidHelper.LogDebug("PlayerActivity.OnLowMemory called.");
             base.OnLowMemory();
             GC.Collect();
-            TelritroAndroidHelper.LogDebug("PlayerActivity.OnLowMemory done.");
+            MondoAndroidHelper.LogDebug("PlayerActivity.OnLowMemory done.");
         }
 
         protected override void OnStop()
@@ -1683,9 +1683,9 @@ namespace ElbeRel
                 CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
                 if (app != null)
                 {
-                    TelritroAndroidHelper.LogDebug("PlayActivity Stopped at " + DateTime.Now.ToLongTimeString());
-                    TelritroAndroidHelper.LogDebug("PlayActivity Stopped Player[" + app.PlayerStatePlayer.VideoState.ToString() + "]");
-                    TelritroAndroidHelper.LogDebug("PlayActivity Stopped Preloader[" + app.PlayerStatePreloader.VideoState.ToString() + "]");
+                    MondoAndroidHelper.LogDebug("PlayActivity Stopped at " + DateTime.Now.ToLongTimeString());
+                    MondoAndroidHelper.LogDebug("PlayActivity Stopped Player[" + app.PlayerStatePlayer.VideoState.ToString() + "]");
+                    MondoAndroidHelper.LogDebug("PlayActivity Stopped Preloader[" + app.PlayerStatePreloader.VideoState.ToString() + "]");
                     PlayerInForeground = false;
                     // OnPause and OnStop share this work. PlayerStopped and PlayerInForeground
                     // make sure it is done once per stop.
@@ -1694,7 +1694,7 @@ namespace ElbeRel
                         PlayerStopped = true;
                         // Sound is unmuted when leaving, so a mute set in the player does not
                         // outlast it.
-                        TelritroAndroidSoundHelper.SetMuted(false);
+                        MondoAndroidSoundHelper.SetMuted(false);
                         if (app.PlayerStatePlayer.Media != null)
                         {
                             // An ad is not paused in place. It is flagged for advancing on return
@@ -1715,39 +1715,39 @@ namespace ElbeRel
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.OnStop", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.OnStop", e1);
             }
         }
         protected override void OnSaveInstanceState(Bundle outState)
         {
-            TelritroAndroidHelper.LogDebug("PlayActivity SaveInstanceState...");
+            MondoAndroidHelper.LogDebug("PlayActivity SaveInstanceState...");
             try
             {
                 base.OnSaveInstanceState(outState);
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.OnSaveInstanceState", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.OnSaveInstanceState", e1);
             }
             finally
             {
-                TelritroAndroidHelper.LogDebug("PlayActivity SaveInstanceState...Done");
+                MondoAndroidHelper.LogDebug("PlayActivity SaveInstanceState...Done");
             }
         }
         protected override void OnRestoreInstanceState(Bundle savedInstanceState)
         {
-            TelritroAndroidHelper.LogDebug("PlayActivity RestoreInstanceState...");
+            MondoAndroidHelper.LogDebug("PlayActivity RestoreInstanceState...");
             try
             {
                 base.OnRestoreInstanceState(savedInstanceState);
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.OnRestoreInstanceState", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.OnRestoreInstanceState", e1);
             }
             finally
             {
-                TelritroAndroidHelper.LogDebug("PlayActivity RestoreInstanceState...Done");
+                MondoAndroidHelper.LogDebug("PlayActivity RestoreInstanceState...Done");
             }
         }
 
@@ -1762,7 +1762,7 @@ namespace ElbeRel
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.OnResume", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.OnResume", e1);
             }
         }
 
@@ -1793,7 +1793,7 @@ namespace ElbeRel
         {
             try
             {
-                TelritroAndroidHelper.LogDebug("PlayActivity Destroyed");
+                MondoAndroidHelper.LogDebug("PlayActivity Destroyed");
                 CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
                 if (app != null)
                 {
@@ -1801,7 +1801,7 @@ namespace ElbeRel
                     if (!PlayerStopped)
                     {
                         PlayerStopped = true;
-                        TelritroAndroidSoundHelper.SetMuted(false);
+                        MondoAndroidSoundHelper.SetMuted(false);
                     }
                     // Passing true always takes the full unload branch, whatever the video state,
                     // and UnloadWebView then skips reloading.
@@ -1827,21 +1827,21 @@ namespace ElbeRel
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.OnDestroy", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.OnDestroy", e1);
             }
         }
         protected override void OnRestart()
         {
             try
             {
-                TelritroAndroidHelper.LogDebug("PlayActivity Restarted");
+                MondoAndroidHelper.LogDebug("PlayActivity Restarted");
                 base.OnRestart();
                 CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
                 app.TrackEvent("PlayerActivity", "Restarted", string.Empty);
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.OnRestart", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.OnRestart", e1);
             }
         }
         private void WebViewLoadNextVideo(CaldeNorState thePlayerState)
@@ -1924,7 +1924,7 @@ namespace ElbeRel
 
         private void PauseVideoPlaying(bool duringDestroy)
         {
-            TelritroAndroidHelper.LogDebug("PlayerActivity.PauseVideoPlaying Starting...During Destroy=" + duringDestroy.ToString());
+            MondoAndroidHelper.LogDebug("PlayerActivity.PauseVideoPlaying Starting...During Destroy=" + duringDestroy.ToString());
             CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
             mDateTimeActivityPaused = DateTime.Now;
             // Only a started, non-frame video is paused in place. A frame video, or any other
@@ -1934,7 +1934,7 @@ namespace ElbeRel
             {
                 if (app.PlayerStatePlayer.IsFrameVideo)
                 {
-                    TelritroAndroidHelper.LogDebug("PlayerActivity.PauseVideoPlaying: Frame Video Detected: Cleaning Up WebView and Timers.");
+                    MondoAndroidHelper.LogDebug("PlayerActivity.PauseVideoPlaying: Frame Video Detected: Cleaning Up WebView and Timers.");
                     app.PlayerState1.ResetEverything();
                     UnloadWebView(app.PlayerState1, duringDestroy, false);
                     app.PlayerState2.ResetEverything();
@@ -1947,13 +1947,13 @@ namespace ElbeRel
                 }
                 else
                 {
-                    TelritroAndroidHelper.LogDebug("PlayerActivity.PauseVideoPlaying: PauseHTML5Video.");
+                    MondoAndroidHelper.LogDebug("PlayerActivity.PauseVideoPlaying: PauseHTML5Video.");
                     app.PlayerStatePlayer.ViewClient.PauseHTML5Video(app.PlayerStatePlayer.WebView);
                 }
             }
             else
             {
-                TelritroAndroidHelper.LogDebug("PlayerActivity.PauseVideoPlaying: Cleaning Up WebView and Timers.");
+                MondoAndroidHelper.LogDebug("PlayerActivity.PauseVideoPlaying: Cleaning Up WebView and Timers.");
                 app.PlayerState1.ResetEverything();
                 UnloadWebView(app.PlayerState1, duringDestroy, false);
                 app.PlayerState2.ResetEverything();
@@ -1964,7 +1964,7 @@ namespace ElbeRel
                 mTimerFrameVideo.Stop();
                 mTimerVideoUnplayablePending.Stop();
             }
-            TelritroAndroidHelper.LogDebug("PlayerActivity.PauseVideoPlaying Done.");
+            MondoAndroidHelper.LogDebug("PlayerActivity.PauseVideoPlaying Done.");
         }
         protected override void OnPause()
         {
@@ -1976,15 +1976,15 @@ namespace ElbeRel
                 {
                     if (!PlayerStopped)
                     {
-                        TelritroAndroidHelper.LogDebug("PlayActivity Paused at " + DateTime.Now.ToLongTimeString());
-                        TelritroAndroidHelper.LogDebug("PlayActivity Paused Player:[" + app.PlayerStatePlayer.VideoState.ToString() + "]");
-                        TelritroAndroidHelper.LogDebug("PlayActivity Paused Preloader:[" + app.PlayerStatePreloader.VideoState.ToString() + "]");
+                        MondoAndroidHelper.LogDebug("PlayActivity Paused at " + DateTime.Now.ToLongTimeString());
+                        MondoAndroidHelper.LogDebug("PlayActivity Paused Player:[" + app.PlayerStatePlayer.VideoState.ToString() + "]");
+                        MondoAndroidHelper.LogDebug("PlayActivity Paused Preloader:[" + app.PlayerStatePreloader.VideoState.ToString() + "]");
 
 
                         if (PlayerInForeground)
                         {
                             PlayerInForeground = false;
-                            TelritroAndroidSoundHelper.SetMuted(false);
+                            MondoAndroidSoundHelper.SetMuted(false);
                             if (app.PlayerStatePlayer.Media != null)
                             {
                                 if (app.PlayerStatePlayer.Media.IsAdMedia)
@@ -2004,14 +2004,14 @@ namespace ElbeRel
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.OnPause", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.OnPause", e1);
             }
         }
         private void StartDomMode()
         {
             try
             {
-                TelritroAndroidHelper.LogDebug("Enter DOM Mode Started");
+                MondoAndroidHelper.LogDebug("Enter DOM Mode Started");
                 CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
                 app.PlayerStatePlayer.DomMode = true;
                 Android.Webkit.WebView webView = app.PlayerStatePlayer.WebView;
@@ -2035,11 +2035,11 @@ namespace ElbeRel
                     webView.Settings.UserAgentString = mWebViewPlayerNativeUserAgentString;
                     DoReloadCurrentMedia(app.PlayerStatePlayer, app.Strategies);
                 }
-                TelritroAndroidHelper.LogDebug("Enter DOM Mode Done");
+                MondoAndroidHelper.LogDebug("Enter DOM Mode Done");
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.StartDomMode", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.StartDomMode", e1);
             }
         }
 
@@ -2064,7 +2064,7 @@ namespace ElbeRel
         {
             try
             {
-                TelritroAndroidHelper.LogDebug("Leaving DOM Mode Started");
+                MondoAndroidHelper.LogDebug("Leaving DOM Mode Started");
                 CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
                 app.PlayerStatePlayer.DomMode = false;
                 Android.Webkit.WebView webView = app.PlayerStatePlayer.WebView;
@@ -2084,11 +2084,11 @@ namespace ElbeRel
                     webView.ClearHistory();
                     DoPlayCurrentMedia(app);
                 }
-                TelritroAndroidHelper.LogDebug("Leaving DOM Mode Done");
+                MondoAndroidHelper.LogDebug("Leaving DOM Mode Done");
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.EndDomMode", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.EndDomMode", e1);
             }
         }
 
@@ -2098,22 +2098,22 @@ namespace ElbeRel
             {
                 RunOnUiThread(() =>
                 {
-                    TelritroAndroidHelper.LogDebug("Ad Target Clicked started");
+                    MondoAndroidHelper.LogDebug("Ad Target Clicked started");
                     CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
-                    TelritroMedia media = app.PlayerStatePlayer.Media;
+                    MondoMedia media = app.PlayerStatePlayer.Media;
                     if ((media != null) && media.IsAdMedia && (!string.IsNullOrWhiteSpace(media.AdID)))
                     {
                         var uri = Android.Net.Uri.Parse("http://www.media-ads.example/ad?id=" + media.AdID);
-                        TelritroAndroidHelper.LogDebug("Launch Browser session for " + uri.ToString());
+                        MondoAndroidHelper.LogDebug("Launch Browser session for " + uri.ToString());
                         Intent intent = new Intent(Intent.ActionView, uri);
                         this.StartActivity(intent);
                     }
-                    TelritroAndroidHelper.LogDebug("Ad Target Clicked ended");
+                    MondoAndroidHelper.LogDebug("Ad Target Clicked ended");
                 });
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.EndDomMode", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.EndDomMode", e1);
             }
         }
 
@@ -2121,12 +2121,12 @@ namespace ElbeRel
         {
             try
             {
-                TelritroAndroidHelper.LogDebug("PlayerActivity.ShowUiState7 Started from " + where);
+                MondoAndroidHelper.LogDebug("PlayerActivity.ShowUiState7 Started from " + where);
                 CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
                 // Only digits and dots are kept from the release string, so "8.1.0-beta" gives
                 // ["8","1","0"]. An empty first part is skipped to avoid a conversion error.
                 string[] apiVersionArray = Regex.Replace(Android.OS.Build.VERSION.Release, "[^0-9.]", "").Split('.');
-                TelritroAndroidHelper.LogDebug("PlayerActivity.ShowUiState7 version " + Android.OS.Build.VERSION.Release + " - " + apiVersionArray[0] );
+                MondoAndroidHelper.LogDebug("PlayerActivity.ShowUiState7 version " + Android.OS.Build.VERSION.Release + " - " + apiVersionArray[0] );
                 if (apiVersionArray[0] != "")
                 {
                     Int16 apiVersion = Convert.ToInt16(apiVersionArray[0]);
@@ -2159,11 +2159,11 @@ namespace ElbeRel
                 DoHideLayoutUiStateAd();
                 DoGoToUiState7();
 
-                TelritroAndroidHelper.LogDebug("PlayerActivity.ShowUiState7 Done");
+                MondoAndroidHelper.LogDebug("PlayerActivity.ShowUiState7 Done");
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.ShowUiState7", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.ShowUiState7", e1);
             }
         }
 
@@ -2183,7 +2183,7 @@ namespace ElbeRel
                 // A failed report ends QA playback as well, exactly like having no more items.
                 if ((!result) || (!app.HasMoreQAMedia))
                 {
-                    TelritroAndroidHelper.LogDebug("No More QA Video. result=" + result.ToString() + " HasMoreQAMedia=" + app.HasMoreQAMedia.ToString());
+                    MondoAndroidHelper.LogDebug("No More QA Video. result=" + result.ToString() + " HasMoreQAMedia=" + app.HasMoreQAMedia.ToString());
                     RunOnUiThread(() =>
                     {
                         mLayoutMessageScreen.ShowMessage("No More QA Video.");
@@ -2191,7 +2191,7 @@ namespace ElbeRel
                 }
                 else
                 {
-                    TelritroAndroidHelper.LogDebug("Launch New QA Media.");
+                    MondoAndroidHelper.LogDebug("Launch New QA Media.");
                     RunOnUiThread(() =>
                     {
                         if (result)
@@ -2246,7 +2246,7 @@ namespace ElbeRel
                 // tick.
                 playerState.VideoState = CaldeNorVideoState.VideoEnded;
 
-                TelritroMedia media = playerState.Media;
+                MondoMedia media = playerState.Media;
                 if (media != null)
                 {
                     // A not-found item is flagged MediaNotFoundOnDom = true. The unplayable path
@@ -2283,7 +2283,7 @@ namespace ElbeRel
                 CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
                 if ((app != null) && (playerState != null))
                 {
-                    TelritroMedia media = playerState.Media;
+                    MondoMedia media = playerState.Media;
                     playerState.VideoState = CaldeNorVideoState.VideoEnded;
                     if (media != null)
                     {
@@ -2317,7 +2317,7 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("PlayerActivity.HideUiState5_6_7 Started" );
+                    MondoAndroidHelper.LogDebug("PlayerActivity.HideUiState5_6_7 Started" );
                     if ((mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.FullPageView) ||
                         (mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.EditScreen) ||
                         (mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.SelectTag))
@@ -2355,16 +2355,16 @@ namespace ElbeRel
                     mTimerOrientationTimeout.Interval = 3000;
                     mTimerOrientationTimeout.Enabled = false;
                     mTimerOrientationTimeout.Elapsed += (object obj, System.Timers.ElapsedEventArgs elapsed) => {
-                        TelritroAndroidHelper.LogDebug("PlayActivity orientation timer stopped");
+                        MondoAndroidHelper.LogDebug("PlayActivity orientation timer stopped");
                         mTimerOrientationTimeout.Stop();
                         RequestedOrientation = ScreenOrientation.Sensor;
                     };
                     mTimerOrientationTimeout.Start();
-                    TelritroAndroidHelper.LogDebug("PlayerActivity.HideUiState5_6_7 Done");
+                    MondoAndroidHelper.LogDebug("PlayerActivity.HideUiState5_6_7 Done");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("PlayerActivity.HideUiState5_6_7", e1);
+                    MondoAndroidHelper.LogException("PlayerActivity.HideUiState5_6_7", e1);
                 }
             });
         }
@@ -2380,7 +2380,7 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("ShowUiState2 Started");
+                    MondoAndroidHelper.LogDebug("ShowUiState2 Started");
                     show_navigation_buttons();
                     mWebViewClientGui.UiState = (int)WebViewClientGuiControls.UIState.WaitForPageReady;
                     mWebViewClientGui.LoadingUrl = false;
@@ -2389,7 +2389,7 @@ namespace ElbeRel
                     CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
                     if (app != null)
                     {
-                        TelritroMedia media = app.PlayerStatePlayer.Media;
+                        MondoMedia media = app.PlayerStatePlayer.Media;
                         if (media != null)
                         {
                             TextView textViewUrl = FindViewById<TextView>(Resource.Id.UiSate2LblDomainName);
@@ -2444,11 +2444,11 @@ namespace ElbeRel
                             mLayoutPlayer.Invalidate();
                         }
                     }
-                    TelritroAndroidHelper.LogDebug("ShowUiState2 Done");
+                    MondoAndroidHelper.LogDebug("ShowUiState2 Done");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("PlayerActivity.ShowUiState2", e1);
+                    MondoAndroidHelper.LogException("PlayerActivity.ShowUiState2", e1);
                 }
             });
         }
@@ -2459,7 +2459,7 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("ShowUiStateAd Started");
+                    MondoAndroidHelper.LogDebug("ShowUiStateAd Started");
                     mWebViewClientGui.UiState = (int)WebViewClientGuiControls.UIState.WaitForAdMediaPageReady;
                     mWebViewClientGui.LoadingUrl = false;
                     mWebViewClientGui.TimeLoadUrl = DateTime.Now;
@@ -2469,7 +2469,7 @@ namespace ElbeRel
                     {
                         // The ad overlay reads the current list item, while the title overlay
                         // reads the player state's media.
-                        TelritroMedia media = app.GetCurrentPlayingMedia();
+                        MondoMedia media = app.GetCurrentPlayingMedia();
                         if (media != null)
                         {
                             TextView textViewUrl = FindViewById<TextView>(Resource.Id.ad_domain_label);
@@ -2507,11 +2507,11 @@ namespace ElbeRel
                             mLayoutPlayer.Invalidate();
                         }
                     }
-                    TelritroAndroidHelper.LogDebug("ShowUiStateAd Done");
+                    MondoAndroidHelper.LogDebug("ShowUiStateAd Done");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("PlayerActivity.ShowUiStateAd", e1);
+                    MondoAndroidHelper.LogException("PlayerActivity.ShowUiStateAd", e1);
                 }
             });
         }
@@ -2521,14 +2521,14 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("PlayerActivity.DoHideLayoutUiState2 Started");
+                    MondoAndroidHelper.LogDebug("PlayerActivity.DoHideLayoutUiState2 Started");
                     mUiState2Landscape = ((Android.App.Application.Context.Resources.DisplayMetrics.WidthPixels > Android.App.Application.Context.Resources.DisplayMetrics.HeightPixels));
                     mLayoutUiState2.Visibility = ViewStates.Gone;
-                    TelritroAndroidHelper.LogDebug("PlayerActivity.DoHideLayoutUiState2 Done");
+                    MondoAndroidHelper.LogDebug("PlayerActivity.DoHideLayoutUiState2 Done");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("PlayerActivity.DoHideLayoutUiState2", e1);
+                    MondoAndroidHelper.LogException("PlayerActivity.DoHideLayoutUiState2", e1);
                 }
             });
         }
@@ -2538,14 +2538,14 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("PlayerActivity.DoHideLayoutUiStateAd Started");
+                    MondoAndroidHelper.LogDebug("PlayerActivity.DoHideLayoutUiStateAd Started");
                     mLayoutUiStateAd.Visibility = ViewStates.Gone;
                     mTimerCountdownAd.Stop();
-                    TelritroAndroidHelper.LogDebug("PlayerActivity.DoHideLayoutUiStateAd Done");
+                    MondoAndroidHelper.LogDebug("PlayerActivity.DoHideLayoutUiStateAd Done");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("PlayerActivity.DoHideLayoutUiStateAd", e1);
+                    MondoAndroidHelper.LogException("PlayerActivity.DoHideLayoutUiStateAd", e1);
                 }
             });
         }
@@ -2554,7 +2554,7 @@ namespace ElbeRel
         {
             try
             {
-                TelritroAndroidHelper.LogDebug("PlayerActivity.DoGoToUiState3 Started (UiState = "
+                MondoAndroidHelper.LogDebug("PlayerActivity.DoGoToUiState3 Started (UiState = "
                     + mWebViewClientGui.UiState.ToString() + ")");
                 show_navigation_buttons();
                 RequestedOrientation = ScreenOrientation.Sensor;
@@ -2570,27 +2570,27 @@ namespace ElbeRel
 
                 mLayoutPlayer.Invalidate();
                 show_navigation_buttons();
-                TelritroAndroidHelper.LogDebug("PlayerActivity.DoGoToUiState3 Done");
+                MondoAndroidHelper.LogDebug("PlayerActivity.DoGoToUiState3 Done");
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.DoGoToUiState3", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.DoGoToUiState3", e1);
             }
         }
         private void DoGoToUiState7()
         {
             try
             {
-                TelritroAndroidHelper.LogDebug("PlayerActivity.DoGoToUiState7 Started");
+                MondoAndroidHelper.LogDebug("PlayerActivity.DoGoToUiState7 Started");
                 mTagCloudLayout.Visibility = ViewStates.Gone;
                 mWebViewClientGui.UiState = (int)WebViewClientGuiControls.UIState.SelectTag;
                 mWebViewClientGui.OpenTagCloud(mWebViewGui, (int)WebViewClientGuiControls.UIState.SelectTag);
                 hide_navigation_buttons();
-                TelritroAndroidHelper.LogDebug("PlayerActivity.DoGoToUiState7 Done");
+                MondoAndroidHelper.LogDebug("PlayerActivity.DoGoToUiState7 Done");
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.DoGoToUiState7", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.DoGoToUiState7", e1);
             }
         }
         /// <summary>
@@ -2604,7 +2604,7 @@ namespace ElbeRel
             {
                 mTagCloudLayout.Visibility = ViewStates.Visible;
                 mTagCloudLayout.Invalidate();
-                TelritroAndroidHelper.LogDebug("PlayerActivity.WaitAndForceInvalidate Done");
+                MondoAndroidHelper.LogDebug("PlayerActivity.WaitAndForceInvalidate Done");
             });
         }
 
@@ -2614,14 +2614,14 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("PlayerActivity.StartAdCountDown Started");
+                    MondoAndroidHelper.LogDebug("PlayerActivity.StartAdCountDown Started");
                     mBusyAnimation.show_busy_animation(false);
                     mTimerCountdownAd.Start();
-                    TelritroAndroidHelper.LogDebug("PlayerActivity.StartAdCountDown Done");
+                    MondoAndroidHelper.LogDebug("PlayerActivity.StartAdCountDown Done");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("PlayerActivity.StartAdCountDown", e1);
+                    MondoAndroidHelper.LogException("PlayerActivity.StartAdCountDown", e1);
                 }
             });
         }
@@ -2631,13 +2631,13 @@ namespace ElbeRel
             {
                 try
                 {
-                    TelritroAndroidHelper.LogDebug("PlayerActivity.ExitingUiState2 Started");
+                    MondoAndroidHelper.LogDebug("PlayerActivity.ExitingUiState2 Started");
                     mBusyAnimation.show_busy_animation(false);
-                    TelritroAndroidHelper.LogDebug("PlayerActivity.ExitingUiState2 Done");
+                    MondoAndroidHelper.LogDebug("PlayerActivity.ExitingUiState2 Done");
                 }
                 catch (Exception e1)
                 {
-                    TelritroAndroidHelper.LogException("PlayerActivity.ExitingUiState2", e1);
+                    MondoAndroidHelper.LogException("PlayerActivity.ExitingUiState2", e1);
                 }
             });
         }
@@ -2648,7 +2648,7 @@ namespace ElbeRel
         /// </summary>
         public bool OnTouch(View v, MotionEvent e)
         {
-            TelritroAndroidHelper.LogDebug("PlayerActivity.webview OnTouch");
+            MondoAndroidHelper.LogDebug("PlayerActivity.webview OnTouch");
             mWebViewClientGui.updateUITimeout(v);
             CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
             app.PlayerStatePlayer.ViewClient.UserTouched = true;
@@ -2667,10 +2667,10 @@ namespace ElbeRel
             cookieManager.SetCookie(baseUrl, cookieText);
             cookieSyncManager.Sync();
             string setCookie = cookieManager.GetCookie(baseUrl);
-            TelritroAndroidHelper.LogDebug(baseUrl + ": cookie " + (string.IsNullOrEmpty(setCookie) ? "not set" : "set"));
+            MondoAndroidHelper.LogDebug(baseUrl + ": cookie " + (string.IsNullOrEmpty(setCookie) ? "not set" : "set"));
         }
 
-        private void DoReloadCurrentMedia(CaldeNorState playerState, TelritroStrategies strategies)
+        private void DoReloadCurrentMedia(CaldeNorState playerState, MondoStrategies strategies)
         {
             try
             {
@@ -2684,7 +2684,7 @@ namespace ElbeRel
                     else
                     {
                         webView.StopLoading();
-                        TelritroMedia use_media = playerState.Media;
+                        MondoMedia use_media = playerState.Media;
                         if ((use_media != null) && (!string.IsNullOrWhiteSpace(use_media.MediaURL)))
                         {
                             SetSessionCookie(webView, use_media.MediaURL, strategies.SessionCookies);
@@ -2729,13 +2729,13 @@ namespace ElbeRel
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.DoReloadCurrentMedia", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.DoReloadCurrentMedia", e1);
             }
         }
 
         public void OpenBilling()
         {
-            TelritroAndroidHelper.LogDebug("PlayerActivity OpenBilling");
+            MondoAndroidHelper.LogDebug("PlayerActivity OpenBilling");
             hide_navigation_buttons();
             RelativeLayout billing_window = FindViewById<RelativeLayout>(Resource.Id.billing_window_wrapper);
             billing_window.Visibility = ViewStates.Visible;
@@ -2763,11 +2763,11 @@ namespace ElbeRel
                 LogMessage.Append("]");
             }
             LogMessage.Append(msg);
-            TelritroAndroidHelper.LogDebug(LogMessage.ToString());
+            MondoAndroidHelper.LogDebug(LogMessage.ToString());
             LogMessage.Clear();
         }
 
-        private void LoadMedia(TelritroMedia media, CaldeNorState playerState, TelritroStrategies strategies)
+        private void LoadMedia(MondoMedia media, CaldeNorState playerState, MondoStrategies strategies)
         {
             Android.Webkit.WebView webView = playerState.WebView;
             // webView is read from playerState above before playerState is null-checked.
@@ -2839,10 +2839,10 @@ namespace ElbeRel
 
                 if (playerState.PreloadMode)
                 {
-                    TelritroAndroidHelper.LogDebug(string.Format("======= Preloading {0}_{1} URL: {2}", media.ID, media.ParentID, media.MediaURL));
+                    MondoAndroidHelper.LogDebug(string.Format("======= Preloading {0}_{1} URL: {2}", media.ID, media.ParentID, media.MediaURL));
                 }
                 else {
-                    TelritroAndroidHelper.LogDebug(string.Format("======= Playing {0}_{1} URL: {2}", media.ID, media.ParentID, media.MediaURL));
+                    MondoAndroidHelper.LogDebug(string.Format("======= Playing {0}_{1} URL: {2}", media.ID, media.ParentID, media.MediaURL));
                 }
                 PlayerStateLogDebug(playerState, "Web View loadUrl: " + media.MediaURL);
                 // LoadingUrl is cleared before the load, and TimeLoadUrl is stamped after it. The
@@ -2861,7 +2861,7 @@ namespace ElbeRel
         {
             try
             {
-                TelritroAndroidHelper.LogDebug("StartPreloadMedia started");
+                MondoAndroidHelper.LogDebug("StartPreloadMedia started");
                 try
                 {
                     if ((app != null) && (app.CanVideoPlay))
@@ -2869,28 +2869,28 @@ namespace ElbeRel
                         CaldeNorState playerState = app.PlayerStatePlayer;
                         if (app.PlayerStatePlayer == null)
                         {
-                            TelritroAndroidHelper.LogDebug("StartPreloadMedia PlayerStatePlayer = null");
+                            MondoAndroidHelper.LogDebug("StartPreloadMedia PlayerStatePlayer = null");
                             return;
                         }
-                        TelritroMedia playingMedia = playerState.Media;
+                        MondoMedia playingMedia = playerState.Media;
                         if (playingMedia == null)
                         {
-                            TelritroAndroidHelper.LogDebug("StartPreloadMedia Media = null");
+                            MondoAndroidHelper.LogDebug("StartPreloadMedia Media = null");
                             return;
                         }
                         // The preloaded item becomes the list's current item. Its view is already
                         // loaded, so only playback is started.
                         app.SetMediaAsCurrentPlayingMedia(playingMedia);
-                        TelritroAndroidHelper.LogDebug(string.Format("======= Playing {0}_{1} (Preloaded) URL: {2}", playingMedia.ID, playingMedia.ParentID, playingMedia.MediaURL));
+                        MondoAndroidHelper.LogDebug(string.Format("======= Playing {0}_{1} (Preloaded) URL: {2}", playingMedia.ID, playingMedia.ParentID, playingMedia.MediaURL));
                         if ((playerState != null) && (playerState.ViewClient != null))
                         {
-                            playerState.ViewClient.StartPreloadVideo( TelritroAndroidSoundHelper.HasSound );
+                            playerState.ViewClient.StartPreloadVideo( MondoAndroidSoundHelper.HasSound );
                         }
 
                         // This stamp is the reference for the VideoStarted timing sent when the
                         // video actually starts.
                         mDateTimePlayerStart = DateTime.Now;
-                        TelritroAndroidHelper.LogDebug("StartPreloadMedia UiState = " + mWebViewClientGui.UiState.ToString());
+                        MondoAndroidHelper.LogDebug("StartPreloadMedia UiState = " + mWebViewClientGui.UiState.ToString());
                         // Overlays appear only in playing or waiting states, never over the tag
                         // cloud or edit screen.
                         if ((mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.Playing) ||
@@ -2911,12 +2911,12 @@ namespace ElbeRel
                 }
                 finally
                 {
-                    TelritroAndroidHelper.LogDebug("StartPreloadMedia ended.");
+                    MondoAndroidHelper.LogDebug("StartPreloadMedia ended.");
                 }
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.StartPreloadMedia", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.StartPreloadMedia", e1);
             }
         }
 
@@ -2966,28 +2966,28 @@ namespace ElbeRel
         {
             try
             {
-                TelritroAndroidHelper.LogDebug("DoPreloadNextMedia started: " + where);
+                MondoAndroidHelper.LogDebug("DoPreloadNextMedia started: " + where);
                 if ((app != null) && (app.CanVideoPlay))
                 {
-                    TelritroMedia media = app.GetCurrentPreloadMedia();
+                    MondoMedia media = app.GetCurrentPreloadMedia();
                     if (media == null)
                     {
-                        TelritroAndroidHelper.LogDebug("Nothing to preload");
+                        MondoAndroidHelper.LogDebug("Nothing to preload");
                     }
                     else if (media.Strategy.PreloadStrategy == 1)
                     {
-                        TelritroAndroidHelper.LogDebug("Media is configured to not preload");
+                        MondoAndroidHelper.LogDebug("Media is configured to not preload");
                     }
                     else if (!media.MediaPlayable)
                     {
-                        TelritroAndroidHelper.LogDebug("DoPreloadNextMedia: next media unplayable");
+                        MondoAndroidHelper.LogDebug("DoPreloadNextMedia: next media unplayable");
                         // This recurses without a bound. It ends only when GetCurrentPreloadMedia
                         // returns null, a no-preload item, or a playable item with a URL.
                         DoPreloadNextMedia(app,"Load next media after unplayable media");
                     }
                     else if (string.IsNullOrWhiteSpace(media.MediaURL))
                     {
-                        TelritroAndroidHelper.LogDebug("DoPreloadNextMedia: next media has empty URL");
+                        MondoAndroidHelper.LogDebug("DoPreloadNextMedia: next media has empty URL");
                         // The item is marked unplayable before recursing so that this and later
                         // passes skip it.
                         media.MediaPlayable = false;
@@ -3001,11 +3001,11 @@ namespace ElbeRel
                         });
                     }
                 }
-                TelritroAndroidHelper.LogDebug("DoPreloadNextMedia ended.");
+                MondoAndroidHelper.LogDebug("DoPreloadNextMedia ended.");
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.DoPreloadNextMedia", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.DoPreloadNextMedia", e1);
             }
         }
 
@@ -3015,13 +3015,13 @@ namespace ElbeRel
             {
                 RunOnUiThread(() =>
                 {
-                    TelritroAndroidHelper.LogDebug("DoUnloadCurrentMedia started");
+                    MondoAndroidHelper.LogDebug("DoUnloadCurrentMedia started");
                     if (!playerState.PreloadMode)
                     {
                         mLayoutMessageScreen.HideMessage();
                     }
                     UnloadWebView(playerState, false, true);
-                    TelritroAndroidHelper.LogDebug("DoUnloadCurrentMedia ended");
+                    MondoAndroidHelper.LogDebug("DoUnloadCurrentMedia ended");
                 });
             }
         }
@@ -3030,13 +3030,13 @@ namespace ElbeRel
         {
             try
             {
-                TelritroAndroidHelper.LogDebug("DoPlayCurrentMedia started UIState = " + mWebViewClientGui.UiState.ToString() );
+                MondoAndroidHelper.LogDebug("DoPlayCurrentMedia started UIState = " + mWebViewClientGui.UiState.ToString() );
                 if ((app != null) && (app.CanVideoPlay))
                 {
-                    TelritroMedia media = app.GetCurrentPlayingMedia();
+                    MondoMedia media = app.GetCurrentPlayingMedia();
                     if (media == null)
                     {
-                        TelritroAndroidHelper.LogDebug("Nothing to play");
+                        MondoAndroidHelper.LogDebug("Nothing to play");
                     }
                     else if( !media.MediaPlayable )
                     {
@@ -3094,17 +3094,17 @@ namespace ElbeRel
                     RunOnUiThread(() =>
                     {
                         string sCaption = app.ReasonVideoCannotPlay;
-                        TelritroAndroidHelper.LogDebug("Video Cannot play: " + sCaption + " UI State=" + mWebViewClientGui.UiState.ToString() );
+                        MondoAndroidHelper.LogDebug("Video Cannot play: " + sCaption + " UI State=" + mWebViewClientGui.UiState.ToString() );
                         DoHideLayoutUiState2();
                         DoHideLayoutUiStateAd();
                         mLayoutMessageScreen.ShowMessage(sCaption);
                     });
                 }
-                TelritroAndroidHelper.LogDebug("DoPlayCurrentMedia ended.");
+                MondoAndroidHelper.LogDebug("DoPlayCurrentMedia ended.");
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.DoPlayCurrentMedia", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.DoPlayCurrentMedia", e1);
             }
         }
         private void NoMoreMediaToPlay()
@@ -3130,7 +3130,7 @@ namespace ElbeRel
         {
             try
             {
-                TelritroAndroidHelper.LogDebug("PlaySelectedMedia started");
+                MondoAndroidHelper.LogDebug("PlaySelectedMedia started");
                 CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
                 if( app.GoToSelectedMedia( app.PlayerStatePlayer ) )
                 {
@@ -3138,11 +3138,11 @@ namespace ElbeRel
                     DoUnloadCurrentMedia(app.PlayerStatePlayer, false);
                     DoUnloadCurrentMedia(app.PlayerStatePreloader, true);
                 }
-                TelritroAndroidHelper.LogDebug("PlaySelectedMedia ended");
+                MondoAndroidHelper.LogDebug("PlaySelectedMedia ended");
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.PlaySelectedMedia", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.PlaySelectedMedia", e1);
             }
         }
         private void DoPlayNextMedia(string where)
@@ -3151,18 +3151,18 @@ namespace ElbeRel
             {
                 RunOnUiThread(async () =>
                 {
-                    TelritroAndroidHelper.LogDebug("PlayNextMedia from " + where);
+                    MondoAndroidHelper.LogDebug("PlayNextMedia from " + where);
                     CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
                     app.TrackEvent("PlayerActivity", "GoNext", where);
 
-                    TelritroMedia media = app.PlayerStatePreloader.Media;
+                    MondoMedia media = app.PlayerStatePreloader.Media;
                     // A swap happens only when the preloader already holds media that is not
                     // deselected and whose PreloadStrategy is not 1. PreloadStrategy 1 means "do
                     // not preload" (see DoPreloadNextMedia). Otherwise the next item is loaded
                     // straight into the player and the preloader is refilled later.
                     if ((media != null) && (!media.Deselected) && (media.Strategy.PreloadStrategy != 1))
                     {
-                        TelritroAndroidHelper.LogDebug("Swapping the player and preloader");
+                        MondoAndroidHelper.LogDebug("Swapping the player and preloader");
                         // After SwapPlayerPreloader, PlayerStatePreloader refers to the state that
                         // was just playing. The unload on the next line therefore clears the old
                         // video's view, not the new one.
@@ -3176,17 +3176,17 @@ namespace ElbeRel
                     }
                     else
                     {
-                        TelritroAndroidHelper.LogDebug("Preloader is not ready");
+                        MondoAndroidHelper.LogDebug("Preloader is not ready");
                         if (await app.GoToNextMedia(app.PlayerStatePlayer) )
                         {
-                            TelritroAndroidHelper.LogDebug("Loading next video in the Player, next after next in the Preloader");
+                            MondoAndroidHelper.LogDebug("Loading next video in the Player, next after next in the Preloader");
 
                             DoUnloadCurrentMedia(app.PlayerStatePlayer, false);
                             mTimerDelayedPreload.Start();
                         }
                         else
                         {
-                            TelritroAndroidHelper.LogDebug("No more video to play");
+                            MondoAndroidHelper.LogDebug("No more video to play");
                             NoMoreMediaToPlay();
                         }
                     }
@@ -3194,7 +3194,7 @@ namespace ElbeRel
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.PlayNextMedia", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.PlayNextMedia", e1);
             }
         }
         private void PlayNextMedia(string where)
@@ -3222,7 +3222,7 @@ namespace ElbeRel
             {
                 RunOnUiThread(() =>
                 {
-                    TelritroAndroidHelper.LogDebug("PlayPrevMedia from " + where);
+                    MondoAndroidHelper.LogDebug("PlayPrevMedia from " + where);
                     CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
                     app.TrackEvent("PlayerActivity", "GoPrev", where);
                     if (app.GoToPreviousMedia(app.PlayerStatePlayer))
@@ -3239,7 +3239,7 @@ namespace ElbeRel
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.PlayPrevMedia", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.PlayPrevMedia", e1);
             }
         }
 
@@ -3251,11 +3251,11 @@ namespace ElbeRel
                 // Sound is toggled in the app and applied to the device, so muted equals not
                 // SoundOn.
                 app.SoundOn = !app.SoundOn;
-                TelritroAndroidSoundHelper.SetMuted(!app.SoundOn);
+                MondoAndroidSoundHelper.SetMuted(!app.SoundOn);
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("PlayerActivity.ToggleMediaMute", e1);
+                MondoAndroidHelper.LogException("PlayerActivity.ToggleMediaMute", e1);
             }
         }
         public void RefreshPlayerLayout()
@@ -3274,12 +3274,12 @@ namespace ElbeRel
             }
             catch (System.Threading.Tasks.TaskCanceledException e1)
             {
-                TelritroAndroidHelper.LogDebug("Task Canceled");
+                MondoAndroidHelper.LogDebug("Task Canceled");
                 return null;
             }
             catch (Exception e1)
             {
-                TelritroAndroidHelper.LogException("DownloadImageAsync", e1);
+                MondoAndroidHelper.LogException("DownloadImageAsync", e1);
                 return null;
             }
             // The bytes are decoded off the UI thread. The result is null if they are not a valid
@@ -3287,7 +3287,7 @@ namespace ElbeRel
             return await Android.Graphics.BitmapFactory.DecodeByteArrayAsync(byteArrayOfImage, 0, byteArrayOfImage.Length);
         }
 
-        private void DownloadAndShowTargetImage(TelritroMedia media)
+        private void DownloadAndShowTargetImage(MondoMedia media)
         {
             if ((media != null) && (media.IsAdMedia))
             {

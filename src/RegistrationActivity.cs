@@ -56,7 +56,7 @@ namespace ElbeRel
             "\"button_label\":\"FREE 30 DAY TRIAL\","+
             "\"button_text\":\"TRY PRO\""+ 
             "}]}";
-        private MondoRegistrationKeyHelper mRegistrationKeyHelper;
+        private TelritroRegistrationKeyHelper mRegistrationKeyHelper;
         private MondoAlertsHelper mAlertsHelper;
         private BusyAnimation mBusyAnimation;
         private OrientationHelper mOrientationHelper;
@@ -148,14 +148,14 @@ namespace ElbeRel
             RequestWindowFeature(WindowFeatures.NoTitle);
 
             SetContentView(Resource.Layout.Registration);
-            LinearLayout RegistrationPage1 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage1);
-            LinearLayout RegistrationPage2 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage2);
-            LinearLayout RegistrationPage3 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage3);
-            LinearLayout RegistrationPage4 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage4);
-            LinearLayout RegistrationPage5 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage5);
-            LinearLayout RegistrationPage6 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage6);
-            LinearLayout RegistrationPage7 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage7);
-            LinearLayout RegistrationPage8 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage8);
+            LinearLayout RegistrationPage1 = FindViewById<LinearLayout>(Resource.Id.registrationPage1);
+            LinearLayout RegistrationPage2 = FindViewById<LinearLayout>(Resource.Id.registrationPage2);
+            LinearLayout RegistrationPage3 = FindViewById<LinearLayout>(Resource.Id.registrationPage3);
+            LinearLayout RegistrationPage4 = FindViewById<LinearLayout>(Resource.Id.registrationPage4);
+            LinearLayout RegistrationPage5 = FindViewById<LinearLayout>(Resource.Id.registrationPage5);
+            LinearLayout RegistrationPage6 = FindViewById<LinearLayout>(Resource.Id.registrationPage6);
+            LinearLayout RegistrationPage7 = FindViewById<LinearLayout>(Resource.Id.registrationPage7);
+            LinearLayout RegistrationPage8 = FindViewById<LinearLayout>(Resource.Id.registrationPage8);
 
             billing_fragment = FragmentManager.FindFragmentById<BillingFragment>(Resource.Id.billing_fragment);
             billing_fragment.OnCompleteSubscription += delegate (object sender, EventArgs e)
@@ -404,7 +404,7 @@ namespace ElbeRel
 
             GcmClient.Register(this, GcmBroadcastReceiver.SENDER_IDS);
 
-            mRegistrationKeyHelper = new MondoRegistrationKeyHelper();
+            mRegistrationKeyHelper = new TelritroRegistrationKeyHelper();
 
             mEmailEditField.TextChanged += mEmailEditField_TextChanged;
             mEmailEditField.FocusChange += MEmailEditField_FocusChange;
@@ -576,7 +576,7 @@ namespace ElbeRel
 
             // A stored key whose state is still Pending means the account was created but not
             // verified, so the wizard goes straight to verification.
-            if ((!string.IsNullOrWhiteSpace(details.RegistrationKey)) && (details.RegistrationState == MondoRegistrationState.Pending))
+            if ((!string.IsNullOrWhiteSpace(details.RegistrationKey)) && (details.RegistrationState == TelritroRegistrationState.Pending))
             {
                 // We already have a registration key but we aren't active yet.  Launch the verification screen.
                 var intentVerification = new Intent(this, typeof(VerificationActivity));
@@ -595,14 +595,14 @@ namespace ElbeRel
             MondoAndroidHelper.LogDebug("Registration OpenPage = " + page_number);
             current_page_number = page_number;
 
-            LinearLayout RegistrationPage1 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage1);
-            LinearLayout RegistrationPage2 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage2);
-            LinearLayout RegistrationPage3 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage3);
-            LinearLayout RegistrationPage4 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage4);
-            LinearLayout RegistrationPage5 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage5);
-            LinearLayout RegistrationPage6 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage6);
-            LinearLayout RegistrationPage7 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage7);
-            LinearLayout RegistrationPage8 = FindViewById<LinearLayout>(Resource.Id.RegistrationPage8);
+            LinearLayout RegistrationPage1 = FindViewById<LinearLayout>(Resource.Id.registrationPage1);
+            LinearLayout RegistrationPage2 = FindViewById<LinearLayout>(Resource.Id.registrationPage2);
+            LinearLayout RegistrationPage3 = FindViewById<LinearLayout>(Resource.Id.registrationPage3);
+            LinearLayout RegistrationPage4 = FindViewById<LinearLayout>(Resource.Id.registrationPage4);
+            LinearLayout RegistrationPage5 = FindViewById<LinearLayout>(Resource.Id.registrationPage5);
+            LinearLayout RegistrationPage6 = FindViewById<LinearLayout>(Resource.Id.registrationPage6);
+            LinearLayout RegistrationPage7 = FindViewById<LinearLayout>(Resource.Id.registrationPage7);
+            LinearLayout RegistrationPage8 = FindViewById<LinearLayout>(Resource.Id.registrationPage8);
 
             CheckBox allow_notifications_checkBox = FindViewById<CheckBox>(Resource.Id.opt_notifications_checkbox);
             CheckBox allow_email_checkBox = FindViewById<CheckBox>(Resource.Id.opt_emails_checkbox);
@@ -784,7 +784,7 @@ namespace ElbeRel
                 if (resultCode == Result.Ok)
                 {
                     MondoRegistrationDetails details = app.RegistrationDetails;
-                    details.RegistrationState = MondoRegistrationState.Registered;
+                    details.RegistrationState = TelritroRegistrationState.Registered;
                     app.RegistrationDetails = details;
                     SetResult(Result.Ok, Intent);
                     Finish();
@@ -793,7 +793,7 @@ namespace ElbeRel
                 {
                     MondoRegistrationDetails details = app.RegistrationDetails;
                     details.RegistrationKey = string.Empty;
-                    details.RegistrationState = MondoRegistrationState.Unknown;
+                    details.RegistrationState = TelritroRegistrationState.Unknown;
                     app.RegistrationDetails = details;
                 }
             }
@@ -1257,7 +1257,7 @@ namespace ElbeRel
                         await Task.Run(async () =>
                         {
                             // Register user using email and password.
-                            MondoRegistrationKeyHelper mRegistrationKeyHelper = new MondoRegistrationKeyHelper();
+                            TelritroRegistrationKeyHelper mRegistrationKeyHelper = new TelritroRegistrationKeyHelper();
                             if (mRegistrationKeyHelper.RegisterNew(mEmailAddress, mPassword, mScreenName, mCountry, 0))
                             {
                                 MondoRegistrationDetails details = app.RegistrationDetails;
@@ -1355,13 +1355,13 @@ namespace ElbeRel
             MondoAndroidHelper.LogDebug("RegistrationActivity ResizeScreenElements " + dp_width + " - " + Application.Context.Resources.DisplayMetrics.WidthPixels + " - " + Application.Context.Resources.DisplayMetrics.DensityDpi);
             // Several captions are found as the first child of their page container, so they rely
             // on the inflated slide being child 0.
-            LinearLayout welcome_caption_layout = (LinearLayout)((LinearLayout)FindViewById<LinearLayout>(Resource.Id.RegistrationPage1)).GetChildAt(0);
-            LinearLayout step1_caption_layout = (LinearLayout)((LinearLayout)FindViewById<LinearLayout>(Resource.Id.RegistrationPage2)).GetChildAt(0);
+            LinearLayout welcome_caption_layout = (LinearLayout)((LinearLayout)FindViewById<LinearLayout>(Resource.Id.registrationPage1)).GetChildAt(0);
+            LinearLayout step1_caption_layout = (LinearLayout)((LinearLayout)FindViewById<LinearLayout>(Resource.Id.registrationPage2)).GetChildAt(0);
             LinearLayout step2_caption_layout = FindViewById<LinearLayout>(Resource.Id.regTopicLayout);
             LinearLayout step2_text_layout = FindViewById<LinearLayout>(Resource.Id.regAgreeLayout);
-            LinearLayout step3_caption_layout = ((LinearLayout)FindViewById<LinearLayout>(Resource.Id.RegistrationPage5).GetChildAt(0));
+            LinearLayout step3_caption_layout = ((LinearLayout)FindViewById<LinearLayout>(Resource.Id.registrationPage5).GetChildAt(0));
             LinearLayout slideshow_layout = FindViewById<LinearLayout>(Resource.Id.slideshow_trialLayout);
-            LinearLayout license_text_layout = (LinearLayout)((LinearLayout)FindViewById<LinearLayout>(Resource.Id.RegistrationPage7)).GetChildAt(0);
+            LinearLayout license_text_layout = (LinearLayout)((LinearLayout)FindViewById<LinearLayout>(Resource.Id.registrationPage7)).GetChildAt(0);
             LinearLayout.LayoutParams layout_params = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             // On wide screens such as tablets the captions are limited to 500 dp. At density 2.0
             // that is a width of 1000 px.

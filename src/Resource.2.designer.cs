@@ -12,19 +12,33 @@ namespace ElbeRel
 			
 			public const int ALT = 2131624000;
 			
+			public const int BtnEditRegistration = 2131624909;
+			
+			public const int BtnVerificationCode = 2131624910;
+			
 			public const int CTRL = 2131624001;
 			
 			public const int EDIT_ENTRY_VIEWHOLDER = 2131623969;
 			
+			public const int EmailAddress = 2131624911;
+			
 			public const int FUNCTION = 2131624002;
 			
+			public const int LayoutWebViewGui = 2131624912;
+			
 			public const int META = 2131624003;
+			
+			public const int MainVideoPlayerView1 = 2131624913;
+			
+			public const int MainView = 2131624914;
 			
 			public const int NavSeparator1 = 2131624327;
 			
 			public const int NavSeparator2 = 2131624329;
 			
 			public const int NavSeparator3 = 2131624331;
+			
+			public const int PostBox_ViewHolder = 2131624915;
 			
 			public const int SEARCH_NOTIFICATION_VIEWHOLDER = 2131623968;
 			
@@ -52,6 +66,30 @@ namespace ElbeRel
 			
 			public const int TAG_CLOUD_PROFILE_VIEWHOLDER = 2131623967;
 			
+			public const int UIoptionHideBigRow = 2131624916;
+			
+			public const int UIoptionHideMute = 2131624917;
+			
+			public const int UIoptionHideShare = 2131624918;
+			
+			public const int UIoptionHideSmallRow = 2131624919;
+			
+			public const int UIoptionKeywordsOnList = 2131624920;
+			
+			public const int UIoptionPicOnList = 2131624921;
+			
+			public const int UiSate2LblDomainName = 2131624922;
+			
+			public const int UiSate2LblMediaTitle = 2131624923;
+			
+			public const int UiSate2LblMediaUpdated = 2131624924;
+			
+			public const int UiState2 = 2131624925;
+			
+			public const int UiStateAd = 2131624926;
+			
+			public const int VerificationCode = 2131624927;
+			
 			public const int action0 = 2131624817;
 			
 			public const int action_bar = 2131624075;
@@ -67,6 +105,8 @@ namespace ElbeRel
 			public const int action_bar_subtitle = 2131624042;
 			
 			public const int action_bar_title = 2131624041;
+			
+			public const int action_button = 2131624928;
 			
 			public const int action_container = 2131624814;
 			
@@ -86,13 +126,27 @@ namespace ElbeRel
 			
 			public const int action_mode_close_button = 2131624043;
 			
+			public const int action_overlay = 2131624929;
+			
 			public const int action_text = 2131624816;
 			
 			public const int actions = 2131624830;
 			
 			public const int activity_chooser_view_content = 2131624044;
 			
+			public const int ad_countdown_label = 2131624930;
+			
+			public const int ad_domain_label = 2131624931;
+			
+			public const int ad_media_info_label = 2131624932;
+			
+			public const int ad_target_image = 2131624933;
+			
+			public const int ad_title_label = 2131624934;
+			
 			public const int @add = 2131623989;
+			
+			public const int addAutopilotYesButton = 2131624935;
 			
 			public const int adjust_height = 2131623971;
 			
@@ -112,6 +166,8 @@ namespace ElbeRel
 			
 			public const int auto = 2131623977;
 			
+			public const int auto_pilot_post_to_feed_email = 2131624936;
+			
 			public const int autopilotAPI = 2131624181;
 			
 			public const int autopilotAPICompanyPicker = 2131624184;
@@ -127,6 +183,8 @@ namespace ElbeRel
 			public const int autopilotAdvancedSearchLayout = 2131624111;
 			
 			public const int autopilotAdvancedSearchToggle = 2131624123;
+			
+			public const int autopilotAll = 2131624937;
 			
 			public const int autopilotBackButton = 2131624207;
 			
@@ -151,6 +209,8 @@ namespace ElbeRel
 			public const int autopilotCancelDeleteButton = 2131624215;
 			
 			public const int autopilotConfirmButtons = 2131624213;
+			
+			public const int autopilotConfirmCancelButton = 2131624938;
 			
 			public const int autopilotConfirmDelete = 2131624208;
 			
@@ -188,6 +248,8 @@ namespace ElbeRel
 			
 			public const int autopilotDeleteConfirmConfirm = 2131624219;
 			
+			public const int autopilotDeleteConfirmDelete = 2131624939;
+			
 			public const int autopilotDeleteConfirmText = 2131624218;
 			
 			public const int autopilotDeleteConfirmTitle = 2131624217;
@@ -197,6 +259,8 @@ namespace ElbeRel
 			public const int autopilotDomainEntryButton = 2131624191;
 			
 			public const int autopilotDomainEntryLayout = 2131624189;
+			
+			public const int autopilotDomainEntryTitle = 2131624940;
 			
 			public const int autopilotDomainFilter = 2131624187;
 			
@@ -222,7 +286,29 @@ namespace ElbeRel
 			
 			public const int autopilotEasySearchToggle = 2131624114;
 			
+			public const int autopilotEditHashtagCancelButton = 2131624941;
+			
+			public const int autopilotEditHashtagCloseButton = 2131624942;
+			
+			public const int autopilotEditHashtagDescriptionTitle = 2131624943;
+			
+			public const int autopilotEditHashtagGroupTitle = 2131624944;
+			
+			public const int autopilotEditHashtagNextButton = 2131624945;
+			
+			public const int autopilotEditHashtagSaveButton = 2131624946;
+			
+			public const int autopilotEditHashtagText = 2131624947;
+			
+			public const int autopilotEditHashtagTitle = 2131624948;
+			
 			public const int autopilotEmail = 2131624170;
+			
+			public const int autopilotEmailConfirmButton = 2131624949;
+			
+			public const int autopilotEmailConfirmText = 2131624950;
+			
+			public const int autopilotEmailConfirmTitle = 2131624951;
 			
 			public const int autopilotEmailScheduleLayout = 2131624169;
 			
@@ -265,6 +351,8 @@ namespace ElbeRel
 			public const int autopilotForm = 2131624102;
 			
 			public const int autopilotFormLayout1 = 2131624104;
+			
+			public const int autopilotFri = 2131624952;
 			
 			public const int autopilotHashtagAssign = 2131624235;
 			
@@ -346,6 +434,10 @@ namespace ElbeRel
 			
 			public const int autopilotLogo = 2131624099;
 			
+			public const int autopilotMon = 2131624953;
+			
+			public const int autopilotNoExit = 2131624954;
+			
 			public const int autopilotOuter = 2131624090;
 			
 			public const int autopilotRSSDetails = 2131624143;
@@ -359,6 +451,8 @@ namespace ElbeRel
 			public const int autopilotRecommendedButtonPlus = 2131624110;
 			
 			public const int autopilotRecommendedButtonText = 2131624109;
+			
+			public const int autopilotSave = 2131624955;
 			
 			public const int autopilotSaveButton = 2131624205;
 			
@@ -384,6 +478,12 @@ namespace ElbeRel
 			
 			public const int autopilotSlideWebView = 2131624092;
 			
+			public const int autopilotSun = 2131624956;
+			
+			public const int autopilotTextEntry = 2131624957;
+			
+			public const int autopilotThu = 2131624958;
+			
 			public const int autopilotTitle = 2131624106;
 			
 			public const int autopilotTitle2Layout = 2131624100;
@@ -395,6 +495,8 @@ namespace ElbeRel
 			public const int autopilotTitleEntryLayout = 2131624105;
 			
 			public const int autopilotTitleLayout = 2131624098;
+			
+			public const int autopilotTue = 2131624959;
 			
 			public const int autopilotWPCategoryAdd = 2131624139;
 			
@@ -412,9 +514,79 @@ namespace ElbeRel
 			
 			public const int autopilotWPUserPicker = 2131624142;
 			
+			public const int autopilotWed = 2131624960;
+			
+			public const int autopilot_add_hashtag_to = 2131624961;
+			
+			public const int autopilot_add_tag = 2131624962;
+			
+			public const int autopilot_bottom_layout = 2131624963;
+			
+			public const int autopilot_buffer_source_pool = 2131624964;
+			
+			public const int autopilot_categories_list = 2131624965;
+			
+			public const int autopilot_category_picker = 2131624966;
+			
+			public const int autopilot_detail_body = 2131624967;
+			
+			public const int autopilot_detail_destinations = 2131624968;
+			
+			public const int autopilot_detail_status = 2131624969;
+			
+			public const int autopilot_detail_status_heading = 2131624970;
+			
+			public const int autopilot_edit_hashtags = 2131624971;
+			
+			public const int autopilot_edit_hashtags_title = 2131624972;
+			
+			public const int autopilot_edit_hashtags_variables_count = 2131624973;
+			
+			public const int autopilot_edit_hashtags_variables_title = 2131624974;
+			
+			public const int autopilot_feed_video = 2131624975;
+			
+			public const int autopilot_frequency_spinner = 2131624976;
+			
+			public const int autopilot_hashtag_layout = 2131624977;
+			
+			public const int autopilot_hashtags_list_scroll = 2131624978;
+			
+			public const int autopilot_hours_spinner = 2131624979;
+			
+			public const int autopilot_icon_container = 2131624980;
+			
+			public const int autopilot_launch_button_container = 2131624981;
+			
+			public const int autopilot_layout = 2131624982;
+			
+			public const int autopilot_post_types_settings = 2131624983;
+			
+			public const int autopilot_public_default_settings = 2131624984;
+			
+			public const int autopilot_spredfast_company = 2131624985;
+			
+			public const int autopilot_spredfast_initiative = 2131624986;
+			
+			public const int autopilot_spredfast_profile_avatar_img = 2131624987;
+			
+			public const int autopilot_spredfast_profile_checkbox = 2131624988;
+			
+			public const int autopilot_spredfast_profile_text = 2131624989;
+			
+			public const int autopilot_spredfast_profiles_layout = 2131624990;
+			
+			public const int autopilot_tools = 2131624991;
+			
+			public const int autopilot_topic_list = 2131624992;
+			
+			public const int autopilot_wordpress_settings = 2131624993;
+			
 			public const int back_arrow = 2131624908;
 			
 			public const int beginning = 2131623997;
+			
+			public const int billingFragment1 = 2131624994;
 			
 			public const int billingPage1 = 2131624250;
 			
@@ -436,9 +608,29 @@ namespace ElbeRel
 			
 			public const int billingPageTitle = 2131624253;
 			
+			public const int billing_close = 2131624995;
+			
 			public const int billing_fragment = 2131624355;
 			
 			public const int billing_fragment_container = 2131624354;
+			
+			public const int billing_fragment_layout = 2131624996;
+			
+			public const int billing_page_bottom_button = 2131624997;
+			
+			public const int billing_page_button_label = 2131624998;
+			
+			public const int billing_page_content_title = 2131624999;
+			
+			public const int billing_page_feature = 2131625000;
+			
+			public const int billing_page_features = 2131625001;
+			
+			public const int billing_page_subtitle = 2131625002;
+			
+			public const int billing_page_top_button = 2131625003;
+			
+			public const int billing_window_wrapper = 2131625004;
 			
 			public const int blocking = 2131624036;
 			
@@ -446,13 +638,23 @@ namespace ElbeRel
 			
 			public const int bottom_text = 2131624285;
 			
+			public const int btn_goto_next_video = 2131625005;
+			
+			public const int btn_goto_prev_video = 2131625006;
+			
 			public const int bufferProfileAvatar = 2131624270;
+			
+			public const int bufferProfileCheckbox = 2131625007;
+			
+			public const int bufferProfileImage = 2131625008;
 			
 			public const int bufferProfileLayout = 2131624267;
 			
 			public const int bufferProfileName = 2131624269;
 			
 			public const int bufferProfileSwitch = 2131624268;
+			
+			public const int buffer_profiles = 2131625009;
 			
 			public const int bulkEditScheduleAdd = 2131624684;
 			
@@ -468,6 +670,8 @@ namespace ElbeRel
 			
 			public const int bulkEditScheduleMinute = 2131624278;
 			
+			public const int bulk_edit_panel = 2131625010;
+			
 			public const int bulk_open_button = 2131624332;
 			
 			public const int busy_layout = 2131624280;
@@ -475,6 +679,12 @@ namespace ElbeRel
 			public const int busy_spinner = 2131624281;
 			
 			public const int buttonAdTarget = 2131624781;
+			
+			public const int buttonAutopilotRefreshCategories = 2131625011;
+			
+			public const int buttonAutopilotTextPostCampaignAdd = 2131625012;
+			
+			public const int buttonAutopilotTextPostFeedAdd = 2131625013;
 			
 			public const int buttonPanel = 2131624050;
 			
@@ -490,6 +700,16 @@ namespace ElbeRel
 			
 			public const int button_text = 2131624264;
 			
+			public const int buttons_autopilot_detail_record_list = 2131625014;
+			
+			public const int campaign_add_campaign_container = 2131625015;
+			
+			public const int campaign_buttons = 2131625016;
+			
+			public const int campaign_select_buttons = 2131625017;
+			
+			public const int campaign_selected = 2131625018;
+			
 			public const int cancel_action = 2131624818;
 			
 			public const int cancel_button = 2131624316;
@@ -502,6 +722,8 @@ namespace ElbeRel
 			
 			public const int carouselCircleLayout = 2131624353;
 			
+			public const int carouselCloseButton = 2131625019;
+			
 			public const int carouselGradiantBar = 2131624341;
 			
 			public const int carouselLayout = 2131624339;
@@ -510,9 +732,15 @@ namespace ElbeRel
 			
 			public const int carouselScrollContainerContainer = 2131624351;
 			
+			public const int carousel_details = 2131625020;
+			
 			public const int carousel_dom_button = 2131624349;
 			
 			public const int carousel_edit_button = 2131624344;
+			
+			public const int carousel_image_deselect = 2131625021;
+			
+			public const int carousel_image_view = 2131625022;
 			
 			public const int carousel_mute_button = 2131624348;
 			
@@ -521,6 +749,8 @@ namespace ElbeRel
 			public const int carousel_search_button = 2131624346;
 			
 			public const int carousel_share_button = 2131624350;
+			
+			public const int carousel_title = 2131625023;
 			
 			public const int carousel_x_button = 2131624345;
 			
@@ -534,6 +764,8 @@ namespace ElbeRel
 			
 			public const int chronometer = 2131624826;
 			
+			public const int circleNavigator = 2131625024;
+			
 			public const int clear_button = 2131624315;
 			
 			public const int clear_layout = 2131624314;
@@ -543,6 +775,12 @@ namespace ElbeRel
 			public const int clip_vertical = 2131624028;
 			
 			public const int collapseActionView = 2131624007;
+			
+			public const int confirm_delete = 2131625025;
+			
+			public const int confirm_delete_label = 2131625026;
+			
+			public const int connectslide = 2131625027;
 			
 			public const int container = 2131624288;
 			
@@ -562,6 +800,8 @@ namespace ElbeRel
 			
 			public const int countrySpinnerText = 2131624375;
 			
+			public const int create_autopilotScroll = 2131625028;
+			
 			public const int create_prompt_1 = 2131624444;
 			
 			public const int create_prompt_2 = 2131624445;
@@ -575,6 +815,8 @@ namespace ElbeRel
 			public const int create_stream_title_text = 2131624446;
 			
 			public const int curtain = 2131624338;
+			
+			public const int curtainView = 2131625029;
 			
 			public const int custom = 2131624060;
 			
@@ -598,11 +840,37 @@ namespace ElbeRel
 			
 			public const int disableHome = 2131623983;
 			
+			public const int dontShow = 2131625030;
+			
+			public const int easy_search_enable = 2131625031;
+			
+			public const int easy_search_undo = 2131625032;
+			
+			public const int easy_searchbox = 2131625033;
+			
+			public const int editAutopilotAdvancedEasyLink = 2131625034;
+			
+			public const int editAutopilotEasyAdvancedLink = 2131625035;
+			
+			public const int editAutopilotKeywordsBackButton = 2131625036;
+			
 			public const int edit_open_button = 2131624330;
 			
 			public const int edit_query = 2131624077;
 			
+			public const int edittextAutopilotEasySearchAll = 2131625037;
+			
+			public const int edittextAutopilotEasySearchAny = 2131625038;
+			
+			public const int edittextAutopilotEasySearchHashtags = 2131625039;
+			
+			public const int edittextAutopilotEasySearchNone = 2131625040;
+			
+			public const int edittextAutopilotEasySearchPhrase = 2131625041;
+			
 			public const int emailAddressText = 2131624367;
+			
+			public const int emailEditText = 2131625042;
 			
 			public const int emailError = 2131624368;
 			
@@ -628,6 +896,26 @@ namespace ElbeRel
 			
 			public const int expanded_menu = 2131624065;
 			
+			public const int featuresLayout = 2131625043;
+			
+			public const int feed_add_feed_container = 2131625044;
+			
+			public const int feed_button_feed = 2131625045;
+			
+			public const int feed_buttons = 2131625046;
+			
+			public const int feed_delete = 2131625047;
+			
+			public const int feed_edit_button = 2131625048;
+			
+			public const int feed_position = 2131625049;
+			
+			public const int feed_select_buttons = 2131625050;
+			
+			public const int feed_selected = 2131625051;
+			
+			public const int feed_video_only = 2131625052;
+			
 			public const int fill = 2131624029;
 			
 			public const int fill_horizontal = 2131624030;
@@ -636,6 +924,10 @@ namespace ElbeRel
 			
 			public const int @fixed = 2131624033;
 			
+			public const int footNote = 2131625053;
+			
+			public const int footnote_onAgree = 2131625054;
+			
 			public const int forever = 2131624037;
 			
 			public const int forgotPasswordButton = 2131624372;
@@ -643,6 +935,10 @@ namespace ElbeRel
 			public const int freeAccountButton = 2131624378;
 			
 			public const int ghost_view = 2131623946;
+			
+			public const int hamburger_open_button = 2131625055;
+			
+			public const int holder = 2131625056;
 			
 			public const int home = 2131623941;
 			
@@ -668,13 +964,31 @@ namespace ElbeRel
 			
 			public const int image = 2131624046;
 			
+			public const int imageButtonDownPanelTab = 2131625057;
+			
+			public const int imageButtonUpPanelTab = 2131625058;
+			
 			public const int imageView1 = 2131624436;
+			
+			public const int imgBntCloseWebView = 2131625059;
+			
+			public const int index = 2131625060;
 			
 			public const int info = 2131624827;
 			
+			public const int introLayout = 2131625061;
+			
 			public const int italic = 2131624038;
 			
+			public const int item_index = 2131625062;
+			
 			public const int item_touch_helper_previous_elevation = 2131623936;
+			
+			public const int keyword_hidden_container = 2131625063;
+			
+			public const int keyword_list = 2131625064;
+			
+			public const int keyword_text = 2131625065;
 			
 			public const int largeLabel = 2131624287;
 			
@@ -694,7 +1008,25 @@ namespace ElbeRel
 			
 			public const int layout_message_screen = 2131624300;
 			
+			public const int layout_node_billing = 2131625066;
+			
+			public const int lbl_edit_bulk_live_notice = 2131625067;
+			
 			public const int left = 2131624022;
+			
+			public const int licenceLine1 = 2131625068;
+			
+			public const int licenceLine2 = 2131625069;
+			
+			public const int licenceLine3 = 2131625070;
+			
+			public const int licenceLine4 = 2131625071;
+			
+			public const int licenceTitle = 2131625072;
+			
+			public const int license_X1 = 2131625073;
+			
+			public const int license_X2 = 2131625074;
 			
 			public const int license_check = 2131624311;
 			
@@ -736,19 +1068,71 @@ namespace ElbeRel
 			
 			public const int linearLayout9 = 2131624211;
 			
+			public const int linearLayoutAutopilotForm = 2131625075;
+			
+			public const int linearLayoutAutopilotRecommend = 2131625076;
+			
+			public const int linearLayoutAutopilotTextPostsCampaignCurrent = 2131625077;
+			
+			public const int linearLayoutAutopilotTextPostsFeedCurrent = 2131625078;
+			
 			public const int linearLayoutSearchButtonLayout = 2131624482;
 			
 			public const int linearLayoutSortButtonLayout = 2131624489;
 			
 			public const int linearLayoutSortLayout = 2131624487;
 			
+			public const int linearlayoutAutopilotAdvancedSearch = 2131625079;
+			
+			public const int linearlayoutAutopilotEasySearch = 2131625080;
+			
+			public const int linearlayoutAutopilotEmptyState = 2131625081;
+			
+			public const int linearlayoutAutopilotHome = 2131625082;
+			
+			public const int linearlayoutAutopilotInner = 2131625083;
+			
+			public const int linearlayoutAutopilotList = 2131625084;
+			
+			public const int linearlayoutAutopilotOuter = 2131625085;
+			
+			public const int linearlayoutAutopilotSubmit = 2131625086;
+			
+			public const int linearlayoutAutopilotTextPostCampaignText = 2131625087;
+			
+			public const int linearlayoutAutopilotTextPostFeedText = 2131625088;
+			
+			public const int linearlayoutAutopilotTextPostsCampaignList = 2131625089;
+			
+			public const int linearlayoutAutopilotTextPostsFeedList = 2131625090;
+			
+			public const int linearlayoutOrBuilderHome = 2131625091;
+			
+			public const int link_share_textbox = 2131625092;
+			
+			public const int listItemDelete = 2131625093;
+			
+			public const int listItemEditButton = 2131625094;
+			
+			public const int listItemText = 2131625095;
+			
 			public const int listMode = 2131623980;
 			
+			public const int listVert = 2131625096;
+			
 			public const int list_item = 2131624048;
+			
+			public const int listview_item_title = 2131625097;
+			
+			public const int loginConfirmForm = 2131625098;
+			
+			public const int loginEntryForm = 2131625099;
 			
 			public const int ltr = 2131624039;
 			
 			public const int main_layout = 2131624440;
+			
+			public const int main_title = 2131625100;
 			
 			public const int masked = 2131624907;
 			
@@ -818,6 +1202,8 @@ namespace ElbeRel
 			
 			public const int my_streams_button = 2131624450;
 			
+			public const int myid = 2131625101;
+			
 			public const int navagate_next_button = 2131624337;
 			
 			public const int navagate_prev_button = 2131624336;
@@ -828,11 +1214,15 @@ namespace ElbeRel
 			
 			public const int navigation_header_container = 2131624294;
 			
+			public const int networks_button = 2131625102;
+			
 			public const int never = 2131624009;
 			
 			public const int none = 2131623973;
 			
 			public const int normal = 2131623981;
+			
+			public const int normal_search = 2131625103;
 			
 			public const int notification_background = 2131624829;
 			
@@ -844,7 +1234,39 @@ namespace ElbeRel
 			
 			public const int notification_main_column_container = 2131624822;
 			
+			public const int notification_suggetions = 2131625104;
+			
+			public const int notification_toggle_bg = 2131625105;
+			
 			public const int object_selected = 2131624283;
+			
+			public const int opt_accept_checkbox = 2131625106;
+			
+			public const int opt_caption_text = 2131625107;
+			
+			public const int opt_continue_button = 2131625108;
+			
+			public const int opt_emails_caption = 2131625109;
+			
+			public const int opt_emails_checkbox = 2131625110;
+			
+			public const int opt_incomplete_caption1 = 2131625111;
+			
+			public const int opt_incomplete_checkbox = 2131625112;
+			
+			public const int opt_license_caption = 2131625113;
+			
+			public const int opt_license_checkbox_error = 2131625114;
+			
+			public const int opt_license_text = 2131625115;
+			
+			public const int opt_nopurchase_caption = 2131625116;
+			
+			public const int opt_nopurchase_checkbox = 2131625117;
+			
+			public const int opt_notifications_caption = 2131625118;
+			
+			public const int opt_notifications_checkbox = 2131625119;
 			
 			public const int optionEmail = 2131624393;
 			
@@ -862,17 +1284,53 @@ namespace ElbeRel
 			
 			public const int optionsScrollView = 2131624385;
 			
+			public const int options_change_email_box = 2131625120;
+			
+			public const int options_change_email_matte_layout = 2131625121;
+			
+			public const int options_exclude_domains_layout = 2131625122;
+			
+			public const int options_exclude_results_list = 2131625123;
+			
+			public const int options_excluded_domain_entry = 2131625124;
+			
+			public const int paddingLayout = 2131625125;
+			
+			public const int pageButton = 2131625126;
+			
+			public const int pageButtonLabel = 2131625127;
+			
+			public const int pageContact = 2131625128;
+			
+			public const int pageContent = 2131625129;
+			
+			public const int pageContentTitle = 2131625130;
+			
+			public const int pageFeature = 2131625131;
+			
+			public const int pageFootnote = 2131625132;
+			
+			public const int pageLicenceDetails = 2131625133;
+			
+			public const int pageSubtitle = 2131625134;
+			
+			public const int pageTitle = 2131625135;
+			
 			public const int parallax = 2131624025;
 			
 			public const int parentPanel = 2131624052;
 			
 			public const int parent_matrix = 2131623947;
 			
+			public const int passwordEditText = 2131625136;
+			
 			public const int passwordError = 2131624371;
 			
 			public const int passwordText = 2131624369;
 			
 			public const int pin = 2131624026;
+			
+			public const int playlist_scroll_container = 2131625137;
 			
 			public const int popupAdvancedSearch = 2131624514;
 			
@@ -900,6 +1358,8 @@ namespace ElbeRel
 			
 			public const int popup_pointer_2 = 2131624334;
 			
+			public const int position = 2131625138;
+			
 			public const int proLogo = 2131624431;
 			
 			public const int proLogo8 = 2131624405;
@@ -912,7 +1372,15 @@ namespace ElbeRel
 			
 			public const int rating_spinner = 2131624448;
 			
+			public const int regAgreeLayout = 2131625139;
+			
+			public const int regLogo = 2131625140;
+			
 			public const int regOptionLicenseFull = 2131624395;
+			
+			public const int regResult = 2131625141;
+			
+			public const int regTopicLayout = 2131625142;
 			
 			public const int reg_option_license_error = 2131624398;
 			
@@ -1006,6 +1474,8 @@ namespace ElbeRel
 			
 			public const int roaming_check_text = 2131624390;
 			
+			public const int row_label = 2131625143;
+			
 			public const int rtl = 2131624040;
 			
 			public const int save_button = 2131624317;
@@ -1015,6 +1485,12 @@ namespace ElbeRel
 			public const int save_non_transition_alpha = 2131623949;
 			
 			public const int save_scale_type = 2131623950;
+			
+			public const int schedule_day = 2131625144;
+			
+			public const int schedule_layout = 2131625145;
+			
+			public const int schedule_time = 2131625146;
 			
 			public const int screen = 2131623991;
 			
@@ -1032,6 +1508,12 @@ namespace ElbeRel
 			
 			public const int scrollable = 2131624034;
 			
+			public const int search = 2131625147;
+			
+			public const int searchBarClear = 2131625148;
+			
+			public const int searchEditLayout = 2131625149;
+			
 			public const int searchNotificationObject = 2131624835;
 			
 			public const int searchNotificationObjectButton = 2131624837;
@@ -1041,6 +1523,8 @@ namespace ElbeRel
 			public const int search_badge = 2131624079;
 			
 			public const int search_bar = 2131624078;
+			
+			public const int search_bar_layout = 2131625150;
 			
 			public const int search_button = 2131624080;
 			
@@ -1056,6 +1540,10 @@ namespace ElbeRel
 			
 			public const int search_plate = 2131624083;
 			
+			public const int search_player_overlay = 2131625151;
+			
+			public const int search_player_search_results = 2131625152;
+			
 			public const int search_popup = 2131624838;
 			
 			public const int search_popup_button = 2131624846;
@@ -1063,6 +1551,12 @@ namespace ElbeRel
 			public const int search_popup_checkbox = 2131624845;
 			
 			public const int search_popup_complex = 2131624844;
+			
+			public const int search_popup_detailed = 2131625153;
+			
+			public const int search_popup_examples = 2131625154;
+			
+			public const int search_popup_explanation = 2131625155;
 			
 			public const int search_popup_layout = 2131624840;
 			
@@ -1074,6 +1568,8 @@ namespace ElbeRel
 			
 			public const int search_popup_title = 2131624841;
 			
+			public const int search_searchbox = 2131625156;
+			
 			public const int search_src_text = 2131624084;
 			
 			public const int search_streams_button = 2131624453;
@@ -1082,9 +1578,45 @@ namespace ElbeRel
 			
 			public const int search_streams_text = 2131624452;
 			
+			public const int search_terms_textview = 2131625157;
+			
+			public const int search_textfield = 2131625158;
+			
+			public const int search_textfield1 = 2131625159;
+			
+			public const int search_textfield2 = 2131625160;
+			
+			public const int search_textfield3 = 2131625161;
+			
+			public const int search_textfield4 = 2131625162;
+			
+			public const int search_textfield5 = 2131625163;
+			
 			public const int search_voice_btn = 2131624088;
 			
+			public const int secondary_searchbox = 2131625164;
+			
 			public const int select_dialog_listview = 2131624089;
+			
+			public const int setButton = 2131625165;
+			
+			public const int setContentText = 2131625166;
+			
+			public const int setContentTitle = 2131625167;
+			
+			public const int setFinePrint = 2131625168;
+			
+			public const int setLinks = 2131625169;
+			
+			public const int setText = 2131625170;
+			
+			public const int setTitle = 2131625171;
+			
+			public const int setlLinksLayout = 2131625172;
+			
+			public const int settingsslide = 2131625173;
+			
+			public const int shadowingUpCarousel = 2131625174;
 			
 			public const int shortcut = 2131624067;
 			
@@ -1093,6 +1625,8 @@ namespace ElbeRel
 			public const int showHome = 2131623986;
 			
 			public const int showTitle = 2131623987;
+			
+			public const int slideshow_trialLayout = 2131625175;
 			
 			public const int smallLabel = 2131624286;
 			
@@ -1104,13 +1638,21 @@ namespace ElbeRel
 			
 			public const int spacer = 2131624051;
 			
+			public const int spinnerAutopilotAge = 2131625176;
+			
+			public const int spinnerAutopilotCategory = 2131625177;
+			
 			public const int spinnerItemButton = 2131624249;
 			
 			public const int spinnerItemDelete = 2131624248;
 			
 			public const int spinnerItemText = 2131624247;
 			
+			public const int spinner_hashtag_variable = 2131625178;
+			
 			public const int split_action_bar = 2131623944;
+			
+			public const int spredfast_account_index = 2131625179;
 			
 			public const int src_atop = 2131623992;
 			
@@ -1126,11 +1668,75 @@ namespace ElbeRel
 			
 			public const int status_bar_latest_event_content = 2131624819;
 			
+			public const int step_end_layout = 2131625180;
+			
 			public const int stream_create_layout = 2131624443;
 			
 			public const int stream_display_layout = 2131624458;
 			
 			public const int submenuarrow = 2131624069;
+			
+			public const int submitCampaignAdd = 2131625181;
+			
+			public const int submitCampaignAddForm = 2131625182;
+			
+			public const int submitCampaignForm = 2131625183;
+			
+			public const int submitCampaignHeader = 2131625184;
+			
+			public const int submitCampaignList = 2131625185;
+			
+			public const int submitCampaignSelected = 2131625186;
+			
+			public const int submitCenter = 2131625187;
+			
+			public const int submitCenterForm = 2131625188;
+			
+			public const int submitFeedAdd = 2131625189;
+			
+			public const int submitFeedAddForm = 2131625190;
+			
+			public const int submitFeedFilter = 2131625191;
+			
+			public const int submitFeedForm = 2131625192;
+			
+			public const int submitFeedHeader = 2131625193;
+			
+			public const int submitFeedList = 2131625194;
+			
+			public const int submitFeedSelected = 2131625195;
+			
+			public const int submitLeftCenterForm = 2131625196;
+			
+			public const int submitPeriod = 2131625197;
+			
+			public const int submitProjectAdd = 2131625198;
+			
+			public const int submitProjectAddForm = 2131625199;
+			
+			public const int submitProjectForm = 2131625200;
+			
+			public const int submitProjectHeader = 2131625201;
+			
+			public const int submitProjectList = 2131625202;
+			
+			public const int submitProjectSelected = 2131625203;
+			
+			public const int submitPublishForm = 2131625204;
+			
+			public const int submitRightCenterForm = 2131625205;
+			
+			public const int submitRightCenterSelect = 2131625206;
+			
+			public const int submitScheduleList = 2131625207;
+			
+			public const int submitScheduleListHeader = 2131625208;
+			
+			public const int submitScheduleSelected = 2131625209;
+			
+			public const int submitTemplateForm = 2131625210;
+			
+			public const int submitWordpressForm = 2131625211;
 			
 			public const int submit_area = 2131624086;
 			
@@ -1205,6 +1811,12 @@ namespace ElbeRel
 			public const int tagCloudAlertsTopBarLayout = 2131624528;
 			
 			public const int tagCloudAutopilotButton = 2131624511;
+			
+			public const int tagCloudAutopilots = 2131625212;
+			
+			public const int tagCloudChangeEmail = 2131625213;
+			
+			public const int tagCloudChangeEmailEdit = 2131625214;
 			
 			public const int tagCloudClickCatcher = 2131624524;
 			
@@ -1289,6 +1901,8 @@ namespace ElbeRel
 			public const int tagCloudEditHeaderButtons = 2131624559;
 			
 			public const int tagCloudEditInner = 2131624578;
+			
+			public const int tagCloudEditKeywords = 2131625215;
 			
 			public const int tagCloudEditLayout = 2131624572;
 			
@@ -1390,13 +2004,23 @@ namespace ElbeRel
 			
 			public const int tagCloudExcludeScrollView = 2131624480;
 			
+			public const int tagCloudFavorites = 2131625216;
+			
 			public const int tagCloudFavoritesButton = 2131624506;
 			
 			public const int tagCloudFilterLayout = 2131624504;
 			
 			public const int tagCloudFilterLayout2 = 2131624509;
 			
+			public const int tagCloudFilterText = 2131625217;
+			
+			public const int tagCloudFrame = 2131625218;
+			
 			public const int tagCloudHistoryButton = 2131624507;
+			
+			public const int tagCloudHomeHistory = 2131625219;
+			
+			public const int tagCloudKeywords = 2131625220;
 			
 			public const int tagCloudLayout = 2131624465;
 			
@@ -1520,6 +2144,10 @@ namespace ElbeRel
 			
 			public const int tagCloudPostSubmissionTime = 2131624652;
 			
+			public const int tagCloudReadAloud = 2131625221;
+			
+			public const int tagCloudReadScreen = 2131625222;
+			
 			public const int tagCloudSaveSearchButtonLayout = 2131624499;
 			
 			public const int tagCloudSaveSearchCancel = 2131624501;
@@ -1558,6 +2186,8 @@ namespace ElbeRel
 			
 			public const int tagCloudScrollViewLayout = 2131624512;
 			
+			public const int tagCloudSearch = 2131625223;
+			
 			public const int tagCloudSearchBox = 2131624470;
 			
 			public const int tagCloudSearchButton = 2131624486;
@@ -1592,6 +2222,8 @@ namespace ElbeRel
 			
 			public const int tagCloudSearchNotTitle = 2131624741;
 			
+			public const int tagCloudSlide = 2131625224;
+			
 			public const int tagCloudSortOrderCheck = 2131624491;
 			
 			public const int tagCloudSortOrderName = 2131624490;
@@ -1599,6 +2231,10 @@ namespace ElbeRel
 			public const int tagCloudSortPreviousCheck = 2131624493;
 			
 			public const int tagCloudSortPreviousName = 2131624492;
+			
+			public const int tagCloudStartDateSpinner = 2131625225;
+			
+			public const int tagCloudStartTimeSpinner = 2131625226;
 			
 			public const int tagCloudSubmissionAPI = 2131624660;
 			
@@ -1686,6 +2322,10 @@ namespace ElbeRel
 			
 			public const int tagCloudTag0 = 2131624847;
 			
+			public const int tagCloudTagAlert = 2131625227;
+			
+			public const int tagCloudTagButton = 2131625228;
+			
 			public const int tagCloudTagCloudLayout = 2131624503;
 			
 			public const int tagCloudTagCloudTitle = 2131624502;
@@ -1700,7 +2340,11 @@ namespace ElbeRel
 			
 			public const int tagCloudTopSectionLayout = 2131624468;
 			
+			public const int tagCloudTrending = 2131625229;
+			
 			public const int tagCloudTrendingButton = 2131624505;
+			
+			public const int tagCloudTweets = 2131625230;
 			
 			public const int tagCloudWPCategoryAdd = 2131624700;
 			
@@ -1730,7 +2374,55 @@ namespace ElbeRel
 			
 			public const int tagSubmissionScheduleFeedFilterLayout = 2131624631;
 			
+			public const int tag_cloud_advanced_layout = 2131625231;
+			
+			public const int tag_cloud_container_layout = 2131625232;
+			
+			public const int tag_cloud_edit_bulk_submit = 2131625233;
+			
+			public const int tag_cloud_edit_bulk_url = 2131625234;
+			
+			public const int tag_cloud_edit_delete_buttons = 2131625235;
+			
+			public const int tag_cloud_edit_search = 2131625236;
+			
+			public const int tag_cloud_edit_submit = 2131625237;
+			
+			public const int tag_cloud_edit_submit_approved_count = 2131625238;
+			
+			public const int tag_cloud_edit_submit_comment = 2131625239;
+			
+			public const int tag_cloud_edit_submit_count = 2131625240;
+			
+			public const int tag_cloud_edit_toggle1 = 2131625241;
+			
+			public const int tag_cloud_edit_toggle1_tv = 2131625242;
+			
+			public const int tag_cloud_edit_toggle2 = 2131625243;
+			
+			public const int tag_cloud_edit_toggle2_tv = 2131625244;
+			
+			public const int tag_cloud_global_checkbox = 2131625245;
+			
+			public const int tag_cloud_hashtags_checkbox = 2131625246;
+			
+			public const int tag_cloud_scroll_container = 2131625247;
+			
+			public const int tag_cloud_search_all = 2131625248;
+			
+			public const int tag_cloud_search_any = 2131625249;
+			
+			public const int tag_cloud_search_hashtags = 2131625250;
+			
+			public const int tag_cloud_search_none = 2131625251;
+			
+			public const int tag_cloud_search_quotes = 2131625252;
+			
+			public const int tag_preview_tv = 2131625253;
+			
 			public const int tag_transition_group = 2131623961;
+			
+			public const int template_confirmed_email = 2131625254;
 			
 			public const int text = 2131623962;
 			
@@ -1754,6 +2446,8 @@ namespace ElbeRel
 			
 			public const int textViewAdTitle = 2131624778;
 			
+			public const int textViewAutopilotEasySearchSubmit = 2131625255;
+			
 			public const int textViewMediaAge = 2131624774;
 			
 			public const int textViewMediaTitle = 2131624773;
@@ -1767,6 +2461,56 @@ namespace ElbeRel
 			public const int textinput_counter = 2131623956;
 			
 			public const int textinput_error = 2131623957;
+			
+			public const int textviewAutopilotAdvancedInfo = 2131625256;
+			
+			public const int textviewAutopilotAdvancedText = 2131625257;
+			
+			public const int textviewAutopilotAuthorInfo = 2131625258;
+			
+			public const int textviewAutopilotEasySearchInfo = 2131625259;
+			
+			public const int textviewAutopilotFrequency = 2131625260;
+			
+			public const int textviewAutopilotHashtagAdd = 2131625261;
+			
+			public const int textviewAutopilotHashtagTitle = 2131625262;
+			
+			public const int textviewAutopilotHashtagToggle = 2131625263;
+			
+			public const int textviewAutopilotKeywordSubmit = 2131625264;
+			
+			public const int textviewAutopilotListTitle = 2131625265;
+			
+			public const int textviewAutopilotPostCategoriesInfo = 2131625266;
+			
+			public const int textviewAutopilotScheduleSubmit = 2131625267;
+			
+			public const int textviewAutopilotServiceInfo = 2131625268;
+			
+			public const int textviewAutopilotTagsInfo = 2131625269;
+			
+			public const int textviewAutopilotTextPostCampaignTextAdd = 2131625270;
+			
+			public const int textviewAutopilotTextPostFeedTextAdd = 2131625271;
+			
+			public const int textviewAutopilotTextPosts = 2131625272;
+			
+			public const int textviewAutopilotTextPostsAuthorTitle = 2131625273;
+			
+			public const int textviewAutopilotTextPostsCampaignTitle = 2131625274;
+			
+			public const int textviewAutopilotTextPostsCampaignsInfo = 2131625275;
+			
+			public const int textviewAutopilotTextPostsCategoriesTitle = 2131625276;
+			
+			public const int textviewAutopilotTextPostsFeedTitle = 2131625277;
+			
+			public const int textviewAutopilotTextPostsFeedsInfo = 2131625278;
+			
+			public const int textviewEmptyStateButton = 2131625279;
+			
+			public const int textview_message_from_buffering_screen = 2131625280;
 			
 			public const int time = 2131624825;
 			
@@ -1784,7 +2528,13 @@ namespace ElbeRel
 			
 			public const int title_8_5 = 2131624411;
 			
+			public const int title_layout = 2131625281;
+			
 			public const int title_template = 2131624062;
+			
+			public const int tooltipOkay = 2131625282;
+			
+			public const int tooltipText = 2131625283;
 			
 			public const int top = 2131624012;
 			
@@ -1794,9 +2544,27 @@ namespace ElbeRel
 			
 			public const int top_text = 2131624284;
 			
+			public const int topicButtons = 2131625284;
+			
+			public const int topicCancelButton = 2131625285;
+			
+			public const int topicConfirmCancelButton = 2131625286;
+			
 			public const int topicConfirmDelete = 2131624893;
 			
+			public const int topicConfirmDeleteButton = 2131625287;
+			
+			public const int topicConfirmDeleteSubTitle = 2131625288;
+			
 			public const int topicConfirmDeleteTitle = 2131624894;
+			
+			public const int topicContentSubTitle = 2131625289;
+			
+			public const int topicContentTitle = 2131625290;
+			
+			public const int topicCreateButton = 2131625291;
+			
+			public const int topicDeleteButton = 2131625292;
 			
 			public const int topicEmailButton = 2131624876;
 			
@@ -1804,11 +2572,15 @@ namespace ElbeRel
 			
 			public const int topicEmailButtonText = 2131624877;
 			
+			public const int topicEmailNotificationTitle = 2131625293;
+			
 			public const int topicEntryForm = 2131624857;
 			
 			public const int topicEntryFormLayout1 = 2131624859;
 			
 			public const int topicEntryInner = 2131624852;
+			
+			public const int topicEntryIntro = 2131625294;
 			
 			public const int topicEntryLogo = 2131624854;
 			
@@ -1824,6 +2596,10 @@ namespace ElbeRel
 			
 			public const int topicError = 2131624883;
 			
+			public const int topicItem_text = 2131625295;
+			
+			public const int topicItem_x = 2131625296;
+			
 			public const int topicKeywordEntry = 2131624868;
 			
 			public const int topicKeywordEntryButton = 2131624869;
@@ -1836,11 +2612,19 @@ namespace ElbeRel
 			
 			public const int topicKeywordItemText = 2131624834;
 			
+			public const int topicKeywordList = 2131625297;
+			
+			public const int topicKeywordListForm = 2131625298;
+			
 			public const int topicKeywordPicker = 2131624889;
 			
 			public const int topicKeywordPickerLayout = 2131624891;
 			
 			public const int topicKeywordPickerScroll = 2131624890;
+			
+			public const int topicKeywordRemoveButton = 2131625299;
+			
+			public const int topicKeywordTitle = 2131625300;
 			
 			public const int topicKeywordsLayout = 2131624871;
 			
@@ -1849,6 +2633,14 @@ namespace ElbeRel
 			public const int topicLine2 = 2131624870;
 			
 			public const int topicLine3 = 2131624872;
+			
+			public const int topicList = 2131625301;
+			
+			public const int topicListItemTitle = 2131625302;
+			
+			public const int topicListPlusMinus = 2131625303;
+			
+			public const int topicMobileNotificationTitle = 2131625304;
 			
 			public const int topicNotificationButton = 2131624879;
 			
@@ -1860,11 +2652,17 @@ namespace ElbeRel
 			
 			public const int topicRecommendButton = 2131624864;
 			
+			public const int topicRecommendButtonText = 2131625305;
+			
 			public const int topicRecommendedButtonPlus = 2131624866;
 			
 			public const int topicRecommendedButtonText = 2131624865;
 			
+			public const int topicSaveButton = 2131625306;
+			
 			public const int topicScheduleAdd = 2131624902;
+			
+			public const int topicScheduleAndText = 2131625307;
 			
 			public const int topicScheduleDelete = 2131624903;
 			
@@ -1876,15 +2674,27 @@ namespace ElbeRel
 			
 			public const int topicScheduleLayoutLine = 2131624900;
 			
+			public const int topicScheduleList = 2131625308;
+			
+			public const int topicScheduleTitle = 2131625309;
+			
+			public const int topicStationList = 2131625310;
+			
+			public const int topicStationTitle = 2131625311;
+			
 			public const int topicSuggestedKeywordCheck = 2131624905;
 			
 			public const int topicSuggestedKeywordText = 2131624904;
 			
 			public const int topicTitle = 2131624861;
 			
+			public const int topicTitleEntry = 2131625312;
+			
 			public const int topicTitleEntryIcon = 2131624862;
 			
 			public const int topicTitleEntryLayout = 2131624860;
+			
+			public const int topicTopicsForm = 2131625313;
 			
 			public const int topicsBackButton = 2131624888;
 			
@@ -1918,6 +2728,18 @@ namespace ElbeRel
 			
 			public const int transition_transform = 2131623955;
 			
+			public const int txtCountry = 2131625314;
+			
+			public const int txtCountryError = 2131625315;
+			
+			public const int txtEmail = 2131625316;
+			
+			public const int txtEmailError = 2131625317;
+			
+			public const int txtPasswordError = 2131625318;
+			
+			public const int txtTagCloud = 2131625319;
+			
 			public const int uniform = 2131623995;
 			
 			public const int up = 2131623945;
@@ -1928,6 +2750,10 @@ namespace ElbeRel
 			
 			public const int validationCodeText = 2131624784;
 			
+			public const int versionLabel = 2131625320;
+			
+			public const int video_content_layout = 2131625321;
+			
 			public const int video_details_layout = 2131624454;
 			
 			public const int video_image = 2131624455;
@@ -1936,6 +2762,12 @@ namespace ElbeRel
 			
 			public const int video_url = 2131624457;
 			
+			public const int viewFlipper = 2131625322;
+			
+			public const int viewHolder = 2131625323;
+			
+			public const int view_holder = 2131625324;
+			
 			public const int view_offset_helper = 2131623958;
 			
 			public const int visible = 2131624906;
@@ -1943,6 +2775,14 @@ namespace ElbeRel
 			public const int volume_item_container = 2131624806;
 			
 			public const int webViewGui = 2131624322;
+			
+			public const int webviewLayout = 2131625325;
+			
+			public const int webview_layout = 2131625326;
+			
+			public const int what = 2131625327;
+			
+			public const int whats_on = 2131625328;
 			
 			public const int wide = 2131623976;
 			

@@ -4,6 +4,128 @@ namespace ElbeRel
     {
         public partial class Styleable
         {
+            public static int[] ActionBar;
+
+            public static int[] ActionBarLayout;
+
+            public static int[] ActionMenuItemView;
+
+            public static int[] ActionMode;
+
+            public static int[] ActivityChooserView;
+
+            public static int[] AdsAttrs;
+
+            public static int[] AlertDialog;
+
+            public static int[] AppBarLayout;
+
+            public static int[] AppBarLayoutStates;
+
+            public static int[] AppBarLayout_Layout;
+
+            public static int[] AppCompatImageView;
+
+            public static int[] AppCompatSeekBar;
+
+            public static int[] AppCompatTextHelper;
+
+            public static int[] AppCompatTextView;
+
+            public static int[] AppCompatTheme;
+
+            public static int[] BottomNavigationView;
+
+            public static int[] BottomSheetBehavior_Layout;
+
+            public static int[] ButtonBarLayout;
+
+            public static int[] CollapsingToolbarLayout;
+
+            public static int[] CollapsingToolbarLayout_Layout;
+
+            public static int[] ColorStateListItem;
+
+            public static int[] CompoundButton;
+
+            public static int[] CoordinatorLayout;
+
+            public static int[] CoordinatorLayout_Layout;
+
+            public static int[] DesignTheme;
+
+            public static int[] DrawerArrowToggle;
+
+            public static int[] FloatingActionButton;
+
+            public static int[] FloatingActionButton_Behavior_Layout;
+
+            public static int[] FlowLayout;
+
+            public static int[] FlowLayout_LayoutParams;
+
+            public static int[] FontFamily;
+
+            public static int[] FontFamilyFont;
+
+            public static int[] ForegroundLinearLayout;
+
+            public static int[] LinearLayoutCompat;
+
+            public static int[] LinearLayoutCompat_Layout;
+
+            public static int[] ListPopupWindow;
+
+            public static int[] LoadingImageView;
+
+            public static int[] MediaRouteButton;
+
+            public static int[] MenuGroup;
+
+            public static int[] MenuItem;
+
+            public static int[] MenuView;
+
+            public static int[] NavigationView;
+
+            public static int[] PopupWindow;
+
+            public static int[] PopupWindowBackgroundState;
+
+            public static int[] RecycleListView;
+
+            public static int[] RecyclerView;
+
+            public static int[] ScrimInsetsFrameLayout;
+
+            public static int[] ScrollingViewBehavior_Layout;
+
+            public static int[] SearchView;
+
+            public static int[] SignInButton;
+
+            public static int[] SnackbarLayout;
+
+            public static int[] Spinner;
+
+            public static int[] SwitchCompat;
+
+            public static int[] TabItem;
+
+            public static int[] TabLayout;
+
+            public static int[] TextAppearance;
+
+            public static int[] TextInputLayout;
+
+            public static int[] Toolbar;
+
+            public static int[] View;
+
+            public static int[] ViewBackgroundHelper;
+
+            public static int[] ViewStubCompat;
+
             static Styleable()
             {
                 ActionBar = new int[] { 2130772001, 2130772003, 2130772004, 2130772005, 2130772006, 2130772007, 2130772008, 2130772009, 2130772010, 2130772011, 2130772012, 2130772013, 2130772014, 2130772015, 2130772016, 2130772017, 2130772018, 2130772019, 2130772020, 2130772021, 2130772022, 2130772023, 2130772024, 2130772025, 2130772026, 2130772027, 2130772028, 2130772029, 2130772099 };

@@ -9,6 +9,34 @@ namespace ElbeRel {
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "1.0.0.0")]
 	public partial class Resource {
 		
+		public partial class Array {
+			
+			// aapt resource value: 0x7f0b0000
+			public const int age_list = 2131427328;
+			
+			// aapt resource value: 0x7f0b0001
+			public const int category_list = 2131427329;
+			
+			// aapt resource value: 0x7f0b0002
+			public const int countries = 2131427330;
+			
+			// aapt resource value: 0x7f0b0003
+			public const int country_codes = 2131427331;
+			
+			// aapt resource value: 0x7f0b0004
+			public const int hours_array = 2131427332;
+			
+			// aapt resource value: 0x7f0b0005
+			public const int timeslots = 2131427333;
+			
+			static Array() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Array() {
+			}
+		}
+		
 		public class Dimension {
 			
 			// aapt resource value: 0x7f0a0018
@@ -499,6 +527,363 @@ namespace ElbeRel {
 			}
 			
 			private Dimension() {
+			}
+		}
+		
+		public partial class Drawable {
+			
+			// aapt resource value: 0x7f020000
+			public const int add_typeheel_icon = 2130837504;
+			
+			// aapt resource value: 0x7f020001
+			public const int arrow_left_button_normal = 2130837505;
+			
+			// aapt resource value: 0x7f020002
+			public const int arrow_right_button_normal = 2130837506;
+			
+			// aapt resource value: 0x7f020003
+			public const int autopilot_appdotnet = 2130837507;
+			
+			// aapt resource value: 0x7f020004
+			public const int autopilot_facebook = 2130837508;
+			
+			// aapt resource value: 0x7f020005
+			public const int autopilot_gplus = 2130837509;
+			
+			// aapt resource value: 0x7f020006
+			public const int autopilot_linkedin = 2130837510;
+			
+			// aapt resource value: 0x7f020007
+			public const int autopilot_twitter = 2130837511;
+			
+			// aapt resource value: 0x7f020008
+			public const int basiccyan = 2130837512;
+			
+			// aapt resource value: 0x7f020009
+			public const int BlueButton = 2130837513;
+			
+			// aapt resource value: 0x7f02000a
+			public const int btn_x = 2130837514;
+			
+			// aapt resource value: 0x7f02000b
+			public const int btnBottomDomDScanDown = 2130837515;
+			
+			// aapt resource value: 0x7f02000c
+			public const int btnBottomDomDScanUp = 2130837516;
+			
+			// aapt resource value: 0x7f02000d
+			public const int btnBottomDScanDown = 2130837517;
+			
+			// aapt resource value: 0x7f02000e
+			public const int btnBottomDScanUp = 2130837518;
+			
+			// aapt resource value: 0x7f02000f
+			public const int btnBottomOptionsDScanDown = 2130837519;
+			
+			// aapt resource value: 0x7f020010
+			public const int btnBottomOptionsDScanUp = 2130837520;
+			
+			// aapt resource value: 0x7f020011
+			public const int btnBottomSearchDScanDown = 2130837521;
+			
+			// aapt resource value: 0x7f020012
+			public const int btnBottomSearchDScanUp = 2130837522;
+			
+			// aapt resource value: 0x7f020013
+			public const int btnBottomSoundOffDScanDown = 2130837523;
+			
+			// aapt resource value: 0x7f020014
+			public const int btnBottomSoundOffScan = 2130837524;
+			
+			// aapt resource value: 0x7f020015
+			public const int btnBottomSoundOnDScanDown = 2130837525;
+			
+			// aapt resource value: 0x7f020016
+			public const int btnBottomSoundOnScan = 2130837526;
+			
+			// aapt resource value: 0x7f020017
+			public const int btnBottomTelritroDScanDown = 2130837527;
+			
+			// aapt resource value: 0x7f020018
+			public const int btnBottomTelritroDScanUp = 2130837528;
+			
+			// aapt resource value: 0x7f020019
+			public const int bulk_open_button_normal = 2130837529;
+			
+			// aapt resource value: 0x7f02001a
+			public const int circle_dot_off = 2130837530;
+			
+			// aapt resource value: 0x7f02001b
+			public const int circle_dot_on = 2130837531;
+			
+			// aapt resource value: 0x7f02001c
+			public const int control_blue_selector = 2130837532;
+			
+			// aapt resource value: 0x7f02001d
+			public const int control_empty_selector = 2130837533;
+			
+			// aapt resource value: 0x7f02001e
+			public const int delete_typeheel_icon = 2130837534;
+			
+			// aapt resource value: 0x7f02001f
+			public const int edit_open_button_normal = 2130837535;
+			
+			// aapt resource value: 0x7f020020
+			public const int favorite_typeheel_icon = 2130837536;
+			
+			// aapt resource value: 0x7f020021
+			public const int GrayButton = 2130837537;
+			
+			// aapt resource value: 0x7f020022
+			public const int GrayZB3 = 2130837538;
+			
+			// aapt resource value: 0x7f020023
+			public const int grey_area_lt = 2130837539;
+			
+			// aapt resource value: 0x7f020024
+			public const int grey_area_rt = 2130837540;
+			
+			// aapt resource value: 0x7f020025
+			public const int hamburger_open_button_normal = 2130837541;
+			
+			// aapt resource value: 0x7f020026
+			public const int notification_icon = 2130837542;
+			
+			// aapt resource value: 0x7f020027
+			public const int popup_content_1 = 2130837543;
+			
+			// aapt resource value: 0x7f020028
+			public const int popup_content_2 = 2130837544;
+			
+			// aapt resource value: 0x7f020029
+			public const int search_open_button_normal = 2130837545;
+			
+			// aapt resource value: 0x7f02002a
+			public const int star16 = 2130837546;
+			
+			// aapt resource value: 0x7f02002b
+			public const int star16w = 2130837547;
+			
+			// aapt resource value: 0x7f02002c
+			public const int tag_button_manage = 2130837548;
+			
+			// aapt resource value: 0x7f02002d
+			public const int tagcloud_top_button = 2130837549;
+			
+			// aapt resource value: 0x7f02002e
+			public const int tagcloud_top_button_pressed = 2130837550;
+			
+			// aapt resource value: 0x7f02002f
+			public const int user_setting_switch_off = 2130837551;
+			
+			// aapt resource value: 0x7f020030
+			public const int user_setting_switch_on = 2130837552;
+			
+			// aapt resource value: 0x7f020031
+			public const int white_area_lt = 2130837553;
+			
+			// aapt resource value: 0x7f020032
+			public const int white_area_rt = 2130837554;
+			
+			// aapt resource value: 0x7f020033
+			public const int WhiteButton = 2130837555;
+			
+			static Drawable() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Drawable() {
+			}
+		}
+		
+		public partial class Layout {
+			
+			// aapt resource value: 0x7f040000
+			public const int autopilot_row = 2130968576;
+			
+			// aapt resource value: 0x7f040001
+			public const int AutopilotSpredfastAccountItem = 2130968577;
+			
+			// aapt resource value: 0x7f040002
+			public const int buffer_profile = 2130968578;
+			
+			// aapt resource value: 0x7f040003
+			public const int carousel_item = 2130968579;
+			
+			// aapt resource value: 0x7f040004
+			public const int domain_row = 2130968580;
+			
+			// aapt resource value: 0x7f040005
+			public const int dropdown = 2130968581;
+			
+			// aapt resource value: 0x7f040006
+			public const int feed_button = 2130968582;
+			
+			// aapt resource value: 0x7f040007
+			public const int fragment_billing = 2130968583;
+			
+			// aapt resource value: 0x7f040008
+			public const int keyword_item = 2130968584;
+			
+			// aapt resource value: 0x7f040009
+			public const int layout_billing_page = 2130968585;
+			
+			// aapt resource value: 0x7f04000a
+			public const int layout_billing_page_feature = 2130968586;
+			
+			// aapt resource value: 0x7f04000b
+			public const int layout_compose_attachments = 2130968587;
+			
+			// aapt resource value: 0x7f04000c
+			public const int player_portal_402 = 2130968588;
+			
+			// aapt resource value: 0x7f04000d
+			public const int Registration = 2130968589;
+			
+			// aapt resource value: 0x7f04000e
+			public const int RegistrationPage = 2130968590;
+			
+			// aapt resource value: 0x7f04000f
+			public const int Screen_PlayerOrient = 2130968591;
+			
+			// aapt resource value: 0x7f040010
+			public const int searchterm = 2130968592;
+			
+			// aapt resource value: 0x7f040011
+			public const int SimpleSpinnerItem = 2130968593;
+			
+			// aapt resource value: 0x7f040012
+			public const int SlideshowFeaturePage = 2130968594;
+			
+			// aapt resource value: 0x7f040013
+			public const int spinner = 2130968595;
+			
+			// aapt resource value: 0x7f040014
+			public const int spinner_item = 2130968596;
+			
+			// aapt resource value: 0x7f040015
+			public const int spinner_item_white = 2130968597;
+			
+			// aapt resource value: 0x7f040016
+			public const int spinner_text = 2130968598;
+			
+			// aapt resource value: 0x7f040017
+			public const int Splash = 2130968599;
+			
+			// aapt resource value: 0x7f040018
+			public const int submit_select_item = 2130968600;
+			
+			// aapt resource value: 0x7f040019
+			public const int support_simple_spinner_dropdown_item = 2130968601;
+			
+			// aapt resource value: 0x7f04001a
+			public const int TagCloudEntry = 2130968602;
+			
+			// aapt resource value: 0x7f04001b
+			public const int tagCloudTagContainer = 2130968603;
+			
+			// aapt resource value: 0x7f04001c
+			public const int topic_entry_topickeyword = 2130968604;
+			
+			// aapt resource value: 0x7f04001d
+			public const int topic_entry_topicschedule = 2130968605;
+			
+			// aapt resource value: 0x7f04001e
+			public const int topic_list_item = 2130968606;
+			
+			// aapt resource value: 0x7f04001f
+			public const int topicitem = 2130968607;
+			
+			// aapt resource value: 0x7f040020
+			public const int Verification = 2130968608;
+			
+			static Layout() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Layout() {
+			}
+		}
+		
+		public partial class String {
+			
+			// aapt resource value: 0x7f0f0000
+			public const int AlvoroGCMURL = 2131689472;
+			
+			// aapt resource value: 0x7f0f0001
+			public const int cannot_play_no_internet = 2131689473;
+			
+			// aapt resource value: 0x7f0f0002
+			public const int cannot_play_roaming = 2131689474;
+			
+			// aapt resource value: 0x7f0f0003
+			public const int cannot_play_wifi_only = 2131689475;
+			
+			// aapt resource value: 0x7f0f0004
+			public const int community_url = 2131689476;
+			
+			// aapt resource value: 0x7f0f0005
+			public const int country_error = 2131689477;
+			
+			// aapt resource value: 0x7f0f0006
+			public const int email_error_empty = 2131689478;
+			
+			// aapt resource value: 0x7f0f0007
+			public const int email_error_format = 2131689479;
+			
+			// aapt resource value: 0x7f0f0008
+			public const int LblCodeEmpty = 2131689480;
+			
+			// aapt resource value: 0x7f0f0009
+			public const int LblCodeFormat = 2131689481;
+			
+			// aapt resource value: 0x7f0f000a
+			public const int LblCodeInvalid = 2131689482;
+			
+			// aapt resource value: 0x7f0f000b
+			public const int LblEmailMessageA = 2131689483;
+			
+			// aapt resource value: 0x7f0f000c
+			public const int LblEmailMessageB = 2131689484;
+			
+			// aapt resource value: 0x7f0f000d
+			public const int password_check = 2131689485;
+			
+			// aapt resource value: 0x7f0f000e
+			public const int password_email_forgot_password_sent_caption = 2131689486;
+			
+			// aapt resource value: 0x7f0f000f
+			public const int password_error = 2131689487;
+			
+			// aapt resource value: 0x7f0f0010
+			public const int password_forgot_password_failed_caption = 2131689488;
+			
+			// aapt resource value: 0x7f0f0011
+			public const int prompt_No_more_to_play_message = 2131689489;
+			
+			// aapt resource value: 0x7f0f0012
+			public const int RegisterUrl = 2131689490;
+			
+			// aapt resource value: 0x7f0f0013
+			public const int tag_glance = 2131689491;
+			
+			// aapt resource value: 0x7f0f0014
+			public const int tripwire_url = 2131689492;
+			
+			// aapt resource value: 0x7f0f0015
+			public const int URL_API_RegisterHandset = 2131689493;
+			
+			// aapt resource value: 0x7f0f0016
+			public const int UserAccountUpdateURL = 2131689494;
+			
+			// aapt resource value: 0x7f0f0017
+			public const int web_url_register = 2131689495;
+			
+			static String() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private String() {
 			}
 		}
 	}

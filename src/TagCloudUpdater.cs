@@ -17,7 +17,7 @@ namespace ElbeRel
 			private get;
 		}
 
-		public async Task<string> GetTagCloud(MondoRegKey regKey, int count, bool afterManualSearch)
+		public async Task<string> GetTagCloud(TelritroRegKey regKey, int count, bool afterManualSearch)
 		{
 			string result = regKey.TagCloudText; // default.
 			if (count > 0)

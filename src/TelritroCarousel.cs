@@ -49,7 +49,7 @@ namespace ElbeRel
         private Timer search_timer = null;
         private Timer scroll_timer = null;
         
-        private TelritroMedia mMedia;
+        private MondoMedia mMedia;
         private int cur_count = 0;
         private int overall_width;
         private int overall_height;
@@ -65,7 +65,7 @@ namespace ElbeRel
         
         public TelritroCarousel()
         {
-            TelritroAndroidHelper.LogDebug("TelritroCarousel instanced");
+            MondoAndroidHelper.LogDebug("TelritroCarousel instanced");
         }
         
         
@@ -76,7 +76,7 @@ namespace ElbeRel
         /// </summary>
         public void EraseCarousel()
         {
-            TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel erased");
+            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel erased");
             carouselObjectLayout = null;
             carouselScrollView = null;
             carouselScrollViewVertical = null;
@@ -96,7 +96,7 @@ namespace ElbeRel
             ImageButton carousel_search_button;
             ImageButton carousel_close_button;
         
-            TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel started");
+            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel started");
             mMedia = mContext.GetCurrentPlayingMedia();
             guicontrol.interaction_deselect = new List<String>();
             
@@ -105,7 +105,7 @@ namespace ElbeRel
             // UpdateCarousel.
             if (mContext.mMediaList.MediaCount < 6)
             {
-                TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel fetching more media (count = " + mContext.mMediaList.MediaCount + ")");
+                MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel fetching more media (count = " + mContext.mMediaList.MediaCount + ")");
                 guicontrol.GetMoreMediaList();
             }
             
@@ -147,11 +147,11 @@ namespace ElbeRel
                 
                 // On the first call, object_width and object_height still hold their initial
                 // values here. They are computed further down in this method.
-                TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel display size " + overall_width + " " + overall_height + " " + display_objects + " - " + object_width + " " + object_height);
+                MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel display size " + overall_width + " " + overall_height + " " + display_objects + " - " + object_width + " " + object_height);
                 
                 mWebViewClientGui.UiState = 5;
                 
-                carousel_edit_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carouselEditButton);
+                carousel_edit_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carousel_edit_button);
                 carousel_edit_button.Click += (sender, e) =>
                 {
                     carousel_edit_button.SetImageResource(Resource.Drawable.btnBottomDScanDown);
@@ -163,7 +163,7 @@ namespace ElbeRel
                     edit_timer.Enabled = false;
                     edit_timer.Elapsed += (Object obj, ElapsedEventArgs elapsed) =>
                     {
-                        TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel edit button timer stopped");
+                        MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel edit button timer stopped");
                         carousel_edit_button.SetImageResource(Resource.Drawable.btnBottomDScanUp);
                         edit_timer.Stop();
                     };
@@ -175,7 +175,7 @@ namespace ElbeRel
 
 				ISharedPreferences prefs = Application.Context.GetSharedPreferences("CaldeNor.Prefs", FileCreationMode.Private);
 
-				carousel_share_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carouselShareButton);
+				carousel_share_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carousel_share_button);
 				// Trial accounts get no share button and no share handler.
 				if (!prefs.GetBoolean("isAccountTrial", false))
 				{
@@ -189,7 +189,7 @@ namespace ElbeRel
 						share_timer.Enabled = false;
 						share_timer.Elapsed += (Object obj, ElapsedEventArgs elapsed) =>
 						{
-							TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel share button timer stopped");
+							MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel share button timer stopped");
 							carousel_share_button.SetImageResource(Resource.Drawable.btnBottomTelritroDScanUp);
 							share_timer.Stop();
 						};
@@ -209,7 +209,7 @@ namespace ElbeRel
 				}
 
 
-                carousel_dom_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carouselDomButton);
+                carousel_dom_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carousel_dom_button);
                 carousel_dom_button.Click += (sender, e) =>
                 {
                     carousel_dom_button.SetImageResource(Resource.Drawable.btnBottomDomDScanDown);
@@ -219,7 +219,7 @@ namespace ElbeRel
                     dom_timer.Enabled = false;
                     dom_timer.Elapsed += (Object obj, ElapsedEventArgs elapsed) =>
                     {
-                        TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel dom button timer stopped");
+                        MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel dom button timer stopped");
                         carousel_dom_button.SetImageResource(Resource.Drawable.btnBottomDomDScanUp);
                         dom_timer.Stop();
                     };
@@ -232,11 +232,11 @@ namespace ElbeRel
                     mWebViewClientGui.send_interaction();
                 };
                 
-                carousel_mute_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carouselMuteButton);
+                carousel_mute_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carousel_mute_button);
                 ShowMuteStatus(carousel_mute_button);
                 carousel_mute_button.Click += (sender, e) =>
                 {
-                    TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel mute button timer started");
+                    MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel mute button timer started");
                     // Mute is toggled before SoundOn is read, so the pressed image reflects the
                     // new state. After 300 ms ShowMuteStatus sets the resting image.
                     mWebViewClientGui.toggleMute(carouselView);
@@ -254,7 +254,7 @@ namespace ElbeRel
                     mute_timer.Enabled = false;
                     mute_timer.Elapsed += (Object obj, ElapsedEventArgs elapsed) =>
                     {
-                        TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel mute button timer stopped");
+                        MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel mute button timer stopped");
                         ShowMuteStatus(carousel_mute_button);
                         mute_timer.Stop();
                     };
@@ -263,7 +263,7 @@ namespace ElbeRel
                     mWebViewClientGui.updateUITimeout(carouselLayout);
                 };
                 
-                carousel_options_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carouselOptionsButton);
+                carousel_options_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carousel_options_button);
                 carousel_options_button.Click += (sender, e) =>
                 {
                     carousel_options_button.SetImageResource(Resource.Drawable.btnBottomOptionsDScanDown);
@@ -273,7 +273,7 @@ namespace ElbeRel
                     options_timer.Enabled = false;
                     options_timer.Elapsed += (Object obj, ElapsedEventArgs elapsed) =>
                     {
-                        TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel options button timer stopped");
+                        MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel options button timer stopped");
                         carousel_options_button.SetImageResource(Resource.Drawable.btnBottomOptionsDScanUp);
                         options_timer.Stop();
                     };
@@ -289,7 +289,7 @@ namespace ElbeRel
                     mWebViewClientGui.OpenTagCloud(carouselView, 5);
                 };
                 
-                carousel_search_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carouselSearchButton);
+                carousel_search_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carousel_search_button);
                 carousel_search_button.Click += (sender, e) =>
                 {
                     carousel_search_button.SetImageResource(Resource.Drawable.btnBottomSearchDScanDown);
@@ -299,7 +299,7 @@ namespace ElbeRel
                     search_timer.Enabled = false;
                     search_timer.Elapsed += (Object obj, ElapsedEventArgs elapsed) =>
                     {
-                        TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel search button timer stopped");
+                        MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel search button timer stopped");
                         carousel_search_button.SetImageResource(Resource.Drawable.btnBottomSearchDScanUp);
                         search_timer.Stop();
                     };
@@ -317,19 +317,19 @@ namespace ElbeRel
                 {
                     CloseCarousel();
                     mWebViewClientGui.send_interaction();
-                    TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel click  x");
+                    MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel click  x");
                 };
             }
             else
             {
                 FrameLayout screen_frame = mPlayerActivity.FindViewById<FrameLayout>(Resource.Id.viewFlipper);
                 
-                carousel_edit_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carouselEditButton);
-                carousel_share_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carouselShareButton);
-                carousel_dom_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carouselDomButton);
-                carousel_mute_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carouselMuteButton);
-                carousel_options_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carouselOptionsButton);
-                carousel_search_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carouselSearchButton);
+                carousel_edit_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carousel_edit_button);
+                carousel_share_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carousel_share_button);
+                carousel_dom_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carousel_dom_button);
+                carousel_mute_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carousel_mute_button);
+                carousel_options_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carousel_options_button);
+                carousel_search_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carousel_search_button);
                 carousel_close_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carouselCloseButton);
                 
                 screen_frame.RequestLayout();
@@ -523,7 +523,7 @@ namespace ElbeRel
             overall_height = Application.Context.Resources.DisplayMetrics.HeightPixels;
             Boolean landscape = (overall_width > overall_height);
             
-            TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel updating  " + cur_count + " - " + mContext.mMediaList.MediaCount);
+            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel updating  " + cur_count + " - " + mContext.mMediaList.MediaCount);
 
             // The scroll view and its child layout are rebuilt only when there is none yet, or
             // when the orientation changed since the last draw. Otherwise new items are appended
@@ -621,7 +621,7 @@ namespace ElbeRel
             // each new item once. Items already in the strip are left in place.
             for (int i = cur_count; i < mContext.mMediaList.MediaCount; i++)
             {
-                TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel adding object  " + mContext.mMediaList.MediaItems[i].Title);
+                MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel adding object  " + mContext.mMediaList.MediaItems[i].Title);
                 LayoutInflater li = mPlayerActivity.LayoutInflater;
                 LinearLayout cntrl = li.Inflate(Resource.Layout.carousel_item, carouselObjectLayout, false) as LinearLayout;
                 
@@ -656,7 +656,7 @@ namespace ElbeRel
                     // carousel_item layout.
                     var x = (ViewHolder)((View)(sender as CheckBox).Parent.Parent).GetTag(Resource.Id.carousel_image_view);
                     ToggleSelected(x.MediaID);
-                    TelritroAndroidHelper.LogDebug("TelritroCarousel object selected click  " + x.MediaID);
+                    MondoAndroidHelper.LogDebug("TelritroCarousel object selected click  " + x.MediaID);
                 });
 
 
@@ -674,7 +674,7 @@ namespace ElbeRel
                     mWebViewClientGui.interaction_object = x.MediaID;
                     mWebViewClientGui.interaction_finish = 1;
                     mWebViewClientGui.send_interaction();
-                    TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel click  " + x.MediaID);
+                    MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel click  " + x.MediaID);
                 });
 
                 TextView info_layout = cntrl.FindViewById<TextView>(Resource.Id.carousel_details);
@@ -689,17 +689,17 @@ namespace ElbeRel
                     mWebViewClientGui.interaction_object = x.MediaID;
                     mWebViewClientGui.interaction_finish = 1;
                     mWebViewClientGui.send_interaction();
-                    TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel click  " + x.MediaID);
+                    MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel click  " + x.MediaID);
                 });
 
                 carouselObjectLayout.AddView(cntrl, carousel_item_lp);
             }
 
-            TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel child count " + carouselObjectLayout.ChildCount);
+            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel child count " + carouselObjectLayout.ChildCount);
             
             for (int i = 0; i < carouselObjectLayout.ChildCount; i++)
             {
-                TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel child " + i + ": " + carouselObjectLayout.GetChildAt(i).MeasuredWidth + " " + carouselObjectLayout.GetChildAt(i).Width + " "
+                MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel child " + i + ": " + carouselObjectLayout.GetChildAt(i).MeasuredWidth + " " + carouselObjectLayout.GetChildAt(i).Width + " "
                     + carouselObjectLayout.GetChildAt(i).Height + " " + carouselObjectLayout.GetChildAt(i).Top + " " + carouselObjectLayout.GetChildAt(i).Left);
             }
             
@@ -717,13 +717,13 @@ namespace ElbeRel
             circle_timeout.AutoReset = false;
             circle_timeout.Elapsed += (sender, e) => 
             {
-                TelritroAndroidHelper.LogDebug("AlvoRoCloud click catcher removed");
+                MondoAndroidHelper.LogDebug("AlvoRoCloud click catcher removed");
                 DrawCircles();
                 circle_timeout.Stop();
             };
             circle_timeout.Start();
 
-            TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel layout children " + carouselObjectLayout.ChildCount);
+            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel layout children " + carouselObjectLayout.ChildCount);
             
         }
 
@@ -761,7 +761,7 @@ namespace ElbeRel
                             drawing_circles = false;
                             return;
                         }
-                        TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + (carouselScrollView as View).ScrollX + " - " + (mContext.mMediaList.MediaCount * object_width));
+                        MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + (carouselScrollView as View).ScrollX + " - " + (mContext.mMediaList.MediaCount * object_width));
                         // Maps the scroll offset to a dot. Example: ScrollX 3000 over 20 * 274 =
                         // 5480 px total, times 5 dots, is 2.74, which selects dot 2.
                         circle_temp_on = (float) (carouselScrollView as View).ScrollX / ((float) mContext.mMediaList.MediaCount * (float) object_width) * (float) media_count;
@@ -773,7 +773,7 @@ namespace ElbeRel
                             drawing_circles = false;
                             return;
                         }
-                        TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + (carouselScrollViewVertical as View).ScrollY + " - " + (mContext.mMediaList.MediaCount * object_height));
+                        MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + (carouselScrollViewVertical as View).ScrollY + " - " + (mContext.mMediaList.MediaCount * object_height));
                         circle_temp_on = (float) (carouselScrollViewVertical as View).ScrollY / ((float) mContext.mMediaList.MediaCount * (float) object_height) * (float) media_count;
                     }
                     
@@ -792,7 +792,7 @@ namespace ElbeRel
                     }
                     
                     circleNavigator.RemoveAllViews();
-                    TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + media_count + " - " + circle_temp_on);
+                    MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + media_count + " - " + circle_temp_on);
                     circle_count = media_count;
                     circle_on = (int) circle_temp_on;
                     
@@ -803,12 +803,12 @@ namespace ElbeRel
                         if (circle_on == i)
                         {
                             circle.SetImageResource(Resource.Drawable.circle_dot_on);
-                            TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCircles add circle off");
+                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles add circle off");
                         }
                         else
                         {
                             circle.SetImageResource(Resource.Drawable.circle_dot_off);
-                            TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCircles add circle on");
+                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles add circle on");
                         }
                         circleNavigator.AddView(circle);
                     }
@@ -827,7 +827,7 @@ namespace ElbeRel
         /// </summary>
         public bool ToggleSelected(string media_id)
         {
-            TelritroAndroidHelper.LogDebug("TelritroCarousel.ToggleSelected " + media_id);
+            MondoAndroidHelper.LogDebug("TelritroCarousel.ToggleSelected " + media_id);
 
             if (mWebViewClientGui.interaction_deselect.Contains(media_id))
             {
@@ -843,7 +843,7 @@ namespace ElbeRel
                 if (mContext.mMediaList.MediaItems[i].ID == media_id) 
                 {
                     
-                    TelritroAndroidHelper.LogDebug("TelritroCarousel.ToggleSelected  item " + i.ToString() + " - " + mContext.mMediaList.MediaItems[i].Deselected.ToString());
+                    MondoAndroidHelper.LogDebug("TelritroCarousel.ToggleSelected  item " + i.ToString() + " - " + mContext.mMediaList.MediaItems[i].Deselected.ToString());
                     bool v = !mContext.mMediaList.MediaItems[i].Deselected;
                     mContext.mMediaList.MediaItems[i].Deselected = v;
 
@@ -903,7 +903,7 @@ namespace ElbeRel
         #region OnOverScrolledListener implementation
         public void OnOverScrolled(com.alvoro.caldenor.ObservableHorizontalScrollView view)
         {
-            TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel overscrolled  " + (view as View).ScrollX + " - " + view.ClampedX);
+            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel overscrolled  " + (view as View).ScrollX + " - " + view.ClampedX);
             
             // ClampedX together with ScrollX > 0 means over-scroll at the far end of the strip,
             // not at its start.
@@ -913,7 +913,7 @@ namespace ElbeRel
                 // field when new items arrive.
                 if (loading_object == null)
                 {
-                    TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel draw Loading...");
+                    MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel draw Loading...");
                     LayoutInflater li = mPlayerActivity.LayoutInflater;
                     loading_object = li.Inflate(Resource.Layout.carousel_item, carouselObjectLayout, false) as LinearLayout;
 
@@ -953,7 +953,7 @@ namespace ElbeRel
                         scroll_timer.Enabled = false;
                         scroll_timer.Elapsed += (sender, e) => 
                         {
-                            TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + ((carouselScrollView as View).ScrollX + 2 * object_width));
+                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + ((carouselScrollView as View).ScrollX + 2 * object_width));
                             scroll_timer.Stop();
                             carouselScrollView.SmoothScrollTo((carouselScrollView as View).ScrollX + 2 * object_width, 0);
                         };
@@ -984,7 +984,7 @@ namespace ElbeRel
         #region OnOverScrolledListener implementation
         public void OnOverScrolled(com.alvoro.caldenor.ObservableVerticalScrollView view)
         {
-            TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel overscrolled");
+            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel overscrolled");
             
             // Same end-of-list test as the horizontal case, on the vertical axis.
             if (view.ClampedY && (view as View).ScrollY > 0)
@@ -992,7 +992,7 @@ namespace ElbeRel
                 
                 if (loading_object == null)
                 {
-                    TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel draw Loading...");
+                    MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel draw Loading...");
                     LayoutInflater li = mPlayerActivity.LayoutInflater;
                     loading_object = li.Inflate(Resource.Layout.carousel_item, carouselObjectLayout, false) as LinearLayout;
 
@@ -1031,7 +1031,7 @@ namespace ElbeRel
                         scroll_timer.Enabled = false;
                         scroll_timer.Elapsed += (sender, e) => 
                         {
-                            TelritroAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + ((carouselScrollViewVertical as View).ScrollY + 2 * object_height));
+                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + ((carouselScrollViewVertical as View).ScrollY + 2 * object_height));
                             scroll_timer.Stop();
                             carouselScrollViewVertical.SmoothScrollTo(0, (carouselScrollViewVertical as View).ScrollY + 2 * object_height);
                         };

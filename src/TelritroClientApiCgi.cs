@@ -19,7 +19,7 @@ namespace ElbeRel
         // Protected Functions	
         protected bool QueryClientApiCGI(string requestXml)
         {
-            using (TelritroHTTPRequest client = new TelritroHTTPRequest())
+            using (MondoHTTPRequest client = new MondoHTTPRequest())
             {
                 mRequestXml = requestXml;
 

@@ -18,17 +18,17 @@ namespace ElbeRel
 			int count = 0;
 			int index = 0;
 			double stdDev = 0;
-			TelritroAndroidHelper.LogDebug("GetStdDev: Bitmap RowsBytes=" + bmp.RowBytes.ToString() + " Height=" + bmp.Height.ToString());
+			MondoAndroidHelper.LogDebug("GetStdDev: Bitmap RowsBytes=" + bmp.RowBytes.ToString() + " Height=" + bmp.Height.ToString());
 
 			int totalByteCount = bmp.ByteCount;
-			TelritroAndroidHelper.LogDebug("GetStdDev: Allocate Length=" + totalByteCount.ToString());
+			MondoAndroidHelper.LogDebug("GetStdDev: Allocate Length=" + totalByteCount.ToString());
 
 			ByteBuffer buffer = ByteBuffer.Allocate(totalByteCount);
 			bmp.CopyPixelsToBuffer(buffer);
 
 			buffer.Rewind();
 			int limit = buffer.Limit();
-			TelritroAndroidHelper.LogDebug("GetStdDev: Buffer Limit=" + limit.ToString());
+			MondoAndroidHelper.LogDebug("GetStdDev: Buffer Limit=" + limit.ToString());
 
 			index = 0;
 			count = 0;
@@ -53,11 +53,11 @@ namespace ElbeRel
 				index += 4;
 			}
 
-			TelritroAndroidHelper.LogDebug("GetStdDev: totalVariance=" + totalVariance.ToString("N1"));
-			TelritroAndroidHelper.LogDebug("GetStdDev: count=" + count.ToString());
+			MondoAndroidHelper.LogDebug("GetStdDev: totalVariance=" + totalVariance.ToString("N1"));
+			MondoAndroidHelper.LogDebug("GetStdDev: count=" + count.ToString());
 			// A buffer under four bytes leaves count at zero, and the result is then NaN.
 			stdDev = System.Math.Sqrt(totalVariance / count);
-			TelritroAndroidHelper.LogDebug("GetStdDev: StdDev=" + stdDev.ToString("N1"));
+			MondoAndroidHelper.LogDebug("GetStdDev: StdDev=" + stdDev.ToString("N1"));
 			buffer = null;
 
 			return (stdDev);

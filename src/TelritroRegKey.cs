@@ -474,7 +474,7 @@ namespace ElbeRel
 			editor.PutString (Prefexcluded_domains, excluded_domains);
 
 			// This logs the email address in plain text to the debug log.
-			TelritroAndroidHelper.LogDebug ("Email address saved as:" + EmailAddress); 
+			MondoAndroidHelper.LogDebug ("Email address saved as:" + EmailAddress); 
 
 			// Take back those values
 			editor.Commit ();

@@ -58,7 +58,7 @@ namespace ElbeRel
 			}
 			catch(Exception ex)
 			{
-                TelritroAndroidHelper.LogException("TelritroRegistrationKeyHelper.RetrieveRegKey", ex);
+                MondoAndroidHelper.LogException("TelritroRegistrationKeyHelper.RetrieveRegKey", ex);
 				// 99 is the code used for every local failure: an exception, or no server
 				// response.
 				mErrorCode = 99;
@@ -115,7 +115,7 @@ namespace ElbeRel
 			}
 			catch(Exception ex)
 			{
-                TelritroAndroidHelper.LogException("TelritroRegistrationKeyHelper.RetrieveRegKey", ex);
+                MondoAndroidHelper.LogException("TelritroRegistrationKeyHelper.RetrieveRegKey", ex);
 				mErrorCode = 99;
 				mLastError = ex.Message;
 				result = false;
@@ -162,7 +162,7 @@ namespace ElbeRel
 			}
 			catch(Exception ex)
 			{
-                TelritroAndroidHelper.LogException("TelritroRegistrationKeyHelper.CheckRegKey", ex);
+                MondoAndroidHelper.LogException("TelritroRegistrationKeyHelper.CheckRegKey", ex);
 				mErrorCode = 99;
 				mLastError = ex.Message;
 				result = false;
@@ -192,17 +192,17 @@ namespace ElbeRel
 
             try
             {
-                TelritroHTTPRequest client = new TelritroHTTPRequest();
+                MondoHTTPRequest client = new MondoHTTPRequest();
                 string response = client.SendHTTPPost(registerUrl, registerPost);
 
-                TelritroAndroidHelper.LogDebug("URL:" + registerUrl);
-                TelritroAndroidHelper.LogDebug("Repsonse:" + response);
+                MondoAndroidHelper.LogDebug("URL:" + registerUrl);
+                MondoAndroidHelper.LogDebug("Repsonse:" + response);
 
                 if(!string.IsNullOrWhiteSpace(response))
                 {
                     Newtonsoft.Json.JsonSerializerSettings settings = new Newtonsoft.Json.JsonSerializerSettings();
-                    Type registrationResult = typeof(TelritroRegistrationResult);
-                    TelritroRegistrationResult regResult = (TelritroRegistrationResult)Newtonsoft.Json.JsonConvert.DeserializeObject(response, registrationResult, settings);
+                    Type registrationResult = typeof(MondoRegistrationResult);
+                    MondoRegistrationResult regResult = (MondoRegistrationResult)Newtonsoft.Json.JsonConvert.DeserializeObject(response, registrationResult, settings);
 
                     // An errorCode of 0 counts as success even when no key is returned. In that
                     // case the key, the state and the saved subscription are left unchanged.
@@ -244,7 +244,7 @@ namespace ElbeRel
             }
             catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("TelritroRegistrationKeyHelper.RegisterNew", ex);
+                MondoAndroidHelper.LogException("TelritroRegistrationKeyHelper.RegisterNew", ex);
                 mErrorCode = 99;
                 mLastError = ex.Message;
                 result = false;
@@ -265,17 +265,17 @@ namespace ElbeRel
 
             try
             {
-                TelritroHTTPRequest client = new TelritroHTTPRequest();
+                MondoHTTPRequest client = new MondoHTTPRequest();
                 string response = client.SendHTTPGet(url);
 
-                TelritroAndroidHelper.LogDebug("URL:" + url);
-                TelritroAndroidHelper.LogDebug("Repsonse:" + response);
+                MondoAndroidHelper.LogDebug("URL:" + url);
+                MondoAndroidHelper.LogDebug("Repsonse:" + response);
 
                 if (!string.IsNullOrWhiteSpace(response))
                 {
                     Newtonsoft.Json.JsonSerializerSettings settings = new Newtonsoft.Json.JsonSerializerSettings();
-                    Type registrationResult = typeof(TelritroRegistrationResult);
-                    TelritroRegistrationResult regResult = (TelritroRegistrationResult)Newtonsoft.Json.JsonConvert.DeserializeObject(response, registrationResult, settings);
+                    Type registrationResult = typeof(MondoRegistrationResult);
+                    MondoRegistrationResult regResult = (MondoRegistrationResult)Newtonsoft.Json.JsonConvert.DeserializeObject(response, registrationResult, settings);
 
                     if (regResult.errorCode == 0)
                     {
@@ -296,7 +296,7 @@ namespace ElbeRel
             }
             catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("TelritroRegistrationKeyHelper.ForgotPassword", ex);
+                MondoAndroidHelper.LogException("TelritroRegistrationKeyHelper.ForgotPassword", ex);
                 mErrorCode = 99;
                 mLastError = ex.Message;
                 result = false;
@@ -316,18 +316,18 @@ namespace ElbeRel
 
             try
             {
-                TelritroHTTPRequest client = new TelritroHTTPRequest();
+                MondoHTTPRequest client = new MondoHTTPRequest();
                 string response = client.SendHTTPPost(htmlUrl, postData);
 
-                TelritroAndroidHelper.LogDebug("URL:" + htmlUrl);
-                TelritroAndroidHelper.LogDebug("Post:" + postData);
-                TelritroAndroidHelper.LogDebug("Repsonse:" + response);
+                MondoAndroidHelper.LogDebug("URL:" + htmlUrl);
+                MondoAndroidHelper.LogDebug("Post:" + postData);
+                MondoAndroidHelper.LogDebug("Repsonse:" + response);
 
                 if (!string.IsNullOrWhiteSpace(response))
                 {
                     Newtonsoft.Json.JsonSerializerSettings settings = new Newtonsoft.Json.JsonSerializerSettings();
-                    Type registrationResult = typeof(TelritroRegistrationResult);
-                    TelritroRegistrationResult regResult = (TelritroRegistrationResult)Newtonsoft.Json.JsonConvert.DeserializeObject(response, registrationResult, settings);
+                    Type registrationResult = typeof(MondoRegistrationResult);
+                    MondoRegistrationResult regResult = (MondoRegistrationResult)Newtonsoft.Json.JsonConvert.DeserializeObject(response, registrationResult, settings);
 
                     // Here a success overwrites mRegKey even if the server sends an empty or null
                     // key.
@@ -352,7 +352,7 @@ namespace ElbeRel
             }
             catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("TelritroRegistrationKeyHelper.ValidateRegistration",ex);
+                MondoAndroidHelper.LogException("TelritroRegistrationKeyHelper.ValidateRegistration",ex);
                 mErrorCode = 99;
                 mLastError = ex.Message;
                 result = false;

@@ -19,13 +19,13 @@ namespace ElbeRel
 
         private String mValidationCode = String.Empty;
 
-        private MondoRegistrationKeyHelper mRegistrationKeyHelper;
+        private TelritroRegistrationKeyHelper mRegistrationKeyHelper;
 
         private String ValidationCodeError
         {
             set
             {
-                SetTextViewError(Resource.Id.ValidationCodeError, value);
+                SetTextViewError(Resource.Id.validationCodeError, value);
             }
         }
 
@@ -36,7 +36,7 @@ namespace ElbeRel
             SetContentView(Resource.Layout.Verification);
             Window.SetSoftInputMode(SoftInput.StateAlwaysHidden);
 
-            mRegistrationKeyHelper = new MondoRegistrationKeyHelper();
+            mRegistrationKeyHelper = new TelritroRegistrationKeyHelper();
 
             // Missing extras become empty strings so the message text and the later key check
             // never see null.

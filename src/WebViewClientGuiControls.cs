@@ -52,6 +52,7 @@ namespace ElbeRel
                                      submiturl,
                                      tagcloud };
         public player_screens mCurrentScreen;
+        public enum UIState { WaitForPageReady = 2, Playing = 3, FullPageView = 5, EditScreen = 6, SelectTag = 7, WaitForAdMediaPageReady = 8, WaitForAdReady = 9 };
 
         public event EventHandler OnPageClosing;
         public event EventHandler OnCurrentMediaChanged;
@@ -86,7 +87,7 @@ namespace ElbeRel
                 if (mUiState != value)
                 {
 
-                    TelritroAndroidHelper.LogDebug("UiState set to " + value.ToString());
+                    MondoAndroidHelper.LogDebug("UiState set to " + value.ToString());
                     mUiState = value;
 
                     switch (mUiState)
@@ -268,7 +269,7 @@ namespace ElbeRel
 
         public void toggleMute(View view)
         {
-            TelritroAndroidHelper.LogDebug("TelritroCarousel toggleMute");
+            MondoAndroidHelper.LogDebug("TelritroCarousel toggleMute");
             if (OnToggleMediaMute != null)
             {
                 OnToggleMediaMute(view, null);
@@ -277,7 +278,7 @@ namespace ElbeRel
 
         public void updateUITimeout(View view)
         {
-            TelritroAndroidHelper.LogDebug("TelritroCarousel updateUITimout " + view.Id);
+            MondoAndroidHelper.LogDebug("TelritroCarousel updateUITimout " + view.Id);
             // Views without an id (-1) do not reset the UI timeout.
             if (view.Id != -1)
             {
@@ -290,7 +291,7 @@ namespace ElbeRel
 
         public void UITimeoutTimerStart()
         {
-            TelritroAndroidHelper.LogDebug("TelritroCarousel UITimeoutTimerStart");
+            MondoAndroidHelper.LogDebug("TelritroCarousel UITimeoutTimerStart");
             if (OnUITimeoutTimerStart != null)
             {
                 OnUITimeoutTimerStart(null, null);
@@ -299,7 +300,7 @@ namespace ElbeRel
 
         public void UITimeoutTimerStop()
         {
-            TelritroAndroidHelper.LogDebug("TelritroCarousel UITimeoutTimerStop");
+            MondoAndroidHelper.LogDebug("TelritroCarousel UITimeoutTimerStop");
             if (OnUITimeoutTimerStop != null)
             {
                 OnUITimeoutTimerStop(null, null);
@@ -314,7 +315,7 @@ namespace ElbeRel
             } 
             catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("WebViewClientGuiControls.UpdateObjectList", ex);
+                MondoAndroidHelper.LogException("WebViewClientGuiControls.UpdateObjectList", ex);
             }
         }
 
@@ -437,17 +438,17 @@ namespace ElbeRel
         /// </summary>
         public string GetShareID(string media_id)
         {
-            TelritroAndroidHelper.LogDebug("GetShareID:" + media_id);
+            MondoAndroidHelper.LogDebug("GetShareID:" + media_id);
 
             string url = "https://www.caldenor.example/cgi-bin/media_list.cgi";
             string regKey = mContext.RegistrationKey;
             string postData = "id=" + regKey + "&get_share=" + media_id;
 
-            TelritroHTTPRequest telritroHTTPRequest = new TelritroHTTPRequest();
+            MondoHTTPRequest telritroHTTPRequest = new MondoHTTPRequest();
             string response = telritroHTTPRequest.SendHTTPPost(url, postData);
 
-            TelritroAndroidHelper.LogDebug("URL:" + url);
-            TelritroAndroidHelper.LogDebug("Repsonse:" + response);
+            MondoAndroidHelper.LogDebug("URL:" + url);
+            MondoAndroidHelper.LogDebug("Repsonse:" + response);
 
             if (!String.IsNullOrEmpty(response))
             {
@@ -462,7 +463,7 @@ namespace ElbeRel
         /// is wrapped in try/catch. A server reply of "-" means no share ID is available and
         /// nothing is shown to the user.
         /// </summary>
-        public async void GoToShare(TelritroMedia media)
+        public async void GoToShare(MondoMedia media)
         {
             try
             {
@@ -516,23 +517,23 @@ namespace ElbeRel
                 }
             } catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("WebViewClientGuiControls.GoToShare", ex);
+                MondoAndroidHelper.LogException("WebViewClientGuiControls.GoToShare", ex);
             }
         }
 
         public void GetBufferKey()
         {
-            TelritroAndroidHelper.LogDebug("AlvoRoCloud.GetBufferKey");
+            MondoAndroidHelper.LogDebug("AlvoRoCloud.GetBufferKey");
             try
             {
                 string url = "https://www.caldenor.example/bufferapp.php";
                 url = url + "?get_token=1&regKey=" + mContext.RegistrationKey;
 
-                TelritroHTTPRequest telritroHTTPRequest = new TelritroHTTPRequest();
+                MondoHTTPRequest telritroHTTPRequest = new MondoHTTPRequest();
                 string response = telritroHTTPRequest.SendHTTPGet(url);
 
-                TelritroAndroidHelper.LogDebug("URL:" + url);
-                TelritroAndroidHelper.LogDebug("Repsonse length:" + (response == null ? 0 : response.Length));
+                MondoAndroidHelper.LogDebug("URL:" + url);
+                MondoAndroidHelper.LogDebug("Repsonse length:" + (response == null ? 0 : response.Length));
 
                 // A reply that is empty or starts with "<" (an HTML page, such as an error page)
                 // leaves BufferKey unchanged. Otherwise the URL-decoded body becomes the key.
@@ -543,7 +544,7 @@ namespace ElbeRel
             }
             catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("TelritroCarousel.GetBufferKey", ex);
+                MondoAndroidHelper.LogException("TelritroCarousel.GetBufferKey", ex);
             }
         }
 
@@ -553,39 +554,39 @@ namespace ElbeRel
         /// </summary>
         public void BufferAuthorize()
         {
-            TelritroAndroidHelper.LogDebug("AlvoRoCloud.BufferAuthorize");
+            MondoAndroidHelper.LogDebug("AlvoRoCloud.BufferAuthorize");
             Toast toast = Toast.MakeText(Application.Context, "Starting Buffer Authorization, please return to CaldeNor when complete", ToastLength.Long);
             toast.SetGravity(GravityFlags.Top | GravityFlags.CenterHorizontal, 0, 0);
             toast.Show();
             try
             {
-                TelritroAndroidHelper.LogDebug("Buffer Authorize Start");
+                MondoAndroidHelper.LogDebug("Buffer Authorize Start");
                 var uri = Android.Net.Uri.Parse("https://www.caldenor.example/bufferapp.php?regKey=" + mContext.RegistrationKey);
-                TelritroAndroidHelper.LogDebug("Launch Browser session for " + uri.ToString());
+                MondoAndroidHelper.LogDebug("Launch Browser session for " + uri.ToString());
                 Intent launchAuthorizeApp = new Intent(Intent.ActionView, uri);
                 launchAuthorizeApp.AddFlags(ActivityFlags.NewTask);
                 mContext.StartActivity(launchAuthorizeApp);
-                TelritroAndroidHelper.LogDebug("Buffer Authorize ended");
+                MondoAndroidHelper.LogDebug("Buffer Authorize ended");
             }
             catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("AlvoRoCloud.BufferAuthorize", ex);
+                MondoAndroidHelper.LogException("AlvoRoCloud.BufferAuthorize", ex);
             }
         }
 
         public void GetSpredfastKey()
         {
-            TelritroAndroidHelper.LogDebug("AlvoRoCloud.GetSpredfastKey");
+            MondoAndroidHelper.LogDebug("AlvoRoCloud.GetSpredfastKey");
             try
             {
                 string url = "https://www.caldenor.example/spredfastapp.php";
                 url = url + "?get_token=1&regKey=" + mContext.RegistrationKey;
 
-                TelritroHTTPRequest telritroHTTPRequest = new TelritroHTTPRequest();
+                MondoHTTPRequest telritroHTTPRequest = new MondoHTTPRequest();
                 string response = telritroHTTPRequest.SendHTTPGet(url);
 
-                TelritroAndroidHelper.LogDebug("URL:" + url);
-                TelritroAndroidHelper.LogDebug("Repsonse length:" + (response == null ? 0 : response.Length));
+                MondoAndroidHelper.LogDebug("URL:" + url);
+                MondoAndroidHelper.LogDebug("Repsonse length:" + (response == null ? 0 : response.Length));
 
                 // Same rule as GetBufferKey: an empty or HTML reply keeps the previous
                 // SpredfastKey.
@@ -596,7 +597,7 @@ namespace ElbeRel
             }
             catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("TelritroCarousel.GetSpredfastKey", ex);
+                MondoAndroidHelper.LogException("TelritroCarousel.GetSpredfastKey", ex);
             }
         }
 
@@ -606,29 +607,29 @@ namespace ElbeRel
         /// </summary>
         public void SpredfastAuthorize()
         {
-            TelritroAndroidHelper.LogDebug("AlvoRoCloud.SpredfastAuthorize");
+            MondoAndroidHelper.LogDebug("AlvoRoCloud.SpredfastAuthorize");
             Toast toast = Toast.MakeText(Application.Context, "Starting Spredfast Authorization, please return to CaldeNor when complete", ToastLength.Long);
             toast.SetGravity(GravityFlags.Top | GravityFlags.CenterHorizontal, 0, 0);
             toast.Show();
             try
             {
-                TelritroAndroidHelper.LogDebug("Spredfast Authorize Start");
+                MondoAndroidHelper.LogDebug("Spredfast Authorize Start");
                 var uri = Android.Net.Uri.Parse("https://www.caldenor.example/spredfastapp.php?regKey=" + mContext.RegistrationKey);
-                TelritroAndroidHelper.LogDebug("Launch Browser session for " + uri.ToString());
+                MondoAndroidHelper.LogDebug("Launch Browser session for " + uri.ToString());
                 Intent launchAuthorizeApp = new Intent(Intent.ActionView, uri);
                 launchAuthorizeApp.AddFlags(ActivityFlags.NewTask);
                 mContext.StartActivity(launchAuthorizeApp);
-                TelritroAndroidHelper.LogDebug("Spredfast Authorize ended");
+                MondoAndroidHelper.LogDebug("Spredfast Authorize ended");
             }
             catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("AlvoRoCloud.SpredfastAuthorize", ex);
+                MondoAndroidHelper.LogException("AlvoRoCloud.SpredfastAuthorize", ex);
             }
         }
 
         public void ChangeEmailAddress(string email_address)
         {
-            TelritroAndroidHelper.LogDebug("AlvoRoCloud.ChangeEmailAddress");
+            MondoAndroidHelper.LogDebug("AlvoRoCloud.ChangeEmailAddress");
             try
             {
                 string url = Application.Context.Resources.GetString(Resource.String.web_url_register);
@@ -637,11 +638,11 @@ namespace ElbeRel
                 // such as '+' or '&' reach the server changed.
                 string postData = "regKey=" + regKey + "&change_email=" + email_address;
 
-                TelritroHTTPRequest telritroHTTPRequest = new TelritroHTTPRequest();
+                MondoHTTPRequest telritroHTTPRequest = new MondoHTTPRequest();
                 string response = telritroHTTPRequest.SendHTTPPost(url, postData);
 
-                TelritroAndroidHelper.LogDebug("URL:" + url);
-                TelritroAndroidHelper.LogDebug("Repsonse:" + response);
+                MondoAndroidHelper.LogDebug("URL:" + url);
+                MondoAndroidHelper.LogDebug("Repsonse:" + response);
 
                 if (String.IsNullOrEmpty(response))
                 {
@@ -653,7 +654,7 @@ namespace ElbeRel
 
                 // A reply that is not valid JSON throws and is only logged, so the user sees no
                 // toast.
-                TelritroRegistrationResult regResult = JsonConvert.DeserializeObject<TelritroRegistrationResult>(response);
+                MondoRegistrationResult regResult = JsonConvert.DeserializeObject<MondoRegistrationResult>(response);
 
                 // Only errorCode 1 counts as failure; any other code, including values the server
                 // may add later, shows the confirmation-email message.
@@ -672,7 +673,7 @@ namespace ElbeRel
             }
             catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("AlvoRoCloud.ChangeEmailAddress", ex);
+                MondoAndroidHelper.LogException("AlvoRoCloud.ChangeEmailAddress", ex);
             }
         }
 
@@ -693,7 +694,7 @@ namespace ElbeRel
             }
             catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("WebViewClientGuiControls.StartDomMode", ex);
+                MondoAndroidHelper.LogException("WebViewClientGuiControls.StartDomMode", ex);
             }
         }
 
@@ -705,7 +706,7 @@ namespace ElbeRel
         {
             mContext.PlayMediaByID(MediaID);
 
-            TelritroAndroidHelper.LogDebug("About to call OnCurrentMediaChanged");
+            MondoAndroidHelper.LogDebug("About to call OnCurrentMediaChanged");
             if (OnCurrentMediaChanged != null)
             {
                 OnCurrentMediaChanged(this, null);
@@ -743,7 +744,7 @@ namespace ElbeRel
 
         public void ChangeOrientation(OrientationHelper.orientation_settings requested_orientation, ScreenOrientation screen_orientation)
         {
-            TelritroAndroidHelper.LogDebug("WebViewClientGuiControls.ChangeOrientation - " + requested_orientation + " - " + screen_orientation);
+            MondoAndroidHelper.LogDebug("WebViewClientGuiControls.ChangeOrientation - " + requested_orientation + " - " + screen_orientation);
         }
 
         /// <summary>
@@ -774,17 +775,17 @@ namespace ElbeRel
                             if (mContext.mMediaList.MediaItems[i].ID.ToString() == media_id)
                             {
                                 
-                                TelritroAndroidHelper.LogDebug("TelritroCarousel interaction skip start " + mContext.mMediaList.MediaItems[i].ID.ToString());
+                                MondoAndroidHelper.LogDebug("TelritroCarousel interaction skip start " + mContext.mMediaList.MediaItems[i].ID.ToString());
                                 started = true;
                             }
                             else if (mContext.mMediaList.MediaItems[i].ID.ToString() == interaction_object)
                             {
-                                TelritroAndroidHelper.LogDebug("TelritroCarousel interaction skip finish " + mContext.mMediaList.MediaItems[i].ID.ToString());
+                                MondoAndroidHelper.LogDebug("TelritroCarousel interaction skip finish " + mContext.mMediaList.MediaItems[i].ID.ToString());
                                 break;
                             }
                             else if (started)
                             {
-                                TelritroAndroidHelper.LogDebug("TelritroCarousel interaction skip add " + mContext.mMediaList.MediaItems[i].ID.ToString());
+                                MondoAndroidHelper.LogDebug("TelritroCarousel interaction skip add " + mContext.mMediaList.MediaItems[i].ID.ToString());
                                 request_json += "," + mContext.mMediaList.MediaItems[i].ID.ToString();
                             }
                         }
@@ -807,7 +808,7 @@ namespace ElbeRel
                     interaction_deselect = new List<string>();
                     interaction_finish = 0;
                     interaction_object = "";
-                    TelritroAndroidHelper.LogDebug("TelritroCarousel Processing interaction " + request_json);
+                    MondoAndroidHelper.LogDebug("TelritroCarousel Processing interaction " + request_json);
                     try
                     {
                         string url = "https://www.caldenor.example/cgi-bin/search.cgi";
@@ -828,12 +829,12 @@ namespace ElbeRel
                         using (StreamReader reader = new StreamReader(responseStream))
                         {
                             string responseString = await reader.ReadToEndAsync();
-                            TelritroAndroidHelper.LogDebug("TelritroCarousel receiving interaction " + responseString); 
+                            MondoAndroidHelper.LogDebug("TelritroCarousel receiving interaction " + responseString); 
                         }
                     }
                     catch (Exception ex)
                     {
-                        TelritroAndroidHelper.LogException("TelritroCarousel can't send interation data", ex);
+                        MondoAndroidHelper.LogException("TelritroCarousel can't send interation data", ex);
                     }
                 }
             }
@@ -846,7 +847,7 @@ namespace ElbeRel
         {
             CloseUI();
 
-            TelritroAndroidHelper.LogDebug("About to call OnCurrentMediaChanged");
+            MondoAndroidHelper.LogDebug("About to call OnCurrentMediaChanged");
             if (OnCurrentMediaChanged != null)
             {
                 OnCurrentMediaChanged(this, null);
@@ -864,7 +865,7 @@ namespace ElbeRel
             }
             catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("WebViewClientGuiControls.GoPrevMedia", ex);
+                MondoAndroidHelper.LogException("WebViewClientGuiControls.GoPrevMedia", ex);
             }
         }
 
@@ -879,7 +880,7 @@ namespace ElbeRel
             }
             catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("WebViewClientGuiControls.GoNextMedia", ex);
+                MondoAndroidHelper.LogException("WebViewClientGuiControls.GoNextMedia", ex);
             }
         }
 
@@ -904,7 +905,7 @@ namespace ElbeRel
                     // swipes are not throttled.
                     if (mContext.IsQAList)
                     {
-                        TelritroMedia qaMediaToRemove = mContext.PlayerStatePlayer.Media;
+                        MondoMedia qaMediaToRemove = mContext.PlayerStatePlayer.Media;
                         if (qaMediaToRemove != null)
                             qaMediaToRemove.MediaPlayable = false;
                         if (!mContext.HasMoreQAMedia && parentActivity is PlayerActivity)
@@ -937,7 +938,7 @@ namespace ElbeRel
             }
             else
             {
-                TelritroAndroidHelper.LogDebug("Too soon to swipe");
+                MondoAndroidHelper.LogDebug("Too soon to swipe");
             }
         }
 
@@ -953,7 +954,7 @@ namespace ElbeRel
                     // and then still animates and moves to the previous item.
                     if (mContext.IsQAList)
                     {
-                        TelritroMedia qaMediaToRemove = mContext.PlayerStatePlayer.Media;
+                        MondoMedia qaMediaToRemove = mContext.PlayerStatePlayer.Media;
                         if (qaMediaToRemove != null)
                             qaMediaToRemove.MediaPlayable = false;
                     }
@@ -977,7 +978,7 @@ namespace ElbeRel
             }
             else
             {
-                TelritroAndroidHelper.LogDebug("Too soon to swipe");
+                MondoAndroidHelper.LogDebug("Too soon to swipe");
             }
         }
 
@@ -992,7 +993,7 @@ namespace ElbeRel
                 if ((UiState == 2) || (UiState == 3) || (UiState == 9))
                 {
                     float dp = Application.Context.Resources.DisplayMetrics.Density;
-                    TelritroAndroidHelper.LogDebug("State5Animation");
+                    MondoAndroidHelper.LogDebug("State5Animation");
                     ObjectAnimator animation = ObjectAnimator.OfFloat(parentActivity.FindViewById(Resource.Id.action_overlay), "translationY", 60 * dp, 30 * dp, 30 * dp, 30 * dp, 60 * dp);
                     animation.SetDuration(600);
                     animation.Start();
@@ -1008,7 +1009,7 @@ namespace ElbeRel
         /// </summary>
         public void BackPressed()
         {
-            TelritroAndroidHelper.LogDebug("Back button pressed " + mCurrentScreen);
+            MondoAndroidHelper.LogDebug("Back button pressed " + mCurrentScreen);
 
             switch (mCurrentScreen)
             { 
@@ -1051,7 +1052,7 @@ namespace ElbeRel
             // Screen width in dp. Example: 1080 px at density 2.625 is about 411 dp, which gets
             // the narrow (vertical) layout. A width of 500 dp or less counts as narrow.
             float tab_width = Application.Context.Resources.DisplayMetrics.WidthPixels / Application.Context.Resources.DisplayMetrics.Density;
-            TelritroAndroidHelper.LogDebug("AlvoRoCloud ResizeScreenElements " + tab_width + " - " + Application.Context.Resources.DisplayMetrics.WidthPixels + " - " + Application.Context.Resources.DisplayMetrics.DensityDpi);
+            MondoAndroidHelper.LogDebug("AlvoRoCloud ResizeScreenElements " + tab_width + " - " + Application.Context.Resources.DisplayMetrics.WidthPixels + " - " + Application.Context.Resources.DisplayMetrics.DensityDpi);
 
             LinearLayout layoutTagCloudKeywords = parentActivity.FindViewById<LinearLayout>(Resource.Id.tagCloudKeywords);
             LinearLayout layoutTagCloudEditKeywords = parentActivity.FindViewById<LinearLayout>(Resource.Id.tagCloudEditKeywords);
@@ -1072,7 +1073,7 @@ namespace ElbeRel
             
             if (tab_width <= 500)
             {
-                TelritroAndroidHelper.LogDebug("AlvoRoCloud ResizeScreenElements port " + Application.Context.Resources.DisplayMetrics.Density + " - " + (int)Math.Round(500 * Application.Context.Resources.DisplayMetrics.Density));
+                MondoAndroidHelper.LogDebug("AlvoRoCloud ResizeScreenElements port " + Application.Context.Resources.DisplayMetrics.Density + " - " + (int)Math.Round(500 * Application.Context.Resources.DisplayMetrics.Density));
                 TextView tabDown = parentActivity.FindViewById<TextView>(Resource.Id.imageButtonDownPanelTab);
                 TextView tabUp = parentActivity.FindViewById<TextView>(Resource.Id.imageButtonUpPanelTab);
                 tabDown.Visibility = ViewStates.Gone;
@@ -1082,7 +1083,7 @@ namespace ElbeRel
             }
             else
             {
-                TelritroAndroidHelper.LogDebug("AlvoRoCloud ResizeScreenElements land " + Application.Context.Resources.DisplayMetrics.Density + " - " + (int)Math.Round(500 * Application.Context.Resources.DisplayMetrics.Density));
+                MondoAndroidHelper.LogDebug("AlvoRoCloud ResizeScreenElements land " + Application.Context.Resources.DisplayMetrics.Density + " - " + (int)Math.Round(500 * Application.Context.Resources.DisplayMetrics.Density));
                 // On wide screens the panels are fixed at 500 dp. Example: density 2.0 gives 1000
                 // px. On narrow screens they keep MatchParent.
                 linearParamsFactoryWrap.Width = (int)Math.Round(500 * Application.Context.Resources.DisplayMetrics.Density);
@@ -1113,7 +1114,7 @@ namespace ElbeRel
             }
             catch (Exception ex)
             {
-                TelritroAndroidHelper.LogException("WebViewClientGuiControls.ResizeScreenElements", ex);
+                MondoAndroidHelper.LogException("WebViewClientGuiControls.ResizeScreenElements", ex);
             }
         }
     }

@@ -25,7 +25,7 @@ namespace ElbeRel
         {
             if (!String.IsNullOrWhiteSpace(js) && null != view)
             {
-                TelritroAndroidHelper.LogDebug("[" + comment + "]CallJS: [" + where + "] call begins");
+                MondoAndroidHelper.LogDebug("[" + comment + "]CallJS: [" + where + "] call begins");
                 try
                 {
                     Activity host = view.Context as Activity;
@@ -33,25 +33,25 @@ namespace ElbeRel
                     {
                         host.RunOnUiThread(() =>
                         {
-                            TelritroAndroidHelper.LogDebug("[" + comment + "]CallJS: [" + where + "] is running from Host UI thread...");
+                            MondoAndroidHelper.LogDebug("[" + comment + "]CallJS: [" + where + "] is running from Host UI thread...");
                             // The "javascript:" prefix makes LoadUrl run js in the current page
                             // instead of navigating.
                             view.LoadUrl("javascript:" + js);
-                            TelritroAndroidHelper.LogDebug("[" + comment + "]CallJS: [" + where + "] is running from Host UI thread Done");
+                            MondoAndroidHelper.LogDebug("[" + comment + "]CallJS: [" + where + "] is running from Host UI thread Done");
                         });
                     }
                     else
                     {
                         // Without an Activity there is no RunOnUiThread, so the caller must
                         // already be on the UI thread.
-                        TelritroAndroidHelper.LogDebug("[" + comment + "]CallJS: [" + where + "] is called directly ...");
+                        MondoAndroidHelper.LogDebug("[" + comment + "]CallJS: [" + where + "] is called directly ...");
                         view.LoadUrl("javascript:" + js);
-                        TelritroAndroidHelper.LogDebug("[" + comment + "]CallJS: [" + where + "] is called directly Done");
+                        MondoAndroidHelper.LogDebug("[" + comment + "]CallJS: [" + where + "] is called directly Done");
                     }
                 }
                 finally
                 {
-                    TelritroAndroidHelper.LogDebug("[" + comment + "]CallJS: [" + where + "] call ended");
+                    MondoAndroidHelper.LogDebug("[" + comment + "]CallJS: [" + where + "] call ended");
                 }
             }
         }
@@ -111,11 +111,11 @@ namespace ElbeRel
             {
                 if (null != playerState.Media)
                 {
-                    TelritroAndroidHelper.LogDebug(where + " Media ID = " + playerState.Media.ID);
-                    TelritroAndroidHelper.LogDebug(where + " Media URL = " + playerState.Media.MediaURL);
+                    MondoAndroidHelper.LogDebug(where + " Media ID = " + playerState.Media.ID);
+                    MondoAndroidHelper.LogDebug(where + " Media URL = " + playerState.Media.MediaURL);
                 }
 
-                TelritroAndroidHelper.LogDebug(where + " WebView URL = " + playerState.WebView.Url);
+                MondoAndroidHelper.LogDebug(where + " WebView URL = " + playerState.WebView.Url);
             }
         }
     }

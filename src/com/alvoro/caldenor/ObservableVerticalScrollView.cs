@@ -211,5 +211,11 @@ namespace com.alvoro.caldenor
         {
             void OnScrollChanged(ObservableVerticalScrollView view);
         }
+
+        public static class State
+        {
+            public const int GONE = 6;
+            public const int SHOW = 7;
+        }
     }
 }
