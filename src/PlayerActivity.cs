@@ -2395,7 +2395,7 @@ namespace ElbeRel
                             TextView textViewUrl = FindViewById<TextView>(Resource.Id.UiSate2LblDomainName);
                             if (textViewUrl != null)
                             {
-                                textViewUrl.Text = TelritroUrlHelper.TrimmedDomainName(media.MediaURL);
+                                textViewUrl.Text = Android_MondoPhoneLib.MondoUrlHelper.TrimHostName(media.MediaURL);
                                 textViewUrl.Invalidate();
                             }
                             TextView textViewTitle = FindViewById<TextView>(Resource.Id.UiSate2LblMediaTitle);
@@ -2475,7 +2475,7 @@ namespace ElbeRel
                             TextView textViewUrl = FindViewById<TextView>(Resource.Id.ad_domain_label);
                             if (textViewUrl != null)
                             {
-                                textViewUrl.Text = TelritroUrlHelper.TrimmedDomainName(media.MediaURL);
+                                textViewUrl.Text = Android_MondoPhoneLib.MondoUrlHelper.TrimHostName(media.MediaURL);
                                 textViewUrl.Invalidate();
                             }
                             TextView textViewTitle = FindViewById<TextView>(Resource.Id.ad_title_label);

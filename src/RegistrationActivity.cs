@@ -15,7 +15,6 @@ using Android.App;
 using System.Linq;
 using AndroidFlowLayout;
 using Newtonsoft.Json;
-using System.Diagnostics;
 
 namespace ElbeRel
 {

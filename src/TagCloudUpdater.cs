@@ -1,4 +1,5 @@
 using System;
+using Flurl;
 using Flurl.Http;
 using System.Collections.Generic;
 using System.Threading.Tasks;

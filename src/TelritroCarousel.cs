@@ -679,7 +679,7 @@ namespace ElbeRel
 
                 TextView info_layout = cntrl.FindViewById<TextView>(Resource.Id.carousel_details);
                 info_layout.Typeface = mContext.main_font;
-                info_layout.Text = TelritroUrlHelper.TrimmedDomainName(mContext.mMediaList.MediaItems[i].ReferenceURL);
+                info_layout.Text = Android_MondoPhoneLib.MondoUrlHelper.TrimHostName(mContext.mMediaList.MediaItems[i].ReferenceURL);
                 info_layout.Clickable = true;
                 info_layout.Click += ((sender, e) =>
                 {

@@ -75,13 +75,8 @@ namespace Android.App
 	{
 		internal string Title, Message;
 		internal readonly List<KeyValuePair<string, EventHandler<DialogClickEventArgs>>> Buttons = new List<KeyValuePair<string, EventHandler<DialogClickEventArgs>>>();
-		public bool IsShowing { get; private set; }
-		public void Show()
-		{
-			IsShowing = true;
-			Host.ShowDialog(this);
-		}
-		public void Dismiss() { IsShowing = false; Host.DismissDialog(this); }
+		public void Show() { Host.ShowDialog(this); }
+		public void Dismiss() { Host.DismissDialog(this); }
 		internal bool Tap(string text)
 		{
 			for (int i = 0; i < Buttons.Count; i++)

@@ -26,7 +26,6 @@ namespace Android.Content
 		public virtual Android.Content.PM.PackageManager PackageManager { get { return Host.PackageManager; } }
 		public virtual Android.Content.Res.AssetManager Assets { get { return Host.Assets; } }
 		public virtual Android.Content.Res.Resources Resources { get { return Host.Resources; } }
-		public virtual ContentResolver ContentResolver { get { return Host.ContentResolver; } }
 
 		public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) { return Host.GetSharedPreferences(name); }
 		public virtual Java.Lang.Object GetSystemService(string name) { return Host.GetSystemService(name); }
@@ -64,12 +63,10 @@ namespace Android.Content
 
 		public string Action { get; set; }
 		public Android.Net.Uri Data { get; set; }
-		public string DataString { get { return Data == null ? null : Data.ToString(); } }
 		public string Type { get; set; }
 		public ActivityFlags Flags { get; set; }
 		public Type Component { get; set; }
 		public Bundle Extras { get; private set; }
-		public List<string> Categories { get; } = new List<string>();
 
 		Bundle Ensure() { if (Extras == null) Extras = new Bundle(); return Extras; }
 		public Intent PutExtra(string name, string value) { Ensure().Put(name, value); return this; }
@@ -81,7 +78,6 @@ namespace Android.Content
 		public Intent SetType(string type) { Type = type; return this; }
 		public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
 		public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-		public Intent AddCategory(string category) { Categories.Add(category); return this; }
 		public static Intent CreateChooser(Intent target, string title)
 		{
 			Intent chooser = new Intent(ActionChooser);
@@ -104,7 +100,6 @@ namespace Android.Content
 		bool GetBoolean(string key, bool defValue);
 		int GetInt(string key, int defValue);
 		long GetLong(string key, long defValue);
-		float GetFloat(string key, float defValue);
 		bool Contains(string key);
 		IDictionary<string, object> All { get; }
 		ISharedPreferencesEditor Edit();
@@ -116,14 +111,8 @@ namespace Android.Content
 		ISharedPreferencesEditor PutBoolean(string key, bool value);
 		ISharedPreferencesEditor PutInt(string key, int value);
 		ISharedPreferencesEditor PutLong(string key, long value);
-		ISharedPreferencesEditor PutFloat(string key, float value);
 		ISharedPreferencesEditor Remove(string key);
 		ISharedPreferencesEditor Clear();
 		bool Commit();
-		void Apply();
-	}
-
-	public class ContentResolver : Java.Lang.Object
-	{
 	}
 }

@@ -101,7 +101,6 @@ namespace Android.App
 				Monitor.PulseAll(sLock);
 			}
 		}
-		public static void RemovePosted(Action action) { lock (sLock) sQueue.RemoveAll(e => e.action == action); }
 
 		static Action TakeDue()
 		{
@@ -405,7 +404,6 @@ namespace Android.App
 		internal static Android.Content.Res.AssetManager Assets { get; } = new Android.Content.Res.AssetManager();
 		static Android.Content.PM.PackageManager sPackageManager;
 		internal static Android.Content.PM.PackageManager PackageManager { get { return sPackageManager ?? (sPackageManager = new Android.Content.PM.PackageManager()); } }
-		internal static ContentResolver ContentResolver { get; } = new ContentResolver();
 		public static string PackageName { get { return PackageManager.Info.PackageName; } }
 
 		/// <summary>The field name in Resource.{kind} that has this id, or null.</summary>

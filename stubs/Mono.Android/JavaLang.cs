@@ -38,16 +38,4 @@ namespace Java.Lang
 		public override bool Equals(object o) { return o is String s && s.mValue == mValue; }
 		public override int GetHashCode() { return mValue == null ? 0 : mValue.GetHashCode(); }
 	}
-
-	public interface IRunnable : IJavaObject
-	{
-		void Run();
-	}
-
-	public class Runnable : Object, IRunnable
-	{
-		readonly Action mAction;
-		public Runnable(Action handler) { mAction = handler; }
-		public virtual void Run() { if (mAction != null) mAction(); }
-	}
 }

@@ -20,30 +20,18 @@ namespace Android.OS
 		public string GetString(string key) { object v; return mValues.TryGetValue(key, out v) && v != null ? v.ToString() : null; }
 		public bool GetBoolean(string key) { return GetBoolean(key, false); }
 		public bool GetBoolean(string key, bool defaultValue) { object v; return mValues.TryGetValue(key, out v) && v is bool b ? b : defaultValue; }
-		public bool ContainsKey(string key) { return mValues.ContainsKey(key); }
-		public ICollection<string> KeySet() { return mValues.Keys; }
-		public void PutString(string key, string value) { mValues[key] = value; }
-		public void PutBoolean(string key, bool value) { mValues[key] = value; }
-		public void PutInt(string key, int value) { mValues[key] = value; }
-		public int GetInt(string key) { object v; return mValues.TryGetValue(key, out v) && v is int i ? i : 0; }
 	}
 
 	public class Looper : Java.Lang.Object
 	{
 		static readonly Looper sMain = new Looper();
 		public static Looper MainLooper { get { return sMain; } }
-		public static Looper MyLooper() { return Host.IsMainThread ? sMain : null; }
 	}
 
 	public class Handler : Java.Lang.Object
 	{
-		public Handler() { }
 		public Handler(Looper looper) { }
 		public bool Post(Action action) { Host.Post(action); return true; }
-		public bool Post(Java.Lang.IRunnable r) { Host.Post(r.Run); return true; }
-		public bool PostDelayed(Action action, long delayMillis) { Host.PostDelayed(action, delayMillis); return true; }
-		public bool PostDelayed(Java.Lang.IRunnable r, long delayMillis) { Host.PostDelayed(r.Run, delayMillis); return true; }
-		public void RemoveCallbacks(Action action) { Host.RemovePosted(action); }
 	}
 }
 

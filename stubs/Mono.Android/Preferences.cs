@@ -46,7 +46,6 @@ namespace Android.Content
 		public bool GetBoolean(string key, bool defValue) { return Get(key, defValue); }
 		public int GetInt(string key, int defValue) { return Get(key, defValue); }
 		public long GetLong(string key, long defValue) { return Get(key, defValue); }
-		public float GetFloat(string key, float defValue) { return Get(key, defValue); }
 		public bool Contains(string key) { lock (mValues) return mValues.ContainsKey(key); }
 		public IDictionary<string, object> All { get { lock (mValues) return new Dictionary<string, object>(mValues); } }
 		public ISharedPreferencesEditor Edit() { return new Editor(this); }
@@ -79,7 +78,6 @@ namespace Android.Content
 			public ISharedPreferencesEditor PutBoolean(string key, bool value) { return Put(key, value); }
 			public ISharedPreferencesEditor PutInt(string key, int value) { return Put(key, value); }
 			public ISharedPreferencesEditor PutLong(string key, long value) { return Put(key, value); }
-			public ISharedPreferencesEditor PutFloat(string key, float value) { return Put(key, value); }
 			public ISharedPreferencesEditor Remove(string key) { return Put(key, null); }
 			public ISharedPreferencesEditor Clear() { mClear = true; return this; }
 			public bool Commit()
@@ -94,7 +92,6 @@ namespace Android.Content
 				mPrefs.Save();
 				return true;
 			}
-			public void Apply() { Commit(); }
 		}
 	}
 }

@@ -1,7 +1,6 @@
 // Stand-in for the Android platform: Android.Views (views keep their state; no measuring, layout maths or drawing).
 using System;
 using System.Collections.Generic;
-using Android.App;
 using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
@@ -142,7 +141,7 @@ namespace Android.Views
 		public void DestroyDrawingCache() { }
 		public void SetLayerType(LayerType layerType, Paint paint) { LayerType = layerType; }
 
-		public void ScrollTo(int x, int y)
+		internal void ScrollTo(int x, int y)
 		{
 			int oldX = ScrollX, oldY = ScrollY;
 			ScrollX = x; ScrollY = y;
@@ -155,9 +154,6 @@ namespace Android.Views
 
 		public Java.Lang.Object GetTag(int key) { Java.Lang.Object o; return mKeyedTags.TryGetValue(key, out o) ? o : null; }
 		public void SetTag(int key, Java.Lang.Object tag) { mKeyedTags[key] = tag; }
-
-		public bool Post(Action action) { Host.Post(action); return true; }
-		public bool PostDelayed(Action action, long delayMillis) { Host.PostDelayed(action, delayMillis); return true; }
 
 		public View FindViewById(int id) { return id == NoId ? null : FindViewTraversal(id); }
 		public T FindViewById<T>(int id) where T : View { return FindViewById(id) as T; }
@@ -196,9 +192,7 @@ namespace Android.Views
 		public View GetChildAt(int index) { return index >= 0 && index < mChildren.Count ? mChildren[index] : null; }
 
 		public virtual void AddView(View child) { AddView(child, -1, child.LayoutParameters); }
-		public virtual void AddView(View child, int index) { AddView(child, index, child.LayoutParameters); }
 		public virtual void AddView(View child, LayoutParams @params) { AddView(child, -1, @params); }
-		public virtual void AddView(View child, int width, int height) { AddView(child, -1, new LayoutParams(width, height)); }
 
 		public virtual void AddView(View child, int index, LayoutParams @params)
 		{
@@ -249,7 +243,6 @@ namespace Android.Views
 			public const int WrapContent = -2;
 
 			public LayoutParams(int width, int height) { Width = width; Height = height; }
-			public LayoutParams(LayoutParams source) : this(source.Width, source.Height) { }
 
 			public int Width { get; set; }
 			public int Height { get; set; }
@@ -258,7 +251,6 @@ namespace Android.Views
 		public class MarginLayoutParams : LayoutParams
 		{
 			public MarginLayoutParams(int width, int height) : base(width, height) { }
-			public MarginLayoutParams(LayoutParams source) : base(source) { }
 
 			public int LeftMargin { get; set; }
 			public int TopMargin { get; set; }

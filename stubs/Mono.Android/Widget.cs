@@ -49,7 +49,6 @@ namespace Android.Widget
 		public void SetMinEms(int minems) { }
 		public void SetTextIsSelectable(bool selectable) { }
 		public void SetGravity(GravityFlags gravity) { Gravity = gravity; }
-		public void Append(string text) { Text = mText + text; }
 		public virtual bool OnPreDraw() { return true; }
 
 		/// <summary>The device's IME action (Done, Next ...): raises EditorAction; true when a handler took it.</summary>
@@ -152,12 +151,6 @@ namespace Android.Widget
 		public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { Clickable = true; }
 	}
 
-	public class ProgressBar : View
-	{
-		public ProgressBar(Context context) : base(context) { }
-		public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-	}
-
 	public class FrameLayout : ViewGroup
 	{
 		public FrameLayout(Context context) : base(context) { }
@@ -166,7 +159,6 @@ namespace Android.Widget
 		public new class LayoutParams : MarginLayoutParams
 		{
 			public LayoutParams(int width, int height) : base(width, height) { }
-			public LayoutParams(int width, int height, GravityFlags gravity) : base(width, height) { Gravity = gravity; }
 
 			public GravityFlags Gravity { get; set; }
 		}
@@ -178,14 +170,12 @@ namespace Android.Widget
 		public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public Orientation Orientation { get; set; }
-		public GravityFlags Gravity { get; private set; }
 
-		public void SetGravity(GravityFlags gravity) { Gravity = gravity; }
+		public void SetGravity(GravityFlags gravity) { }
 
 		public new class LayoutParams : MarginLayoutParams
 		{
 			public LayoutParams(int width, int height) : base(width, height) { }
-			public LayoutParams(int width, int height, float weight) : base(width, height) { Weight = weight; }
 
 			public float Weight { get; set; }
 			public GravityFlags Gravity { get; set; }
@@ -238,7 +228,6 @@ namespace Android.Widget
 		Toast(string text) { mText = text; }
 
 		public static Toast MakeText(Context context, string text, ToastLength duration) { return new Toast(text); }
-		public static Toast MakeText(Context context, int resId, ToastLength duration) { return new Toast(context.Resources.GetString(resId)); }
 
 		public void SetGravity(GravityFlags gravity, int xOffset, int yOffset) { }
 		public void Show() { Host.Print("TOAST " + mText); }

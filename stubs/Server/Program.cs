@@ -19,7 +19,8 @@ IResult Html(string title, string body) => Results.Text($"<html><head><title>{Ht
 IResult Reg(int code, string msg, Account a = null) => Json(new { err_code = code, err_msg = msg, regkey = a?.Key ?? "", reg_status = a?.Status ?? "Unknown", subscribed = 0, trial = 0 });
 int Int(string s) => int.TryParse(s, out int n) ? n : 0;
 
-// Query and body (form fields, or raw XML) of a call, read under the store's lock.
+// Maps a path for GET and POST: the call's query and body are read, then handled under the store's lock; malformed
+// JSON from the app answers "1", the protocol's error reply.
 void On(string pattern, Func<Call, IResult> handle) =>
 	app.MapMethods(pattern, new[] { "GET", "POST" }, async (HttpContext c) =>
 	{
