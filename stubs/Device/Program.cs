@@ -58,10 +58,10 @@ namespace Device
 				if (line.Length == 0 || line.StartsWith("#")) continue;
 				if (line == "quit") break;
 				try { Command(line); }
-				catch (Exception e) { Console.WriteLine("ERROR " + e.Message); }
+				catch (Exception e) { Host.Print("ERROR " + e.Message); }
 				Host.RunUntilIdle();
 			}
-			Console.WriteLine(Host.Exited ? "EXITED" : "QUIT");
+			Host.Print(Host.Exited ? "EXITED" : "QUIT");
 			return 0;
 		}
 
@@ -73,7 +73,7 @@ namespace Device
 			return null;
 		}
 
-		static void Command(string line)
+		public static void Command(string line)
 		{
 			string[] w = line.Split(' ', 2);
 			string rest = w.Length > 1 ? w[1].Trim() : "";
@@ -129,7 +129,7 @@ namespace Device
 				case "notify":
 					Host.OpenNotification(int.Parse(rest));
 					break;
-				default: Console.WriteLine("ERROR unknown command " + w[0]); break;
+				default: Host.Print("ERROR unknown command " + w[0]); break;
 			}
 		}
 
@@ -173,10 +173,10 @@ namespace Device
 		static void Screen()
 		{
 			Activity a = Host.CurrentActivity;
-			Console.WriteLine("SCREEN " + (a == null ? "(none)" : a.GetType().Name));
+			Host.Print("SCREEN " + (a == null ? "(none)" : a.GetType().Name));
 			Dump(Root(), 1);
-			if (Host.CurrentDialog != null) Console.WriteLine("  " + Host.CurrentDialog);
-			Console.WriteLine("END");
+			if (Host.CurrentDialog != null) Host.Print("  " + Host.CurrentDialog);
+			Host.Print("END");
 		}
 
 		static void Dump(View v, int depth)
@@ -190,7 +190,7 @@ namespace Device
 			if (v is Spinner sp) s.Append(" selection=").Append(sp.SelectedItemPosition);
 			if (v is WebView wv) s.Append(" url=").Append(wv.Url);
 			if (v is ImageView iv && iv.ImageResource != 0) s.Append(" image=").Append(Host.ResourceName("Drawable", iv.ImageResource));
-			Console.WriteLine(s);
+			Host.Print(s.ToString());
 			if (v is ViewGroup g)
 				for (int i = 0; i < g.ChildCount; i++) Dump(g.GetChildAt(i), depth + 1);
 		}
