@@ -520,7 +520,7 @@ namespace ElbeRel
                 current_autopilot.categories = JsonConvert.SerializeObject(categories);
 
                 Spinner userlist = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilotWPUserPicker);
-                if (mAlvoRoCloud.bulkSubmitSettings.wp_fields != null)
+                if (mAlvoRoCloud.bulkSubmitSettings.wp_fields != null && userlist.SelectedItemPosition > 0)
                 {
                     // The user spinner has a placeholder at position 0, so user index = position -
                     // 1.

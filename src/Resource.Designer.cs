@@ -29,6 +29,12 @@ namespace ElbeRel {
 			// aapt resource value: 0x7f0b0005
 			public const int timeslots = 2131427333;
 			
+			// aapt resource value: 0x7f0b0006
+			public const int schedule_days = 2131427334;
+			
+			// aapt resource value: 0x7f0b0007
+			public const int schedule_hours = 2131427335;
+			
 			static Array() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}

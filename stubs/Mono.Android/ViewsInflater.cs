@@ -83,6 +83,8 @@ namespace Android.Views
 				linear.Orientation = Orientation.Vertical;
 			if (view is ImageView image && e.Attribute(Ns + "src") != null)
 				image.SetImageResource(Host.ResourceId("Drawable", Ref(e.Attribute(Ns + "src").Value)));
+			if (view is Spinner spinner && e.Attribute(Ns + "entries") != null)
+				spinner.Adapter = new ArrayAdapter<string>(mContext, 0, mContext.Resources.GetStringArray(Host.ResourceId("Array", Ref(e.Attribute(Ns + "entries").Value))));
 			if (view is ViewGroup group)
 				AddChildren(e, group);
 			return view;
