@@ -298,6 +298,21 @@ namespace ElbeRel
                 ShowEditPostSubmission(1);
             };
             mPlayerActivity.FindViewById<Button>(Resource.Id.tagCloudEditAproveButton).Click += (sender, e) => { ReopenEditScreen(true); };
+            // With several entries the form shows only the header with the current choice; a tap
+            // opens the list in its place, as the autopilot's current feed does.
+            int[,] pickers = { { Resource.Id.submitFeedHeader, Resource.Id.submitFeedList }, { Resource.Id.submitProjectHeader, Resource.Id.submitProjectList },
+                { Resource.Id.submitCampaignHeader, Resource.Id.submitCampaignList }, { Resource.Id.submitScheduleListHeader, Resource.Id.submitScheduleList } };
+            for (int i = 0; i < pickers.GetLength(0); i++)
+            {
+                LinearLayout header = mPlayerActivity.FindViewById<LinearLayout>(pickers[i, 0]);
+                LinearLayout list = mPlayerActivity.FindViewById<LinearLayout>(pickers[i, 1]);
+                header.Clickable = true;
+                header.Click += (sender, e) =>
+                {
+                    list.Visibility = ViewStates.Visible;
+                    header.Visibility = ViewStates.Gone;
+                };
+            }
         }
 
         public void OnScrollChanged(ObservableHorizontalScrollView view)
