@@ -265,6 +265,7 @@ namespace ElbeRel
             }
             // Empty entries are dropped, so "a||b|" gives the two keywords "a" and "b".
             keywords = new List<string>(current_autopilot.search_terms.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries));
+            domains = new List<string>(current_autopilot.excluded_domains.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries));
             // hashtags.search is kept parallel to keywords by index, one entry per keyword.
             // Missing entries are padded with empty defaults. Extra entries are not trimmed.
             while (hashtags.search.Length < keywords.Count)
@@ -317,6 +318,7 @@ namespace ElbeRel
             // reflect current_autopilot.
             DrawTopicList();
             DrawAllKeywords();
+            DrawAllDomains();
             DrawAllCategories();
             DrawAllSchedules();
             DrawAllHashtags();

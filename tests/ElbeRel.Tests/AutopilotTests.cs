@@ -24,10 +24,14 @@ namespace ElbeRel.Tests
 			string s = null;
 			Android.App.Host.RunUntil(() => (s = phone.Screen()).Contains("SCREEN PlayerActivity") || s.Contains("registrationPage5"), 20000);
 			if (s.Contains("registrationPage5"))
-				phone.Do("tap registrationPage5", "wait 1", "tap WHALES", "tap DEEP SEA", "tap ROCKET LAUNCH", "tap topicCreateButton", "wait 2",
-					"tap NEXT", "wait 1", "tap registrationPage8");
+			{
+				// The topic made, a restart goes straight to the player.
+				phone.Do("tap registrationPage5", "wait 1", "tap WHALES", "tap DEEP SEA", "tap ROCKET LAUNCH", "tap topicCreateButton", "wait 2");
+				phone = new Phone(data);
+			}
 			phone.WaitFor("SCREEN PlayerActivity", 20);
 			phone.Do("wait 2");
+			Assert.Contains("SCREEN PlayerActivity", phone.Screen());
 			return phone;
 		}
 
@@ -60,18 +64,22 @@ namespace ElbeRel.Tests
 				Assert.Contains("TOAST Enter a title for this AutoPilot.\nTOAST Select at least 1 keyword combination for this AutoPilot\n" +
 					"TOAST Select at least 1 post sechedule for this AutoPilot.\nTOAST Select a service for this AutoPilot.\n" +
 					"TOAST Select a feed for this AutoPilot.", said.Replace("\r", ""));
-				phone.Do("type autopilotFeedText Ocean feed", "tap textviewAutopilotTextPostFeedTextAdd", "tap autopilotSave", "wait 1");
+				phone.Do("type autopilotDomainEntry https://www.spam.example/x", "tap autopilotDomainEntryButton", "type autopilotFeedText Ocean feed", "tap textviewAutopilotTextPostFeedTextAdd", "tap autopilotSave", "wait 1");
 				Assert.Contains("#tagCloudTagText \"OCEAN PILOT\"", phone.Screen());
 
 				// The free allowance holds one: the server's refusal page instead of the editor.
 				phone.Do("tap ADD AUTOPILOT", "wait 1");
 				Assert.Contains("#setTitle \"AUTOPILOT LIMIT\"", phone.Screen());
 
-				phone.Do("tap tooltipOkay", "wait 1", "tap OCEAN PILOT", "wait 1");
+				// After a restart the chip opens the editor filled from the server's autopilot.
+				phone = DemoPlayer(phone.Data);
+				Subscribe(phone);
+				phone.Do("tap carousel_search_button", "wait 1", "tap tagCloudAutopilots", "wait 1", "tap OCEAN PILOT", "wait 1");
 				string editor = phone.Screen();
 				Assert.Contains("#autopilotTitle \"Ocean pilot\"", editor);
 				Assert.Contains("#keyword_text \"WHALES\"", editor);
 				Assert.Contains("#row_label \"08:00\"", editor);
+				Assert.Contains("#row_label \"SPAM.EXAMPLE\"", editor);
 				Assert.Contains("#feed_selected \"Ocean feed\"", editor);
 
 				phone.Do("tap autopilotDeleteButton");

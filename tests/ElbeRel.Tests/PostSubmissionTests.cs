@@ -1,0 +1,73 @@
+using Android.App;
+using Android.Content;
+using Xamarin.InAppBilling;
+using Xunit;
+
+namespace ElbeRel.Tests
+{
+	/// <summary>Bulk edit, the post editor and the submission form, on the seeded demo account.</summary>
+	public class PostSubmissionTests
+	{
+		[Fact]
+		public void AnEditedAndApprovedPostIsSubmittedAndKeptOverARestart()
+		{
+			var phone = AutopilotTests.DemoPlayer();
+			phone.Do("tap carousel_search_button", "wait 1", "tap tagCloudTrending", "wait 1", "tap WHALES", "wait 6");
+			Assert.Contains("WebView url=https://www.clipvault.example/watch/1001", phone.Screen());
+
+			// The bulk button: a post per selected item of the list; opening it reported the first share.
+			phone.Do("tap bulk_open_button", "wait 1");
+			string bulk = phone.Screen();
+			Assert.Contains("\"Humpback whales breaching at dawn\\nhttps://www.clipvault.example/watch/1001\\n\"", bulk);
+			Assert.Contains("\"Whale song recorded off Newfoundland\\nhttps://www.streamlane.example/play/1006\\n\"", bulk);
+			Assert.True(Host.Application.GetSharedPreferences("CaldeNor.Prefs", FileCreationMode.Private).GetBoolean("FirstShare", false));
+
+			// The edit button: the editor over the playing item, with its character counter.
+			phone.Do("back", "wait 1", "tap edit_open_button", "wait 1");
+			string editor = phone.Screen();
+			Assert.Contains("#tagCloudEditEntry \"Humpback whales breaching at dawn\"", editor);
+			Assert.Contains("#tagCloudEditEntryCounter \"87\"", editor);
+			phone.Do("type tagCloudEditEntry Whales at dawn #whales", "tap tagCloudEditAproveButton", "wait 1", "back", "wait 1", "tap bulk_open_button", "wait 1");
+			string approved = phone.Screen();
+			Assert.Contains("#tag_cloud_edit_submit_comment \"Submit 1 Videos?\"", approved);
+			Assert.Contains("\"Whales at dawn #whales\\nhttps://www.clipvault.example/watch/1001\\n\"", approved);
+
+			// Unsubscribed, the submit control opens the offer.
+			phone.Do("tap tagCloudEditSubmitButton", "wait 1");
+			Assert.Contains("\"GO PRO\"", phone.Screen());
+
+			var again = AutopilotTests.DemoPlayer(phone.Data);
+			again.Do("tap carousel_search_button", "wait 1", "tap tagCloudTrending", "wait 1", "tap WHALES", "wait 6", "tap bulk_open_button", "wait 1");
+			Assert.Contains("\"Whales at dawn #whales\\nhttps://www.clipvault.example/watch/1001\\n\"", again.Screen());
+		}
+
+		[Fact]
+		public void TheSubmissionFormShowsTheServersFieldsAndSavesAChoiceAndASuggestedUrlReachesTheServer()
+		{
+			var phone = AutopilotTests.DemoPlayer();
+			try
+			{
+				phone.Do("tap carousel_search_button", "wait 1", "tap tagCloudTrending", "wait 1", "tap WHALES", "wait 6",
+					"tap edit_open_button", "wait 1", "tap tagCloudEditAproveButton", "wait 1", "back", "wait 1", "tap bulk_open_button", "wait 1");
+				AutopilotTests.Subscribe(phone);
+				phone.Do("tap tagCloudEditSubmitButton", "wait 1");
+				string form = phone.Screen();
+				Assert.Contains("#submitProjectSelected \"Spring launch\"", form);
+				Assert.Contains("#submitCampaignSelected \"Awareness\"", form);
+				Assert.Contains("#submitScheduleSelected \"Mornings\"", form);
+
+				// A feed chosen from the list is saved on the server: the form read again shows it.
+				phone.Do("tap submitFeedSelected", "tap Highlights", "wait 1", "tap tagCloudEditSubmitButton", "wait 1");
+				Assert.Contains("#submitFeedSelected \"Highlights\"", phone.Screen());
+
+				string said = phone.Do("type tagCloudSubmitUrlText https://www.reelhouse.example/v/new-find", "tap tagCloudSubmitUrlSend");
+				Assert.Contains("TOAST URL Submitted Successfully", said);
+				Assert.Contains("SUGGESTED by demo: https://www.reelhouse.example/v/new-find", Phone.ServerLog);
+			}
+			finally
+			{
+				InAppBillingHandler.ClearPurchasesForTest();
+			}
+		}
+	}
+}
