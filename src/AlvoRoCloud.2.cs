@@ -225,12 +225,12 @@ namespace ElbeRel
 
                 CloseTagCloud();
 
+                // Resets the alert id so the new search is not tied to a previous alert.
+                mAlertsHelper.mAlertId = "0";
+
                 //------add this search to history
                 UpdateHistory(search_terms);
                 mWebViewClientGui.updateUITimeout(tagCloudLayout);
-
-                // Resets the alert id so the new search is not tied to a previous alert.
-                mAlertsHelper.mAlertId = "0";
 
                 // The server takes the checkbox states as 0 or 1 rather than booleans.
                 int hide = 0;
@@ -296,30 +296,30 @@ namespace ElbeRel
                         // option flags as integers; a missing flag makes the int cast throw, which
                         // the catch below logs.
                         JArray x = JsonConvert.DeserializeObject<JArray>(response);
+                        MondoOptionDetails details = mContext.OptionDetails;
 
-                        // The fields are written into the existing OptionDetails object, so this
-                        // path expects it to be non-null; a null object throws and is only logged.
-                        mContext.OptionDetails.VideoPlayingOnlyDuringWifi = (int) x[0]["playOnlyDuringWifi"] == 1;
+                        // The fields are written into one copy of the options, which is then saved.
+                        details.VideoPlayingOnlyDuringWifi = (int) x[0]["playOnlyDuringWifi"] == 1;
                         // Roaming is inverted relative to the other flags: a server value of 0
                         // means playback during roaming is allowed.
-                        mContext.OptionDetails.VideoPlayingDuringRoaming = (int)x[0]["playDuringRoaming"] == 0;
-                        mContext.OptionDetails.OnlyPostVideosWithThumbnails = (int)x[0]["onlyPostVideosWithThumbnails"] == 1;
-                        mContext.OptionDetails.PushNotificationAllowed = (int)x[0]["android_notification"] == 1;
-                        mContext.OptionDetails.EmailNotificationAllowed = (int)x[0]["email_flag"] == 1;
+                        details.VideoPlayingDuringRoaming = (int)x[0]["playDuringRoaming"] == 0;
+                        details.OnlyPostVideosWithThumbnails = (int)x[0]["onlyPostVideosWithThumbnails"] == 1;
+                        details.PushNotificationAllowed = (int)x[0]["android_notification"] == 1;
+                        details.EmailNotificationAllowed = (int)x[0]["email_flag"] == 1;
 
                         // Cleared first so a missing or JSON-null value leaves an empty string
                         // rather than the old list.
-                        mContext.OptionDetails.excluded_domains = "";
+                        details.excluded_domains = "";
                         if( x[0]["excluded_domains"] != null && (string)x[0]["excluded_domains"] != null )
                         {
                             MondoAndroidHelper.LogDebug("excluded_domains: " + (string)x[0]["excluded_domains"] );
-                            mContext.OptionDetails.excluded_domains = (string)x[0]["excluded_domains"];
+                            details.excluded_domains = (string)x[0]["excluded_domains"];
                         }
 
                         MondoAndroidHelper.LogDebug("Options: " + JsonConvert.SerializeObject(mContext.OptionDetails));
                         // The false argument applies the fetched values locally; SaveOptions
                         // passes true.
-                        mContext.SetOptDetails(mContext.OptionDetails, false);
+                        mContext.SetOptDetails(details, false);
                         MondoAndroidHelper.LogDebug("Options: " + JsonConvert.SerializeObject(mContext.OptionDetails));
                     }
                     else

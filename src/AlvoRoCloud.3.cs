@@ -36,6 +36,34 @@ namespace ElbeRel
             if (DoDrawTagCloud_flag) return;
             TextView tagCloudFilterText = mPlayerActivity.FindViewById<TextView>(Resource.Id.tagCloudFilterText);
 
+            // The trending and history text is parsed only while tag_items is empty. Later draws
+            // reuse the cached entries, so new text in TagCloudText is not picked up until that
+            // list is emptied.
+            if (tag_items.Count == 0)
+            {
+                string[] lines = mContext.TagCloudText.Split(line_separators, StringSplitOptions.RemoveEmptyEntries);
+                for (int idx = 0; idx < lines.Length; idx++)
+                {
+                    if (lines[idx].Trim().Length != 0)
+                    {
+                        // Each line is split into at most 3 fields: score, age and search terms.
+                        // Because of the limit of 3, the search terms may still contain separator
+                        // characters. Lines with fewer than three fields are skipped.
+                        string[] fields = lines[idx].Split(record_separators, 3, StringSplitOptions.RemoveEmptyEntries);
+                        if (fields.Length >= 3)
+                        {
+                            TagCloudEntry tce = new TagCloudEntry();
+                            // float.Parse uses the current culture and throws on a malformed
+                            // number, so one bad line stops the whole draw.
+                            tce.score = float.Parse(fields[0]);
+                            tce.age = float.Parse(fields[1]);
+                            tce.search_terms = fields[2];
+                            tag_items.Add(tce);
+                        }
+                    }
+                }
+            }
+
             // Old views are removed before the -1 check, so hiding the browser also empties it.
             EraseTagCloud();
 
@@ -247,34 +275,6 @@ namespace ElbeRel
                 tagCloudAutopilots.SetTextColor(Color.ParseColor("#ff3bb2ae"));
 
                 tagCloudFilterText.Text = "AUTOPILOTS";
-            }
-
-            // The trending and history text is parsed only while tag_items is empty. Later draws
-            // reuse the cached entries, so new text in TagCloudText is not picked up until that
-            // list is emptied.
-            if (tag_items.Count == 0)
-            {
-                string[] lines = mContext.TagCloudText.Split(line_separators, StringSplitOptions.RemoveEmptyEntries);
-                for (int idx = 0; idx < lines.Length; idx++)
-                {
-                    if (lines[idx].Trim().Length != 0)
-                    {
-                        // Each line is split into at most 3 fields: score, age and search terms.
-                        // Because of the limit of 3, the search terms may still contain separator
-                        // characters. Lines with fewer than three fields are skipped.
-                        string[] fields = lines[idx].Split(record_separators, 3, StringSplitOptions.RemoveEmptyEntries);
-                        if (fields.Length >= 3)
-                        {
-                            TagCloudEntry tce = new TagCloudEntry();
-                            // float.Parse uses the current culture and throws on a malformed
-                            // number, so one bad line stops the whole draw.
-                            tce.score = float.Parse(fields[0]);
-                            tce.age = float.Parse(fields[1]);
-                            tce.search_terms = fields[2];
-                            tag_items.Add(tce);
-                        }
-                    }
-                }
             }
 
             if (filter == 1)
@@ -616,6 +616,7 @@ namespace ElbeRel
                 mWebViewClientGui.updateUITimeout(tagCloudLayout);
                 // The alert id and title are stored before DoSearch is called.
                 mWebViewClientGui.mNotificationAlertId = clicked_holder.alert_id;
+                mAlertsHelper.mAlertId = clicked_holder.alert_id;
 
                 if (clicked_holder.alert_id != "0")
                 {
@@ -628,8 +629,6 @@ namespace ElbeRel
                     UpdateHistory(clicked_holder.search_terms);
                     mWebViewClientGui.mNotificationAlertTitle = "";
                 }
-
-                mAlertsHelper.mAlertId = clicked_holder.alert_id;
 
                 int read_aloud = 0, read_screen = 0;
                 CheckBox tagCloudReadAloud = mPlayerActivity.FindViewById<CheckBox>(Resource.Id.tagCloudReadAloud);
