@@ -1,0 +1,91 @@
+using System;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using Android.App;
+using Xunit;
+
+namespace ElbeRel.Tests
+{
+	/// <summary>The player's tag cloud (tabs, favourites) and its options (excluded domains, history, e-mail, Wi-Fi rule).</summary>
+	public class TagCloudTests
+	{
+		/// <summary>Posts a form to the servers' stand-in, as another device of the same account would.</summary>
+		static string Post(string url, string form)
+		{
+			using (var client = new HttpClient())
+				return client.PostAsync(url, new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+		}
+
+		/// <summary>A verified account with one topic on the server; returns its key.</summary>
+		static string NewAccount(string email)
+		{
+			string key = Regex.Match(Post("https://www.streamhub.example/cgi-bin/registration_android.cgi",
+				"check=0&country=CA&password=secret123&email=" + HttpUtility.UrlEncode(email)), "\"regkey\":\"(\\w+)\"").Groups[1].Value;
+			string code = Regex.Match(Phone.ServerLog, "MAIL to " + Regex.Escape(email) + ": .*code is (\\d+)").Groups[1].Value;
+			Post("https://www.streamhub.example/cgi-bin/registrationvalidate_android.cgi", "regKey=" + key + "&id=" + code);
+			Post("https://www.videotopics.example/cgi-bin/search_notification.cgi", "id=" + key + "&alert="
+				+ HttpUtility.UrlEncode("{\"alert_id\":\"0\",\"alert_title\":\"Night sky\",\"search_terms\":[\"#space\"]}"));
+			return key;
+		}
+
+		/// <summary>Logs the account in through the registration wizard and waits for the player.</summary>
+		static Phone LogIn(string email, bool wifiOnly = false)
+		{
+			var phone = new Phone();
+			phone.WaitFor("#registrationPage1");
+			phone.Do("tap registrationPage1", "type emailEditText " + email, "type passwordEditText secret123", "select countrySpinner 2", "tap freeAccountButton");
+			phone.WaitFor("#opt_accept_checkbox");
+			phone.Do("tap opt_accept_checkbox");
+			if (wifiOnly) phone.Do("tap opt_nopurchase_checkbox");
+			phone.Do("tap opt_continue_button");
+			phone.WaitFor("SCREEN PlayerActivity");
+			return phone;
+		}
+
+		static string Chips(string screen)
+		{
+			var s = new StringBuilder();
+			foreach (Match m in Regex.Matches(screen, "#tagCloudTagText \"(.*)\"\\n( *ImageButton #tagCloudTagAlert( image=(\\w+))?)?"))
+				s.Append(m.Groups[1].Value).Append(m.Groups[4].Value == "" ? "" : "*").Append('|');
+			return s.ToString();
+		}
+
+		[Fact]
+		public void TabsDrawTheirChipsAndStarredTermsAreKeptOnTheServer()
+		{
+			string email = "tabs-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@caldenor.example";
+			string key = NewAccount(email);
+			var phone = LogIn(email);
+
+			// A search before any tab is drawn still leaves the server's terms in TRENDING, by score.
+			phone.Do("type tag_cloud_search_all kelp", "tap tagCloudSearchButton", "tap search_popup_button");
+			phone.WaitFor("kelp-forest");
+			Assert.StartsWith("WHALES|#SPACE|NORTHERN LIGHTS|SOURDOUGH|\"CORAL REEF\"|", Chips(phone.Do("tap tagCloudTrending", "screen")));
+			Assert.Equal("KELP|", Chips(phone.Do("tap tagCloudHomeHistory", "screen")));
+			Assert.Equal("ADD TOPICS|NIGHT SKY*|", Chips(phone.Do("tap tagCloudAlertsButton", "screen")));
+			Assert.Equal("ADD AUTOPILOT|", Chips(phone.Do("tap tagCloudAutopilots", "screen")));
+
+			// A plain search after a saved search goes into HISTORY, newest first.
+			phone.Do("tap tagCloudAlertsButton", "tap NIGHT SKY", "tap tagCloudTrending", "tap #SPACE");
+			Assert.Equal("#SPACE|KELP|", Chips(phone.Do("tap tagCloudHomeHistory", "screen")));
+
+			// Stars: the first chip of each tab is starred; FAVORITES then holds both and PLAY ALL.
+			phone.Do("tap tagCloudTagAlert", "tap tagCloudTrending");
+			Assert.StartsWith("WHALES*|#SPACE*|NORTHERN LIGHTS|", Chips(phone.Do("tap tagCloudTagAlert", "screen")));
+			Assert.Contains("image=star16\n", phone.Screen());
+			Assert.Equal("PLAY ALL*|#SPACE*|WHALES*|", Chips(phone.Do("tap tagCloudFavorites", "screen")));
+			Host.RunUntil(() => Post("https://www.player-service.example/cgi-bin/search.cgi", "get_favourites=1&id=" + key) == "%23space%0awhales%0a", 5000);
+			Assert.Equal("%23space%0awhales%0a", Post("https://www.player-service.example/cgi-bin/search.cgi", "get_favourites=1&id=" + key));
+			phone.Do("tap PLAY ALL");
+			Assert.True(Host.RunUntil(() => Regex.IsMatch(phone.Screen(), "WebView url=https"), 10000));
+
+			// Unstarring removes the term; a restart shows the server's list.
+			phone.Do("tap tagCloudTrending", "tap tagCloudTagAlert");
+			phone = new Phone(phone.Data);
+			phone.WaitFor("SCREEN PlayerActivity");
+			Assert.Equal("#SPACE*|", Chips(phone.Do("tap tagCloudFavorites", "screen")));
+		}
+	}
+}
