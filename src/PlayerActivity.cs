@@ -1758,6 +1758,7 @@ namespace ElbeRel
             try
             {
                 base.OnResume();
+                PlayerInForeground = true;
                 DoGoToUiState7();
             }
             catch (Exception e1)

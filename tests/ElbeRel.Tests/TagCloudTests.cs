@@ -87,5 +87,46 @@ namespace ElbeRel.Tests
 			phone.WaitFor("SCREEN PlayerActivity");
 			Assert.Equal("#SPACE*|", Chips(phone.Do("tap tagCloudFavorites", "screen")));
 		}
+
+		[Fact]
+		public void OptionsExcludeDomainsClearHistoryChangeTheEmailAndKeepTheWifiRule()
+		{
+			string email = "opts-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@caldenor.example";
+			string key = NewAccount(email);
+			var phone = LogIn(email, wifiOnly: true);
+
+			// An excluded domain is shown, saved on the server and left out of the next search.
+			phone.Do("type options_excluded_domain_entry ClipVault.example", "tap tagCloudExcludeDomainButton", "tap tagCloudTrending", "tap WHALES");
+			Assert.Contains("#search_terms_textview \"clipvault.example\"", phone.WaitFor("WebView url=https://www.streamlane.example/play/1006"));
+			phone.Do("tap clipvault.example", "wait 1");
+			Assert.DoesNotContain("\"clipvault.example\"", phone.Screen());
+			Assert.Contains("\"excluded_domains\":null", Post("https://www.media-service.example/cgi-bin/account.cgi", "get_options=1&id=" + key));
+
+			// Play only on Wi-Fi (ticked at log-in): mobile data shows the reason, Wi-Fi takes it away.
+			Assert.Contains("Videos play only over Wi-Fi.", phone.Do("net mobile", "screen"));
+			Assert.DoesNotContain("Videos play only over Wi-Fi.", phone.Do("net wifi", "screen"));
+
+			// Options changed on another device are read when the options screen opens.
+			Post("https://www.videoservice.example/cgi-bin/account.cgi", "id=" + key
+				+ "&playOnlyDuringWifi=0&playDuringRoaming=0&emailFlag=1&notification=1&onlyPostVideosWithThumbnails=0&autoplay=1&excluded_domains=reelhouse.example");
+			Assert.Contains("#search_terms_textview \"reelhouse.example\"", phone.Do("tap hamburger_open_button", "tap carousel_options_button", "screen"));
+			Assert.DoesNotContain("Videos play only over Wi-Fi.", phone.Do("net mobile", "screen"));
+			Assert.Contains("Videos do not play while roaming.", phone.Do("net roaming", "screen"));
+			Assert.Contains("No internet connection. Videos cannot play.", phone.Do("net off", "screen"));
+			phone.Do("net wifi", "tap tagCloudTrending", "tap WHALES");
+			Assert.DoesNotContain("Videos cannot play.", phone.WaitFor("WebView url=https://www.clipvault.example/watch/1001"));
+
+			// Clear history empties HISTORY; changing the e-mail mails the new address, a taken one is refused.
+			Assert.Equal("WHALES|", Chips(phone.Do("tap tagCloudHomeHistory", "screen")));
+			phone.Do("tap tagCloudOptionClearHistoryButton");
+			Host.RunUntil(() => phone.Printed.Contains("TOAST History Cleared"), 5000);
+			Assert.Equal("", Chips(phone.Do("tap tagCloudHomeHistory", "screen")));
+			string next = "new-" + email;
+			phone.Do("tap tagCloudOptionChangeEmailButton", "type tagCloudOptionChangeEmailText " + next, "tap tagCloudOptionChangeEmailSubmitButton");
+			Assert.Contains("TOAST An email has been sent to " + next, phone.Printed);
+			Assert.Contains("MAIL to " + next, Phone.ServerLog);
+			phone.Do("tap tagCloudOptionChangeEmailButton", "type tagCloudOptionChangeEmailText demo@caldenor.example", "tap tagCloudOptionChangeEmailSubmitButton");
+			Assert.Contains("TOAST There was a problem changing your email.", phone.Printed);
+		}
 	}
 }
