@@ -500,27 +500,8 @@ namespace ElbeRel
                     return;
                 }
 
-                // The browser views are hidden and the UI timeout is stopped before the alerts
-                // screen is set up, so the timeout cannot hide the editor.
-                tagCloudTagCloudLayout.Visibility = ViewStates.Gone;
-
-                mWebViewClientGui.UITimeoutTimerStop();
-
-                mWebViewClientGui.mCurrentScreen = WebViewClientGuiControls.player_screens.alerts;
-                mWebViewClientGui.ChangeOrientation(OrientationHelper.orientation_settings.Portrait_variable, ScreenOrientation.Sensor);
-
-                tagCloudTopSectionLayout.Visibility = ViewStates.Gone;
-                RelativeLayout searchEditLayout = mPlayerActivity.FindViewById<RelativeLayout>(Resource.Id.searchEditLayout);
-
-                TextView tagCloudFilterText = mPlayerActivity.FindViewById<TextView>(Resource.Id.tagCloudFilterText);
-                tagCloudFilterText.Visibility = ViewStates.Gone;
-                searchEditLayout.Visibility = ViewStates.Gone;
-
-                LinearLayout tagCloudFilterLayout = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tagCloudFilterLayout);
-                tagCloudFilterLayout.Visibility = ViewStates.Gone;
-
                 // Id "0" asks the alerts helper to edit a new topic rather than an existing one.
-                mAlertsHelper.EditAlert("0");
+                OpenAlertEditor("0");
 
             };
 
@@ -536,6 +517,34 @@ namespace ElbeRel
                 vertical_scroll_container.AddView(entry, entry_layout);
             }
             tagCloudScrollContainer.RequestLayout();
+        }
+
+        /// <summary>
+        /// Opens the alerts helper's editor on the given topic ("0" is a new one) in place of the
+        /// tag browser.
+        /// </summary>
+        private void OpenAlertEditor(string alert_id)
+        {
+            // The browser views are hidden and the UI timeout is stopped before the alerts
+            // screen is set up, so the timeout cannot hide the editor.
+            tagCloudTagCloudLayout.Visibility = ViewStates.Gone;
+
+            mWebViewClientGui.UITimeoutTimerStop();
+
+            mWebViewClientGui.mCurrentScreen = WebViewClientGuiControls.player_screens.alerts;
+            mWebViewClientGui.ChangeOrientation(OrientationHelper.orientation_settings.Portrait_variable, ScreenOrientation.Sensor);
+
+            tagCloudTopSectionLayout.Visibility = ViewStates.Gone;
+            RelativeLayout searchEditLayout = mPlayerActivity.FindViewById<RelativeLayout>(Resource.Id.searchEditLayout);
+
+            TextView tagCloudFilterText = mPlayerActivity.FindViewById<TextView>(Resource.Id.tagCloudFilterText);
+            tagCloudFilterText.Visibility = ViewStates.Gone;
+            searchEditLayout.Visibility = ViewStates.Gone;
+
+            LinearLayout tagCloudFilterLayout = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tagCloudFilterLayout);
+            tagCloudFilterLayout.Visibility = ViewStates.Gone;
+
+            mAlertsHelper.EditAlert(alert_id);
         }
 
         /// <summary>
@@ -648,8 +657,8 @@ namespace ElbeRel
                 ImageButton tagCloudTagAlert = entry.FindViewById<ImageButton>(Resource.Id.tagCloudTagAlert);
                 tagCloudTagAlert.SetImageResource(Resource.Drawable.add_typeheel_icon);
 
-                // The alert icon shares its holder with the text, so tapping either one runs the
-                // same alert search.
+                // The alert icon shares its holder with the text; tapping it opens the topic in
+                // the alerts editor, where it can be changed or deleted.
                 tagCloudTagAlert.SetTag(Resource.Id.viewHolder, viewHolder_tagText);
 
                 tagCloudTagAlert.Clickable = true;
@@ -657,32 +666,7 @@ namespace ElbeRel
                     var ClickedView = sender as View;
                     ViewHolder clicked_holder = (ViewHolder)ClickedView.GetTag(Resource.Id.viewHolder);
 
-                    CloseTagCloud();
-                    mWebViewClientGui.updateUITimeout(tagCloudLayout);
-                    mWebViewClientGui.mNotificationAlertId = clicked_holder.alert_id;
-
-                    if (clicked_holder.alert_id != "0")
-                    {
-                        MondoAlertsHelper.AlertEntry ae = mAlertsHelper.all_topics[clicked_holder.alert_id];
-                        mWebViewClientGui.mNotificationAlertTitle = ae.alert_title;
-                    }
-                    else
-                    {
-                        UpdateHistory(clicked_holder.search_terms);
-                        mWebViewClientGui.mNotificationAlertTitle = "";
-                    }
-
-                    mAlertsHelper.mAlertId = clicked_holder.alert_id;
-
-                    int read_aloud = 0, read_screen = 0;
-                    CheckBox tagCloudReadAloud = mPlayerActivity.FindViewById<CheckBox>(Resource.Id.tagCloudReadAloud);
-                    CheckBox tagCloudReadScreen = mPlayerActivity.FindViewById<CheckBox>(Resource.Id.tagCloudReadScreen);
-
-                    if (tagCloudReadAloud.Checked) read_aloud = 1;
-                    if (tagCloudReadScreen.Checked) read_screen = 1;
-                    mWebViewClientGui.DoSearch(clicked_holder.search_terms, clicked_holder.alert_id, false, read_aloud, read_screen);
-
-                    MondoAndroidHelper.LogDebug("AlvoRoCloud.tagCloudTagText click  " + clicked_holder.search_terms);
+                    OpenAlertEditor(clicked_holder.alert_id);
                 };
             }
             else

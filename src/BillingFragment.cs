@@ -219,12 +219,13 @@ namespace ElbeRel
 
 		/// <summary>
 		/// Looked up through Activity, so the fragment must be attached. Any number other than 1
-		/// shows page 2.
+		/// shows page 2. The screen that CloseBilling hid is shown again.
 		/// </summary>
 		public void OpenPage( int page_number )
 		{
 			LinearLayout page1 = Activity.FindViewById<LinearLayout>(Resource.Id.billingPage1);
 			LinearLayout page2 = Activity.FindViewById<LinearLayout>(Resource.Id.billingPage2);
+			Activity.FindViewById<RelativeLayout>(Resource.Id.layout_node_billing).Visibility = ViewStates.Visible;
 			if(page_number == 1) {
 				page1.Visibility = Android.Views.ViewStates.Visible;
 				page2.Visibility = Android.Views.ViewStates.Gone;

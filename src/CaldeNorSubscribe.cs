@@ -100,6 +100,7 @@ namespace ElbeRel
         public void BuySubscription(int term)
         {
             MondoAndroidHelper.LogDebug("CaldeNorSubscribe BuySubscription " + _products[play_store_monthly_product_index].ProductId);
+            _serviceConnection.BillingHandler.BuyProduct(_products[play_store_monthly_product_index]);
         }
 
 

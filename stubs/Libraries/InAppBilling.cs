@@ -1,6 +1,7 @@
 // Stand-in for the Xamarin.InAppBilling component (Google Play in-app billing): no Play store here, and it
 // answers UNPAID. It connects and lists the products asked for, but holds no purchases, and every purchase
-// flow ends cancelled (OnProductPurchasedError with the user-cancelled code). Only a test's own call
+// flow ends cancelled: the store's purchase screen returns RESULT_CANCELED to the activity under request code
+// 1001, and HandleActivityResult raises OnProductPurchasedError with the user-cancelled code. Only a test's own call
 // (InAppBillingHandler.GivePurchaseForTest) can give it a purchase; no setting, start or default does.
 using System;
 using System.Collections.Generic;
@@ -73,6 +74,9 @@ namespace Xamarin.InAppBilling
 	{
 		/// <summary>User pressed back or cancelled the purchase dialog (Play billing response code 1).</summary>
 		const int BillingResponseUserCancelled = 1;
+		/// <summary>The request code the library starts the purchase screen with.</summary>
+		const int PurchaseRequestCode = 1001;
+		string mPurchasingSku;
 
 		internal static readonly List<InAppBillingHandler> sConnected = new List<InAppBillingHandler>();
 		static readonly List<Purchase> sPurchases = new List<Purchase>();
@@ -109,18 +113,32 @@ namespace Xamarin.InAppBilling
 			BuyProduct(product.ProductId, ItemType.Subscription, "");
 		}
 
+		/// <summary>As the library does, the store's purchase screen is started for result (request code 1001)
+		/// on the activity; its answer comes back through the activity's OnActivityResult.</summary>
 		public void BuyProduct(string sku, string itemType, string payload)
 		{
 			Log.Info("InAppBilling", "purchase of " + sku + " cancelled (billing stand-in answers unpaid)");
-			mActivity.RunOnUiThread(() =>
-			{
-				if (OnProductPurchasedError != null)
-					OnProductPurchasedError(BillingResponseUserCancelled, sku);
-			});
+			mPurchasingSku = sku;
+			mActivity.RunOnUiThread(() => mActivity.StartActivityForResult(new Intent(mActivity, typeof(PurchaseScreen)), PurchaseRequestCode));
 		}
 
+		/// <summary>The activity hands the purchase screen's answer here; a cancelled flow raises OnProductPurchasedError.</summary>
 		public void HandleActivityResult(int requestCode, Result resultCode, Intent data)
 		{
+			if (requestCode != PurchaseRequestCode || resultCode == Result.Ok)
+				return;
+			if (OnProductPurchasedError != null)
+				OnProductPurchasedError(BillingResponseUserCancelled, mPurchasingSku);
+		}
+
+		/// <summary>The store's purchase screen: the user cancels at once.</summary>
+		class PurchaseScreen : Activity
+		{
+			protected override void OnCreate(Bundle savedInstanceState)
+			{
+				SetResult(Result.Canceled);
+				Finish();
+			}
 		}
 
 		/// <summary>For tests only: the store records this purchase and tells every connected handler.</summary>
