@@ -8,6 +8,7 @@ using Android.OS;
 namespace ElbeRel
 {
 	[Android.Content.BroadcastReceiver(Name = "com.alvoro.caldenor.InstallReferrerBroadcastReceiver", Exported = true)]
+	[IntentFilter(new[] { "com.android.vending.INSTALL_REFERRER" })]
 	public class InstallReferrerBroadcastReceiver : CampaignTrackingReceiver
 	{
 		public override void OnReceive(Context context, Intent intent)

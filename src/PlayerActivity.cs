@@ -179,7 +179,7 @@ namespace ElbeRel
                     if (app != null)
                     {
                         ShowAnimationUntilPageLoad( display_search_term, true );
-                        if( await app.ManualSearch(e.SearchTerm, "", e.AlertId, e.sort_by_date, e.include_previously_posted  ) )
+                        if( await app.ManualSearch(e.SearchTerm, mNotificationSearchId, e.AlertId, e.sort_by_date, e.include_previously_posted  ) )
                         {
                             if( mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.SelectTag )
                             {
@@ -1759,6 +1759,17 @@ namespace ElbeRel
             {
                 base.OnResume();
                 DoGoToUiState7();
+                if (mOpenTriggerOnStart)
+                {
+                    mOpenTriggerOnStart = false;
+                    OpenBilling();
+                }
+                if (mNotificationSearchTerm != string.Empty)
+                {
+                    mWebViewClientGui.DoSearch(mNotificationSearchTerm, mWebViewClientGui.mNotificationAlertId, false, 0, 0);
+                    mNotificationSearchTerm = string.Empty;
+                    mNotificationSearchId = string.Empty;
+                }
             }
             catch (Exception e1)
             {

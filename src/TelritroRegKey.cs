@@ -54,11 +54,7 @@ namespace ElbeRel
 		private const string PrefShowedShareCallout = "ShowedShareCallout";
 		private const string PrefShowedEditCallout = "ShowedEditCallout";
 		private const string PrefGcmKey = "GcmKey";
-		/// <summary>
-		/// This constant is a preference key whose name is the string "0". It is unrelated to the
-		/// default value "0" passed alongside it in RestorePreferences.
-		/// </summary>
-		private const string PrefGcmKeyFlag = "0";
+		private const string PrefGcmKeyFlag = "GcmKeyFlag";
 
 		private const string PrefFindMediaJS = "FindMediaJS";
 		private const string PrefFindMediaJSVer = "FindMediaJSVer";

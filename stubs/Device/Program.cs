@@ -1,7 +1,8 @@
 // Stands in for the phone: creates the app object, runs OnCreate, starts the MainLauncher activity through the
 // Android stand-in, pumps the one main loop, and reads one command a line from standard input:
 // screen, tap <id-or-text>, type <id> <text>, select <id> <position>, back, wait <seconds>, start <Activity>,
-// open <uri>, push key=value ..., page <url>, pick <path>, net wifi|mobile|roaming|off, quit.
+// open <uri> [key=value ...], push key=value ..., broadcast <action> key=value ..., page <url>, pick <path>,
+// net wifi|mobile|roaming|off, notify <id>, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -104,14 +105,23 @@ namespace Device
 						Host.Application.StartActivity(new Intent(Host.Application, t));
 						break;
 					}
-				case "open": Host.Application.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(rest))); break;
-				case "push":
+				case "open":
 					{
-						var extras = new Dictionary<string, string>();
-						// key=value pairs; a value with spaces is written in double quotes: key="a b"
-						foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(rest, "(\\w+)=(\"([^\"]*)\"|\\S*)"))
-							extras[m.Groups[1].Value] = m.Groups[3].Success ? m.Groups[3].Value : m.Groups[2].Value;
-						Gcm.Client.GcmClient.DeliverMessage(Host.Application, extras);
+						// as `am start -a VIEW -d <uri> --es key value ...`
+						string[] p = rest.Split(' ', 2);
+						Intent intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(p[0]));
+						foreach (var e in Extras(p.Length > 1 ? p[1] : "")) intent.PutExtra(e.Key, e.Value);
+						Host.Application.StartActivity(intent);
+						break;
+					}
+				case "push": Gcm.Client.GcmClient.DeliverMessage(Host.Application, Extras(rest)); break;
+				case "broadcast":
+					{
+						// as `am broadcast -a <action> --es key value ...`, e.g. the store's install referrer
+						string[] p = rest.Split(' ', 2);
+						Intent intent = new Intent(p[0]);
+						foreach (var e in Extras(p.Length > 1 ? p[1] : "")) intent.PutExtra(e.Key, e.Value);
+						Host.SendBroadcast(Host.Application, intent);
 						break;
 					}
 				case "page":
@@ -131,6 +141,15 @@ namespace Device
 					break;
 				default: Host.Print("ERROR unknown command " + w[0]); break;
 			}
+		}
+
+		/// <summary>key=value pairs; a value with spaces is written in double quotes: key="a b"</summary>
+		static Dictionary<string, string> Extras(string text)
+		{
+			var extras = new Dictionary<string, string>();
+			foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(text, "(\\w+)=(\"([^\"]*)\"|\\S*)"))
+				extras[m.Groups[1].Value] = m.Groups[3].Success ? m.Groups[3].Value : m.Groups[2].Value;
+			return extras;
 		}
 
 		static View Root() { Activity a = Host.CurrentActivity; return a == null ? null : a.ContentView; }

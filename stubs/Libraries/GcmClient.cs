@@ -1,5 +1,6 @@
 // Stand-in for the Gcm.Client library (Xamarin's Google Cloud Messaging client): no Google servers here.
-// Register issues a new registration id itself and broadcasts it the way GCM does; the app's receiver
+// Register issues a registration id itself (made once per device and kept in its data folder, as GCM gives the
+// same id again to the same app) and broadcasts it the way GCM does; the app's receiver
 // (a GcmBroadcastReceiverBase<T>, found by the Android stand-in from its intent filters) hands it to the
 // service T, which runs OnRegistered on a worker thread. DeliverMessage does the same for a push message
 // (the device's `push key=value ...` command), which ends in OnMessage.
@@ -25,8 +26,12 @@ namespace Gcm.Client
 
 		public static void Register(Context context, params string[] senderIds)
 		{
+			string file = System.IO.Path.Combine(Host.DataDir, "gcm_registration_id");
+			lock (typeof(GcmClient))
+				if (!System.IO.File.Exists(file))
+					System.IO.File.WriteAllText(file, "APA91b" + Guid.NewGuid().ToString("N"));
 			Intent intent = new Intent(Constants.INTENT_FROM_GCM_REGISTRATION_CALLBACK);
-			intent.PutExtra("registration_id", "APA91b" + Guid.NewGuid().ToString("N"));
+			intent.PutExtra("registration_id", System.IO.File.ReadAllText(file));
 			context.SendBroadcast(intent);
 		}
 

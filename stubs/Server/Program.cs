@@ -35,6 +35,8 @@ On("/cgi-bin/registerhandset.cgi", c =>
 {
 	var a = store.Find(c["regKey"]);
 	store.Handsets[c["handset_code"] ?? ""] = a?.Key ?? "";
+	if (!string.IsNullOrEmpty(c["referrer"]) && store.Referrers.TryAdd(c["handset_code"] ?? "", c["referrer"]))
+		Console.WriteLine($"REFERRER {c["referrer"]} for handset {c["handset_code"]}");
 	if (a == null && !string.IsNullOrWhiteSpace(c["regKey"]))
 		return Json(new { errorCode = 1, errorMessage = "Unknown registration key" });
 	return Json(new
@@ -119,6 +121,7 @@ On("/cgi-bin/gcmregister.cgi", c =>
 {
 	if (string.IsNullOrEmpty(c["gcmkey"]))
 		return Text("{\"errorCode\": 1}");
+	Console.WriteLine($"GCM install={c["install"]} {c["gcmkey"]}");
 	if (c["install"] == "0")
 		store.GcmKeys.Remove(c["gcmkey"]);
 	else

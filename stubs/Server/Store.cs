@@ -45,7 +45,7 @@ class Store
 	public Dictionary<string, Account> Accounts = new();
 	public Dictionary<string, Search> Searches = new();
 	public Dictionary<string, (string Key, string Media)> Shares = new();
-	public Dictionary<string, string> Handsets = new(), GcmKeys = new(), QaResults = new(), EmailChanges = new();
+	public Dictionary<string, string> Handsets = new(), GcmKeys = new(), QaResults = new(), EmailChanges = new(), Referrers = new();
 	int mCounter = 1000;
 
 	public string NewId() => (++mCounter).ToString();
