@@ -1,3 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using Android.App;
 using Android.Content;
 using Xunit;
@@ -11,6 +17,36 @@ namespace ElbeRel.Tests
 			return Host.Application.GetSharedPreferences("CaldeNor.Prefs", FileCreationMode.Private).GetString("HandsetUUID", "");
 		}
 
+		static string Post(string url, params string[] fields)
+		{
+			var form = new List<KeyValuePair<string, string>>();
+			for (int i = 0; i + 1 < fields.Length; i += 2) form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
+			using (var http = new HttpClient())
+				return http.PostAsync(url, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
+		}
+
+		/// <summary>A new verified account on the servers' stand-in, kept in a fresh data folder as the wizard leaves it.</summary>
+		internal static string RegisteredData(out string key)
+		{
+			string email = "start-" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@caldenor.example";
+			string reply = Post("https://www.streamhub.example/cgi-bin/registration_android.cgi", "email", email, "password", "secret12", "country", "US", "check", "0");
+			key = Regex.Match(reply, "\"regkey\":\"(\\w+)\"").Groups[1].Value;
+			string code = Regex.Match(Phone.ServerLog, "MAIL to " + Regex.Escape(email) + ":.* code is (\\d+)").Groups[1].Value;
+			Post("https://www.streamhub.example/cgi-bin/registrationvalidate_android.cgi", "regKey", key, "id", code);
+			string data = Path.Combine(Path.GetTempPath(), "caldenor-test-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(data, "shared_prefs"));
+			new XElement("map",
+				new XElement("string", new XAttribute("name", "RegistrationKey"), key),
+				new XElement("string", new XAttribute("name", "RegistrationState"), "Registered"))
+				.Save(Path.Combine(data, "shared_prefs", "CaldeNor.Prefs.xml"));
+			return data;
+		}
+
+		internal static void AddTopic(string key)
+		{
+			Post("https://www.videotopics.example/cgi-bin/search_notification.cgi", "id", key, "alert", "{\"alert_title\":\"Whales\",\"search_terms\":[\"whales\"]}");
+		}
+
 		[Fact]
 		public void FirstStartShowsTheVersionThenRegistersTheHandsetOnceAndOpensTheWizard()
 		{
@@ -22,6 +58,19 @@ namespace ElbeRel.Tests
 
 			new Phone(phone.Data).WaitFor("SCREEN RegistrationActivity");
 			Assert.Equal(handset, HandsetId());
+		}
+
+		[Fact]
+		public void ARegisteredAccountWithoutATopicGetsTheTopicPageElseThePlayerWithTheOffer()
+		{
+			string key;
+			string data = RegisteredData(out key);
+			new Phone(data).WaitFor("#registrationPage5");
+
+			AddTopic(key);
+			string screen = new Phone(data).WaitFor("SCREEN PlayerActivity");
+			Assert.Contains("#billingPageTitle \"GO PRO\"", screen);
+			Assert.NotEqual("", Host.Application.GetSharedPreferences("CaldeNor.Prefs", FileCreationMode.Private).GetString("TagCloudText", ""));
 		}
 	}
 }
