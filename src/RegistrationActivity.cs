@@ -524,6 +524,19 @@ namespace ElbeRel
                 OpenPage(1);
             }
 
+            // A stored key whose state is still Pending means the account was created but not
+            // verified, so the wizard goes straight to verification. This is checked once here:
+            // OnStart runs again on the return from verification, before its result is handled.
+            MondoRegistrationDetails details = app.RegistrationDetails;
+            if ((!string.IsNullOrWhiteSpace(details.RegistrationKey)) && (details.RegistrationState == TelritroRegistrationState.Pending))
+            {
+                // We already have a registration key but we aren't active yet.  Launch the verification screen.
+                var intentVerification = new Intent(this, typeof(VerificationActivity));
+                intentVerification.PutExtra("EmailAddress", details.EmailAddress);
+                intentVerification.PutExtra("RegKey", details.RegistrationKey);
+                StartActivityForResult(intentVerification, ACTIVITY_VERIFICATION);
+            }
+
             app.TrackScreenView("RegistrationScreen");
 
           }
@@ -572,17 +585,6 @@ namespace ElbeRel
             Button optionsContinueButton = (Button)FindViewById<Button>(Resource.Id.opt_continue_button);
             optionsContinueButton.Typeface = app.main_bold_font;
             optionsContinueButton.Click += new EventHandler(async (sender, e) => await AgreeOptions(sender, e));
-
-            // A stored key whose state is still Pending means the account was created but not
-            // verified, so the wizard goes straight to verification.
-            if ((!string.IsNullOrWhiteSpace(details.RegistrationKey)) && (details.RegistrationState == TelritroRegistrationState.Pending))
-            {
-                // We already have a registration key but we aren't active yet.  Launch the verification screen.
-                var intentVerification = new Intent(this, typeof(VerificationActivity));
-                intentVerification.PutExtra("EmailAddress", details.EmailAddress);
-                intentVerification.PutExtra("RegKey", details.RegistrationKey);
-                StartActivityForResult(intentVerification, ACTIVITY_VERIFICATION);
-            }
         }
 
         /// <summary>
@@ -1271,10 +1273,23 @@ namespace ElbeRel
                                 await app.GetTagCloudText(false);
                                 await app.GetFavourites();
                                 await SaveOptionsToRegKey();
-                                // After the options are saved the wizard goes to page 7. A failed
-                                // registration stays on the current page and only logs and tracks
-                                // the error code.
-                                RunOnUiThread(() => OpenPage(7));
+                                // After the options are saved a Pending account goes on to
+                                // verification, any other to page 7. A failed registration stays
+                                // on the current page and only logs and tracks the error code.
+                                RunOnUiThread(() =>
+                                {
+                                    if (details.RegistrationState == TelritroRegistrationState.Pending)
+                                    {
+                                        var intentVerification = new Intent(this, typeof(VerificationActivity));
+                                        intentVerification.PutExtra("EmailAddress", details.EmailAddress);
+                                        intentVerification.PutExtra("RegKey", details.RegistrationKey);
+                                        StartActivityForResult(intentVerification, ACTIVITY_VERIFICATION);
+                                    }
+                                    else
+                                    {
+                                        OpenPage(7);
+                                    }
+                                });
                                 agree_options_flag = false;
                             }
                             else

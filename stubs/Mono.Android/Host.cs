@@ -278,7 +278,8 @@ namespace Android.App
 				foreach (var r in results) a.PerformActivityResult(r.Item1, r.Item2, r.Item3);
 			}
 			a.PerformResume();
-			a.OnWindowFocusChanged(true);
+			// A window that finished or was covered while its results were delivered gets no focus.
+			if (!a.IsFinishing && CurrentActivity == a) a.OnWindowFocusChanged(true);
 		}
 
 		internal static void Finish(Activity a)
