@@ -1276,20 +1276,7 @@ namespace ElbeRel
                                 // After the options are saved a Pending account goes on to
                                 // verification, any other to page 7. A failed registration stays
                                 // on the current page and only logs and tracks the error code.
-                                RunOnUiThread(() =>
-                                {
-                                    if (details.RegistrationState == TelritroRegistrationState.Pending)
-                                    {
-                                        var intentVerification = new Intent(this, typeof(VerificationActivity));
-                                        intentVerification.PutExtra("EmailAddress", details.EmailAddress);
-                                        intentVerification.PutExtra("RegKey", details.RegistrationKey);
-                                        StartActivityForResult(intentVerification, ACTIVITY_VERIFICATION);
-                                    }
-                                    else
-                                    {
-                                        OpenPage(7);
-                                    }
-                                });
+                                RunOnUiThread(() => { if (!OpenVerification()) OpenPage(7); });
                                 agree_options_flag = false;
                             }
                             else
@@ -1303,7 +1290,9 @@ namespace ElbeRel
                     else
                     {
                         await SaveOptionsToRegKey();
-                        RunOnUiThread(() => { SetResult(Result.Ok, Intent); Finish(); });
+                        // A key that is still Pending (an unverified account logged in) goes on
+                        // to verification too.
+                        RunOnUiThread(() => { if (!OpenVerification()) { SetResult(Result.Ok, Intent); Finish(); } });
                     }
                 }
                 finally
@@ -1318,6 +1307,22 @@ namespace ElbeRel
                 MondoAndroidHelper.LogDebug("RegistrationActivity returning OK (2)");
                 RegLicenseErrorShown = true;
             }
+        }
+        /// <summary>
+        /// Starts verification when the stored account is still Pending; false otherwise.
+        /// </summary>
+        private bool OpenVerification()
+        {
+            MondoRegistrationDetails details = app.RegistrationDetails;
+            if (details.RegistrationState != TelritroRegistrationState.Pending)
+            {
+                return false;
+            }
+            var intentVerification = new Intent(this, typeof(VerificationActivity));
+            intentVerification.PutExtra("EmailAddress", details.EmailAddress);
+            intentVerification.PutExtra("RegKey", details.RegistrationKey);
+            StartActivityForResult(intentVerification, ACTIVITY_VERIFICATION);
+            return true;
         }
         private void OpenBilling() {
             RelativeLayout fragment_layout = FindViewById<RelativeLayout>(Resource.Id.billing_fragment_layout);
