@@ -62,6 +62,8 @@ namespace Device
 				Host.RunUntilIdle();
 			}
 			Host.Print(Host.Exited ? "EXITED" : "QUIT");
+			// The process ends here, as Android kills it, whatever threads the app left running.
+			Environment.Exit(0);
 			return 0;
 		}
 
