@@ -524,6 +524,19 @@ namespace ElbeRel
                 OpenPage(1);
             }
 
+            // A stored key whose state is still Pending means the account was created but not
+            // verified, so the wizard goes straight to verification. This is checked once here:
+            // OnStart runs again on the return from verification, before its result is handled.
+            MondoRegistrationDetails details = app.RegistrationDetails;
+            if ((!string.IsNullOrWhiteSpace(details.RegistrationKey)) && (details.RegistrationState == TelritroRegistrationState.Pending))
+            {
+                // We already have a registration key but we aren't active yet.  Launch the verification screen.
+                var intentVerification = new Intent(this, typeof(VerificationActivity));
+                intentVerification.PutExtra("EmailAddress", details.EmailAddress);
+                intentVerification.PutExtra("RegKey", details.RegistrationKey);
+                StartActivityForResult(intentVerification, ACTIVITY_VERIFICATION);
+            }
+
             app.TrackScreenView("RegistrationScreen");
 
           }
@@ -572,17 +585,6 @@ namespace ElbeRel
             Button optionsContinueButton = (Button)FindViewById<Button>(Resource.Id.opt_continue_button);
             optionsContinueButton.Typeface = app.main_bold_font;
             optionsContinueButton.Click += new EventHandler(async (sender, e) => await AgreeOptions(sender, e));
-
-            // A stored key whose state is still Pending means the account was created but not
-            // verified, so the wizard goes straight to verification.
-            if ((!string.IsNullOrWhiteSpace(details.RegistrationKey)) && (details.RegistrationState == TelritroRegistrationState.Pending))
-            {
-                // We already have a registration key but we aren't active yet.  Launch the verification screen.
-                var intentVerification = new Intent(this, typeof(VerificationActivity));
-                intentVerification.PutExtra("EmailAddress", details.EmailAddress);
-                intentVerification.PutExtra("RegKey", details.RegistrationKey);
-                StartActivityForResult(intentVerification, ACTIVITY_VERIFICATION);
-            }
         }
 
         /// <summary>
@@ -1271,10 +1273,10 @@ namespace ElbeRel
                                 await app.GetTagCloudText(false);
                                 await app.GetFavourites();
                                 await SaveOptionsToRegKey();
-                                // After the options are saved the wizard goes to page 7. A failed
-                                // registration stays on the current page and only logs and tracks
-                                // the error code.
-                                RunOnUiThread(() => OpenPage(7));
+                                // After the options are saved a Pending account goes on to
+                                // verification, any other to page 7. A failed registration stays
+                                // on the current page and only logs and tracks the error code.
+                                RunOnUiThread(() => { if (!OpenVerification()) OpenPage(7); });
                                 agree_options_flag = false;
                             }
                             else
@@ -1288,7 +1290,9 @@ namespace ElbeRel
                     else
                     {
                         await SaveOptionsToRegKey();
-                        RunOnUiThread(() => { SetResult(Result.Ok, Intent); Finish(); });
+                        // A key that is still Pending (an unverified account logged in) goes on
+                        // to verification too.
+                        RunOnUiThread(() => { if (!OpenVerification()) { SetResult(Result.Ok, Intent); Finish(); } });
                     }
                 }
                 finally
@@ -1303,6 +1307,22 @@ namespace ElbeRel
                 MondoAndroidHelper.LogDebug("RegistrationActivity returning OK (2)");
                 RegLicenseErrorShown = true;
             }
+        }
+        /// <summary>
+        /// Starts verification when the stored account is still Pending; false otherwise.
+        /// </summary>
+        private bool OpenVerification()
+        {
+            MondoRegistrationDetails details = app.RegistrationDetails;
+            if (details.RegistrationState != TelritroRegistrationState.Pending)
+            {
+                return false;
+            }
+            var intentVerification = new Intent(this, typeof(VerificationActivity));
+            intentVerification.PutExtra("EmailAddress", details.EmailAddress);
+            intentVerification.PutExtra("RegKey", details.RegistrationKey);
+            StartActivityForResult(intentVerification, ACTIVITY_VERIFICATION);
+            return true;
         }
         private void OpenBilling() {
             RelativeLayout fragment_layout = FindViewById<RelativeLayout>(Resource.Id.billing_fragment_layout);
