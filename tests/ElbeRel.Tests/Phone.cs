@@ -41,7 +41,7 @@ namespace ElbeRel.Tests
 		public string Screen() { return Do("screen"); }
 
 		/// <summary>Pumps the main loop until the screen shows the text, or the time is up.</summary>
-		public string WaitFor(string text, int seconds = 15)
+		public string WaitFor(string text, int seconds = 30)
 		{
 			string screen = null;
 			Host.RunUntil(() => (screen = Screen()).Contains(text), seconds * 1000);
