@@ -36,6 +36,34 @@ namespace ElbeRel
             if (DoDrawTagCloud_flag) return;
             TextView tagCloudFilterText = mPlayerActivity.FindViewById<TextView>(Resource.Id.tagCloudFilterText);
 
+            // The trending and history text is parsed only while tag_items is empty. Later draws
+            // reuse the cached entries, so new text in TagCloudText is not picked up until that
+            // list is emptied.
+            if (tag_items.Count == 0)
+            {
+                string[] lines = mContext.TagCloudText.Split(line_separators, StringSplitOptions.RemoveEmptyEntries);
+                for (int idx = 0; idx < lines.Length; idx++)
+                {
+                    if (lines[idx].Trim().Length != 0)
+                    {
+                        // Each line is split into at most 3 fields: score, age and search terms.
+                        // Because of the limit of 3, the search terms may still contain separator
+                        // characters. Lines with fewer than three fields are skipped.
+                        string[] fields = lines[idx].Split(record_separators, 3, StringSplitOptions.RemoveEmptyEntries);
+                        if (fields.Length >= 3)
+                        {
+                            TagCloudEntry tce = new TagCloudEntry();
+                            // float.Parse uses the current culture and throws on a malformed
+                            // number, so one bad line stops the whole draw.
+                            tce.score = float.Parse(fields[0]);
+                            tce.age = float.Parse(fields[1]);
+                            tce.search_terms = fields[2];
+                            tag_items.Add(tce);
+                        }
+                    }
+                }
+            }
+
             // Old views are removed before the -1 check, so hiding the browser also empties it.
             EraseTagCloud();
 
@@ -247,34 +275,6 @@ namespace ElbeRel
                 tagCloudAutopilots.SetTextColor(Color.ParseColor("#ff3bb2ae"));
 
                 tagCloudFilterText.Text = "AUTOPILOTS";
-            }
-
-            // The trending and history text is parsed only while tag_items is empty. Later draws
-            // reuse the cached entries, so new text in TagCloudText is not picked up until that
-            // list is emptied.
-            if (tag_items.Count == 0)
-            {
-                string[] lines = mContext.TagCloudText.Split(line_separators, StringSplitOptions.RemoveEmptyEntries);
-                for (int idx = 0; idx < lines.Length; idx++)
-                {
-                    if (lines[idx].Trim().Length != 0)
-                    {
-                        // Each line is split into at most 3 fields: score, age and search terms.
-                        // Because of the limit of 3, the search terms may still contain separator
-                        // characters. Lines with fewer than three fields are skipped.
-                        string[] fields = lines[idx].Split(record_separators, 3, StringSplitOptions.RemoveEmptyEntries);
-                        if (fields.Length >= 3)
-                        {
-                            TagCloudEntry tce = new TagCloudEntry();
-                            // float.Parse uses the current culture and throws on a malformed
-                            // number, so one bad line stops the whole draw.
-                            tce.score = float.Parse(fields[0]);
-                            tce.age = float.Parse(fields[1]);
-                            tce.search_terms = fields[2];
-                            tag_items.Add(tce);
-                        }
-                    }
-                }
             }
 
             if (filter == 1)
@@ -500,27 +500,8 @@ namespace ElbeRel
                     return;
                 }
 
-                // The browser views are hidden and the UI timeout is stopped before the alerts
-                // screen is set up, so the timeout cannot hide the editor.
-                tagCloudTagCloudLayout.Visibility = ViewStates.Gone;
-
-                mWebViewClientGui.UITimeoutTimerStop();
-
-                mWebViewClientGui.mCurrentScreen = WebViewClientGuiControls.player_screens.alerts;
-                mWebViewClientGui.ChangeOrientation(OrientationHelper.orientation_settings.Portrait_variable, ScreenOrientation.Sensor);
-
-                tagCloudTopSectionLayout.Visibility = ViewStates.Gone;
-                RelativeLayout searchEditLayout = mPlayerActivity.FindViewById<RelativeLayout>(Resource.Id.searchEditLayout);
-
-                TextView tagCloudFilterText = mPlayerActivity.FindViewById<TextView>(Resource.Id.tagCloudFilterText);
-                tagCloudFilterText.Visibility = ViewStates.Gone;
-                searchEditLayout.Visibility = ViewStates.Gone;
-
-                LinearLayout tagCloudFilterLayout = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tagCloudFilterLayout);
-                tagCloudFilterLayout.Visibility = ViewStates.Gone;
-
                 // Id "0" asks the alerts helper to edit a new topic rather than an existing one.
-                mAlertsHelper.EditAlert("0");
+                OpenAlertEditor("0");
 
             };
 
@@ -536,6 +517,34 @@ namespace ElbeRel
                 vertical_scroll_container.AddView(entry, entry_layout);
             }
             tagCloudScrollContainer.RequestLayout();
+        }
+
+        /// <summary>
+        /// Opens the alerts helper's editor on the given topic ("0" is a new one) in place of the
+        /// tag browser.
+        /// </summary>
+        private void OpenAlertEditor(string alert_id)
+        {
+            // The browser views are hidden and the UI timeout is stopped before the alerts
+            // screen is set up, so the timeout cannot hide the editor.
+            tagCloudTagCloudLayout.Visibility = ViewStates.Gone;
+
+            mWebViewClientGui.UITimeoutTimerStop();
+
+            mWebViewClientGui.mCurrentScreen = WebViewClientGuiControls.player_screens.alerts;
+            mWebViewClientGui.ChangeOrientation(OrientationHelper.orientation_settings.Portrait_variable, ScreenOrientation.Sensor);
+
+            tagCloudTopSectionLayout.Visibility = ViewStates.Gone;
+            RelativeLayout searchEditLayout = mPlayerActivity.FindViewById<RelativeLayout>(Resource.Id.searchEditLayout);
+
+            TextView tagCloudFilterText = mPlayerActivity.FindViewById<TextView>(Resource.Id.tagCloudFilterText);
+            tagCloudFilterText.Visibility = ViewStates.Gone;
+            searchEditLayout.Visibility = ViewStates.Gone;
+
+            LinearLayout tagCloudFilterLayout = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tagCloudFilterLayout);
+            tagCloudFilterLayout.Visibility = ViewStates.Gone;
+
+            mAlertsHelper.EditAlert(alert_id);
         }
 
         /// <summary>
@@ -616,6 +625,7 @@ namespace ElbeRel
                 mWebViewClientGui.updateUITimeout(tagCloudLayout);
                 // The alert id and title are stored before DoSearch is called.
                 mWebViewClientGui.mNotificationAlertId = clicked_holder.alert_id;
+                mAlertsHelper.mAlertId = clicked_holder.alert_id;
 
                 if (clicked_holder.alert_id != "0")
                 {
@@ -628,8 +638,6 @@ namespace ElbeRel
                     UpdateHistory(clicked_holder.search_terms);
                     mWebViewClientGui.mNotificationAlertTitle = "";
                 }
-
-                mAlertsHelper.mAlertId = clicked_holder.alert_id;
 
                 int read_aloud = 0, read_screen = 0;
                 CheckBox tagCloudReadAloud = mPlayerActivity.FindViewById<CheckBox>(Resource.Id.tagCloudReadAloud);
@@ -648,8 +656,8 @@ namespace ElbeRel
                 ImageButton tagCloudTagAlert = entry.FindViewById<ImageButton>(Resource.Id.tagCloudTagAlert);
                 tagCloudTagAlert.SetImageResource(Resource.Drawable.add_typeheel_icon);
 
-                // The alert icon shares its holder with the text, so tapping either one runs the
-                // same alert search.
+                // The alert icon shares its holder with the text; tapping it opens the topic in
+                // the alerts editor, where it can be changed or deleted.
                 tagCloudTagAlert.SetTag(Resource.Id.viewHolder, viewHolder_tagText);
 
                 tagCloudTagAlert.Clickable = true;
@@ -657,32 +665,7 @@ namespace ElbeRel
                     var ClickedView = sender as View;
                     ViewHolder clicked_holder = (ViewHolder)ClickedView.GetTag(Resource.Id.viewHolder);
 
-                    CloseTagCloud();
-                    mWebViewClientGui.updateUITimeout(tagCloudLayout);
-                    mWebViewClientGui.mNotificationAlertId = clicked_holder.alert_id;
-
-                    if (clicked_holder.alert_id != "0")
-                    {
-                        MondoAlertsHelper.AlertEntry ae = mAlertsHelper.all_topics[clicked_holder.alert_id];
-                        mWebViewClientGui.mNotificationAlertTitle = ae.alert_title;
-                    }
-                    else
-                    {
-                        UpdateHistory(clicked_holder.search_terms);
-                        mWebViewClientGui.mNotificationAlertTitle = "";
-                    }
-
-                    mAlertsHelper.mAlertId = clicked_holder.alert_id;
-
-                    int read_aloud = 0, read_screen = 0;
-                    CheckBox tagCloudReadAloud = mPlayerActivity.FindViewById<CheckBox>(Resource.Id.tagCloudReadAloud);
-                    CheckBox tagCloudReadScreen = mPlayerActivity.FindViewById<CheckBox>(Resource.Id.tagCloudReadScreen);
-
-                    if (tagCloudReadAloud.Checked) read_aloud = 1;
-                    if (tagCloudReadScreen.Checked) read_screen = 1;
-                    mWebViewClientGui.DoSearch(clicked_holder.search_terms, clicked_holder.alert_id, false, read_aloud, read_screen);
-
-                    MondoAndroidHelper.LogDebug("AlvoRoCloud.tagCloudTagText click  " + clicked_holder.search_terms);
+                    OpenAlertEditor(clicked_holder.alert_id);
                 };
             }
             else
