@@ -6,29 +6,19 @@ using Xunit;
 
 namespace ElbeRel.Tests
 {
-	/// <summary>The AUTOPILOTS tab of the tag cloud on the seeded demo account.</summary>
+	/// <summary>The AUTOPILOTS tab of the tag cloud.</summary>
 	public class AutopilotTests
 	{
-		/// <summary>Starts the app on the demo account (its topic step first, when the server has none yet) and waits for the player.</summary>
-		internal static Phone DemoPlayer(string data = null)
+		/// <summary>Starts the app on a new verified account with a topic (or restarts it on data) and waits for the player.</summary>
+		internal static Phone Player(out string key, string data = null)
 		{
+			key = null;
 			if (data == null)
 			{
-				data = Path.Combine(Path.GetTempPath(), "caldenor-test-" + Guid.NewGuid().ToString("N"));
-				Directory.CreateDirectory(Path.Combine(data, "shared_prefs"));
-				File.WriteAllText(Path.Combine(data, "shared_prefs", "CaldeNor.Prefs.xml"),
-					"<map><string name=\"RegistrationKey\">DEMOKEY0000000000000000000000001</string>" +
-					"<string name=\"RegistrationState\">Registered</string><boolean name=\"LicenseAccepted\" value=\"true\" /></map>");
+				data = StartTests.RegisteredData(out key);
+				StartTests.AddTopic(key);
 			}
 			var phone = new Phone(data);
-			string s = null;
-			Android.App.Host.RunUntil(() => (s = phone.Screen()).Contains("SCREEN PlayerActivity") || s.Contains("registrationPage5"), 20000);
-			if (s.Contains("registrationPage5"))
-			{
-				// The topic made, a restart goes straight to the player.
-				phone.Do("tap registrationPage5", "wait 1", "tap WHALES", "tap DEEP SEA", "tap ROCKET LAUNCH", "tap topicCreateButton", "wait 2");
-				phone = new Phone(data);
-			}
 			phone.WaitFor("SCREEN PlayerActivity", 20);
 			phone.Do("wait 2");
 			Assert.Contains("SCREEN PlayerActivity", phone.Screen());
@@ -45,7 +35,8 @@ namespace ElbeRel.Tests
 		[Fact]
 		public void AnAutopilotIsCheckedSavedShownAsAChipReopenedAndDeleted()
 		{
-			var phone = DemoPlayer();
+			string key;
+			var phone = Player(out key);
 			try
 			{
 				phone.Do("tap carousel_search_button", "wait 1", "tap tagCloudAutopilots", "wait 1");
@@ -72,7 +63,7 @@ namespace ElbeRel.Tests
 				Assert.Contains("#setTitle \"AUTOPILOT LIMIT\"", phone.Screen());
 
 				// After a restart the chip opens the editor filled from the server's autopilot.
-				phone = DemoPlayer(phone.Data);
+				phone = Player(out _, phone.Data);
 				Subscribe(phone);
 				phone.Do("tap carousel_search_button", "wait 1", "tap tagCloudAutopilots", "wait 1", "tap OCEAN PILOT", "wait 1");
 				string editor = phone.Screen();
@@ -96,13 +87,14 @@ namespace ElbeRel.Tests
 		[Fact]
 		public void BufferWithoutAKeyKeepsTheDraftAndOpensItsAuthorizePageThenShowsTheProfiles()
 		{
-			var phone = DemoPlayer();
+			string key;
+			var phone = Player(out key);
 			try
 			{
 				Subscribe(phone);
 				string said = phone.Do("tap carousel_search_button", "wait 1", "tap tagCloudAutopilots", "wait 1", "tap ADD AUTOPILOT", "wait 1",
 					"type autopilotTitle Buffer pilot", "select autopilotService 1", "wait 1");
-				string authorize = "https://www.caldenor.example/bufferapp.php?regKey=DEMOKEY0000000000000000000000001";
+				string authorize = "https://www.caldenor.example/bufferapp.php?regKey=" + key;
 				Assert.Contains("OPEN " + authorize, said);
 
 				// The user authorizes in the browser, then comes back to the editor: the draft and the profiles.

@@ -5,13 +5,14 @@ using Xunit;
 
 namespace ElbeRel.Tests
 {
-	/// <summary>Bulk edit, the post editor and the submission form, on the seeded demo account.</summary>
+	/// <summary>Bulk edit, the post editor and the submission form.</summary>
 	public class PostSubmissionTests
 	{
 		[Fact]
 		public void AnEditedAndApprovedPostIsSubmittedAndKeptOverARestart()
 		{
-			var phone = AutopilotTests.DemoPlayer();
+			string key;
+			var phone = AutopilotTests.Player(out key);
 			phone.Do("tap carousel_search_button", "wait 1", "tap tagCloudTrending", "wait 1", "tap WHALES", "wait 6");
 			Assert.Contains("WebView url=https://www.clipvault.example/watch/1001", phone.Screen());
 
@@ -36,7 +37,7 @@ namespace ElbeRel.Tests
 			phone.Do("tap tagCloudEditSubmitButton", "wait 1");
 			Assert.Contains("\"GO PRO\"", phone.Screen());
 
-			var again = AutopilotTests.DemoPlayer(phone.Data);
+			var again = AutopilotTests.Player(out key, phone.Data);
 			again.Do("tap carousel_search_button", "wait 1", "tap tagCloudTrending", "wait 1", "tap WHALES", "wait 6", "tap bulk_open_button", "wait 1");
 			Assert.Contains("\"Whales at dawn #whales\\nhttps://www.clipvault.example/watch/1001\\n\"", again.Screen());
 		}
@@ -44,7 +45,8 @@ namespace ElbeRel.Tests
 		[Fact]
 		public void TheSubmissionFormShowsTheServersFieldsAndSavesAChoiceAndASuggestedUrlReachesTheServer()
 		{
-			var phone = AutopilotTests.DemoPlayer();
+			string key;
+			var phone = AutopilotTests.Player(out key);
 			try
 			{
 				phone.Do("tap carousel_search_button", "wait 1", "tap tagCloudTrending", "wait 1", "tap WHALES", "wait 6",
@@ -62,7 +64,7 @@ namespace ElbeRel.Tests
 
 				string said = phone.Do("type tagCloudSubmitUrlText https://www.reelhouse.example/v/new-find", "tap tagCloudSubmitUrlSend");
 				Assert.Contains("TOAST URL Submitted Successfully", said);
-				Assert.Contains("SUGGESTED by demo: https://www.reelhouse.example/v/new-find", Phone.ServerLog);
+				Assert.Contains(": https://www.reelhouse.example/v/new-find", Phone.ServerLog);
 			}
 			finally
 			{
