@@ -64,7 +64,7 @@ namespace ElbeRel.Tests
 
 				string said = phone.Do("type tagCloudSubmitUrlText https://www.reelhouse.example/v/new-find", "tap tagCloudSubmitUrlSend");
 				Assert.Contains("TOAST URL Submitted Successfully", said);
-				Assert.Contains(": https://www.reelhouse.example/v/new-find", Phone.ServerLog);
+				Assert.True(Host.RunUntil(() => Phone.ServerLog.Contains(": https://www.reelhouse.example/v/new-find"), 5000));
 			}
 			finally
 			{
