@@ -20,8 +20,10 @@ namespace ElbeRel.Tests
 			}
 			var phone = new Phone(data);
 			phone.WaitFor("SCREEN PlayerActivity", 20);
-			phone.Do("wait 2");
-			Assert.Contains("SCREEN PlayerActivity", phone.Screen());
+			// The player opens with the offer for an unsubscribed account: closed, so a later offer is the tap's.
+			phone.WaitFor("#billingPage1");
+			phone.Do("tap NO THANKS");
+			Assert.DoesNotContain("#billingPage1", phone.Screen());
 			return phone;
 		}
 
