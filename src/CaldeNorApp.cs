@@ -512,6 +512,10 @@ namespace ElbeRel
         public void Initialize()
         {
             SearchID = "0";
+            if (checkSavedMediaList() && SearchFromSaved())
+            {
+                LoadSaveSelectedMedia();
+            }
         }
 
         /// <summary>
@@ -1140,10 +1144,9 @@ namespace ElbeRel
             if (IsQAList)
             {
                 string jobID = string.Empty;
-                // Looks for the first item with a job ID, but the loop stops before the last item,
-                // so the last item is never checked. If no item has a job ID, an empty job ID is
-                // sent.
-                for (int i = 0; i < mMediaList.MediaCount-1; i++)
+                // Looks for the first item with a job ID. If no item has a job ID, an empty job ID
+                // is sent.
+                for (int i = 0; i < mMediaList.MediaCount; i++)
                 {
                     MondoMedia media = mMediaList.GetMediaByIndex(i);
                     if (!string.IsNullOrWhiteSpace(media.JobID))

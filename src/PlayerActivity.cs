@@ -1295,10 +1295,11 @@ namespace ElbeRel
                 mNavigateNextView = FindViewById<ImageView>(Resource.Id.btn_goto_next_video);
                 mNavigatePrevView.Click += (object sender, EventArgs e) =>
                 {
-                    // The arrows act only while a video is playing or loading. Any tap still
-                    // restarts the button display.
+                    // The arrows act only while a video is playing or loading, or once an ad's
+                    // countdown has ended. Any tap still restarts the button display.
                     if ((mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.WaitForPageReady) ||
-                        (mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.Playing))
+                        (mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.Playing) ||
+                        (mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.WaitForAdReady))
                     {
                         mWebViewClientGui.HandleSwipeRight(this);
                     }
@@ -1307,7 +1308,8 @@ namespace ElbeRel
                 mNavigateNextView.Click += (object sender, EventArgs e) =>
                 {
                     if ((mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.WaitForPageReady) ||
-                        (mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.Playing))
+                        (mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.Playing) ||
+                        (mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.WaitForAdReady))
                     {
                         mWebViewClientGui.HandleSwipeLeft(this);
                     }

@@ -176,6 +176,9 @@ On("/cgi-bin/admin_qa.cgi", c =>
 	if (!store.Items.Any(i => i.Job != null && i.Job == c["job"]))
 		return Results.Text(Store.Profile("", 2, "Unknown job", null), "text/xml");
 	store.QaResults[c["job"]] = c["result"];
+	// The app fetches the list again after each result: it goes on with the jobs still unreported.
+	var rest = store.NewSearch(store.Find(s.Key), s.Term, false, true, s.Id);
+	(s.Pages, s.Next) = (rest.Pages, 0);
 	Console.WriteLine($"QA job {c["job"]}: result {c["result"]}");
 	return Results.Text(Store.Profile("", 0, "", null), "text/xml");
 });
@@ -202,6 +205,7 @@ On("/cgi-bin/search.cgi", c =>
 			if (a == null || c["interaction"] == null)
 				return Text("1");
 			var it = JsonNode.Parse(c["interaction"]);
+			Console.WriteLine($"INTERACTION {it.ToJsonString()} from {a.ScreenName}");
 			var s = store.Searches.GetValueOrDefault((string)it["id"] ?? "") ?? (it["id"]?.ToString() == "0" ? a.Stream : null);
 			foreach (var d in ((string)it["deselect"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
 				s?.Deselected.Add(d);

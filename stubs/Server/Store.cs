@@ -217,7 +217,7 @@ class Store
 		foreach (var i in page)
 		{
 			var m = new XElement("Media", new XAttribute("ID", H(i.Id)), new XAttribute("Parent", H(i.ListId)), new XAttribute("MediaType", "Video"),
-				new XAttribute("Title", H(i.Title)), new XAttribute("SourceURL", i.Url), new XAttribute("ImageURL", i.Image),
+				new XAttribute("Title", H(i.Title)), new XAttribute("SourceURL", i.Url), new XAttribute("BotURL", i.Url), new XAttribute("ImageURL", i.Image),
 				new XAttribute("SearchID", H(s.Id)), new XAttribute("LastUpdated", i.Date.ToString("yyyyMMddHHmmss")));
 			if (i.Strategy != null)
 				m.Add(new XAttribute("Strategy", i.Strategy));
