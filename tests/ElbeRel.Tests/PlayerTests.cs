@@ -102,6 +102,8 @@ namespace ElbeRel.Tests
 			Assert.Contains("image=btnBottomSoundOnScan", phone.Do("tap carousel_mute_button", "wait 1", "screen"));
 			Assert.Matches("OPEN http://caldenor.example/_s\\w+", phone.Do("tap carousel_share_button", "wait 2"));
 			Assert.Matches("INTERACTION .*\"share\":\"", Phone.ServerLog);
+			Assert.Contains("#imgBntCloseWebView", phone.Do("tap carousel_dom_button", "wait 1", "screen"));
+			Assert.DoesNotContain("#imgBntCloseWebView", phone.Do("tap imgBntCloseWebView", "wait 1", "screen"));
 		}
 
 		[Fact]
