@@ -205,6 +205,16 @@ namespace ElbeRel
                                 Toast toast1 = Toast.MakeText(app, display_search_term + " Not Found", ToastLength.Long);
                                 toast1.SetGravity(GravityFlags.Top | GravityFlags.CenterHorizontal, 0, 0);
                                 toast1.Show();
+                                // The search closed the tag cloud; it comes back for another try, over
+                                // the item still playing if there is one.
+                                if (app.PlayerStatePlayer.Media == null)
+                                {
+                                    DoGoToUiState7();
+                                }
+                                else
+                                {
+                                    mWebViewClientGui.OpenTagCloud(mWebViewGui, 6);
+                                }
                             });
                         }
 

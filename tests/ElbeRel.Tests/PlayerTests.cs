@@ -70,6 +70,7 @@ namespace ElbeRel.Tests
 			var phone = Player();
 			Search(phone, "zzqx");
 			Assert.Contains("TOAST zzqx Not Found", phone.Do("wait 3"));
+			Assert.Contains("#tagCloudLayout", phone.Screen());
 			Search(phone, " ");
 			Assert.DoesNotContain("TOAST", phone.Do("wait 3"));
 
