@@ -512,7 +512,8 @@ namespace ElbeRel
         public void Initialize()
         {
             SearchID = "0";
-            if (checkSavedMediaList() && SearchFromSaved())
+            // A list saved within 3 hours comes back at startup, when the list is still empty.
+            if (mMediaList.MediaCount == 0 && checkSavedMediaList() && SearchFromSaved())
             {
                 LoadSaveSelectedMedia();
             }
