@@ -1770,6 +1770,7 @@ namespace ElbeRel
             try
             {
                 base.OnResume();
+                PlayerInForeground = true;
                 DoGoToUiState7();
                 if (mOpenTriggerOnStart)
                 {
