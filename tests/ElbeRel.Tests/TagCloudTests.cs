@@ -60,7 +60,7 @@ namespace ElbeRel.Tests
 			var phone = LogIn(email);
 
 			// A search before any tab is drawn still leaves the server's terms in TRENDING, by score.
-			phone.Do("type tag_cloud_search_all kelp", "tap tagCloudSearchButton", "tap search_popup_button");
+			phone.Do("type tagCloudSearchBox kelp", "tap tagCloudSearchButton", "tap search_popup_button");
 			phone.WaitFor("kelp-forest");
 			Assert.StartsWith("WHALES|#SPACE|NORTHERN LIGHTS|SOURDOUGH|\"CORAL REEF\"|", Chips(phone.Do("tap tagCloudTrending", "screen")));
 			Assert.Equal("KELP|", Chips(phone.Do("tap tagCloudHomeHistory", "screen")));
