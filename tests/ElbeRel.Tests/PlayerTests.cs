@@ -92,12 +92,12 @@ namespace ElbeRel.Tests
 			// The first tile's box unticks the playing item; the tap on another tile plays it and reports both.
 			phone.Do("tap carousel_image_deselect", "tap Coral reef time-lapse");
 			phone.WaitFor("url=https://www.reelhouse.example/v/reef-timelapse");
-			phone.Do("wait 1");
+			phone.Do("wait 6");
 			Assert.Matches("INTERACTION .*\"click\":\"1002.*\"deselect\":\"1001\"", Phone.ServerLog);
 
-			// Back past the unticked item skips it.
-			phone.Do("tap btn_goto_prev_video", "wait 2");
-			Assert.DoesNotContain("url=https://www.clipvault.example/watch/1001", phone.Screen());
+			// Back onto the unticked item skips it, on to the one preloaded 5 s after the tap.
+			phone.Do("tap btn_goto_prev_video");
+			Assert.DoesNotContain("url=https://www.clipvault.example/watch/1001", phone.WaitFor("url=https://www.streamlane.example/play/1003", 5));
 
 			phone.Do("tap hamburger_open_button");
 			Assert.Contains("image=btnBottomSoundOnScan", phone.Do("tap carousel_mute_button", "wait 1", "screen"));
