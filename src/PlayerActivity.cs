@@ -205,6 +205,16 @@ namespace ElbeRel
                                 Toast toast1 = Toast.MakeText(app, display_search_term + " Not Found", ToastLength.Long);
                                 toast1.SetGravity(GravityFlags.Top | GravityFlags.CenterHorizontal, 0, 0);
                                 toast1.Show();
+                                // The search closed the tag cloud; it comes back for another try, over
+                                // the item still playing if there is one.
+                                if (app.PlayerStatePlayer.Media == null)
+                                {
+                                    DoGoToUiState7();
+                                }
+                                else
+                                {
+                                    mWebViewClientGui.OpenTagCloud(mWebViewGui, 6);
+                                }
                             });
                         }
 
@@ -1295,10 +1305,11 @@ namespace ElbeRel
                 mNavigateNextView = FindViewById<ImageView>(Resource.Id.btn_goto_next_video);
                 mNavigatePrevView.Click += (object sender, EventArgs e) =>
                 {
-                    // The arrows act only while a video is playing or loading. Any tap still
-                    // restarts the button display.
+                    // The arrows act only while a video is playing or loading, or once an ad's
+                    // countdown has ended. Any tap still restarts the button display.
                     if ((mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.WaitForPageReady) ||
-                        (mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.Playing))
+                        (mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.Playing) ||
+                        (mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.WaitForAdReady))
                     {
                         mWebViewClientGui.HandleSwipeRight(this);
                     }
@@ -1307,7 +1318,8 @@ namespace ElbeRel
                 mNavigateNextView.Click += (object sender, EventArgs e) =>
                 {
                     if ((mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.WaitForPageReady) ||
-                        (mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.Playing))
+                        (mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.Playing) ||
+                        (mWebViewClientGui.UiState == (int)WebViewClientGuiControls.UIState.WaitForAdReady))
                     {
                         mWebViewClientGui.HandleSwipeLeft(this);
                     }
