@@ -25,14 +25,20 @@ namespace ElbeRel.Tests
 				return http.PostAsync(url, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
 		}
 
-		/// <summary>A new verified account on the servers' stand-in, kept in a fresh data folder as the wizard leaves it.</summary>
-		internal static string RegisteredData(out string key)
+		/// <summary>A new account on the servers' stand-in, verified by the mailed code; returns its key.</summary>
+		internal static string NewAccount(string email, string password)
 		{
-			string email = "start-" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@caldenor.example";
-			string reply = Post("https://www.streamhub.example/cgi-bin/registration_android.cgi", "email", email, "password", "secret12", "country", "US", "check", "0");
-			key = Regex.Match(reply, "\"regkey\":\"(\\w+)\"").Groups[1].Value;
+			string reply = Post("https://www.streamhub.example/cgi-bin/registration_android.cgi", "email", email, "password", password, "country", "US", "check", "0");
+			string key = Regex.Match(reply, "\"regkey\":\"(\\w+)\"").Groups[1].Value;
 			string code = Regex.Match(Phone.ServerLog, "MAIL to " + Regex.Escape(email) + ":.* code is (\\d+)").Groups[1].Value;
 			Post("https://www.streamhub.example/cgi-bin/registrationvalidate_android.cgi", "regKey", key, "id", code);
+			return key;
+		}
+
+		/// <summary>A new verified account, kept in a fresh data folder as the wizard leaves it.</summary>
+		internal static string RegisteredData(out string key)
+		{
+			key = NewAccount("start-" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@caldenor.example", "secret12");
 			string data = Path.Combine(Path.GetTempPath(), "caldenor-test-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(data, "shared_prefs"));
 			new XElement("map",

@@ -21,10 +21,7 @@ namespace ElbeRel.Tests
 		/// <summary>A verified account with one topic on the server; returns its key.</summary>
 		static string NewAccount(string email)
 		{
-			string key = Regex.Match(Post("https://www.streamhub.example/cgi-bin/registration_android.cgi",
-				"check=0&country=CA&password=secret123&email=" + HttpUtility.UrlEncode(email)), "\"regkey\":\"(\\w+)\"").Groups[1].Value;
-			string code = Regex.Match(Phone.ServerLog, "MAIL to " + Regex.Escape(email) + ": .*code is (\\d+)").Groups[1].Value;
-			Post("https://www.streamhub.example/cgi-bin/registrationvalidate_android.cgi", "regKey=" + key + "&id=" + code);
+			string key = StartTests.NewAccount(email, "secret123");
 			Post("https://www.videotopics.example/cgi-bin/search_notification.cgi", "id=" + key + "&alert="
 				+ HttpUtility.UrlEncode("{\"alert_id\":\"0\",\"alert_title\":\"Night sky\",\"search_terms\":[\"#space\"]}"));
 			return key;
