@@ -7,6 +7,10 @@ using System.Web;
 using System.Xml.Linq;
 using CaldeNorServer;
 
+// The console also goes, line by line, to the file stubs/run names, so a line is there before the reply is sent.
+if (Environment.GetEnvironmentVariable("STUB_SERVER_LOG") is string log)
+	Console.SetOut(new TeeWriter(Console.Out, new StreamWriter(new FileStream(log, FileMode.Append, FileAccess.Write, FileShare.ReadWrite)) { AutoFlush = true }));
+
 var builder = WebApplication.CreateBuilder(args);
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 var app = builder.Build();
@@ -466,4 +470,11 @@ class Call
 		}
 		return call;
 	}
+}
+
+sealed class TeeWriter(TextWriter first, TextWriter second) : TextWriter
+{
+	public override System.Text.Encoding Encoding => first.Encoding;
+	public override void Write(char c) { first.Write(c); second.Write(c); }
+	public override void WriteLine(string s) { first.WriteLine(s); second.WriteLine(s); first.Flush(); }
 }
