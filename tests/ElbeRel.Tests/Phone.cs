@@ -64,6 +64,12 @@ namespace ElbeRel.Tests
 			}
 		}
 
+		/// <summary>The word after the pattern in the server's last-printed mail to the address ("" if none).</summary>
+		public static string Mailed(string email, string pattern)
+		{
+			return System.Text.RegularExpressions.Regex.Match(ServerLog, "MAIL to " + System.Text.RegularExpressions.Regex.Escape(email) + ": .*" + pattern + " (\\S+)").Groups[1].Value;
+		}
+
 		static string SrcDir()
 		{
 			for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using Android.App;
 using Android.Content;
 using Xunit;
@@ -23,15 +22,9 @@ namespace ElbeRel.Tests
 		static Phone Player()
 		{
 			string email = "play-" + Guid.NewGuid().ToString("N").Substring(0, 12) + "@mail.example";
-			var phone = new Phone();
-			phone.WaitFor("#registrationPage1");
-			phone.Do("tap registrationPage1", "type emailEditText " + email, "type passwordEditText secret1", "select countrySpinner 1",
-				"tap freeAccountButton");
-			phone.WaitFor("#registrationPage4");
-			phone.Do("tap opt_accept_checkbox", "tap opt_continue_button");
-			phone.WaitFor("SCREEN VerificationActivity");
-			string code = Regex.Match(Phone.ServerLog, "MAIL to " + Regex.Escape(email) + ": .*Your verification code is (\\S+)").Groups[1].Value;
-			phone.Do("type VerificationCode " + code, "tap BtnVerificationCode");
+			var phone = RegistrationTests.AccountPage(email, "secret1");
+			RegistrationTests.SignUp(phone);
+			phone.Do("type VerificationCode " + Phone.Mailed(email, "code is"), "tap BtnVerificationCode");
 			phone.WaitFor("SCREEN PlayerActivity");
 			return phone;
 		}

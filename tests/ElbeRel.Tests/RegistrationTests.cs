@@ -1,5 +1,4 @@
 using System;
-using System.Text.RegularExpressions;
 using Android.App;
 using Android.Content;
 using Xunit;
@@ -12,13 +11,8 @@ namespace ElbeRel.Tests
 
 		static string NewEmail() { return "reg-" + Guid.NewGuid().ToString("N").Substring(0, 12) + "@mail.example"; }
 
-		static string Mailed(string email, string pattern)
-		{
-			return Regex.Match(Phone.ServerLog, "MAIL to " + Regex.Escape(email) + ": .*" + pattern + " (\\S+)").Groups[1].Value;
-		}
-
 		/// <summary>From the wizard's first slide to the account page, with the form filled in.</summary>
-		static Phone AccountPage(string email, string password)
+		internal static Phone AccountPage(string email, string password)
 		{
 			var phone = new Phone();
 			phone.WaitFor("#registrationPage1");
@@ -26,7 +20,7 @@ namespace ElbeRel.Tests
 			return phone;
 		}
 
-		static void SignUp(Phone phone)
+		internal static void SignUp(Phone phone)
 		{
 			phone.Do("tap freeAccountButton");
 			phone.WaitFor("#registrationPage4");
@@ -55,7 +49,7 @@ namespace ElbeRel.Tests
 			Assert.Contains("SCREEN RegistrationActivity", phone.Screen());
 			phone.Do("tap opt_accept_checkbox", "tap opt_continue_button");
 			phone.WaitFor("SCREEN VerificationActivity");
-			phone.Do("type VerificationCode " + Mailed(email, "Your verification code is"), "tap BtnVerificationCode");
+			phone.Do("type VerificationCode " + Phone.Mailed(email, "Your verification code is"), "tap BtnVerificationCode");
 			phone.WaitFor("SCREEN PlayerActivity");
 
 			phone = AccountPage(email, "wrongpass");
@@ -63,7 +57,7 @@ namespace ElbeRel.Tests
 			Assert.Contains("#forgotPasswordButton", phone.WaitFor(S(Resource.String.password_check)));
 			phone.Do("tap forgotPasswordButton");
 			phone.WaitFor(S(Resource.String.password_email_forgot_password_sent_caption));
-			string password = Mailed(email, "Your password has been reset to");
+			string password = Phone.Mailed(email, "Your password has been reset to");
 
 			phone.Do("type passwordEditText " + password, "tap freeAccountButton");
 			phone.WaitFor("#registrationPage4");
@@ -91,7 +85,7 @@ namespace ElbeRel.Tests
 
 			phone.Do("tap registrationPage1", "type passwordEditText secret1");
 			SignUp(phone);
-			phone.Do("type VerificationCode " + Mailed(email, "Your verification code is"), "tap BtnVerificationCode");
+			phone.Do("type VerificationCode " + Phone.Mailed(email, "Your verification code is"), "tap BtnVerificationCode");
 			phone.WaitFor("SCREEN PlayerActivity");
 			Assert.Equal("Registered", Host.Application.GetSharedPreferences("CaldeNor.Prefs", FileCreationMode.Private).GetString("RegistrationState", ""));
 		}

@@ -30,8 +30,7 @@ namespace ElbeRel.Tests
 		{
 			string reply = Post("https://www.streamhub.example/cgi-bin/registration_android.cgi", "email", email, "password", password, "country", "US", "check", "0");
 			string key = Regex.Match(reply, "\"regkey\":\"(\\w+)\"").Groups[1].Value;
-			string code = Regex.Match(Phone.ServerLog, "MAIL to " + Regex.Escape(email) + ":.* code is (\\d+)").Groups[1].Value;
-			Post("https://www.streamhub.example/cgi-bin/registrationvalidate_android.cgi", "regKey", key, "id", code);
+			Post("https://www.streamhub.example/cgi-bin/registrationvalidate_android.cgi", "regKey", key, "id", Phone.Mailed(email, "code is"));
 			return key;
 		}
 

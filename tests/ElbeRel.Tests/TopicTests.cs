@@ -1,5 +1,4 @@
 using System;
-using System.Text.RegularExpressions;
 using Android.App;
 using Android.Content;
 using Xamarin.InAppBilling;
@@ -18,8 +17,7 @@ namespace ElbeRel.Tests
 			string email = "topics-" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@j3.example";
 			var helper = new TelritroRegistrationKeyHelper();
 			Assert.True(helper.RegisterNew(email, "secret99", "", "CA", 0));
-			string code = Regex.Match(Phone.ServerLog, "MAIL to " + Regex.Escape(email) + ": .* code is (\\d+)").Groups[1].Value;
-			Assert.True(helper.ValidateRegistration(helper.RegKey, code));
+			Assert.True(helper.ValidateRegistration(helper.RegKey, Phone.Mailed(email, "code is")));
 			Host.Application.GetSharedPreferences("CaldeNor.Prefs", FileCreationMode.Private).Edit()
 				.PutString("RegistrationKey", helper.RegKey).PutString("RegistrationState", "Registered").Commit();
 			return new Phone(first.Data);
