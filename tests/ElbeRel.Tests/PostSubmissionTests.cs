@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Net.Http;
 using Android.App;
 using Android.Content;
 using Xamarin.InAppBilling;
@@ -65,6 +67,49 @@ namespace ElbeRel.Tests
 				string said = phone.Do("type tagCloudSubmitUrlText https://www.reelhouse.example/v/new-find", "tap tagCloudSubmitUrlSend");
 				Assert.Contains("TOAST URL Submitted Successfully", said);
 				Assert.True(Host.RunUntil(() => Phone.ServerLog.Contains(": https://www.reelhouse.example/v/new-find"), 5000));
+			}
+			finally
+			{
+				InAppBillingHandler.ClearPurchasesForTest();
+			}
+		}
+
+		/// <summary>Saves the account's submission fields on the server the way the form does, naming a service.</summary>
+		static void SaveService(string key, int service)
+		{
+			using (var web = new HttpClient())
+				web.PostAsync("https://www.media-host.example/cgi-bin/bulk_submit_dogfood.cgi", new FormUrlEncodedContent(new Dictionary<string, string> {
+					{ "id", key }, { "save_fields", "{\"feeds\":\"\",\"projects\":\"\",\"project_start_dates\":\"\",\"campaigns\":\"\",\"schedules\":\"\",\"schedule_entries\":\"\",\"default_feed\":-1,\"default_project\":-1,\"default_campaign\":-1,\"default_schedule\":-1,\"default_service\":" + service + "}" } })).Result.EnsureSuccessStatusCode();
+		}
+
+		[Fact]
+		public void TheFormFollowsTheSavedServiceSpredfastAuthorizesThenShowsItsAccountsAndWordPressItsSections()
+		{
+			string key;
+			var phone = AutopilotTests.Player(out key);
+			try
+			{
+				phone.Do("tap carousel_search_button", "wait 1", "tap tagCloudTrending", "wait 1", "tap WHALES", "wait 6",
+					"tap edit_open_button", "wait 1", "tap tagCloudEditAproveButton", "wait 1", "back", "wait 1", "tap bulk_open_button", "wait 1");
+				AutopilotTests.Subscribe(phone);
+				SaveService(key, 11);
+				string authorize = "https://www.caldenor.example/spredfastapp.php?regKey=" + key;
+				Assert.Contains("OPEN " + authorize, phone.Do("tap tagCloudEditSubmitButton", "wait 1"));
+
+				// Back from the browser, the key is fetched and the company's accounts are listed.
+				using (var browser = new HttpClient())
+					browser.GetStringAsync(authorize).Wait();
+				phone.Do("tap tagCloudEditSubmitButton", "wait 1");
+				string form = phone.Screen();
+				Assert.Contains("#autopilot_spredfast_profile_text \"@democo\"", form);
+				Assert.Contains("#submitRightCenterSelect", form);
+				Assert.DoesNotContain("#submitWordpressForm", form);
+
+				SaveService(key, 15);
+				phone.Do("tap tagCloudEditSubmitButton", "wait 1");
+				form = phone.Screen();
+				Assert.Contains("#submitWordpressForm", form);
+				Assert.DoesNotContain("#submitRightCenterSelect", form);
 			}
 			finally
 			{
