@@ -138,6 +138,19 @@ namespace Device
 					Host.SendBroadcast(Host.Application, new Intent(Android.Net.ConnectivityManager.ConnectivityAction));
 					Host.SendBroadcast(Host.Application, new Intent(Android.Net.Wifi.WifiManager.NetworkStateChangedAction));
 					break;
+				case "rotate": Host.Rotate(); break;
+				case "scroll":
+					{
+						// scroll <id-or-text> <dx> <dy>: a drag on the scroll view that holds the view, or the first one inside it
+						string[] p = rest.Split(' ');
+						View v = Find(p[0]) ?? throw new Exception("nothing to scroll: " + p[0]);
+						View s = null;
+						for (View c = v; c != null && s == null; c = c.Parent as View)
+							if (c is ScrollView || c is HorizontalScrollView) s = c;
+						s = s ?? All(v).FirstOrDefault(c => c is ScrollView || c is HorizontalScrollView) ?? throw new Exception("no scroll view at " + p[0]);
+						Host.Drag(s, int.Parse(p[1]), int.Parse(p[2]));
+						break;
+					}
 				case "notify":
 					Host.OpenNotification(int.Parse(rest));
 					break;

@@ -71,8 +71,7 @@ namespace Android.Content.Res
 
 		internal string StringByName(string name) { string s; return mStrings.TryGetValue(name, out s) ? s : null; }
 
-		public Android.Util.DisplayMetrics DisplayMetrics { get { return sMetrics; } }
-		static readonly Android.Util.DisplayMetrics sMetrics = new Android.Util.DisplayMetrics();
+		public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
 		public Configuration Configuration { get; } = new Configuration();
 
 		public string GetString(int id)

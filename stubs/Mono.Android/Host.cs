@@ -327,6 +327,22 @@ namespace Android.App
 			Post(() => { Activity a = CurrentActivity; if (a != null) a.OnBackPressed(); });
 		}
 
+		/// <summary>The phone turned a quarter: the screen's sides swap and the current activity hears of it (the app's
+		/// activities take orientation changes themselves).</summary>
+		public static void Rotate()
+		{
+			Post(() =>
+			{
+				var m = Resources.DisplayMetrics;
+				(m.WidthPixels, m.HeightPixels) = (m.HeightPixels, m.WidthPixels);
+				Resources.Configuration.Orientation = m.WidthPixels > m.HeightPixels ? Android.Content.Res.Orientation.Landscape : Android.Content.Res.Orientation.Portrait;
+				CurrentActivity?.OnConfigurationChanged(Resources.Configuration);
+			});
+		}
+
+		/// <summary>A finger's drag on a scroll view by dx, dy pixels.</summary>
+		public static void Drag(Android.Views.View scroll, int dx, int dy) { Post(() => scroll.DragBy(dx, dy)); }
+
 		// ---- broadcasts ----
 		static readonly List<(BroadcastReceiver receiver, IntentFilter filter)> sReceivers = new List<(BroadcastReceiver, IntentFilter)>();
 		internal static void RegisterReceiver(BroadcastReceiver r, IntentFilter f) { lock (sReceivers) sReceivers.Add((r, f)); }

@@ -1,4 +1,4 @@
-// Stand-in for the Android platform: Android.Views (views keep their state; no measuring, layout maths or drawing).
+// Stand-in for the Android platform: Android.Views (views keep their state; sizes only as below; no layout maths or drawing).
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -51,13 +51,54 @@ namespace Android.Views
 		public virtual float Alpha { get; set; } = 1f;
 		public virtual float TranslationX { get; set; }
 		public virtual float TranslationY { get; set; }
-		/// <summary>Nothing is laid out: positions are 0 and sizes are those set in the layout params, else 0.</summary>
+		/// <summary>Nothing is laid out: positions are 0. Width and Height are the size set in the layout params; match_parent
+		/// is the room the parent gives (the screen's at the top; a scroll view's child wraps along its axis); wrap_content is
+		/// what a LinearLayout's shown children take along its orientation, 0 for other views. Measured sizes are set ones only.</summary>
 		public int Left { get { return 0; } }
 		public int Top { get { return 0; } }
-		public int Width { get { return LayoutParameters != null && LayoutParameters.Width > 0 ? LayoutParameters.Width : 0; } }
-		public int Height { get { return LayoutParameters != null && LayoutParameters.Height > 0 ? LayoutParameters.Height : 0; } }
-		public int MeasuredWidth { get { return Width; } }
-		public int MeasuredHeight { get { return Height; } }
+		public int Width { get { return Size(true); } }
+		public int Height { get { return Size(false); } }
+		public int MeasuredWidth { get { return Math.Max(0, Set(true)); } }
+		public int MeasuredHeight { get { return Math.Max(0, Set(false)); } }
+
+		int Set(bool across) { return LayoutParameters == null ? ViewGroup.LayoutParams.WrapContent : across ? LayoutParameters.Width : LayoutParameters.Height; }
+
+		int Size(bool across)
+		{
+			int set = Set(across);
+			if (set >= 0) return set;
+			if (set == ViewGroup.LayoutParams.MatchParent && !(Parent is View p && p.Scrolls(across))) return Room(across);
+			return Wrapped(across);
+		}
+
+		int Room(bool across)
+		{
+			if (!(Parent is View p))
+			{
+				DisplayMetrics m = Android.App.Host.Resources.DisplayMetrics;
+				return across ? m.WidthPixels : m.HeightPixels;
+			}
+			int set = p.Set(across);
+			return (set >= 0 ? set : p.Room(across)) - (across ? p.PaddingLeft + p.PaddingRight : p.PaddingTop + p.PaddingBottom);
+		}
+
+		internal virtual bool Scrolls(bool across) { return false; }
+		internal virtual int Wrapped(bool across) { return 0; }
+
+		/// <summary>The device's drag, as Android's overScrollBy: the offset stays within the content, and OnOverScrolled
+		/// hears where it was clamped.</summary>
+		internal void DragBy(int dx, int dy)
+		{
+			int x = ScrollX + dx, y = ScrollY + dy, maxX = MaxScroll(true), maxY = MaxScroll(false);
+			OnOverScrolled(Math.Max(0, Math.Min(x, maxX)), Math.Max(0, Math.Min(y, maxY)), x < 0 || x > maxX, y < 0 || y > maxY);
+		}
+
+		internal int MaxScroll(bool across)
+		{
+			if (!Scrolls(across)) return 0;
+			int inner = across ? Width - PaddingLeft - PaddingRight : Height - PaddingTop - PaddingBottom;
+			return Math.Max(0, (across ? ComputeHorizontalScrollRange() : ComputeVerticalScrollRange()) - inner);
+		}
 		public int PaddingLeft { get; private set; }
 		public int PaddingTop { get; private set; }
 		public int PaddingRight { get; private set; }

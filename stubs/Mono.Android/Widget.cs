@@ -173,6 +173,21 @@ namespace Android.Widget
 
 		public void SetGravity(GravityFlags gravity) { }
 
+		internal override int Wrapped(bool across)
+		{
+			bool along = across == (Orientation == Orientation.Horizontal);
+			int size = 0;
+			for (int i = 0; i < ChildCount; i++)
+			{
+				View c = GetChildAt(i);
+				if (c.Visibility == ViewStates.Gone) continue;
+				var m = c.LayoutParameters as MarginLayoutParams;
+				int s = (across ? c.Width : c.Height) + (m == null ? 0 : across ? m.LeftMargin + m.RightMargin : m.TopMargin + m.BottomMargin);
+				size = along ? size + s : Math.Max(size, s);
+			}
+			return size + (across ? PaddingLeft + PaddingRight : PaddingTop + PaddingBottom);
+		}
+
 		public new class LayoutParams : MarginLayoutParams
 		{
 			public LayoutParams(int width, int height) : base(width, height) { }
@@ -209,7 +224,10 @@ namespace Android.Widget
 		public ScrollView(Context context) : base(context) { }
 		public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-		public void SmoothScrollTo(int x, int y) { ScrollTo(x, y); }
+		public void SmoothScrollTo(int x, int y) { ScrollTo(0, Math.Max(0, Math.Min(y, MaxScroll(false)))); }
+		internal override bool Scrolls(bool across) { return !across; }
+		protected override int ComputeVerticalScrollRange() { View c = GetChildAt(0); return c == null ? 0 : c.Height + ((c.LayoutParameters as MarginLayoutParams)?.TopMargin ?? 0); }
+		protected override void OnOverScrolled(int scrollX, int scrollY, bool clampedX, bool clampedY) { ScrollTo(scrollX, scrollY); }
 	}
 
 	public class HorizontalScrollView : FrameLayout
@@ -217,7 +235,10 @@ namespace Android.Widget
 		public HorizontalScrollView(Context context) : base(context) { }
 		public HorizontalScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-		public void SmoothScrollTo(int x, int y) { ScrollTo(x, y); }
+		public void SmoothScrollTo(int x, int y) { ScrollTo(Math.Max(0, Math.Min(x, MaxScroll(true))), 0); }
+		internal override bool Scrolls(bool across) { return across; }
+		protected override int ComputeHorizontalScrollRange() { View c = GetChildAt(0); return c == null ? 0 : c.Width + ((c.LayoutParameters as MarginLayoutParams)?.LeftMargin ?? 0); }
+		protected override void OnOverScrolled(int scrollX, int scrollY, bool clampedX, bool clampedY) { ScrollTo(scrollX, scrollY); }
 	}
 
 	/// <summary>Toasts are printed by the device: "TOAST &lt;text&gt;".</summary>

@@ -101,6 +101,20 @@ namespace ElbeRel.Tests
 		}
 
 		[Fact]
+		public void TheCarouselShowsPageDotsAndADragPastItsEndFetchesTheNextPage()
+		{
+			var phone = Player();
+			Search(phone, "ocean OR space");
+			phone.WaitFor("url=https://www.clipvault.example/watch/1001");
+			// Held sideways the tiles have the widths the carousel gives them, so the strip can be dragged past its end.
+			string screen = phone.Do("rotate", "tap hamburger_open_button", "wait 2", "screen");
+			Assert.Contains("ImageView image=circle_dot_on", screen);
+			Assert.Contains("ImageView image=circle_dot_off", screen);
+			Assert.DoesNotContain("Milky Way time-lapse in the desert", screen);
+			Assert.Contains("#carousel_title \"Milky Way time-lapse in the desert\"", phone.Do("scroll carousel_title 5000 0", "wait 1", "screen"));
+		}
+
+		[Fact]
 		public void NewerScriptsAreStoredAndUsedOlderOrEqualOnesAreLeftAlone()
 		{
 			string data = Path.Combine(Path.GetTempPath(), "caldenor-test-" + Guid.NewGuid().ToString("N"));
