@@ -144,10 +144,10 @@ namespace Device
 						// scroll <id-or-text> <dx> <dy>: a drag on the scroll view that holds the view, or the first one inside it
 						string[] p = rest.Split(' ');
 						View v = Find(p[0]) ?? throw new Exception("nothing to scroll: " + p[0]);
-						View s = null;
-						for (View c = v; c != null && s == null; c = c.Parent as View)
-							if (c is ScrollView || c is HorizontalScrollView) s = c;
-						s = s ?? All(v).FirstOrDefault(c => c is ScrollView || c is HorizontalScrollView) ?? throw new Exception("no scroll view at " + p[0]);
+						Func<View, bool> scrolls = c => c is ScrollView || c is HorizontalScrollView;
+						View s = v;
+						while (s != null && !scrolls(s)) s = s.Parent as View;
+						s = s ?? All(v).FirstOrDefault(scrolls) ?? throw new Exception("no scroll view at " + p[0]);
 						Host.Drag(s, int.Parse(p[1]), int.Parse(p[2]));
 						break;
 					}

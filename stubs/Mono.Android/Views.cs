@@ -89,11 +89,14 @@ namespace Android.Views
 		/// hears where it was clamped.</summary>
 		internal void DragBy(int dx, int dy)
 		{
-			int x = ScrollX + dx, y = ScrollY + dy, maxX = MaxScroll(true), maxY = MaxScroll(false);
-			OnOverScrolled(Math.Max(0, Math.Min(x, maxX)), Math.Max(0, Math.Min(y, maxY)), x < 0 || x > maxX, y < 0 || y > maxY);
+			int x = ScrollX + dx, y = ScrollY + dy, cx = Clamped(x, true), cy = Clamped(y, false);
+			OnOverScrolled(cx, cy, cx != x, cy != y);
 		}
 
-		internal int MaxScroll(bool across)
+		/// <summary>A scroll offset kept within the content.</summary>
+		internal int Clamped(int offset, bool across) { return Math.Max(0, Math.Min(offset, MaxScroll(across))); }
+
+		int MaxScroll(bool across)
 		{
 			if (!Scrolls(across)) return 0;
 			int inner = across ? Width - PaddingLeft - PaddingRight : Height - PaddingTop - PaddingBottom;

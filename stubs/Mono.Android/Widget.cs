@@ -224,7 +224,7 @@ namespace Android.Widget
 		public ScrollView(Context context) : base(context) { }
 		public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-		public void SmoothScrollTo(int x, int y) { ScrollTo(0, Math.Max(0, Math.Min(y, MaxScroll(false)))); }
+		public void SmoothScrollTo(int x, int y) { ScrollTo(Clamped(x, true), Clamped(y, false)); }
 		internal override bool Scrolls(bool across) { return !across; }
 		protected override int ComputeVerticalScrollRange() { View c = GetChildAt(0); return c == null ? 0 : c.Height + ((c.LayoutParameters as MarginLayoutParams)?.TopMargin ?? 0); }
 		protected override void OnOverScrolled(int scrollX, int scrollY, bool clampedX, bool clampedY) { ScrollTo(scrollX, scrollY); }
@@ -235,7 +235,7 @@ namespace Android.Widget
 		public HorizontalScrollView(Context context) : base(context) { }
 		public HorizontalScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-		public void SmoothScrollTo(int x, int y) { ScrollTo(Math.Max(0, Math.Min(x, MaxScroll(true))), 0); }
+		public void SmoothScrollTo(int x, int y) { ScrollTo(Clamped(x, true), Clamped(y, false)); }
 		internal override bool Scrolls(bool across) { return across; }
 		protected override int ComputeHorizontalScrollRange() { View c = GetChildAt(0); return c == null ? 0 : c.Width + ((c.LayoutParameters as MarginLayoutParams)?.LeftMargin ?? 0); }
 		protected override void OnOverScrolled(int scrollX, int scrollY, bool clampedX, bool clampedY) { ScrollTo(scrollX, scrollY); }

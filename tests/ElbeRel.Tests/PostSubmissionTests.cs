@@ -44,16 +44,23 @@ namespace ElbeRel.Tests
 			Assert.Contains("\"Whales at dawn #whales\\nhttps://www.clipvault.example/watch/1001\\n\"", again.Screen());
 		}
 
+		/// <summary>A subscribed player showing the bulk screen with the playing item's post approved.</summary>
+		static Phone SubscribedWithAnApprovedPost(out string key)
+		{
+			var phone = AutopilotTests.Player(out key);
+			phone.Do("tap carousel_search_button", "wait 1", "tap tagCloudTrending", "wait 1", "tap WHALES", "wait 6",
+				"tap edit_open_button", "wait 1", "tap tagCloudEditAproveButton", "wait 1", "back", "wait 1", "tap bulk_open_button", "wait 1");
+			AutopilotTests.Subscribe(phone);
+			return phone;
+		}
+
 		[Fact]
 		public void TheSubmissionFormShowsTheServersFieldsAndSavesAChoiceAndASuggestedUrlReachesTheServer()
 		{
 			string key;
-			var phone = AutopilotTests.Player(out key);
 			try
 			{
-				phone.Do("tap carousel_search_button", "wait 1", "tap tagCloudTrending", "wait 1", "tap WHALES", "wait 6",
-					"tap edit_open_button", "wait 1", "tap tagCloudEditAproveButton", "wait 1", "back", "wait 1", "tap bulk_open_button", "wait 1");
-				AutopilotTests.Subscribe(phone);
+				var phone = SubscribedWithAnApprovedPost(out key);
 				phone.Do("tap tagCloudEditSubmitButton", "wait 1");
 				string form = phone.Screen();
 				Assert.Contains("#submitProjectSelected \"Spring launch\"", form);
@@ -86,12 +93,9 @@ namespace ElbeRel.Tests
 		public void TheFormFollowsTheSavedServiceSpredfastAuthorizesThenShowsItsAccountsAndWordPressItsSections()
 		{
 			string key;
-			var phone = AutopilotTests.Player(out key);
 			try
 			{
-				phone.Do("tap carousel_search_button", "wait 1", "tap tagCloudTrending", "wait 1", "tap WHALES", "wait 6",
-					"tap edit_open_button", "wait 1", "tap tagCloudEditAproveButton", "wait 1", "back", "wait 1", "tap bulk_open_button", "wait 1");
-				AutopilotTests.Subscribe(phone);
+				var phone = SubscribedWithAnApprovedPost(out key);
 				SaveService(key, 11);
 				string authorize = "https://www.caldenor.example/spredfastapp.php?regKey=" + key;
 				Assert.Contains("OPEN " + authorize, phone.Do("tap tagCloudEditSubmitButton", "wait 1"));
