@@ -240,6 +240,10 @@ namespace ElbeRel
                 {
                     pageButton.Typeface = app.main_bold_font;
                     pageButton.Text = pages.page[p].button_text;
+                    pageButton.Click += delegate (object sender, EventArgs e)
+                    {
+                        OpenBilling();
+                    };
                 }
                 else
                 {

@@ -81,6 +81,11 @@ namespace ElbeRel.Tests
 			var phone = TopicAccount.New();
 			TopicAccount.CreateInWizard(phone, "Whales", "ocean", "humpback");
 			phone.WaitFor("#registrationPage7");
+			// The wizard's closing page offers the trial; NO THANKS and a cancelled buy both lead back to it.
+			Assert.Contains("\"GO PRO\"", phone.Do("tap TRY PRO", "screen"));
+			Assert.DoesNotContain("#billingPage1", phone.Do("tap NO THANKS", "screen"));
+			Assert.Contains("#billingPage1", phone.Do("tap TRY PRO", "screen"));
+			Assert.Contains("#registrationPage7", phone.Do("tap billing_page_top_button", "wait 1", "screen"));
 			phone = new Phone(phone.Data);
 			phone.WaitFor("SCREEN PlayerActivity");
 
