@@ -56,7 +56,7 @@ namespace ElbeRel
                             // float.Parse uses the current culture and throws on a malformed
                             // number, so one bad line stops the whole draw.
                             tce.score = float.Parse(fields[0]);
-                            tce.age = float.Parse(fields[1]);
+                            tce.age = double.Parse(fields[1]);
                             tce.search_terms = fields[2];
                             tag_items.Add(tce);
                         }

@@ -398,7 +398,7 @@ namespace ElbeRel
         public class TagCloudEntry
         {
             public float score;
-            public float age;
+            public double age;
             public string search_terms;
         }
 
