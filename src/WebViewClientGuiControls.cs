@@ -748,14 +748,14 @@ namespace ElbeRel
         }
 
         /// <summary>
-        /// Only runs when interaction_finish is 1 (tile click), 2 (share) or 3 (buffer); any other
-        /// value leaves the pending interaction untouched. The flag, object and deselect list are reset before the
+        /// Only runs when interaction_finish is 2 (share) or 3 (buffer); any other value leaves the
+        /// pending interaction untouched. The flag, object and deselect list are reset before the
         /// first await, so a second call made while the POST is in flight finds nothing to send
         /// instead of posting the same interaction twice.
         /// </summary>
         public async void send_interaction()
         {
-            if ((interaction_finish == 1) || (interaction_finish == 2) || (interaction_finish == 3)) {
+            if ((interaction_finish == 2) || (interaction_finish == 3)) {
                 if (interaction_deselect.Count!=0 || interaction_finish > 0) {
                     // The JSON is built by string concatenation with no escaping, so
                     // interaction_object and the deselect IDs must not contain quotes or

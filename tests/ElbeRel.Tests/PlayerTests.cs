@@ -82,11 +82,11 @@ namespace ElbeRel.Tests
 			string screen = phone.Do("tap hamburger_open_button", "screen");
 			Assert.Contains("#carousel_title \"Coral reef time-lapse\"\n              TextView #carousel_details \"reelhouse.example\"", screen.Replace("\r", ""));
 
-			// The first tile's box unticks the playing item; the tap on another tile plays it and reports both.
+			// The first tile's box unticks the playing item; the tap on another tile plays it and reports nothing.
 			phone.Do("tap carousel_image_deselect", "tap Coral reef time-lapse");
 			phone.WaitFor("url=https://www.reelhouse.example/v/reef-timelapse");
 			phone.Do("wait 6");
-			Assert.Matches("INTERACTION .*\"click\":\"1002.*\"deselect\":\"1001\"", Phone.ServerLog);
+			Assert.DoesNotContain("\"click\"", Phone.ServerLog);
 
 			// Back onto the unticked item skips it, on to the one preloaded 5 s after the tap.
 			phone.Do("tap btn_goto_prev_video");
@@ -94,8 +94,9 @@ namespace ElbeRel.Tests
 
 			phone.Do("tap hamburger_open_button");
 			Assert.Contains("image=btnBottomSoundOnScan", phone.Do("tap carousel_mute_button", "wait 1", "screen"));
-			Assert.Matches("OPEN http://caldenor.example/_s\\w+", phone.Do("tap carousel_share_button", "wait 2"));
-			Assert.Matches("INTERACTION .*\"share\":\"", Phone.ServerLog);
+			// A share reports itself with the boxes unticked since the carousel opened.
+			Assert.Matches("OPEN http://caldenor.example/_s\\w+", phone.Do("tap carousel_image_deselect", "tap carousel_share_button", "wait 2"));
+			Assert.Matches("INTERACTION .*\"share\":\"\\d+\",\"deselect\":\"1001\"", Phone.ServerLog);
 			Assert.Contains("#imgBntCloseWebView", phone.Do("tap carousel_dom_button", "wait 1", "screen"));
 			Assert.DoesNotContain("#imgBntCloseWebView", phone.Do("tap imgBntCloseWebView", "wait 1", "screen"));
 		}
