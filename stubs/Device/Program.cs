@@ -2,7 +2,7 @@
 // Android stand-in, pumps the one main loop, and reads one command a line from standard input:
 // screen, tap <id-or-text>, type <id> <text>, select <id> <position>, back, wait <seconds>, start <Activity>,
 // open <uri> [key=value ...], push key=value ..., broadcast <action> key=value ..., page <url>, pick <path>,
-// net wifi|mobile|roaming|off, notify <id>, quit.
+// net wifi|mobile|roaming|off, notify <id>, rotate, scroll <id-or-text> <dx> <dy>, browse <url>, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -149,6 +149,14 @@ namespace Device
 						while (s != null && !scrolls(s)) s = s.Parent as View;
 						s = s ?? All(v).FirstOrDefault(scrolls) ?? throw new Exception("no scroll view at " + p[0]);
 						Host.Drag(s, int.Parse(p[1]), int.Parse(p[2]));
+						break;
+					}
+				case "browse":
+					{
+						// the phone's browser, for a link the app opens (OPEN ...): fetches the page and shows its title
+						string page = new System.Net.Http.HttpClient().GetStringAsync(rest).Result;
+						var title = System.Text.RegularExpressions.Regex.Match(page, "<title>(.*?)</title>", System.Text.RegularExpressions.RegexOptions.Singleline);
+						Host.Print("PAGE " + System.Net.WebUtility.HtmlDecode(title.Groups[1].Value));
 						break;
 					}
 				case "notify":

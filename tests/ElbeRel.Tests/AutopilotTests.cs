@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Net.Http;
 using Xamarin.InAppBilling;
 using Xunit;
 
@@ -57,6 +56,11 @@ namespace ElbeRel.Tests
 				Assert.Contains("TOAST Enter a title for this AutoPilot.\nTOAST Select at least 1 keyword combination for this AutoPilot\n" +
 					"TOAST Select at least 1 post sechedule for this AutoPilot.\nTOAST Select a service for this AutoPilot.\n" +
 					"TOAST Select a feed for this AutoPilot.", said.Replace("\r", ""));
+				// The easy search joins its boxes into one keyword; empty, it adds none.
+				string chips = phone.Do("tap editAutopilotAdvancedEasyLink", "tap textViewAutopilotEasySearchSubmit", "type edittextAutopilotEasySearchAll blue whales",
+					"type edittextAutopilotEasySearchHashtags ocean", "tap textViewAutopilotEasySearchSubmit", "screen");
+				Assert.Equal(2, chips.Split("#keyword_text").Length - 1);
+				Assert.Contains("#keyword_text \"BLUE WHALES #OCEAN\"", chips);
 				phone.Do("type autopilotDomainEntry https://www.spam.example/x", "tap autopilotDomainEntryButton", "type autopilotFeedText Ocean feed", "tap textviewAutopilotTextPostFeedTextAdd", "tap autopilotSave", "wait 1");
 				Assert.Contains("#tagCloudTagText \"OCEAN PILOT\"", phone.Screen());
 
@@ -100,9 +104,7 @@ namespace ElbeRel.Tests
 				Assert.Contains("OPEN " + authorize, said);
 
 				// The user authorizes in the browser, then comes back to the editor: the draft and the profiles.
-				using (var browser = new HttpClient())
-					browser.GetStringAsync(authorize).Wait();
-				phone.Do("tap tagCloudAutopilots", "wait 1", "tap ADD AUTOPILOT", "wait 1");
+				Assert.Contains("PAGE Buffer connected", phone.Do("browse " + authorize, "tap tagCloudAutopilots", "wait 1", "tap ADD AUTOPILOT", "wait 1"));
 				string editor = phone.Screen();
 				Assert.Contains("#autopilotTitle \"Buffer pilot\"", editor);
 				Assert.Contains("#autopilotService selection=1", editor);

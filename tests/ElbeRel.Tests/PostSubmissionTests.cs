@@ -101,9 +101,7 @@ namespace ElbeRel.Tests
 				Assert.Contains("OPEN " + authorize, phone.Do("tap tagCloudEditSubmitButton", "wait 1"));
 
 				// Back from the browser, the key is fetched and the company's accounts are listed.
-				using (var browser = new HttpClient())
-					browser.GetStringAsync(authorize).Wait();
-				phone.Do("tap tagCloudEditSubmitButton", "wait 1");
+				Assert.Contains("PAGE Spredfast connected", phone.Do("browse " + authorize, "tap tagCloudEditSubmitButton", "wait 1"));
 				string form = phone.Screen();
 				Assert.Contains("#autopilot_spredfast_profile_text \"@democo\"", form);
 				Assert.Contains("#submitRightCenterSelect", form);
