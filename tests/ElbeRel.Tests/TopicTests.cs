@@ -81,7 +81,7 @@ namespace ElbeRel.Tests
 			var phone = TopicAccount.New();
 			TopicAccount.CreateInWizard(phone, "Whales", "ocean", "humpback");
 			phone.WaitFor("#registrationPage7");
-			// The wizard's closing page offers the trial; NO THANKS and a cancelled buy both lead back to it.
+			// The wizard's closing page offers the trial; NO THANKS closes it, a cancelled buy stays on page 7 and buys nothing.
 			Assert.Contains("\"GO PRO\"", phone.Do("tap TRY PRO", "screen"));
 			Assert.DoesNotContain("#billingPage1", phone.Do("tap NO THANKS", "screen"));
 			Assert.Contains("#billingPage1", phone.Do("tap TRY PRO", "screen"));
