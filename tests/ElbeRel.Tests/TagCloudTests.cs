@@ -84,13 +84,14 @@ namespace ElbeRel.Tests
 			phone.WaitFor("SCREEN PlayerActivity");
 			Assert.Equal("#SPACE*|", Chips(phone.Do("tap tagCloudFavorites", "screen")));
 
-			// A search seconds later goes first in HISTORY, in this run and after a restart.
+			// A search seconds later goes first in HISTORY, in this run and after a restart (where searches made
+			// within the same second may come in either order).
 			phone.Do("wait 2", "type tagCloudSearchBox dolphins", "tap tagCloudSearchButton", "tap search_popup_button");
 			phone.WaitFor("watch/1004");
 			Assert.Equal("DOLPHINS|KELP|", Chips(phone.Do("tap tagCloudHomeHistory", "screen")));
 			phone = new Phone(phone.Data);
 			phone.WaitFor("SCREEN PlayerActivity");
-			Assert.Matches("^DOLPHINS\\|.*KELP\\|$", Chips(phone.Do("tap tagCloudHomeHistory", "screen")));
+			Assert.Matches("^DOLPHINS\\|(.*\\|)?KELP\\|", Chips(phone.Do("tap tagCloudHomeHistory", "screen")));
 		}
 
 		[Fact]
