@@ -98,10 +98,15 @@ namespace ElbeRel
                 if (!isDrawingCacheEnabled)
                    rootView.DrawingCacheEnabled = true;
 
-                canvasBitmap = rootView.DrawingCache.Copy(Bitmap.Config.Argb8888,false);
-
-                if (!isDrawingCacheEnabled)
-                    rootView.DrawingCacheEnabled = false;
+                try
+                {
+                    canvasBitmap = rootView.DrawingCache.Copy(Bitmap.Config.Argb8888,false);
+                }
+                finally
+                {
+                    if (!isDrawingCacheEnabled)
+                        rootView.DrawingCacheEnabled = false;
+                }
 
                 return canvasBitmap;
             }

@@ -11,9 +11,9 @@ namespace ElbeRel
         {
             base.OnCreate(bundle);
 
-            string search_terms = Intent.Extras.GetString("search_terms");
-            string notification_id = Intent.Extras.GetString("notificationId");
-            string alert_id = Intent.Extras.GetString("alertId");
+            string search_terms = Intent.GetStringExtra("search_terms");
+            string notification_id = Intent.GetStringExtra("notificationId");
+            string alert_id = Intent.GetStringExtra("alertId");
 
             Android.Util.Log.Info("MondoNotificationActivity", "search_terms: " + search_terms);
             Android.Util.Log.Info("MondoNotificationActivity", "notificationId: " + notification_id);

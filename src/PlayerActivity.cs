@@ -357,8 +357,9 @@ namespace ElbeRel
                         });
                         CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
                         // The history clear runs as an async lambda on the UI thread. The outer
-                        // task ends as soon as it is posted, so the "History Cleared" continuation
-                        // does not wait for ClearSearchHistory or the tag cloud reload.
+                        // task waits for ClearSearchHistory and the tag cloud reload, so the
+                        // continuation learns whether the clear succeeded.
+                        var cleared = new TaskCompletionSource<bool>();
                         RunOnUiThread( async () =>
                         {
 
@@ -371,15 +372,18 @@ namespace ElbeRel
                                 toast1.Show();
                             }
                             await app.GetTagCloudText( true );
+                            cleared.SetResult(result);
                         });
-                    }).ContinueWith((System.Threading.Tasks.Task task) =>
+                        return cleared.Task.Result;
+                    }).ContinueWith((System.Threading.Tasks.Task<bool> task) =>
                     {
                         RunOnUiThread(() =>
                         {
                             CaldeNorApp app = (CaldeNorApp)Android.App.Application.Context;
                             Toast toast1 = Toast.MakeText(app, "History Cleared", ToastLength.Long);
                             toast1.SetGravity(GravityFlags.Center, 0, 0);
-                            toast1.Show();
+                            if (task.Result)
+                                toast1.Show();
                             mBusyAnimation.AnimationCaption = previousAnimationCaption;
                             mBusyAnimation.show_busy_animation(false);
                         });
@@ -843,11 +847,12 @@ namespace ElbeRel
 
         public void UpdateUITimout()
         {
-            SetTimerUITimeout();
+            ui_timeout_date = ((int)(System.DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds);
         }
         public void UITimeoutTimerStart()
         {
-            SetTimerUITimeout();
+            UpdateUITimout();
+            mTimerUITimeout.Start();
         }
 
         public void UITimeoutTimerStop()
@@ -859,9 +864,8 @@ namespace ElbeRel
         {
 
            
-            // Each call replaces mTimerUITimeout with a fresh 3000 ms timer that is created
-            // disabled. The earlier instance is not stopped here, and UITimeoutTimerStop only
-            // reaches the current one.
+            // Builds mTimerUITimeout, a 3000 ms timer created disabled; UITimeoutTimerStart starts
+            // it and UITimeoutTimerStop stops it.
             mTimerUITimeout = new System.Timers.Timer();
             mTimerUITimeout.Interval = 3000;
             mTimerUITimeout.Enabled = false;
@@ -880,8 +884,11 @@ namespace ElbeRel
                         if (now > (ui_timeout_date + MinTimeUiState2ShownAfterExitingInSeconds))
                         {
                             MondoAndroidHelper.LogDebug("TimerUITimeout closing UI.");
-                            mWebViewClientGui.send_interaction();
-                            mWebViewClientGui.CloseUI();
+                            RunOnUiThread(() =>
+                            {
+                                mWebViewClientGui.send_interaction();
+                                mWebViewClientGui.CloseUI();
+                            });
                         }
                     }
                 }
@@ -1833,6 +1840,7 @@ namespace ElbeRel
                     mTimerLoadUrl1.Stop();
                     mTimerLoadUrl2.Stop();
                     mTimerLoadUrlGui.Stop();
+                    mTimerUITimeout.Stop();
                     app.TrackEvent("PlayerActivity", "Destroyed", string.Empty);
                 }
 
@@ -2229,7 +2237,7 @@ namespace ElbeRel
                     });
                     // The pause keeps the QA result message visible for about a second before the
                     // next item's overlay appears.
-                    System.Threading.Thread.Sleep(1000);
+                    await Task.Delay(1000);
                     ShowUiState2();
                     DoUnloadCurrentMedia(app.PlayerStatePlayer, false);
                     mTimerDelayedPreload.Start();
@@ -2961,11 +2969,12 @@ namespace ElbeRel
                 mBusyAnimation.AnimationCaption = animation_message;
                 mBusyAnimation.show_busy_animation(true, show_animation);
                 // A new busy timer is created on every call, and an earlier one is not stopped
-                // here. Each timer ticks every 2000 ms until its own condition ends it.
+                // here. Each timer ticks every 2000 ms until its own condition ends it; the tick's
+                // view work runs on the UI thread.
                 mBusyTimer = new System.Timers.Timer();
                 mBusyTimer.Interval = 2000;
                 mBusyTimer.Enabled = false;
-                mBusyTimer.Elapsed += (object sender, System.Timers.ElapsedEventArgs e) =>
+                mBusyTimer.Elapsed += (object sender, System.Timers.ElapsedEventArgs e) => RunOnUiThread(() =>
                 {
                     mBusyTimerCount++;
                     // mBusyTimerCount is a field shared by every busy timer and is reset only when
@@ -2973,15 +2982,15 @@ namespace ElbeRel
                     // by an earlier one.
                     if( (mBusyTimerCount>5 ) 
                         || (app.PlayerStatePlayer.WebView.Progress>0) 
-                        || (mWebViewClientGui.UiState != (int)WebViewClientGuiControls.UIState.WaitForPageReady) 
-                        || (mWebViewClientGui.UiState != (int)WebViewClientGuiControls.UIState.Playing) 
+                        || ((mWebViewClientGui.UiState != (int)WebViewClientGuiControls.UIState.WaitForPageReady) 
+                        && (mWebViewClientGui.UiState != (int)WebViewClientGuiControls.UIState.Playing)) 
                         )
                     {
                         mBusyAnimation.show_busy_animation( false );
-                        mBusyTimer.Stop();
+                        ((System.Timers.Timer)sender).Stop();
                         mBusyTimerCount = 0;
                     }
-                };
+                });
                 mBusyTimer.Start();
             });
         }

@@ -31,6 +31,7 @@ namespace ElbeRel
 
             if ((gcm_key != prefGcmKey) || (prefGcmKeyFlag != "1"))
             {
+                preferences.Edit().PutString("GcmKeyFlag", "0").Commit();
                 sendGCMRegistrationIdToServer(gcm_key, prefRegistrationKey, 1);
                 ISharedPreferencesEditor edit_preferences = preferences.Edit();
                 edit_preferences.PutString("GcmKey", gcm_key);
@@ -179,7 +180,7 @@ namespace ElbeRel
 
             var notification = new Notification.Builder(this)
                 .SetAutoCancel(true)
-                .SetContentIntent(PendingIntent.GetActivity(this, 0, uiIntent, PendingIntentFlags.CancelCurrent))              
+                .SetContentIntent(PendingIntent.GetActivity(this, notification_search_terms.GetHashCode(), uiIntent, PendingIntentFlags.CancelCurrent))              
                 .SetContentTitle(title)
                 .SetSmallIcon(Resource.Drawable.notification_icon)
             ;

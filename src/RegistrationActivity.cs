@@ -99,14 +99,14 @@ namespace ElbeRel
                 Finish();
             }
 
-            // The slideshow request is a synchronous HTTP post made on the UI thread before any
-            // layout is set. OnCreate waits for it to return or fail.
+            // The slideshow request is an HTTP post made on a worker thread before any layout is
+            // set. OnCreate waits for it to return or fail.
             try
             {
                 string uri = GetString(Resource.String.community_url);
                 string content = "slideshow=1";
                 MondoHTTPRequest helper = new MondoHTTPRequest();
-                string jsonResponse = helper.SendHTTPPost(uri, content);
+                string jsonResponse = Task.Run(() => helper.SendHTTPPost(uri, content)).Result;
                 MondoAndroidHelper.LogDebug("Post:" + content);
                 // Only a reply containing the "page" key replaces the built-in slideshow. Any
                 // other reply, or an exception from the request, leaves the default text in place.

@@ -33,6 +33,7 @@ namespace ElbeRel
 	public class SplashActivity : Activity
 	{
 		System.Timers.Timer mTimerInit;
+		bool mTimerInitStarted;
 		OrientationHelper mOrientationHelper;
 
 		protected override void OnCreate(Bundle bundle)
@@ -416,15 +417,18 @@ namespace ElbeRel
 
 		/// <summary>
 		/// Starting here rather than in OnCreate means the three-second delay counts from when the
-		/// splash is actually visible. Focus can return later (for example after a dialog), which
-		/// restarts the timer and so runs the whole start-up again if this activity is still alive.
+		/// splash is actually visible. Focus can return later (for example after a dialog); the
+		/// timer is started only the first time, so the start-up runs once.
 		/// </summary>
 		public override void OnWindowFocusChanged(bool hasFocus) 
 		{
 			// Start the timer once the window has focus
 			//
-			if (hasFocus) 
-					mTimerInit.Start ();
+			if (hasFocus && !mTimerInitStarted) 
+			{
+				mTimerInitStarted = true;
+				mTimerInit.Start ();
+			}
 		}
 
 		public override void OnConfigurationChanged(Android.Content.Res.Configuration newConfig)

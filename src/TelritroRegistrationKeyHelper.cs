@@ -186,9 +186,9 @@ namespace ElbeRel
 
             string registerUrl = Application.Context.Resources.GetString(Resource.String.RegisterUrl);
 
-            // Only handsetString is URL-encoded. The other values are inserted as they are, so '&'
-            // or '=' in them would split the form fields.
-            string registerPost = string.Format("v=2&new=1&email={0}&password={1}&gcmkey={2}&country={3}&check={4}&handset_code={5}&handset_string={6}&platform={7}", email, password, gcmKey, country, check, handsetUID, System.Web.HttpUtility.UrlEncode(handsetString), 1);
+            // The typed values and handsetString are URL-encoded, so '&', '=' or '+' in them stay
+            // inside their own form field.
+            string registerPost = string.Format("v=2&new=1&email={0}&password={1}&gcmkey={2}&country={3}&check={4}&handset_code={5}&handset_string={6}&platform={7}&screenname={8}", System.Web.HttpUtility.UrlEncode(email), System.Web.HttpUtility.UrlEncode(password), gcmKey, country, check, handsetUID, System.Web.HttpUtility.UrlEncode(handsetString), 1, System.Web.HttpUtility.UrlEncode(screenName));
 
             try
             {
@@ -259,9 +259,7 @@ namespace ElbeRel
 
             string htmlUrl = "https://www.streamhub.example/cgi-bin/recoverpassword.cgi";
 
-            // The email is appended without encoding, so characters like '+' or '&' change the
-            // query.
-            string url = htmlUrl + "?android=1&email=" + email;
+            string url = htmlUrl + "?android=1&email=" + System.Web.HttpUtility.UrlEncode(email);
 
             try
             {

@@ -192,6 +192,7 @@ namespace ElbeRel
         public void OpenCarousel(View webView)
         {
             carousel.DrawCarousel(this, webView);
+            updateUITimeout(webView);
             UiState = 5;
         }
 
@@ -474,14 +475,14 @@ namespace ElbeRel
                     string media_id = media.ID;
                     string regKey = mContext.RegistrationKey;
 
-                    HttpClient httpClient = new HttpClient();
+                    using HttpClient httpClient = new HttpClient();
                     var values = new Dictionary<string, string>{
                         { "id", regKey },
                         { "get_share", media_id }
                     };
 
                     FormUrlEncodedContent content = new FormUrlEncodedContent(values);
-                    HttpResponseMessage response = await httpClient.PostAsync(url, content);
+                    using HttpResponseMessage response = await httpClient.PostAsync(url, content);
                     Stream responseStream = await response.Content.ReadAsStreamAsync();
 
                     using (StreamReader reader = new StreamReader(responseStream))
@@ -634,9 +635,7 @@ namespace ElbeRel
             {
                 string url = Application.Context.Resources.GetString(Resource.String.web_url_register);
                 string regKey = mContext.RegistrationKey;
-                // The email is appended without URL-encoding, so addresses containing characters
-                // such as '+' or '&' reach the server changed.
-                string postData = "regKey=" + regKey + "&change_email=" + email_address;
+                string postData = "regKey=" + regKey + "&change_email=" + System.Web.HttpUtility.UrlEncode(email_address);
 
                 MondoHTTPRequest telritroHTTPRequest = new MondoHTTPRequest();
                 string response = telritroHTTPRequest.SendHTTPPost(url, postData);
@@ -813,7 +812,7 @@ namespace ElbeRel
                     {
                         string url = "https://www.caldenor.example/cgi-bin/search.cgi";
                         string regKey = mContext.RegistrationKey;
-                        HttpClient httpClient = new HttpClient();
+                        using HttpClient httpClient = new HttpClient();
 
                         var values = new Dictionary<string, string>{
                             { "id", regKey },
@@ -824,7 +823,7 @@ namespace ElbeRel
                         // HTTP errors are not checked here; any response body is only logged, and
                         // exceptions are caught below, so an interaction that fails to send is
                         // dropped.
-                        HttpResponseMessage response = await httpClient.PostAsync(url, content);
+                        using HttpResponseMessage response = await httpClient.PostAsync(url, content);
                         Stream responseStream = await response.Content.ReadAsStreamAsync();
                         using (StreamReader reader = new StreamReader(responseStream))
                         {
