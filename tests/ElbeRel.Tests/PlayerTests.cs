@@ -113,6 +113,8 @@ namespace ElbeRel.Tests
 			Assert.Contains("ImageView image=circle_dot_off", screen);
 			Assert.DoesNotContain("Milky Way time-lapse in the desert", screen);
 			Assert.Contains("#carousel_title \"Milky Way time-lapse in the desert\"", phone.Do("scroll carousel_title 5000 0", "wait 1", "screen"));
+			// Left alone, the carousel closes on its UI timeout.
+			Assert.DoesNotContain("#carousel_title", phone.Do("wait 12", "screen"));
 		}
 
 		[Fact]

@@ -39,5 +39,18 @@ namespace ElbeRel.Tests
 			finally { Host.LogOutput = Console.Error; }
 			Assert.DoesNotContain("GCM Registered", log.ToString());
 		}
+
+		[Fact]
+		public void TheNotificationHandlerStartedWithoutExtrasOpensThePlayer()
+		{
+			string key;
+			string data = StartTests.RegisteredData(out key);
+			StartTests.AddTopic(key);
+			var phone = new Phone(data);
+			phone.WaitFor("SCREEN PlayerActivity");
+			phone.Do("start NotificationHandlerActivity");
+			phone.WaitFor("SCREEN PlayerActivity");
+			Assert.DoesNotContain("FATAL EXCEPTION", phone.Printed);
+		}
 	}
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Net.Http;
 using Android.App;
 using Android.Content;
 using Xunit;
@@ -88,6 +90,22 @@ namespace ElbeRel.Tests
 			phone.Do("type VerificationCode " + Phone.Mailed(email, "Your verification code is"), "tap BtnVerificationCode");
 			phone.WaitFor("SCREEN PlayerActivity");
 			Assert.Equal("Registered", Host.Application.GetSharedPreferences("CaldeNor.Prefs", FileCreationMode.Private).GetString("RegistrationState", ""));
+		}
+
+		[Fact]
+		public void AnEmailWithAPlusAndAPasswordWithAnAmpersandReachTheServerAsTyped()
+		{
+			string email = "reg+" + Guid.NewGuid().ToString("N").Substring(0, 12) + "@mail.example";
+			var phone = AccountPage(email, "se&cret=1");
+			SignUp(phone);
+			phone.Do("type VerificationCode " + Phone.Mailed(email, "Your verification code is"), "tap BtnVerificationCode");
+			phone.WaitFor("SCREEN PlayerActivity");
+			// The same e-mail and password log in on the server.
+			using (var http = new HttpClient())
+			{
+				var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "email", email }, { "password", "se&cret=1" }, { "check", "1" } });
+				Assert.Matches("\"err_code\":0,.*\"regkey\":\"\\w+\"", http.PostAsync("https://www.streamhub.example/cgi-bin/registration_android.cgi", form).Result.Content.ReadAsStringAsync().Result);
+			}
 		}
 	}
 }

@@ -133,6 +133,9 @@ namespace ElbeRel.Tests
 			Assert.Contains("MAIL to " + next, Phone.ServerLog);
 			phone.Do("tap tagCloudOptionChangeEmailButton", "type tagCloudOptionChangeEmailText demo@caldenor.example", "tap tagCloudOptionChangeEmailSubmitButton");
 			Assert.Contains("TOAST There was a problem changing your email.", phone.Printed);
+			// An address with a plus reaches the server as typed.
+			phone.Do("tap tagCloudOptionChangeEmailButton", "type tagCloudOptionChangeEmailText new+" + email, "tap tagCloudOptionChangeEmailSubmitButton");
+			Assert.Contains("MAIL to new+" + email, Phone.ServerLog);
 		}
 	}
 }
