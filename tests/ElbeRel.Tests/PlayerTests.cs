@@ -118,6 +118,18 @@ namespace ElbeRel.Tests
 		}
 
 		[Fact]
+		public void AfterTwoQuickNextTapsNoBusyTimerLivesOnToHideTheAdsOverlay()
+		{
+			var phone = Player();
+			Search(phone, "ocean");
+			phone.WaitFor("url=https://www.clipvault.example/watch/1001");
+			phone.Do("tap btn_goto_next_video", "tap btn_goto_next_video", "wait 3", "tap hamburger_open_button", "tap Northwind Kayak Tours");
+			phone.WaitFor("#ad_countdown_label");
+			// Each next tap's busy timer stops itself once the page loads, so the ad's overlay stays until its video starts.
+			Assert.Contains("#busy_layout", phone.Do("wait 5", "screen"));
+		}
+
+		[Fact]
 		public void NewerScriptsAreStoredAndUsedOlderOrEqualOnesAreLeftAlone()
 		{
 			string data = Path.Combine(Path.GetTempPath(), "caldenor-test-" + Guid.NewGuid().ToString("N"));
