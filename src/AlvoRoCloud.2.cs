@@ -364,7 +364,7 @@ namespace ElbeRel
 
             MondoAndroidHelper.LogDebug("Options: " + JsonConvert.SerializeObject(mContext.OptionDetails));
 
-            // An empty list hides the scroller; a null value hides it but then throws on Split
+            // An empty or null list hides the scroller; a null value splits as an empty one
             // below.
             if (mContext.OptionDetails.excluded_domains == null || mContext.OptionDetails.excluded_domains == "")
             {
@@ -377,7 +377,7 @@ namespace ElbeRel
 
             // Stored format is "a.com|b.com"; empty pieces such as from "a.com||b.com" are
             // skipped.
-            string[] domains = mContext.OptionDetails.excluded_domains.Split("|");
+            string[] domains = (mContext.OptionDetails.excluded_domains ?? "").Split("|");
             for (int i=0; i<domains.Length; i++)
             {
                 if (domains[i].Trim() != "")
@@ -406,11 +406,12 @@ namespace ElbeRel
 
             var baseticket_layout = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tag_cloud_scroll_container);
             baseticket_layout.Clickable = true;
-            // A new Click handler is attached to the shared container for every domain added, so
-            // handlers accumulate with each redraw.
-            baseticket_layout.Click += (object sender, EventArgs e) => {
+            // The shared container keeps one Click handler: the one attached before is removed.
+            baseticket_layout.Click -= scrollContainerClick;
+            scrollContainerClick = (object sender, EventArgs e) => {
                 mWebViewClientGui.updateUITimeout(tagCloudLayout);
             };
+            baseticket_layout.Click += scrollContainerClick;
 
             LinearLayout wibble = (LinearLayout)mPlayerActivity.LayoutInflater.Inflate(Resource.Layout.searchterm, null, false);
 

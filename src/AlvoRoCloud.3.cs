@@ -141,9 +141,8 @@ namespace ElbeRel
                 vertical_padding = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 10, Application.Context.Resources.DisplayMetrics));
 
                 vertical_scroll_container.SetPadding(side_padding, vertical_padding, side_padding, 0);
-                // The FlowLayout debug drawing is turned on here. Changing it affects how the tag
-                // area looks in portrait.
-                vertical_scroll_container.DebugDraw = true;
+                // The FlowLayout debug drawing stays off, so no outlines are painted around the tags.
+                vertical_scroll_container.DebugDraw = false;
                 vertical_scroll_container.Gravity = GravityFlags.NoGravity;
                 vertical_scroll_container.LayoutDirection = 0;
 
@@ -241,11 +240,9 @@ namespace ElbeRel
                 tagCloudHomeHistory.SetBackgroundResource(Resource.Drawable.tagcloud_top_button);
                 tagCloudHomeHistory.SetTextColor(Color.ParseColor("#FFFFFFFF"));
 
-                tagCloudClearButton.SetBackgroundResource(Resource.Drawable.tagcloud_top_button_pressed);
-                tagCloudClearButton.SetTextColor(Color.ParseColor("#ff3bb2ae"));
+                tagCloudClearButton.SetBackgroundResource(Resource.Drawable.tagcloud_top_button);
+                tagCloudClearButton.SetTextColor(Color.ParseColor("#FFFFFFFF"));
 
-                // On the saved searches tab, both the clear button and the alerts button are shown
-                // as pressed.
                 tagCloudAlerts.SetBackgroundResource(Resource.Drawable.tagcloud_top_button_pressed);
                 tagCloudAlerts.SetTextColor(Color.ParseColor("#ff3bb2ae"));
 

@@ -192,7 +192,7 @@ namespace ElbeRel
             try
             {
                 string url = "https://www.mediasuggest.example/cgi-bin/suggest_url.cgi";
-                string postdata = "id=" + mContext.RegistrationKey + "&url="+ suggested_url;
+                string postdata = "id=" + mContext.RegistrationKey + "&url="+ System.Web.HttpUtility.UrlEncode(suggested_url);
 
                 MondoHTTPRequest mondoHTTPRequest = new MondoHTTPRequest();
                 string jsonValue = mondoHTTPRequest.SendHTTPPost(url, postdata);
@@ -419,9 +419,9 @@ namespace ElbeRel
             var current_url = mPlayerActivity.FindViewById<TextView>(Resource.Id.tag_cloud_edit_bulk_url);
             current_url.Text = current.MediaURL;
 
-            // Counts remaining characters against a limit of 120, using the media title rather
-            // than the edited text. For example, a 130-character title shows -10 in red.
-            var char_len = 120 - current.Title.Length;
+            // Counts remaining characters against a limit of 120, using the post's message shown
+            // in the editor. For example, a 130-character message shows -10 in red.
+            var char_len = 120 - post.message.Length;
             tagCloudEditEntryCounter.Text = char_len.ToString();
             if (char_len < 0)
                 tagCloudEditEntryCounter.SetTextColor(Color.Red);
@@ -494,8 +494,8 @@ namespace ElbeRel
             MondoAndroidHelper.LogDebug("AlvoRoCloud OpenEditScreen " + alert_id );
             CloseEditPostSubmision();
 
-            // Reports the first share once. The option flag is set only when the reply contains
-            // "0", so any other reply means the report is tried again on the next open.
+            // Reports the first share once. The option flag is set only when the reply is "0", so
+            // any other reply means the report is tried again on the next open.
             if (!mContext.OptionDetails.FirstShare)
             {
                 try
@@ -506,7 +506,7 @@ namespace ElbeRel
                     string response = mhttp.SendHTTPPost(bulk_submit_url, payload);
                     MondoAndroidHelper.LogDebug("Post:" + payload);
 
-                    if (response.Contains("0")) {
+                    if (response == "0") {
                         MondoAndroidHelper.LogDebug("Response:" + response);
                         var options = mContext.OptionDetails;
                         options.FirstShare = true;
@@ -579,7 +579,8 @@ namespace ElbeRel
 
             tagCloudEditOverlay.Visibility = ViewStates.Gone;
             tagCloudEditOverlay.Clickable = true;
-            tagCloudEditOverlay.Click += (sender, e) =>
+            tagCloudEditOverlay.Click -= tagCloudEditOverlayClick;
+            tagCloudEditOverlayClick = (sender, e) =>
             {
                 MondoAndroidHelper.LogDebug("AlvoRoCloud overlay click ");
                 // The delete button is visible only in list mode, where a click rebuilds the list.
@@ -594,6 +595,7 @@ namespace ElbeRel
                     CloseEditPanel();
                 }
             };
+            tagCloudEditOverlay.Click += tagCloudEditOverlayClick;
 
 
             tagCloudEditEditLayout.Visibility = ViewStates.Gone;
@@ -645,10 +647,12 @@ namespace ElbeRel
             tagCloudEditPage.Visibility = ViewStates.Visible;
             tagCloudEditPage.SetBackgroundColor(Color.ParseColor("#ffffffff"));
             tagCloudEditPage.Clickable = true;
-            tagCloudEditPage.Click += (sender, e) =>
+            tagCloudEditPage.Click -= tagCloudEditPageClick;
+            tagCloudEditPageClick = (sender, e) =>
             {
                 MondoAndroidHelper.LogDebug("AlvoRoCloud.OpenEditScreen page clicked");
             };
+            tagCloudEditPage.Click += tagCloudEditPageClick;
 
             var tagCloudEditButtons = mPlayerActivity.FindViewById<RelativeLayout>(Resource.Id.tag_cloud_edit_delete_buttons);
             tagCloudEditButtons.Visibility = ViewStates.Visible;

@@ -29,12 +29,12 @@ namespace ElbeRel
                 return;
             }
             // service_index stays 0 when no service id matches fields[0].default_service, so the
-            // first service's flags drive the form. Reading fields[0] here assumes fields already
-            // has an entry; the empty-array case is only handled further down.
+            // first service's flags drive the form. With an empty fields array (handled further
+            // down) no service matches either.
             int service_index = 0;
             for (int i = 0; i < bulkSubmitSettings.services.Count(); i++)
             {
-                if (bulkSubmitSettings.fields[0].default_service == bulkSubmitSettings.services[i].service_id)
+                if (bulkSubmitSettings.fields.Count() > 0 && bulkSubmitSettings.fields[0].default_service == bulkSubmitSettings.services[i].service_id)
                 {
                     service_index = i;
                     break;
@@ -410,11 +410,11 @@ namespace ElbeRel
             }
             campaign_list.Visibility = ViewStates.Gone;
             LinearLayout submit_campaign_add_form = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.submitCampaignAddForm);
-            // Unlike feeds, a campaign index is only lifted from -1 to 0. An index at or beyond
-            // the list length is not reset before it is used to pick the title.
+            // As with feeds, an unselected or out-of-range campaign index becomes 0 before it is
+            // used to pick the title.
             if (campaign_titles.Count() > 0)
             {
-                if (bulkSubmitSettings.fields[0].default_campaign == -1)
+                if (bulkSubmitSettings.fields[0].default_campaign == -1 || bulkSubmitSettings.fields[0].default_campaign >= campaign_titles.Count())
                 {
                     bulkSubmitSettings.fields[0].default_campaign = 0;
                 }
@@ -525,8 +525,8 @@ namespace ElbeRel
             List<string> spinnerArray = new List<string>();
             // Thirty consecutive days starting today are offered. Entry i in
             // current_schedule_start_date, written as yyyy-MM-dd, lines up with entry i of the
-            // displayed list. The values are appended without clearing first, so the shared list
-            // grows on each call.
+            // displayed list. The list is cleared first, so it holds only this call's days.
+            current_schedule_start_date.Clear();
             for(int i = 0; i < 30; i++)
             {
                 current_schedule_start_date.Add(DateTime.Now.AddDays(i).Date.ToString("yyyy-MM-dd"));
@@ -560,9 +560,9 @@ namespace ElbeRel
             LinearLayout schedule_list = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.submitScheduleList);
             schedule_list.RemoveAllViews();
             schedule_titles = new List<string>(bulkSubmitSettings.fields[0].schedules.Split(item_separators, StringSplitOptions.RemoveEmptyEntries));
-            // A schedule index is only lifted from -1 to 0. When no schedules exist, the tag below
-            // records -1.
-            if(schedule_titles.Count() > 0 && bulkSubmitSettings.fields[0].default_schedule == -1)
+            // An unselected or out-of-range schedule index becomes 0. When no schedules exist, the
+            // tag below records the stored index.
+            if(schedule_titles.Count() > 0 && (bulkSubmitSettings.fields[0].default_schedule == -1 || bulkSubmitSettings.fields[0].default_schedule >= schedule_titles.Count()))
             {
                 bulkSubmitSettings.fields[0].default_schedule = 0;
             }

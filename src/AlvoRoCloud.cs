@@ -75,6 +75,13 @@ namespace ElbeRel
         private LinearLayout tagCloudEditLayout = null;
         private EditText tagCloudEditEntry = null;
         private ImageView tagCloudEditOverlay = null;
+        /// <summary>
+        /// The Click handlers OpenEditScreen and AddExcludeDomainsItem attached last, removed
+        /// before they attach new ones.
+        /// </summary>
+        private EventHandler tagCloudEditOverlayClick = null;
+        private EventHandler tagCloudEditPageClick = null;
+        private EventHandler scrollContainerClick = null;
         private LinearLayout tagCloudEditEditLayout = null;
         private TextView tagCloudEditEntryCounter = null;
 
