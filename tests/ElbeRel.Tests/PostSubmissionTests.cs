@@ -71,9 +71,39 @@ namespace ElbeRel.Tests
 				phone.Do("tap submitFeedSelected", "tap Highlights", "wait 1", "tap tagCloudEditSubmitButton", "wait 1");
 				Assert.Contains("#submitFeedSelected \"Highlights\"", phone.Screen());
 
-				string said = phone.Do("type tagCloudSubmitUrlText https://www.reelhouse.example/v/new-find", "tap tagCloudSubmitUrlSend");
+				string said = phone.Do("type tagCloudSubmitUrlText https://www.reelhouse.example/v/new-find?list=2&t=30", "tap tagCloudSubmitUrlSend");
 				Assert.Contains("TOAST URL Submitted Successfully", said);
-				Assert.True(Host.RunUntil(() => Phone.ServerLog.Contains(": https://www.reelhouse.example/v/new-find"), 5000));
+				Assert.True(Host.RunUntil(() => Phone.ServerLog.Contains(": https://www.reelhouse.example/v/new-find?list=2&t=30\n"), 5000));
+			}
+			finally
+			{
+				InAppBillingHandler.ClearPurchasesForTest();
+			}
+		}
+
+		[Fact]
+		public void TheEditorsOverlaySavesOnceAfterReopeningAndStoredChoicesPastTheirListsShowTheFirstOnes()
+		{
+			string key;
+			try
+			{
+				// The bulk screen was built several times: one tap on the editor's overlay still saves and closes once.
+				var phone = SubscribedWithAnApprovedPost(out key);
+				phone.Do("back", "wait 1", "tap edit_open_button", "wait 1");
+				var log = new System.IO.StringWriter();
+				Host.LogOutput = System.IO.TextWriter.Synchronized(log);
+				try { phone.Do("tap tagCloudEditOverlay", "wait 1"); }
+				finally { Host.LogOutput = System.Console.Error; }
+				Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "overlay click"));
+
+				// A campaign and a schedule deleted on another device leave stored indexes past the lists.
+				using (var web = new HttpClient())
+					web.PostAsync("https://www.media-host.example/cgi-bin/bulk_submit_dogfood.cgi", new FormUrlEncodedContent(new Dictionary<string, string> {
+						{ "id", key }, { "save_fields", "{\"feeds\":\"News\",\"projects\":\"\",\"project_start_dates\":\"\",\"campaigns\":\"Awareness|Retention\",\"schedules\":\"Mornings|Evenings\",\"schedule_entries\":\"8|18\",\"default_feed\":0,\"default_project\":-1,\"default_campaign\":2,\"default_schedule\":2,\"default_service\":10}" } })).Result.EnsureSuccessStatusCode();
+				phone.Do("tap bulk_open_button", "wait 1", "tap tagCloudEditSubmitButton", "wait 1");
+				string form = phone.Screen();
+				Assert.Contains("#submitCampaignSelected \"Awareness\"", form);
+				Assert.Contains("#submitScheduleSelected \"Mornings\"", form);
 			}
 			finally
 			{
