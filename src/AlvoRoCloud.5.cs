@@ -16,8 +16,9 @@ namespace ElbeRel
         /// <summary>
         /// Builds the bulk-submission panel for the service chosen in fields[0]. Page 0 shows the
         /// preferences column and page 1 shows the main form; any other page value leaves those
-        /// four containers as they were. The method returns early when billing, the WordPress slide
-        /// or a service authorization has to come first, and then nothing on the screen changes.
+        /// four containers as they were. The method returns early when no service was fetched, or
+        /// when billing, the WordPress slide or a service authorization has to come first, and then
+        /// nothing on the screen changes.
         /// </summary>
         private void ShowEditPostSubmission(int page)
         {
@@ -26,6 +27,11 @@ namespace ElbeRel
             if (!mWebViewClientGui.CheckSubscription())
             {
                 mWebViewClientGui.OpenBilling();
+                return;
+            }
+            // A failed fetch leaves no services, and without one there is no form to draw.
+            if (bulkSubmitSettings.services.Count() == 0)
+            {
                 return;
             }
             // service_index stays 0 when no service id matches fields[0].default_service, so the
