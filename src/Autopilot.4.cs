@@ -172,11 +172,15 @@ namespace ElbeRel
                 loaded.categories = null;
                 loaded.user = autopilotList[autopilotIndex[autopilot_id]].user;
 
-                // An empty categories string leaves the categories field as it was, since
-                // JArray.Parse would throw on an empty string.
+                // An empty categories string gives an empty list, since JArray.Parse would throw
+                // on an empty string.
                 if (autopilotList[autopilotIndex[autopilot_id]].categories != "")
                 {
                     categories = JArray.Parse(autopilotList[autopilotIndex[autopilot_id]].categories);
+                }
+                else
+                {
+                    categories = new JArray();
                 }
 
                 schedule_entries = new List<int[]>();

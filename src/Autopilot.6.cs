@@ -357,8 +357,8 @@ namespace ElbeRel
         {
             LinearLayout variable_count = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilot_edit_hashtags_variables_title);
             // Fewer than two variable tags gives nothing to rotate, so the count row is hidden.
-            // SaveHashtag still reads the hidden spinner, which keeps whatever adapter and
-            // selection it had before.
+            // SaveHashtag then keeps the set's own count rather than reading the hidden spinner,
+            // which keeps whatever adapter and selection it had before.
             if (temp_hashtags.variableHashtags.Length < 2)
             {
                 variable_count.Visibility = ViewStates.Gone;
@@ -378,11 +378,11 @@ namespace ElbeRel
             variable_count_spinner.Adapter = adapter;
 
             // The spinner offers 1 to Length-1, so its positions run from 0 to Count-1. A stored
-            // count above Count-2 is clamped to position Count-2. With 4 variable tags the items
-            // are 1,2,3; a stored count of 5 selects position 1, which is the value 2.
-            if (temp_hashtags.variableHashtags_count > (variableItems.Count - 2))
+            // count above Count is clamped to position Count-1. With 4 variable tags the items
+            // are 1,2,3; a stored count of 5 selects position 2, which is the value 3.
+            if (temp_hashtags.variableHashtags_count > variableItems.Count)
             {
-                variable_count_spinner.SetSelection(variableItems.Count - 2);
+                variable_count_spinner.SetSelection(variableItems.Count - 1);
             }
             else
             {
@@ -405,14 +405,15 @@ namespace ElbeRel
                 hashtags.fixedHashtags = temp_hashtags.fixedHashtags;
                 hashtags.variableHashtags = temp_hashtags.variableHashtags;
                 // The count comes from the spinner rather than from temp_hashtags, so the user's
-                // choice is only stored on save. It is position + 1, so it is never below 1.
-                hashtags.variableHashtags_count = variable_count_spinner.SelectedItemPosition + 1;
+                // choice is only stored on save. It is position + 1, so it is never below 1. With
+                // fewer than two variable tags the spinner is hidden and the set keeps its count.
+                hashtags.variableHashtags_count = temp_hashtags.variableHashtags.Length < 2 ? temp_hashtags.variableHashtags_count : variable_count_spinner.SelectedItemPosition + 1;
             }
             else
             {
                 hashtags.search[temp_hashtag_id].fixedHashtags = temp_hashtags.fixedHashtags;
                 hashtags.search[temp_hashtag_id].variableHashtags = temp_hashtags.variableHashtags;
-                hashtags.search[temp_hashtag_id].variableHashtags_count = variable_count_spinner.SelectedItemPosition + 1;
+                hashtags.search[temp_hashtag_id].variableHashtags_count = temp_hashtags.variableHashtags.Length < 2 ? temp_hashtags.variableHashtags_count : variable_count_spinner.SelectedItemPosition + 1;
             }
 
             EditHashtagClose();
@@ -453,7 +454,8 @@ namespace ElbeRel
         /// <summary>
         /// The checks run in a fixed order: title, keywords, schedule, service, feed, campaign,
         /// then e-mail. The first one that fails shows a toast and returns, leaving
-        /// current_autopilot partly updated. Any exception is logged and swallowed.
+        /// current_autopilot partly updated. Any exception is logged and a toast says the job was
+        /// not saved.
         /// </summary>
         public void SaveCurrentAutopilot()
         {
@@ -540,8 +542,8 @@ namespace ElbeRel
                 }
 
                 // The campaign always comes from the default campaign of the first settings field,
-                // not from anything picked on this screen.
-                current_autopilot.campaign = mAlvoRoCloud.campaign_titles[mAlvoRoCloud.bulkSubmitSettings.fields[0].default_campaign];
+                // not from anything picked on this screen; -1 (no campaigns) gives none.
+                current_autopilot.campaign = mAlvoRoCloud.bulkSubmitSettings.fields[0].default_campaign == -1 ? "" : mAlvoRoCloud.campaign_titles[mAlvoRoCloud.bulkSubmitSettings.fields[0].default_campaign];
                 // Bit 1 (value 2) of the service flags makes a campaign required.
                 if ((wpFlags & 2) > 0)
                 {
@@ -745,6 +747,9 @@ namespace ElbeRel
             catch (Exception ex)
             {
                 MondoAndroidHelper.LogException("Autopilot.SaveCurrentAutopilot", ex);
+                Toast toast = Toast.MakeText(mAlvoRoCloud.mPlayerActivity, "Unable to save this AutoPilot, please try again.", ToastLength.Long);
+                toast.SetGravity(GravityFlags.Center, 0, 0);
+                toast.Show();
             }
         }
 

@@ -299,17 +299,15 @@ namespace ElbeRel
 				
 				if (editing_feed) {
 					// In edit mode default_feed is the row EditFeed opened, so the name is
-					// overwritten in place. The next step then moves the selection to the last
-					// index, even when the edited row was earlier in the list.
+					// overwritten in place and that row stays selected under its new name.
 					mAlvoRoCloud.feed_titles [mAlvoRoCloud.bulkSubmitSettings.fields [0].default_feed] = feed_name;
 				} else {
 					mAlvoRoCloud.feed_titles.Add (feed_name);
-					current_autopilot.feed = feed_name;
+					// A new title is added last and becomes the selected one.
+					mAlvoRoCloud.bulkSubmitSettings.fields [0].default_feed = mAlvoRoCloud.feed_titles.Count - 1;
 				}
+				current_autopilot.feed = feed_name;
 				mAlvoRoCloud.bulkSubmitSettings.fields [0].feeds = String.Join ("|", mAlvoRoCloud.feed_titles);
-				// Always points at the last title after an add or an edit. With three feeds this
-				// is 2, whichever one was just renamed.
-				mAlvoRoCloud.bulkSubmitSettings.fields [0].default_feed = mAlvoRoCloud.feed_titles.Count - 1;
 				
 				MondoAndroidHelper.LogDebug ("AlvoRoCloud feed_titles = " + mAlvoRoCloud.bulkSubmitSettings.fields [0].feeds);
 				
@@ -329,14 +327,17 @@ namespace ElbeRel
 			MondoAndroidHelper.LogDebug ("AlvoRoCloud DeleteFeed ");
 
 			// Removing an item shifts the indexes of everything after it. For that reason the
-			// selection is reset to 0, or to -1 when the list becomes empty, rather than kept.
+			// selection is reset to 0, or to -1 when the list becomes empty, rather than kept,
+			// and the current feed follows it.
 			mAlvoRoCloud.feed_titles.RemoveAt (position);
 			mAlvoRoCloud.bulkSubmitSettings.fields [0].feeds = String.Join ("|", mAlvoRoCloud.feed_titles);
 			//we deleted a feed, so if we had selected one reset to 1st one
 			if (mAlvoRoCloud.feed_titles.Count > 0) {
 				mAlvoRoCloud.bulkSubmitSettings.fields [0].default_feed = 0;
+				current_autopilot.feed = mAlvoRoCloud.feed_titles [0];
 			} else {
 				mAlvoRoCloud.bulkSubmitSettings.fields [0].default_feed = -1;
+				current_autopilot.feed = "";
 			}
 			mAlvoRoCloud.SaveSubmitFields();
 			ShowAutopilotSubmission();
@@ -384,20 +385,22 @@ namespace ElbeRel
 			
 			EditText txtbox = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotCampaignText);
 			string feed_name = txtbox.Text;
-			// Campaign names are not filtered the way feed names are. A name holding the separator
-			// character would split into several titles on the next redraw.
+			// Campaign names are not filtered the way feed names are, but the separator character
+			// is dropped, since the titles are joined with it.
+			feed_name = feed_name.Replace ("|", "");
 			if (feed_name.Trim () != "") {
 				txtbox.Text = "";
 				
+				// Like feeds, an edited campaign keeps its row and a new one is added last; either
+				// way it becomes the selected and current campaign.
 				if (editing_campaign) {
 					mAlvoRoCloud.campaign_titles [mAlvoRoCloud.bulkSubmitSettings.fields [0].default_campaign] = feed_name;
 				} else {
 					mAlvoRoCloud.campaign_titles.Add (feed_name);
+					mAlvoRoCloud.bulkSubmitSettings.fields [0].default_campaign = mAlvoRoCloud.campaign_titles.Count - 1;
 				}
+				current_autopilot.campaign = feed_name;
 				mAlvoRoCloud.bulkSubmitSettings.fields [0].campaigns = String.Join ("|", mAlvoRoCloud.campaign_titles);
-				// Like feeds, the selection moves to the last campaign after an add or an edit.
-				// Unlike UpdateFeeds, current_autopilot.campaign is not updated here.
-				mAlvoRoCloud.bulkSubmitSettings.fields [0].default_campaign = mAlvoRoCloud.campaign_titles.Count - 1;
 				
 				MondoAndroidHelper.LogDebug ("AlvoRoCloud campaign_titles = " + mAlvoRoCloud.bulkSubmitSettings.fields [0].campaigns);
 				
@@ -419,8 +422,10 @@ namespace ElbeRel
 			//we deleted a campaign, so if we had selected one reset to 1st one
 			if (mAlvoRoCloud.campaign_titles.Count > 0) {
 				mAlvoRoCloud.bulkSubmitSettings.fields [0].default_campaign = 0;
+				current_autopilot.campaign = mAlvoRoCloud.campaign_titles [0];
 			} else {
 				mAlvoRoCloud.bulkSubmitSettings.fields [0].default_campaign = -1;
+				current_autopilot.campaign = "";
 			}
 			mAlvoRoCloud.SaveSubmitFields();
 			ShowAutopilotSubmission();
@@ -504,11 +509,13 @@ namespace ElbeRel
 					}
 					LinearLayout profilesView = mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.buffer_profiles); 
 					profilesView.RemoveAllViews ();
+					mAlvoRoCloud.buffer_profile_select.Clear ();
+					mAlvoRoCloud.buffer_profile_ids.Clear ();
 					JArray profiles = JArray.Parse (resp);
 					for (int i = 0; i < profiles.Count; i++) {
 						// Each profile adds one entry to buffer_profile_select and one to
 						// buffer_profile_ids, so both lists stay parallel and match the checkbox
-						// index tags. These lists are never cleared here.
+						// index tags. Both are cleared with the rows above.
 						mAlvoRoCloud.buffer_profile_select.Add (false);
 						
 						mAlvoRoCloud.buffer_profile_ids.Add((string)profiles[i]["id"]);
@@ -544,12 +551,12 @@ namespace ElbeRel
 						bufferProfileName.Text = (string)profiles [i] ["service_username"];
 						CheckBox bufferProfileCheckbox = bufferProfile.FindViewById<CheckBox> (Resource.Id.bufferProfileCheckbox);
 						bufferProfileCheckbox.SetTag (Resource.Id.index, i);
-						// A box is pre-ticked when its profile id is among the saved profiles.
-						// buffer_profile_select still starts at false, so the click handler below
-						// toggles it to true when a pre-ticked box is unticked.
+						// A box is pre-ticked when its profile id is among the saved profiles, and
+						// its select flag with it, so the click handler below toggles both together.
 						if (current_autopilot.buffer_profiles != null
-						    && current_autopilot.buffer_profiles.Contains(((string)profiles[i]["id"]))) {
+						    && ("," + current_autopilot.buffer_profiles + ",").Contains("," + (string)profiles[i]["id"] + ",")) {
 							bufferProfileCheckbox.Checked = true;
+							mAlvoRoCloud.buffer_profile_select [i] = true;
 						}
 						bufferProfileCheckbox.Click += (object sender, EventArgs e) => {
 							var profileCheckbox = (sender as CheckBox);

@@ -111,22 +111,26 @@ namespace ElbeRel
 
 			Spinner campaignPicker = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_spredfast_company);
 			Spinner contextPicker = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_spredfast_initiative);
-			// These handlers are attached on every successful pass past the key check. Calling
-			// this method again stacks another handler on each spinner.
-			campaignPicker.ItemSelected += (object sender, AdapterView.ItemSelectedEventArgs e) =>
+			// These handlers are attached on the first pass past the key check only, so a later
+			// draw does not stack another handler on each spinner.
+			if (!spredfast_pickers_wired)
 			{
-				mAlvoRoCloud.spredfast_company_id = mAlvoRoCloud.spredfast_companies[e.Position].id;
-				SpredfastInitiativeDraw();
-				SpredfastAccountsDraw();
-			};
-			contextPicker.ItemSelected += (object sender, AdapterView.ItemSelectedEventArgs e) =>
-			{
-				// Maps the visible spinner position back to the full initiative list, because the
-				// spinner shows only the current company's initiatives. Position 0 might be
-				// initiative 3 of the full list.
-				mAlvoRoCloud.spredfast_initiative_id = mAlvoRoCloud.spredfast_initiatives[mAlvoRoCloud.spredfast_intitiative_indexes[e.Position]].id;
-				SpredfastAccountsDraw();
-			};
+				spredfast_pickers_wired = true;
+				campaignPicker.ItemSelected += (object sender, AdapterView.ItemSelectedEventArgs e) =>
+				{
+					mAlvoRoCloud.spredfast_company_id = mAlvoRoCloud.spredfast_companies[e.Position].id;
+					SpredfastInitiativeDraw();
+					SpredfastAccountsDraw();
+				};
+				contextPicker.ItemSelected += (object sender, AdapterView.ItemSelectedEventArgs e) =>
+				{
+					// Maps the visible spinner position back to the full initiative list, because the
+					// spinner shows only the current company's initiatives. Position 0 might be
+					// initiative 3 of the full list.
+					mAlvoRoCloud.spredfast_initiative_id = mAlvoRoCloud.spredfast_initiatives[mAlvoRoCloud.spredfast_intitiative_indexes[e.Position]].id;
+					SpredfastAccountsDraw();
+				};
+			}
 
 			try
 			{
@@ -393,8 +397,8 @@ namespace ElbeRel
 				if (mAlvoRoCloud.spredfast_accounts[iAccount].company_id != mAlvoRoCloud.spredfast_company_id) continue;
 				if (mAlvoRoCloud.spredfast_accounts[iAccount].initiative_id != mAlvoRoCloud.spredfast_initiative_id) continue;
 
-				// The select flags always start false, even when the box is checked from the saved
-				// entry below, so the flag and the box can differ until the box is clicked.
+				// The select flags start false and are set with the box when it is checked from the
+				// saved entry below, so the flag and the box always agree.
 				mAlvoRoCloud.spredfast_profile_select.Add(false);
 				mAlvoRoCloud.spredfast_profile_ids.Add(mAlvoRoCloud.spredfast_accounts[iAccount].id);
 				MondoAndroidHelper.LogDebug($"AlvoRoCloud adding profile {mAlvoRoCloud.spredfast_accounts[iAccount].name}");
@@ -423,16 +427,16 @@ namespace ElbeRel
 
 				if (current_autopilot.spredfast_account != null)
 				{
-					// This is a substring test on the stored account string, so an id that is
-					// contained in another stored id also matches.
-					if (current_autopilot.spredfast_account.Contains(mAlvoRoCloud.spredfast_accounts[iAccount].id))
+					// The stored account is a single id, so only an equal id matches.
+					if (current_autopilot.spredfast_account == mAlvoRoCloud.spredfast_accounts[iAccount].id)
 					{
 						bufferProfileSwitch.Checked = true;
+						mAlvoRoCloud.spredfast_profile_select[mAlvoRoCloud.spredfast_profile_select.Count - 1] = true;
 					}
 				}
 
-				// The click toggles the flag rather than reading Checked, so it depends on the
-				// flag and the box starting in the same state.
+				// The click toggles the flag rather than reading Checked; the flag and the box start
+				// in the same state.
 				bufferProfileSwitch.Click += (object sender, System.EventArgs e) =>
 				{
 					int ci = (int)((CheckBox)sender).GetTag(Resource.Id.spredfast_account_index);

@@ -88,6 +88,7 @@ namespace ElbeRel
         private bool editing_campaign = false;
 
         private bool drawing_profiles = false;
+        private bool spredfast_pickers_wired = false;
 
         /// <summary>
         /// Keeps the owning tag cloud so results can be passed back to it.
