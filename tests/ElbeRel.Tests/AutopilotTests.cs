@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Web;
 using Xamarin.InAppBilling;
 using Xunit;
 
@@ -31,6 +34,19 @@ namespace ElbeRel.Tests
 		{
 			InAppBillingHandler.GivePurchaseForTest(new Purchase { ProductId = "caldenor_pro_monthly", OrderId = "GPA.TEST-" + Guid.NewGuid().ToString("N"), PurchaseToken = "t" });
 			phone.Do("wait 1");
+		}
+
+		/// <summary>A form post to the servers' stand-in, as the app sends it.</summary>
+		static string Post(string url, string form)
+		{
+			using (var client = new HttpClient())
+				return client.PostAsync(url, new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+		}
+
+		/// <summary>Opens the editor for a new autopilot from the AUTOPILOTS tab.</summary>
+		static void OpenNewAutopilot(Phone phone)
+		{
+			phone.Do("tap carousel_search_button", "wait 1", "tap tagCloudAutopilots", "wait 1", "tap ADD AUTOPILOT", "wait 1");
 		}
 
 		[Fact]
@@ -109,6 +125,81 @@ namespace ElbeRel.Tests
 				Assert.Contains("#autopilotTitle \"Buffer pilot\"", editor);
 				Assert.Contains("#autopilotService selection=1", editor);
 				Assert.Contains("#bufferProfileName \"caldenor_demo\"", editor);
+			}
+			finally
+			{
+				InAppBillingHandler.ClearPurchasesForTest();
+			}
+		}
+
+		[Fact]
+		public void FeedsAndCampaignsRenamedAddedOrDeletedAreTheOnesShownAndSaved()
+		{
+			string key;
+			var phone = Player(out key);
+			try
+			{
+				Subscribe(phone);
+				// One feed and one campaign, so each shows as a row with its edit and delete buttons.
+				Post("https://www.media-host.example/cgi-bin/bulk_submit_dogfood.cgi", "id=" + key + "&save_fields=" + HttpUtility.UrlEncode(
+					"{\"feeds\":\"News\",\"default_feed\":0,\"campaigns\":\"Awareness\",\"default_campaign\":0,\"projects\":\"\",\"project_start_dates\":\"\",\"default_project\":-1,\"schedules\":\"\",\"default_schedule\":-1,\"schedule_entries\":\"\",\"default_service\":10}"));
+				OpenNewAutopilot(phone);
+
+				// A renamed feed is the current one under its new name.
+				phone.Do("tap feed_edit_button", "type autopilotFeedText World", "tap textviewAutopilotTextPostFeedTextAdd");
+				Assert.Contains("#feed_selected \"World\"", phone.Screen());
+
+				// With the current feed deleted, a WordPress autopilot asks for a feed instead of saving the deleted one.
+				string said = phone.Do("tap feed_delete", "tap autopilotDeleteConfirmDelete", "type autopilotTitle Reef pilot",
+					"type autopilotKeywordEntry reef", "tap textviewAutopilotKeywordSubmit", "select schedule_day 8", "select schedule_time 9",
+					"tap textviewAutopilotScheduleSubmit", "select autopilotService 4", "tap autopilotSave", "wait 1");
+				Assert.Contains("TOAST Select a feed for this AutoPilot.", said);
+
+				// With its only campaign deleted too, the autopilot is saved with a new feed and no campaign.
+				phone.Do("tap feed_delete", "tap autopilotDeleteConfirmDelete", "type autopilotFeedText Ocean", "tap textviewAutopilotTextPostFeedTextAdd",
+					"tap autopilotSave", "wait 1");
+				Assert.Contains("#tagCloudTagText \"REEF PILOT\"", phone.Screen());
+
+				// A campaign added to the saved autopilot is its current one.
+				phone.Do("tap REEF PILOT", "wait 1", "type autopilotCampaignText Spring", "tap textviewAutopilotTextPostCampaignTextAdd");
+				string editor = phone.Screen();
+				Assert.Contains("#feed_selected \"Ocean\"", editor);
+				Assert.Contains("#campaign_selected \"Spring\"", editor);
+			}
+			finally
+			{
+				InAppBillingHandler.ClearPurchasesForTest();
+			}
+		}
+
+		[Fact]
+		public void ASavedAutopilotOpensWithItsOwnCategoriesAndVariableHashtagCount()
+		{
+			string key;
+			var phone = Player(out key);
+			try
+			{
+				Subscribe(phone);
+				// A new autopilot gets a category, then is left unsaved.
+				OpenNewAutopilot(phone);
+				phone.Do("select autopilotService 4", "select autopilotWPCategoryPicker 1", "tap buttonAutopilotRefreshCategories");
+				Assert.Contains("#keyword_text \"Video\"", phone.Screen());
+				phone.Do("tap autopilotNoExit", "wait 1");
+
+				// An autopilot saved elsewhere without categories, with four variable hashtags of which three go in a post.
+				string entry = "{\"autopilot_id\":\"0\",\"title\":\"Reef pilot\",\"schedule\":[{\"hour\":8,\"day\":1}],\"service\":\"10\",\"search_terms\":\"reef\"," +
+					"\"excluded_domains\":\"\",\"campaign\":\"\",\"feed\":\"News\",\"feed_video_only\":\"0\",\"buffer_profiles\":\"\",\"spredfast_account\":\"\",\"email\":\"\"," +
+					"\"hashtags_string\":\"{\\\"active\\\":1,\\\"fixed\\\":[],\\\"variable\\\":[\\\"a\\\",\\\"b\\\",\\\"c\\\",\\\"d\\\"],\\\"variable_count\\\":3,\\\"search\\\":[]}\"," +
+					"\"categories\":\"\",\"user\":\"\"}";
+				Assert.Equal("0", Post("https://api.mediafeeds.example/cgi-bin/autopilot.cgi", "id=" + key + "&set_autopilot=" + HttpUtility.UrlEncode(entry)));
+
+				phone.Do("tap tagCloudAutopilots", "wait 1", "tap REEF PILOT", "wait 1");
+				string editor = phone.Screen();
+				Assert.Contains("#autopilotTitle \"Reef pilot\"", editor);
+				Assert.DoesNotContain("#keyword_text \"Video\"", editor);
+				// The count spinner offers 1, 2 and 3: the stored 3 is its last entry.
+				phone.Do("tap EDIT");
+				Assert.Contains("#autopilot_edit_hashtags_variables_count selection=2", phone.Screen());
 			}
 			finally
 			{
