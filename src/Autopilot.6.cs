@@ -689,9 +689,14 @@ namespace ElbeRel
                     current_autopilot.spredfast_initiative = mAlvoRoCloud.spredfast_initiatives[index].id;
 
                     // No break here, so when several profiles are selected the last one wins for
-                    // both the account and the service.
+                    // both the account and the service. A saved account shown unticked is dropped.
                     for (int i = 0; i < mAlvoRoCloud.spredfast_profile_ids.Count; i++)
                     {
+                        if (!mAlvoRoCloud.spredfast_profile_select[i] && current_autopilot.spredfast_account == mAlvoRoCloud.spredfast_profile_ids[i])
+                        {
+                            current_autopilot.spredfast_account = "";
+                            current_autopilot.spredfast_service = "";
+                        }
                         if (mAlvoRoCloud.spredfast_profile_select[i])
                         {
                             current_autopilot.spredfast_account = mAlvoRoCloud.spredfast_profile_ids[i];

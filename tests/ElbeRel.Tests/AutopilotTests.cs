@@ -206,5 +206,40 @@ namespace ElbeRel.Tests
 				InAppBillingHandler.ClearPurchasesForTest();
 			}
 		}
+
+		[Theory]
+		[InlineData(1, "bufferapp", "bufferProfileCheckbox")]
+		[InlineData(3, "spredfastapp", "autopilot_spredfast_profile_checkbox")]
+		public void ASavedAccountStaysTickedAndSavedUntilItIsUnticked(int service, string page, string checkbox)
+		{
+			string key;
+			var phone = Player(out key);
+			try
+			{
+				Subscribe(phone);
+				OpenNewAutopilot(phone);
+				phone.Do("type autopilotTitle Social pilot", "select autopilotService " + service, "wait 1",
+					"browse https://www.caldenor.example/" + page + ".php?regKey=" + key, "tap tagCloudAutopilots", "wait 1", "tap ADD AUTOPILOT", "wait 1",
+					"type autopilotKeywordEntry whales", "tap textviewAutopilotKeywordSubmit", "select schedule_day 8", "select schedule_time 9",
+					"tap textviewAutopilotScheduleSubmit", "tap " + checkbox, "tap autopilotSave", "wait 1");
+				Assert.Contains("#tagCloudTagText \"SOCIAL PILOT\"", phone.Screen());
+
+				// After a restart the saved account is ticked, and a save that leaves it so keeps it.
+				phone = Player(out _, phone.Data);
+				Subscribe(phone);
+				phone.Do("tap carousel_search_button", "wait 1", "tap tagCloudAutopilots", "wait 1", "tap SOCIAL PILOT", "wait 1");
+				Assert.Contains("#" + checkbox + " [x]", phone.Screen());
+				phone.Do("tap autopilotSave", "wait 1", "tap SOCIAL PILOT", "wait 1");
+				Assert.Contains("#" + checkbox + " [x]", phone.Screen());
+
+				// Unticked, it is no longer saved.
+				phone.Do("tap " + checkbox, "tap autopilotSave", "wait 1", "tap SOCIAL PILOT", "wait 1");
+				Assert.DoesNotContain("#" + checkbox + " [x]", phone.Screen());
+			}
+			finally
+			{
+				InAppBillingHandler.ClearPurchasesForTest();
+			}
+		}
 	}
 }
