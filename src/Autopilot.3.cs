@@ -389,7 +389,12 @@ namespace ElbeRel
 				MondoAndroidHelper.LogDebug("CheckScreenName response : " + response);
 				// The response is expected to be a JSON array whose first element carries
 				// screen_name. Any other shape throws here, and nothing in this method catches it.
+				// A failed request gives "" and no array: the name stays empty and is asked again.
 				JArray jo = JsonConvert.DeserializeObject<JArray>(response);
+				if (jo == null)
+				{
+					return;
+				}
 
 				mContext.RegistrationDetails.ScreenName = (string)jo[0]["screen_name"];
 

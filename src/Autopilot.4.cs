@@ -752,12 +752,17 @@ namespace ElbeRel
             domainRow.RequestLayout();
         }
         /// <summary>
-        /// Spinner position 0 is the placeholder, so category_list is read at position - 1. A blank
-        /// name returns false. A name already present is not added again but still returns true.
+        /// Spinner position 0 is the placeholder, so category_list is read at position - 1. The
+        /// placeholder or a blank name returns false. A name already present is not added again
+        /// but still returns true.
         /// </summary>
         private bool AddCategories()
         {
             Spinner mSpinner = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilotWPCategoryPicker);
+            if (mSpinner.SelectedItemPosition < 1)
+            {
+                return false;
+            }
             AlvoRoCloud.WpCategory selectedCategory = mAlvoRoCloud.bulkSubmitSettings.wp_fields.category_list[mSpinner.SelectedItemPosition-1];
             string name = selectedCategory.name;
             if (name.Trim() == "")

@@ -180,9 +180,11 @@ namespace ElbeRel.Tests
 			try
 			{
 				Subscribe(phone);
-				// A new autopilot gets a category, then is left unsaved.
+				// A new autopilot gets a category (none while the picker is on its placeholder), then is left unsaved.
 				OpenNewAutopilot(phone);
-				phone.Do("select autopilotService 4", "select autopilotWPCategoryPicker 1", "tap buttonAutopilotRefreshCategories");
+				phone.Do("select autopilotService 4", "tap buttonAutopilotRefreshCategories");
+				Assert.DoesNotContain("#keyword_text", phone.Screen());
+				phone.Do("select autopilotWPCategoryPicker 1", "tap buttonAutopilotRefreshCategories");
 				Assert.Contains("#keyword_text \"Video\"", phone.Screen());
 				phone.Do("tap autopilotNoExit", "wait 1");
 
