@@ -172,11 +172,15 @@ namespace ElbeRel
                 loaded.categories = null;
                 loaded.user = autopilotList[autopilotIndex[autopilot_id]].user;
 
-                // An empty categories string leaves the categories field as it was, since
-                // JArray.Parse would throw on an empty string.
+                // An empty categories string gives an empty list, since JArray.Parse would throw
+                // on an empty string.
                 if (autopilotList[autopilotIndex[autopilot_id]].categories != "")
                 {
                     categories = JArray.Parse(autopilotList[autopilotIndex[autopilot_id]].categories);
+                }
+                else
+                {
+                    categories = new JArray();
                 }
 
                 schedule_entries = new List<int[]>();
@@ -748,12 +752,17 @@ namespace ElbeRel
             domainRow.RequestLayout();
         }
         /// <summary>
-        /// Spinner position 0 is the placeholder, so category_list is read at position - 1. A blank
-        /// name returns false. A name already present is not added again but still returns true.
+        /// Spinner position 0 is the placeholder, so category_list is read at position - 1. The
+        /// placeholder or a blank name returns false. A name already present is not added again
+        /// but still returns true.
         /// </summary>
         private bool AddCategories()
         {
             Spinner mSpinner = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilotWPCategoryPicker);
+            if (mSpinner.SelectedItemPosition < 1)
+            {
+                return false;
+            }
             AlvoRoCloud.WpCategory selectedCategory = mAlvoRoCloud.bulkSubmitSettings.wp_fields.category_list[mSpinner.SelectedItemPosition-1];
             string name = selectedCategory.name;
             if (name.Trim() == "")
