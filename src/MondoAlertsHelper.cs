@@ -708,7 +708,8 @@ namespace ElbeRel
 			LinearLayout topicList = mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.topicList);
 			topicList.RemoveAllViews ();
 
-			List<string> allKeywords = new List<string> (suggested_topics.Split (line_separators));
+			// Suggestions come URL-encoded; keywords hold the decoded form, so both are compared decoded.
+			List<string> allKeywords = new List<string> (suggested_topics.Split (line_separators).Select (s => HttpUtility.UrlDecode (s)));
  			allKeywords.AddRange (keywords);
 			allKeywords.Sort ();
 			string last_keyword = "";
@@ -719,7 +720,7 @@ namespace ElbeRel
 					if (keywords.Contains (allKeywords [i])) {
 						selected = true;
 					}
-					AddTopic (HttpUtility.UrlDecode (allKeywords [i]), selected);
+					AddTopic (allKeywords [i], selected);
 				}
 			}
 			allKeywords.Sort ();

@@ -218,16 +218,17 @@ namespace ElbeRel
             ReferenceURL = referenceUri;
         }
         /// <summary>
-        /// The item is filled from the first top-level node whose name is Media. Parse errors land
-        /// in LastError and never reach the caller.
+        /// The item gets the defaults of the parameterless constructor, then is filled from the
+        /// first top-level node whose name is Media. Parse errors land in LastError and never
+        /// reach the caller.
         /// </summary>
-        public MondoMedia(ref String xmlStr)
+        public MondoMedia(ref String xmlStr) : this()
         {
             FromXmlString(ref xmlStr);
         }
         /// <summary>
-        /// This overload also sets only the given fields and skips the defaults of the
-        /// parameterless constructor.
+        /// Like the three-argument overload, this one sets only the given fields and skips the
+        /// defaults of the parameterless constructor.
         /// </summary>
         public MondoMedia(TelritroMediaType type, String mediaUri, String referenceUri, String title, String imageUri)
         {
@@ -321,12 +322,12 @@ namespace ElbeRel
             else
                 node.SetAttribute("Deselected", "0");
 
-            // A minimum value means "never updated", so no Date attribute is written. Otherwise
-            // the date is written as 14 digits, for example 20240102030405.
+            // A minimum value means "never updated", so no LastUpdated attribute is written.
+            // Otherwise the date is written as 14 digits, for example 20240102030405.
             if (LastUpdatedUtc > DateTime.MinValue)
             {
                 string date = LastUpdatedUtc.ToString("yyyyMMddHHmmss");
-                node.SetAttribute("Date", date);
+                node.SetAttribute("LastUpdated", date);
 
             }
 

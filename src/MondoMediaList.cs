@@ -761,8 +761,8 @@ namespace ElbeRel
             int result = -1;
             int count = MediaCount;
             if (startingIndex <= 0) {
-                // From the end of the list
-                for (int i=count-1; i>0; i--) {
+                // From the end of the list, down to the first item unless it is the start
+                for (int i=count-1; i>=0 && i!=startingIndex; i--) {
                     MondoMedia aMedia = GetMediaByIndex(i);
                     if (aMedia != null && aMedia.MediaPlayable && !aMedia.Deselected) {
                         result = i;
@@ -771,7 +771,7 @@ namespace ElbeRel
                 }
             } else {
                 // From the starting point
-                for (int i=startingIndex-1; i>0; i--) {
+                for (int i=startingIndex-1; i>=0; i--) {
                     MondoMedia aMedia = GetMediaByIndex(i);
                     if (aMedia != null && aMedia.MediaPlayable && !aMedia.Deselected) {
                         result = i;

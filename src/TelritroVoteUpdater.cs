@@ -126,7 +126,7 @@ namespace ElbeRel
 						// The text is stored unchecked; null makes RetrieveVotes return null.
 						mVotes = voteString;
 					}
-					else
+					else if (!string.IsNullOrWhiteSpace(voteString))
 					{
 						mVotes = mVotes + "," + voteString;
 					}
