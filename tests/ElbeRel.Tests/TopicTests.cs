@@ -48,6 +48,11 @@ namespace ElbeRel.Tests
 			// Registration takes exactly 3 keywords.
 			TopicAccount.CreateInWizard(phone, "Whale watch", "ocean");
 			Assert.Contains("Select at least 3 keyword combinations", phone.Screen());
+			// A picked suggestion that the server sends URL-encoded is listed once, ticked; a second tap unpicks it.
+			string picked = phone.Do("tap topicRecommendButton", "tap NORTHERN LIGHTS", "screen");
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(picked, "#topicListItemTitle \"NORTHERN LIGHTS\""));
+			Assert.Matches("#topicListItemTitle \"NORTHERN LIGHTS\"\\s+TextView #topicListPlusMinus \"×\"", picked);
+			phone.Do("tap NORTHERN LIGHTS", "tap topicsKeywordBackButton");
 			phone.Do("type topicKeywordEntry humpback", "tap topicKeywordEntryButton", "tap topicCreateButton");
 			phone.WaitFor("#registrationPage7");
 
