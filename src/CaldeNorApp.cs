@@ -26,7 +26,7 @@ namespace ElbeRel
         public MondoConfig mConfig = null;
         public MondoMediaList mMediaList = null;
         private MondoMediaListHelper mMediaListHelper = null;
-        private bool mGettingMediaList = false;
+        private int mGettingMediaList = 0;
         private Timer mTimerService = null;
 
         private int mPlayIndex = -1;
@@ -649,10 +649,10 @@ namespace ElbeRel
             try
             {
                 bool result = false;
-                if (!mGettingMediaList)
+                // Checked and set in one step, so a timer tick and a caller cannot both start a fetch.
+                if (System.Threading.Interlocked.CompareExchange(ref mGettingMediaList, 1, 0) == 0)
                 {
                     MondoAndroidHelper.LogDebug("CaldeNorApp.DoGetMediaList starts...");
-                    mGettingMediaList = true;
                     try
                     {
                     MondoMediaSearchResult searchResult = await mMediaListHelper.GetMediaListBySearchID(mConfig.RegistrationKey, SearchID, "");
@@ -694,7 +694,7 @@ namespace ElbeRel
                     }
                     finally
                     {
-                        mGettingMediaList = false;
+                        mGettingMediaList = 0;
                         GetMediaListRequested = false;                        
                         MondoAndroidHelper.LogDebug("CaldeNorApp.DoGetMediaList done.[" + result.ToString() + "]");
                     }

@@ -284,7 +284,8 @@ namespace ElbeRel
 
  			topicConfirmDeleteButton.Clickable = true;
 			topicConfirmDeleteButton.Click += delegate {
-				DeleteCurrentAlert ();
+				if (!DeleteCurrentAlert ())
+					return;
 				topicEntryForm.Visibility = ViewStates.Visible;
 				topicConfirmDelete.Visibility = ViewStates.Gone;
 				topicEntryInner.Visibility = ViewStates.Gone;
@@ -498,11 +499,11 @@ namespace ElbeRel
 
 		}
 
-		public void DeleteCurrentAlert ()
+		public bool DeleteCurrentAlert ()
 		{
 			if (current_topic.alert_id == "0") {
 				ResetCurrentAlert ();
-				return;
+				return true;
 			}
 
 			try {
@@ -517,16 +518,16 @@ namespace ElbeRel
 				if (!string.IsNullOrEmpty (result) && result != "1") {
 					all_topics.Remove (current_topic.alert_id);
 					ResetCurrentAlert ();
-					return;
+					return true;
 				}
 
 
-				return;
+				return false;
 			} catch (System.Exception e) {
 				MondoAndroidHelper.LogException ("MondoAlertsHelper.SaveCurrentAlert", e);
 			}
 
-
+			return false;
 		}
 
 		public void FetchAlerts ()
@@ -783,7 +784,7 @@ namespace ElbeRel
 			}
 			TopicError = string.Empty;
 
-			if (!keywords.Contains (topicKeywordEntry.Text)) {
+			if (!keywords.Contains (text)) {
 				keywords.Add (text);
 			}
 

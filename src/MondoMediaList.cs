@@ -362,7 +362,7 @@ namespace ElbeRel
             }
             playerNode.SetAttribute("MediaType", mMediaType.ToString());
 			// Only the date is written, so the time of day is lost on reload.
-			playerNode.SetAttribute("LastUpdateTime", mLastUpdate.ToString("dd/MM/yyyy"));
+			playerNode.SetAttribute("LastUpdateTime", mLastUpdate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture));
             if (!string.IsNullOrEmpty(mFileName)) { playerNode.SetAttribute("FileName", System.Web.HttpUtility.HtmlEncode(mFileName)); }
 			playerNode.SetAttribute("Heading1", System.Web.HttpUtility.HtmlEncode(mHeading1));
 			playerNode.SetAttribute("Heading2", System.Web.HttpUtility.HtmlEncode(mHeading2));
@@ -426,7 +426,7 @@ namespace ElbeRel
 					{
                         if (attr.Value != "null")
                         {
-							mLastUpdate = DateTime.Parse(attr.Value, mCultureEN_CA);
+							mLastUpdate = DateTime.ParseExact(attr.Value, "dd/MM/yyyy", CultureInfo.InvariantCulture);
                             mIsChanged = false;
                         }
                         else

@@ -391,8 +391,7 @@ namespace ElbeRel
 				if (!String.IsNullOrWhiteSpace(responseString))
 				{
 					MondoAndroidHelper.LogDebug("MondoMediaListHelper UpdateQAListResult successfully. Response:" + responseString);
-					// Not disposed here, unlike the using block in GetMediaListBySearchID.
-					var answer = new MondoProfileAnswer();
+					using var answer = new MondoProfileAnswer();
 					if (answer.FromXmlString(ref responseString))
 					{
 						if (answer.Result == 0)

@@ -76,8 +76,9 @@ namespace ElbeRel
         {
             if(node.Name == "Profile")
             {
-                // Only the media lists are reset. A missing or unparsable Owner, Result, Error or
-                // SearchID attribute leaves the value from before this call.
+                // Only the media lists are disposed and reset. A missing or unparsable Owner,
+                // Result, Error or SearchID attribute leaves the value from before this call.
+                mMediaLists.ForEach(l => l.Dispose());
                 mMediaLists.Clear();
 
                 //get general

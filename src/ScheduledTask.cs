@@ -23,20 +23,27 @@ namespace ElbeRel
 			Action = action;
 			Timer = new Timer
 			{
-				Interval = timeoutMs
+				Interval = timeoutMs,
+				AutoReset = false
 			};
 			Timer.Elapsed += TimerElapsed;
 		}
 
 		private void TimerElapsed(object sender, ElapsedEventArgs e)
 		{
-			// The timer would repeat by default; stopping and detaching here makes it fire once.
-			// The action runs on a thread-pool thread.
+			// AutoReset is off, so the timer fires once; stopping and detaching here lets it go.
+			// The action runs on a thread-pool thread, and completion is raised even if it throws.
 			Timer.Stop();
 			Timer.Elapsed -= TimerElapsed;
 			Timer = null;
-			Action();
-			TaskComplete(this, EventArgs.Empty);
+			try
+			{
+				Action();
+			}
+			finally
+			{
+				TaskComplete(this, EventArgs.Empty);
+			}
 		}
 	}
 

@@ -45,10 +45,11 @@ namespace ElbeRel
 				// packed values, not per channel.
 				int val = Color.Argb(0, b, g, r).ToArgb();
 
-				mean += val;
-				// Deviation is taken from the running mean so far, not from the final mean.
-				double counts = mean / count;
-				totalVariance += System.Math.Pow(val - counts, 2);
+				// The running mean and squared deviation are updated together (Welford), so
+				// totalVariance ends as the sum of squares from the final mean.
+				double delta = val - mean;
+				mean += delta / count;
+				totalVariance += delta * (val - mean);
 
 				index += 4;
 			}
