@@ -7,7 +7,8 @@ namespace ElbeRel
 {
     /// <summary>
     /// With opt-out serialization every public property is written to JSON, including AdID,
-    /// AdTimeOut, AdDesc and the read-only IsAdMedia, even without JsonProperty.
+    /// AdTimeOut, AdDesc and the read-only IsAdMedia, even without JsonProperty. PlayURL is left
+    /// out, since it throws for an item without an absolute URL.
     /// </summary>
     [JsonObject(MemberSerialization.OptOut)]
     public class MondoMedia : MondoXmlObject
@@ -177,6 +178,7 @@ namespace ElbeRel
                 SearchID = this.SearchID,
                 JobID = this.JobID,
                 DogFoodText = this.DogFoodText,
+                MediaPlayable = this.MediaPlayable,
                 VectorWidth = this.VectorWidth,
                 VectorHeight = this.VectorHeight,
                 MediaDomReloaded = this.MediaDomReloaded,
@@ -196,6 +198,7 @@ namespace ElbeRel
             mondoMedia.Deselected = this.Deselected;
             return mondoMedia;
         }
+        [JsonIgnore]
         public string PlayURL
         {
             get

@@ -25,6 +25,19 @@ namespace ElbeRel.Tests
 		}
 
 		[Fact]
+		public void AListWithAnUnplayableItemWithoutAUrlIsSavedAndRestoredAsTheAppDoesIt()
+		{
+			var list = new MondoMediaList();
+			list.MediaItems.Add(new MondoMedia { ID = "5", MediaPlayable = false });
+			// As saveMediaList and loadSavedMediaList do.
+			string saved = Newtonsoft.Json.JsonConvert.SerializeObject(list, new Newtonsoft.Json.JsonSerializerSettings { ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore });
+			var restored = new MondoMediaList();
+			restored.Copy(Newtonsoft.Json.JsonConvert.DeserializeObject<MondoMediaList>(saved));
+			Assert.Equal("5", restored.MediaItems[0].ID);
+			Assert.False(restored.MediaItems[0].MediaPlayable);
+		}
+
+		[Fact]
 		public void ThePreviousSelectedItemCanBeTheFirst()
 		{
 			var list = new MondoMediaList();
