@@ -239,6 +239,7 @@ namespace ElbeRel
 					topicEmailButtonImage.SetImageResource (Resource.Drawable.user_setting_switch_on);
 					defaultAllowEmail = true;
 				}
+				current_topic.allow_email = defaultAllowEmail;
 			};
 
 			LinearLayout topicNotificationButton = mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.topicNotificationButton);
@@ -254,6 +255,7 @@ namespace ElbeRel
 					topicNotificationButtonImage.SetImageResource (Resource.Drawable.user_setting_switch_on);
 					defaultAllowNotification = true;
 				}
+				current_topic.allow_notification = defaultAllowNotification;
 			};
 
 

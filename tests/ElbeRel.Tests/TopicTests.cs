@@ -69,12 +69,18 @@ namespace ElbeRel.Tests
 			Assert.Contains("\"HUMPBACK\"", editor);
 			// The only topic cannot be deleted.
 			Assert.DoesNotContain("#topicConfirmDeleteButton", phone.Do("tap topicDeleteButton", "screen"));
-			phone.Do("type topicTitleEntry Sea and sky", "tap topicSaveButton");
+			// The topic's e-mail switch is turned over and saved with it.
+			string email = System.Text.RegularExpressions.Regex.Match(editor, "#topicEmailButtonImage image=(\\w+)").Groups[1].Value;
+			Assert.NotEqual("", email);
+			phone.Do("type topicTitleEntry Sea and sky", "tap topicEmailButton", "tap topicSaveButton");
 
 			phone = new Phone(phone.Data);
 			phone.WaitFor("SCREEN PlayerActivity");
 			phone.Do("tap tagCloudAlertsButton", "tap SEA AND SKY");
 			phone.WaitFor("url=https://www.clipvault.example/watch/1001");
+			string reopened = phone.Do("tap tagCloudAlertsButton", "tap tagCloudTagAlert", "screen");
+			Assert.Contains("#topicEmailButtonImage image=", reopened);
+			Assert.DoesNotContain("#topicEmailButtonImage image=" + email, reopened);
 		}
 	}
 
