@@ -239,6 +239,7 @@ namespace ElbeRel
 					topicEmailButtonImage.SetImageResource (Resource.Drawable.user_setting_switch_on);
 					defaultAllowEmail = true;
 				}
+				current_topic.allow_email = defaultAllowEmail;
 			};
 
 			LinearLayout topicNotificationButton = mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.topicNotificationButton);
@@ -254,6 +255,7 @@ namespace ElbeRel
 					topicNotificationButtonImage.SetImageResource (Resource.Drawable.user_setting_switch_on);
 					defaultAllowNotification = true;
 				}
+				current_topic.allow_notification = defaultAllowNotification;
 			};
 
 
@@ -284,7 +286,8 @@ namespace ElbeRel
 
  			topicConfirmDeleteButton.Clickable = true;
 			topicConfirmDeleteButton.Click += delegate {
-				DeleteCurrentAlert ();
+				if (!DeleteCurrentAlert ())
+					return;
 				topicEntryForm.Visibility = ViewStates.Visible;
 				topicConfirmDelete.Visibility = ViewStates.Gone;
 				topicEntryInner.Visibility = ViewStates.Gone;
@@ -498,11 +501,11 @@ namespace ElbeRel
 
 		}
 
-		public void DeleteCurrentAlert ()
+		public bool DeleteCurrentAlert ()
 		{
 			if (current_topic.alert_id == "0") {
 				ResetCurrentAlert ();
-				return;
+				return true;
 			}
 
 			try {
@@ -517,16 +520,16 @@ namespace ElbeRel
 				if (!string.IsNullOrEmpty (result) && result != "1") {
 					all_topics.Remove (current_topic.alert_id);
 					ResetCurrentAlert ();
-					return;
+					return true;
 				}
 
 
-				return;
+				return false;
 			} catch (System.Exception e) {
 				MondoAndroidHelper.LogException ("MondoAlertsHelper.SaveCurrentAlert", e);
 			}
 
-
+			return false;
 		}
 
 		public void FetchAlerts ()
@@ -708,7 +711,8 @@ namespace ElbeRel
 			LinearLayout topicList = mPlayerActivity.FindViewById<LinearLayout> (Resource.Id.topicList);
 			topicList.RemoveAllViews ();
 
-			List<string> allKeywords = new List<string> (suggested_topics.Split (line_separators));
+			// Suggestions come URL-encoded; keywords hold the decoded form, so both are compared decoded.
+			List<string> allKeywords = new List<string> (suggested_topics.Split (line_separators).Select (s => HttpUtility.UrlDecode (s)));
  			allKeywords.AddRange (keywords);
 			allKeywords.Sort ();
 			string last_keyword = "";
@@ -719,7 +723,7 @@ namespace ElbeRel
 					if (keywords.Contains (allKeywords [i])) {
 						selected = true;
 					}
-					AddTopic (HttpUtility.UrlDecode (allKeywords [i]), selected);
+					AddTopic (allKeywords [i], selected);
 				}
 			}
 			allKeywords.Sort ();
@@ -782,7 +786,7 @@ namespace ElbeRel
 			}
 			TopicError = string.Empty;
 
-			if (!keywords.Contains (topicKeywordEntry.Text)) {
+			if (!keywords.Contains (text)) {
 				keywords.Add (text);
 			}
 

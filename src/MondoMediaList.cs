@@ -362,7 +362,7 @@ namespace ElbeRel
             }
             playerNode.SetAttribute("MediaType", mMediaType.ToString());
 			// Only the date is written, so the time of day is lost on reload.
-			playerNode.SetAttribute("LastUpdateTime", mLastUpdate.ToString("dd/MM/yyyy"));
+			playerNode.SetAttribute("LastUpdateTime", mLastUpdate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture));
             if (!string.IsNullOrEmpty(mFileName)) { playerNode.SetAttribute("FileName", System.Web.HttpUtility.HtmlEncode(mFileName)); }
 			playerNode.SetAttribute("Heading1", System.Web.HttpUtility.HtmlEncode(mHeading1));
 			playerNode.SetAttribute("Heading2", System.Web.HttpUtility.HtmlEncode(mHeading2));
@@ -426,7 +426,7 @@ namespace ElbeRel
 					{
                         if (attr.Value != "null")
                         {
-							mLastUpdate = DateTime.Parse(attr.Value, mCultureEN_CA);
+							mLastUpdate = DateTime.ParseExact(attr.Value, "dd/MM/yyyy", CultureInfo.InvariantCulture);
                             mIsChanged = false;
                         }
                         else
@@ -761,8 +761,8 @@ namespace ElbeRel
             int result = -1;
             int count = MediaCount;
             if (startingIndex <= 0) {
-                // From the end of the list
-                for (int i=count-1; i>0; i--) {
+                // From the end of the list, down to the first item unless it is the start
+                for (int i=count-1; i>=0 && i!=startingIndex; i--) {
                     MondoMedia aMedia = GetMediaByIndex(i);
                     if (aMedia != null && aMedia.MediaPlayable && !aMedia.Deselected) {
                         result = i;
@@ -771,7 +771,7 @@ namespace ElbeRel
                 }
             } else {
                 // From the starting point
-                for (int i=startingIndex-1; i>0; i--) {
+                for (int i=startingIndex-1; i>=0; i--) {
                     MondoMedia aMedia = GetMediaByIndex(i);
                     if (aMedia != null && aMedia.MediaPlayable && !aMedia.Deselected) {
                         result = i;
