@@ -164,7 +164,7 @@ namespace ElbeRel
                     edit_timer.Elapsed += (Object obj, ElapsedEventArgs elapsed) =>
                     {
                         MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel edit button timer stopped");
-                        carousel_edit_button.SetImageResource(Resource.Drawable.btnBottomDScanUp);
+                        mPlayerActivity.RunOnUiThread(() => carousel_edit_button.SetImageResource(Resource.Drawable.btnBottomDScanUp));
                         edit_timer.Stop();
                     };
                     edit_timer.Start();
@@ -190,7 +190,7 @@ namespace ElbeRel
 						share_timer.Elapsed += (Object obj, ElapsedEventArgs elapsed) =>
 						{
 							MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel share button timer stopped");
-							carousel_share_button.SetImageResource(Resource.Drawable.btnBottomTelritroDScanUp);
+							mPlayerActivity.RunOnUiThread(() => carousel_share_button.SetImageResource(Resource.Drawable.btnBottomTelritroDScanUp));
 							share_timer.Stop();
 						};
 						share_timer.Start();
@@ -220,7 +220,7 @@ namespace ElbeRel
                     dom_timer.Elapsed += (Object obj, ElapsedEventArgs elapsed) =>
                     {
                         MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel dom button timer stopped");
-                        carousel_dom_button.SetImageResource(Resource.Drawable.btnBottomDomDScanUp);
+                        mPlayerActivity.RunOnUiThread(() => carousel_dom_button.SetImageResource(Resource.Drawable.btnBottomDomDScanUp));
                         dom_timer.Stop();
                     };
                     dom_timer.Start();
@@ -255,7 +255,7 @@ namespace ElbeRel
                     mute_timer.Elapsed += (Object obj, ElapsedEventArgs elapsed) =>
                     {
                         MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel mute button timer stopped");
-                        ShowMuteStatus(carousel_mute_button);
+                        mPlayerActivity.RunOnUiThread(() => ShowMuteStatus(carousel_mute_button));
                         mute_timer.Stop();
                     };
                     mute_timer.Start();
@@ -274,7 +274,7 @@ namespace ElbeRel
                     options_timer.Elapsed += (Object obj, ElapsedEventArgs elapsed) =>
                     {
                         MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel options button timer stopped");
-                        carousel_options_button.SetImageResource(Resource.Drawable.btnBottomOptionsDScanUp);
+                        mPlayerActivity.RunOnUiThread(() => carousel_options_button.SetImageResource(Resource.Drawable.btnBottomOptionsDScanUp));
                         options_timer.Stop();
                     };
                     options_timer.Start();
@@ -300,7 +300,7 @@ namespace ElbeRel
                     search_timer.Elapsed += (Object obj, ElapsedEventArgs elapsed) =>
                     {
                         MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel search button timer stopped");
-                        carousel_search_button.SetImageResource(Resource.Drawable.btnBottomSearchDScanUp);
+                        mPlayerActivity.RunOnUiThread(() => carousel_search_button.SetImageResource(Resource.Drawable.btnBottomSearchDScanUp));
                         search_timer.Stop();
                     };
                     search_timer.Start();
@@ -524,6 +524,17 @@ namespace ElbeRel
             Boolean landscape = (overall_width > overall_height);
             
             MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel updating  " + cur_count + " - " + mContext.mMediaList.MediaCount);
+
+            // A shown carousel rotated since the last draw is drawn again in full, so the tiles get the
+            // new orientation's sizes, the old strip goes and every item is added again. The boxes
+            // unticked since it opened still count.
+            if (carouselObjectLayout != null && landscape != is_landscape && carouselLayout.Visibility == ViewStates.Visible)
+            {
+                List<String> deselect = mWebViewClientGui.interaction_deselect;
+                DrawCarousel(mWebViewClientGui, carouselLayout);
+                mWebViewClientGui.interaction_deselect = deselect;
+                return;
+            }
 
             // The scroll view and its child layout are rebuilt only when there is none yet, or
             // when the orientation changed since the last draw. Otherwise new items are appended
@@ -955,7 +966,7 @@ namespace ElbeRel
                         {
                             MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + ((carouselScrollView as View).ScrollX + 2 * object_width));
                             scroll_timer.Stop();
-                            carouselScrollView.SmoothScrollTo((carouselScrollView as View).ScrollX + 2 * object_width, 0);
+                            mPlayerActivity.RunOnUiThread(() => carouselScrollView.SmoothScrollTo((carouselScrollView as View).ScrollX + 2 * object_width, 0));
                         };
                         scroll_timer.Start();
                     });
@@ -1033,7 +1044,7 @@ namespace ElbeRel
                         {
                             MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + ((carouselScrollViewVertical as View).ScrollY + 2 * object_height));
                             scroll_timer.Stop();
-                            carouselScrollViewVertical.SmoothScrollTo(0, (carouselScrollViewVertical as View).ScrollY + 2 * object_height);
+                            mPlayerActivity.RunOnUiThread(() => carouselScrollViewVertical.SmoothScrollTo(0, (carouselScrollViewVertical as View).ScrollY + 2 * object_height));
                         };
                         scroll_timer.Start();
                     });

@@ -116,6 +116,20 @@ namespace ElbeRel.Tests
 		}
 
 		[Fact]
+		public void ACarouselTurnedUprightBeforeTheNextPageArrivesIsOneUprightStripOfEveryItem()
+		{
+			var phone = Player();
+			Search(phone, "ocean OR space");
+			phone.WaitFor("url=https://www.clipvault.example/watch/1001");
+			phone.Do("rotate", "tap hamburger_open_button", "wait 2", "rotate");
+			string screen = phone.Do("scroll carousel_title 5000 0", "wait 2", "screen");
+			Assert.Contains("ObservableVerticalScrollView", screen);
+			Assert.DoesNotContain("ObservableHorizontalScrollView", screen);
+			Assert.Contains("#carousel_title \"Humpback whales breaching at dawn\"", screen);
+			Assert.Contains("#carousel_title \"Milky Way time-lapse in the desert\"", screen);
+		}
+
+		[Fact]
 		public void NewerScriptsAreStoredAndUsedOlderOrEqualOnesAreLeftAlone()
 		{
 			string data = Path.Combine(Path.GetTempPath(), "caldenor-test-" + Guid.NewGuid().ToString("N"));
