@@ -50,13 +50,17 @@ namespace com.alvoro.caldenor
                 snap_timer.AutoReset = false;
                 snap_timer.Interval = 200;
                 snap_timer.Enabled = false;
-                // System.Timers.Timer fires on a thread-pool thread, not the UI thread.
+                // System.Timers.Timer fires on a thread-pool thread, not the UI thread, so the scroll
+                // is posted to the main loop.
                 snap_timer.Elapsed += (obj, elapsed) =>
                 {
                     ElbeRel.MondoAndroidHelper.LogDebug("MondoCarousel.DrawCarousel snapping " + ScrollY);
                     snap_timer.Stop();
-                    ScrollToObject(current_object - display_objects / 2);
-                    snapping = false;
+                    new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() =>
+                    {
+                        ScrollToObject(current_object - display_objects / 2);
+                        snapping = false;
+                    });
                 };
 
                 snap_timer.Start();
@@ -65,6 +69,11 @@ namespace com.alvoro.caldenor
 
         protected override void Dispose(bool disposing)
         {
+            // A snap still pending would scroll the view after it is gone.
+            if (disposing && snap_timer != null)
+            {
+                snap_timer.Dispose();
+            }
             base.Dispose(disposing);
         }
 
@@ -88,9 +97,11 @@ namespace com.alvoro.caldenor
                     {
                         ElbeRel.MondoAndroidHelper.LogDebug("MondoCarousel.DrawCarousel snapping " + ScrollY);
                         snap_timer.Stop();
-                        SnapToNearest();
-
-                        snapping = false;
+                        new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() =>
+                        {
+                            SnapToNearest();
+                            snapping = false;
+                        });
                     };
 
                     snap_timer.Start();
@@ -122,8 +133,11 @@ namespace com.alvoro.caldenor
                     {
                         ElbeRel.MondoAndroidHelper.LogDebug("MondoCarousel.DrawCarousel snapping " + ScrollY);
                         snap_timer.Stop();
-                        SnapToNearest();
-                        snapping = false;
+                        new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() =>
+                        {
+                            SnapToNearest();
+                            snapping = false;
+                        });
                     };
                     snap_timer.Start();
                 }
