@@ -21,6 +21,8 @@ namespace ElbeRel
 		Activity context;
 
 		int item_resource;
+		// The action button's label as the row layout gives it, for every row but the first.
+		string button_text;
 
 		public CustomClickableAdapter(Activity context, int item_resource, string[] items) : base() {
 			this.context = context;
@@ -54,7 +56,7 @@ namespace ElbeRel
 
 			if (view == null)
 			{
-				view = context.LayoutInflater.Inflate( Resource.Layout.layout_compose_attachments, parent, false);
+				view = context.LayoutInflater.Inflate( item_resource, parent, false);
 				new_view = true;
 			}
 
@@ -64,8 +66,12 @@ namespace ElbeRel
 
 			Button button = view.FindViewById<Button>( Resource.Id.action_button );
 			button.Typeface = app.main_bold_font;
+			if( new_view )
+				button_text = button.Text;
 			if( position == 0 )
 				button.Text = "ADD";
+			else
+				button.Text = button_text;
 
 			// The position travels in a tag because recycled rows change position while keeping
 			// their handler.

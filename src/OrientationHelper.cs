@@ -73,7 +73,7 @@ namespace ElbeRel
 
 				double diagonal = Math.Sqrt( Math.Pow(width_inches, 2) + Math.Pow(height_inches, 2) );
 
-				if( diagonal >= 4 )
+				if( diagonal >= 7 )
 				{
 					is_tablet = true;
 				}

@@ -130,6 +130,18 @@ namespace ElbeRel.Tests
 		}
 
 		[Fact]
+		public void AnActionRowReusedForALaterRowLosesTheFirstRowsAddLabel()
+		{
+			new Phone();
+			var adapter = new CustomClickableAdapter(Host.CurrentActivity, Resource.Layout.layout_compose_attachments, new[] { "first", "second" });
+			Android.Views.View row = adapter.GetView(0, null, null);
+			Assert.Equal("ADD", row.FindViewById<Android.Widget.Button>(Resource.Id.action_button).Text);
+			adapter.GetView(1, row, null);
+			Assert.Equal("second", row.FindViewById<Android.Widget.TextView>(Resource.Id.main_title).Text);
+			Assert.NotEqual("ADD", row.FindViewById<Android.Widget.Button>(Resource.Id.action_button).Text);
+		}
+
+		[Fact]
 		public void NewerScriptsAreStoredAndUsedOlderOrEqualOnesAreLeftAlone()
 		{
 			string data = Path.Combine(Path.GetTempPath(), "caldenor-test-" + Guid.NewGuid().ToString("N"));

@@ -34,6 +34,8 @@ namespace ElbeRel.Tests
 			string email = NewEmail();
 			var phone = new Phone();
 			phone.WaitFor("#registrationPage1");
+			// The phone's 5.2 inch screen is no tablet's, so the wizard is held upright.
+			Assert.Equal(Android.Content.PM.ScreenOrientation.Portrait, Host.CurrentActivity.RequestedOrientation);
 			// The slides are the server's; Back from the account page shows step 1, whose tap leads back to it.
 			Assert.Contains("Your profile follows you to all devices.", phone.Do("tap registrationPage1", "back", "screen"));
 			phone.Do("tap registrationPage2");
