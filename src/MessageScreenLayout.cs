@@ -26,16 +26,20 @@ namespace ElbeRel
         mTimerHideMessage = new Timer();
         mTimerHideMessage.Interval = 2000;
         mTimerHideMessage.Enabled = false;
-        // Elapsed fires on a worker thread, which is why DoShowMessage sends its UI work to the UI
-        // thread.
+        // Elapsed fires on a worker thread, so the deadline is read on the UI thread, where
+        // ShowMessage shows its message and stores its deadline; a poll in between would hide the
+        // new message.
         mTimerHideMessage.Elapsed += delegate
         {
-            if (DateTime.Now > mTimeToHideMessage)
+            mParentActivity.RunOnUiThread(() =>
             {
-                mTimeToHideMessage = DateTime.MaxValue;
-                mTimerHideMessage.Stop();
-                DoShowMessage(string.Empty);
-            }
+                if (DateTime.Now > mTimeToHideMessage)
+                {
+                    mTimeToHideMessage = DateTime.MaxValue;
+                    mTimerHideMessage.Stop();
+                    DoShowMessage(string.Empty);
+                }
+            });
         };
         // DateTime.MaxValue means there is no deadline, so a poll never hides the message.
         mTimeToHideMessage = DateTime.MaxValue;
