@@ -132,7 +132,7 @@ namespace ElbeRel.Tests
 		[Fact]
 		public void AnActionRowReusedForALaterRowLosesTheFirstRowsAddLabel()
 		{
-			new Phone();
+			new Phone().WaitFor("#registrationPage1");
 			var adapter = new CustomClickableAdapter(Host.CurrentActivity, Resource.Layout.layout_compose_attachments, new[] { "first", "second" });
 			Android.Views.View row = adapter.GetView(0, null, null);
 			Assert.Equal("ADD", row.FindViewById<Android.Widget.Button>(Resource.Id.action_button).Text);
