@@ -23,8 +23,8 @@ namespace com.alvoro.caldenor
 
 
 		/// <summary>
-		/// object_width must be set to a non-zero value before any snap runs, or SnapToNearest
-		/// divides by zero.
+		/// Snaps need object_width; while it is 0 (the tag cloud never sets it) SnapToNearest
+		/// leaves the view where it is.
 		/// </summary>
 		public int window_width = 0;
 		public int object_width = 0;
@@ -166,6 +166,7 @@ namespace com.alvoro.caldenor
 
         //Snap to current nearest media
         public void SnapToNearest(){
+			if (object_width == 0) return;
 			int value = ScrollX;
 			int item = value / object_width;
             // With object_width 200 and ScrollX 350: 350 % 200 = 150 > 100, so the view snaps to

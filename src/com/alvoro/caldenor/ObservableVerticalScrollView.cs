@@ -22,7 +22,8 @@ namespace com.alvoro.caldenor
 
         /// <summary>
         /// These public layout values are expected to be set by the owner before snapping;
-        /// object_height 0 makes SnapToNearest divide by zero.
+        /// while object_height is 0 (the tag cloud never sets it) SnapToNearest leaves the view
+        /// where it is.
         /// </summary>
         public int window_height = 0;
         public int object_height = 0;
@@ -182,6 +183,7 @@ namespace com.alvoro.caldenor
         //Snap to current nearest media
         public void SnapToNearest()
         {
+            if (object_height == 0) return;
             int value = ScrollY;
             int item = value / object_height;
             // Rounds to the nearest item: with object_height 300, ScrollY 460 gives 460 % 300 =
