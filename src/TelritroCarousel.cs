@@ -957,6 +957,8 @@ namespace ElbeRel
                     
                     // After 50 ms the strip scrolls two slots further so the new loading tile
                     // comes into view. The delay lets the layout requests above take effect first.
+                    // The timer holds the strip it was started for, which a redraw in the meantime
+                    // may have replaced.
                     mPlayerActivity.RunOnUiThread(() =>
                     {
                         scroll_timer = new System.Timers.Timer();
@@ -964,9 +966,9 @@ namespace ElbeRel
                         scroll_timer.Enabled = false;
                         scroll_timer.Elapsed += (sender, e) => 
                         {
-                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + ((carouselScrollView as View).ScrollX + 2 * object_width));
+                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + ((view as View).ScrollX + 2 * object_width));
                             scroll_timer.Stop();
-                            mPlayerActivity.RunOnUiThread(() => carouselScrollView.SmoothScrollTo((carouselScrollView as View).ScrollX + 2 * object_width, 0));
+                            mPlayerActivity.RunOnUiThread(() => view.SmoothScrollTo((view as View).ScrollX + 2 * object_width, 0));
                         };
                         scroll_timer.Start();
                     });
@@ -1042,9 +1044,9 @@ namespace ElbeRel
                         scroll_timer.Enabled = false;
                         scroll_timer.Elapsed += (sender, e) => 
                         {
-                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + ((carouselScrollViewVertical as View).ScrollY + 2 * object_height));
+                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + ((view as View).ScrollY + 2 * object_height));
                             scroll_timer.Stop();
-                            mPlayerActivity.RunOnUiThread(() => carouselScrollViewVertical.SmoothScrollTo(0, (carouselScrollViewVertical as View).ScrollY + 2 * object_height));
+                            mPlayerActivity.RunOnUiThread(() => view.SmoothScrollTo(0, (view as View).ScrollY + 2 * object_height));
                         };
                         scroll_timer.Start();
                     });
