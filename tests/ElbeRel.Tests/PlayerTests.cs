@@ -130,6 +130,32 @@ namespace ElbeRel.Tests
 		}
 
 		[Fact]
+		public void ACarouselTurnedUprightBeforeTheNextPageArrivesIsOneUprightStripOfEveryItem()
+		{
+			var phone = Player();
+			Search(phone, "ocean OR space");
+			phone.WaitFor("url=https://www.clipvault.example/watch/1001");
+			phone.Do("rotate", "tap hamburger_open_button", "wait 2", "rotate");
+			string screen = phone.Do("scroll carousel_title 5000 0", "wait 2", "screen");
+			Assert.Contains("ObservableVerticalScrollView", screen);
+			Assert.DoesNotContain("ObservableHorizontalScrollView", screen);
+			Assert.Contains("#carousel_title \"Humpback whales breaching at dawn\"", screen);
+			Assert.Contains("#carousel_title \"Milky Way time-lapse in the desert\"", screen);
+		}
+
+		[Fact]
+		public void AnActionRowReusedForALaterRowLosesTheFirstRowsAddLabel()
+		{
+			new Phone().WaitFor("#registrationPage1");
+			var adapter = new CustomClickableAdapter(Host.CurrentActivity, Resource.Layout.layout_compose_attachments, new[] { "first", "second" });
+			Android.Views.View row = adapter.GetView(0, null, null);
+			Assert.Equal("ADD", row.FindViewById<Android.Widget.Button>(Resource.Id.action_button).Text);
+			adapter.GetView(1, row, null);
+			Assert.Equal("second", row.FindViewById<Android.Widget.TextView>(Resource.Id.main_title).Text);
+			Assert.NotEqual("ADD", row.FindViewById<Android.Widget.Button>(Resource.Id.action_button).Text);
+		}
+
+		[Fact]
 		public void NewerScriptsAreStoredAndUsedOlderOrEqualOnesAreLeftAlone()
 		{
 			string data = Path.Combine(Path.GetTempPath(), "caldenor-test-" + Guid.NewGuid().ToString("N"));

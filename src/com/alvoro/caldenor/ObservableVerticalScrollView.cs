@@ -22,7 +22,8 @@ namespace com.alvoro.caldenor
 
         /// <summary>
         /// These public layout values are expected to be set by the owner before snapping;
-        /// object_height 0 makes SnapToNearest divide by zero.
+        /// while object_height is 0 (the tag cloud never sets it) SnapToNearest leaves the view
+        /// where it is.
         /// </summary>
         public int window_height = 0;
         public int object_height = 0;
@@ -50,13 +51,17 @@ namespace com.alvoro.caldenor
                 snap_timer.AutoReset = false;
                 snap_timer.Interval = 200;
                 snap_timer.Enabled = false;
-                // System.Timers.Timer fires on a thread-pool thread, not the UI thread.
+                // System.Timers.Timer fires on a thread-pool thread, not the UI thread, so the scroll
+                // is posted to the main loop.
                 snap_timer.Elapsed += (obj, elapsed) =>
                 {
                     ElbeRel.MondoAndroidHelper.LogDebug("MondoCarousel.DrawCarousel snapping " + ScrollY);
                     snap_timer.Stop();
-                    ScrollToObject(current_object - display_objects / 2);
-                    snapping = false;
+                    new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() =>
+                    {
+                        ScrollToObject(current_object - display_objects / 2);
+                        snapping = false;
+                    });
                 };
 
                 snap_timer.Start();
@@ -65,6 +70,11 @@ namespace com.alvoro.caldenor
 
         protected override void Dispose(bool disposing)
         {
+            // A snap still pending would scroll the view after it is gone.
+            if (disposing && snap_timer != null)
+            {
+                snap_timer.Dispose();
+            }
             base.Dispose(disposing);
         }
 
@@ -88,9 +98,11 @@ namespace com.alvoro.caldenor
                     {
                         ElbeRel.MondoAndroidHelper.LogDebug("MondoCarousel.DrawCarousel snapping " + ScrollY);
                         snap_timer.Stop();
-                        SnapToNearest();
-
-                        snapping = false;
+                        new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() =>
+                        {
+                            SnapToNearest();
+                            snapping = false;
+                        });
                     };
 
                     snap_timer.Start();
@@ -122,8 +134,11 @@ namespace com.alvoro.caldenor
                     {
                         ElbeRel.MondoAndroidHelper.LogDebug("MondoCarousel.DrawCarousel snapping " + ScrollY);
                         snap_timer.Stop();
-                        SnapToNearest();
-                        snapping = false;
+                        new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() =>
+                        {
+                            SnapToNearest();
+                            snapping = false;
+                        });
                     };
                     snap_timer.Start();
                 }
@@ -168,6 +183,7 @@ namespace com.alvoro.caldenor
         //Snap to current nearest media
         public void SnapToNearest()
         {
+            if (object_height == 0) return;
             int value = ScrollY;
             int item = value / object_height;
             // Rounds to the nearest item: with object_height 300, ScrollY 460 gives 460 % 300 =
