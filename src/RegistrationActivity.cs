@@ -385,15 +385,15 @@ namespace ElbeRel
             };
 
             FindViewById<TextView>(Resource.Id.txtEmail).Typeface = app.main_bold_font;
-            EditText mEmailEditField = (EditText)FindViewById<EditText>(Resource.Id.emailEditText);
+            EditText mEmailEditField = FindViewById<EditText>(Resource.Id.emailEditText);
             mEmailEditField.Typeface = app.main_font;
 
             FindViewById<TextView>(Resource.Id.txtEmailError).Typeface = app.main_bold_font;
-            EditText mPasswordEditField = (EditText)FindViewById<EditText>(Resource.Id.passwordEditText);
+            EditText mPasswordEditField = FindViewById<EditText>(Resource.Id.passwordEditText);
             mPasswordEditField.Typeface = app.main_font;
 
             FindViewById<TextView>(Resource.Id.txtPasswordError).Typeface = app.main_bold_font;
-            Button mForgotPasswordButton = (Button)FindViewById<Button>(Resource.Id.forgotPasswordButton);
+            Button mForgotPasswordButton = FindViewById<Button>(Resource.Id.forgotPasswordButton);
             mForgotPasswordButton.Typeface = app.main_bold_font;
 
             FindViewById<TextView>(Resource.Id.txtCountry).Typeface = app.main_bold_font;
@@ -401,7 +401,7 @@ namespace ElbeRel
 
             FindViewById<TextView>(Resource.Id.txtCountryError).Typeface = app.main_bold_font;
 
-            Button mFreeAccountButton = (Button)FindViewById<Button>(Resource.Id.freeAccountButton);
+            Button mFreeAccountButton = FindViewById<Button>(Resource.Id.freeAccountButton);
             mFreeAccountButton.Typeface = app.main_bold_font;
 
 
@@ -460,7 +460,7 @@ namespace ElbeRel
             opt_cancel_button.MovementMethod = new LinkMovementMethod();
 
             TextView opt_license_checkbox_error = FindViewById<TextView>(Resource.Id.opt_license_checkbox_error);
-            opt_license_checkbox_error.Typeface = app.main_bold_font; ;
+            opt_license_checkbox_error.Typeface = app.main_bold_font;
 
             TextView opt_license_text = FindViewById<TextView>(Resource.Id.opt_license_text);
             opt_license_text.Typeface = app.main_bold_font;
@@ -573,7 +573,7 @@ namespace ElbeRel
             MondoRegistrationDetails details = app.RegistrationDetails;
 
             // Set default registration display for user.
-            EditText mEmailEditField = (EditText)FindViewById<EditText>(Resource.Id.emailEditText);
+            EditText mEmailEditField = FindViewById<EditText>(Resource.Id.emailEditText);
             mEmailEditField.Text = details.EmailAddress;
 
             Spinner mCountrySpinnerField = FindViewById<Spinner>(Resource.Id.countrySpinner);
@@ -586,7 +586,7 @@ namespace ElbeRel
             MondoAndroidHelper.LogDebug("Registration Key = " + (string.IsNullOrWhiteSpace(details.RegistrationKey) ? "(none)" : "(set)"));
             MondoAndroidHelper.LogDebug("Registration State = " + details.RegistrationState.ToString());
 
-            Button optionsContinueButton = (Button)FindViewById<Button>(Resource.Id.opt_continue_button);
+            Button optionsContinueButton = FindViewById<Button>(Resource.Id.opt_continue_button);
             optionsContinueButton.Typeface = app.main_bold_font;
             optionsContinueButton.Click += new EventHandler(async (sender, e) => await AgreeOptions(sender, e));
         }
@@ -869,7 +869,7 @@ namespace ElbeRel
 
         private void FreeAccountButtonCheck()
         {
-            Button mFreeAccountButton = (Button)FindViewById<Button>(Resource.Id.freeAccountButton);
+            Button mFreeAccountButton = FindViewById<Button>(Resource.Id.freeAccountButton);
             int pl = mFreeAccountButton.PaddingLeft;
             int pt = mFreeAccountButton.PaddingTop;
             int pr = mFreeAccountButton.PaddingRight;
@@ -906,7 +906,7 @@ namespace ElbeRel
 
         private bool ValidatePassword()
         {
-            EditText mPasswordEditField = (EditText)FindViewById<EditText>(Resource.Id.passwordEditText);
+            EditText mPasswordEditField = FindViewById<EditText>(Resource.Id.passwordEditText);
             // A password must have at least 6 characters after trimming. The value that is stored
             // is trimmed, so leading and trailing spaces never reach the server.
             if (mPasswordEditField.Text.Trim().Length < 6)
@@ -925,7 +925,7 @@ namespace ElbeRel
 
         public bool ValidateEmail()
         {
-            EditText mEmailEditField = (EditText)FindViewById<EditText>(Resource.Id.emailEditText);
+            EditText mEmailEditField = FindViewById<EditText>(Resource.Id.emailEditText);
             if (string.IsNullOrEmpty(mEmailEditField.Text))
             {
                 mEmailAddress = "";
@@ -1088,7 +1088,7 @@ namespace ElbeRel
 
         private void SetTextViewError(int id, string errorMessage)
         {
-            TextView mTextField = (TextView)FindViewById<TextView>(id);
+            TextView mTextField = FindViewById<TextView>(id);
             if (string.IsNullOrWhiteSpace(errorMessage))
             {
                 mTextField.Text = "";
@@ -1122,7 +1122,7 @@ namespace ElbeRel
                     // The forgot-password button is shown only while the password error reads
                     // exactly the password_check text, ignoring case. Any other value, including
                     // empty, hides it.
-                    Button mFreeAccountButton = (Button)FindViewById<Button>(Resource.Id.forgotPasswordButton);
+                    Button mFreeAccountButton = FindViewById<Button>(Resource.Id.forgotPasswordButton);
                     string key = GetString(Resource.String.password_check);
                     if (value.Equals(key, StringComparison.CurrentCultureIgnoreCase))
                     {
@@ -1153,7 +1153,7 @@ namespace ElbeRel
             {
                 RunOnUiThread(() =>
                 {
-                    TextView mLicenseCheckboxErrorField = (TextView)FindViewById<TextView>(Resource.Id.opt_license_checkbox_error);
+                    TextView mLicenseCheckboxErrorField = FindViewById<TextView>(Resource.Id.opt_license_checkbox_error);
                     if (value)
                     {
                         mLicenseCheckboxErrorField.Visibility = ViewStates.Visible;
@@ -1378,13 +1378,13 @@ namespace ElbeRel
             MondoAndroidHelper.LogDebug("RegistrationActivity ResizeScreenElements " + dp_width + " - " + Application.Context.Resources.DisplayMetrics.WidthPixels + " - " + Application.Context.Resources.DisplayMetrics.DensityDpi);
             // Several captions are found as the first child of their page container, so they rely
             // on the inflated slide being child 0.
-            LinearLayout welcome_caption_layout = (LinearLayout)((LinearLayout)FindViewById<LinearLayout>(Resource.Id.registrationPage1)).GetChildAt(0);
-            LinearLayout step1_caption_layout = (LinearLayout)((LinearLayout)FindViewById<LinearLayout>(Resource.Id.registrationPage2)).GetChildAt(0);
+            LinearLayout welcome_caption_layout = (LinearLayout)FindViewById<LinearLayout>(Resource.Id.registrationPage1).GetChildAt(0);
+            LinearLayout step1_caption_layout = (LinearLayout)FindViewById<LinearLayout>(Resource.Id.registrationPage2).GetChildAt(0);
             LinearLayout step2_caption_layout = FindViewById<LinearLayout>(Resource.Id.regTopicLayout);
             LinearLayout step2_text_layout = FindViewById<LinearLayout>(Resource.Id.regAgreeLayout);
             LinearLayout step3_caption_layout = ((LinearLayout)FindViewById<LinearLayout>(Resource.Id.registrationPage5).GetChildAt(0));
             LinearLayout slideshow_layout = FindViewById<LinearLayout>(Resource.Id.slideshow_trialLayout);
-            LinearLayout license_text_layout = (LinearLayout)((LinearLayout)FindViewById<LinearLayout>(Resource.Id.registrationPage7)).GetChildAt(0);
+            LinearLayout license_text_layout = (LinearLayout)FindViewById<LinearLayout>(Resource.Id.registrationPage7).GetChildAt(0);
             LinearLayout.LayoutParams layout_params = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             // On wide screens such as tablets the captions are limited to 500 dp. At density 2.0
             // that is a width of 1000 px.
