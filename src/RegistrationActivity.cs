@@ -1122,15 +1122,15 @@ namespace ElbeRel
                     // The forgot-password button is shown only while the password error reads
                     // exactly the password_check text, ignoring case. Any other value, including
                     // empty, hides it.
-                    Button mFreeAccountButton = FindViewById<Button>(Resource.Id.forgotPasswordButton);
+                    Button mForgotPasswordButton = FindViewById<Button>(Resource.Id.forgotPasswordButton);
                     string key = GetString(Resource.String.password_check);
                     if (value.Equals(key, StringComparison.CurrentCultureIgnoreCase))
                     {
-                        mFreeAccountButton.Visibility = ViewStates.Visible;
+                        mForgotPasswordButton.Visibility = ViewStates.Visible;
                     }
                     else
                     {
-                        mFreeAccountButton.Visibility = ViewStates.Gone;
+                        mForgotPasswordButton.Visibility = ViewStates.Gone;
                     }
                 });
             }
