@@ -370,9 +370,9 @@ namespace ElbeRel
             {
                 FinishRegistration();
             };
-            View xbutton9 = RegistrationPage8.FindViewById<LinearLayout>(Resource.Id.footNote);
-            xbutton9.Clickable = true;
-            xbutton9.Click += delegate (object sender, EventArgs e)
+            View footNoteButton = RegistrationPage8.FindViewById<LinearLayout>(Resource.Id.footNote);
+            footNoteButton.Clickable = true;
+            footNoteButton.Click += delegate (object sender, EventArgs e)
             {
                 FinishRegistration();
             };
@@ -410,7 +410,7 @@ namespace ElbeRel
             mRegistrationKeyHelper = new TelritroRegistrationKeyHelper();
 
             mEmailEditField.TextChanged += mEmailEditField_TextChanged;
-            mEmailEditField.FocusChange += MEmailEditField_FocusChange;
+            mEmailEditField.FocusChange += mEmailEditField_FocusChange;
             mPasswordEditField.TextChanged += mPasswordEditField_TextChanged;
 
             mPasswordEditField.FocusChange += mPasswordEditField_FocusChange;
@@ -1067,7 +1067,7 @@ namespace ElbeRel
             FreeAccountButtonCheck();
         }
 
-        private void MEmailEditField_FocusChange(object sender, View.FocusChangeEventArgs e)
+        private void mEmailEditField_FocusChange(object sender, View.FocusChangeEventArgs e)
         {
             if (!e.HasFocus) { ValidateEmail(); } else { EmailError = ""; }
         }
