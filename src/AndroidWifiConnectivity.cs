@@ -26,7 +26,7 @@ namespace ElbeRel
 			}
 		}
 
-		protected void NotifySpots()
+		protected void NotifyNetworkStatusChanged()
 		{
 			OnNetworkStatusChanged (this, EventArgs.Empty);
 		}
@@ -70,7 +70,7 @@ namespace ElbeRel
 		{
 			MondoAndroidHelper.LogDebug ("Network Status Changed fired");
             UpdateCurrentConnectionStatus();
-            NotifySpots();
+            NotifyNetworkStatusChanged();
 		}
 
 		public void OnStop ()
