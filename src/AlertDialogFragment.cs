@@ -24,11 +24,11 @@ namespace ElbeRel
         {
             string title = string.IsNullOrWhiteSpace(DialogTitle) ? "Alert" : DialogTitle;
             string message = string.IsNullOrWhiteSpace(DialogMessage) ? "This is a alert" : DialogMessage;
-            string OKAction = string.IsNullOrWhiteSpace(OKText) ? "OK" : OKText;
+            string okAction = string.IsNullOrWhiteSpace(OKText) ? "OK" : OKText;
 
             var alert = new AlertDialog.Builder(Activity);
 
-            alert.SetPositiveButton(OKAction,  (sender, args) =>
+            alert.SetPositiveButton(okAction,  (sender, args) =>
             {
                 // The event is raised with null args and only if it has subscribers.
                 if (OnOKClicked != null)
@@ -40,8 +40,7 @@ namespace ElbeRel
 
             alert.SetMessage(message);
             alert.SetTitle(title);
-            var dialog = alert.Create();
-            return dialog;
+            return alert.Create();
         }
     }
 }
