@@ -83,8 +83,8 @@ namespace ElbeRel
                 }
             };
 
-            var demoApplication = (CaldeNorApp)Android.App.Application.Context;
-            demoApplication.TrackScreenView("VerificationScreen");
+            var app = (CaldeNorApp)Android.App.Application.Context;
+            app.TrackScreenView("VerificationScreen");
         }
 
         public override void OnBackPressed()
