@@ -311,11 +311,11 @@ namespace ElbeRel
 				// clock moves back past the stamp, the difference is negative and no update is
 				// reported.
 				var currenttime = DateTime.Now.Ticks;
-				var timeIndassits = TimeSpan.FromTicks (currenttime - LastTagCloudTextUpdate);
+				var timeSinceUpdate = TimeSpan.FromTicks (currenttime - LastTagCloudTextUpdate);
 
 				// Strictly more than one hour. For example, 1 h = 36,000,000,000 ticks, so a stamp
 				// exactly that old is still fresh and one tick later is expired.
-				if (timeIndassits.TotalHours > 1)
+				if (timeSinceUpdate.TotalHours > 1)
 					return true;
 
 				return false;
