@@ -852,21 +852,21 @@ namespace ElbeRel
             }
         }
 
-        private String ___AsyncJS = null;
+        private String mAsyncJS = null;
         public string AsyncJS
         {
             get
             {
                 // The script is read from the assets once and cached. A whitespace-only file would
                 // be read again on every access.
-                if (String.IsNullOrWhiteSpace(___AsyncJS))
+                if (String.IsNullOrWhiteSpace(mAsyncJS))
                 {
                     using (StreamReader reader = new StreamReader(Assets.Open("async.min.js")))
                     {
-                        ___AsyncJS = reader.ReadToEnd();
+                        mAsyncJS = reader.ReadToEnd();
                     }
                 }
-                return ___AsyncJS;
+                return mAsyncJS;
             }
         }
 
@@ -1116,24 +1116,24 @@ namespace ElbeRel
                 bool hasMoreQAMedia = false;
                 if (IsQAList)
                 {
-                    int previousIndex = -1;
+                    int nextIndex = -1;
                     int count = mMediaList.MediaCount;
                     if (count > 0)
                     {
                         if (mPlayIndex < 0)
                         {
-                            previousIndex = 0;
+                            nextIndex = 0;
                         }
                         else if (mPlayIndex >= count - 1)
                         {
-                            previousIndex = -1;
+                            nextIndex = -1;
                         }
                         else
                         {
-                            previousIndex = mPlayIndex + 1;
+                            nextIndex = mPlayIndex + 1;
                         }
                     }
-                    hasMoreQAMedia = previousIndex >= 0;
+                    hasMoreQAMedia = nextIndex >= 0;
                 }
                 return hasMoreQAMedia;
             }
