@@ -11,7 +11,7 @@ namespace ElbeRel
 	internal class TelritroVoteUpdater : IDisposable
 	{
 		public string LastError { get { return mLastError; } }
-		private readonly object mObject = new object();
+		private readonly object mLock = new object();
 		private string mVotes = string.Empty;
 		private string mLastError = string.Empty;
 
@@ -57,10 +57,9 @@ namespace ElbeRel
 			}
 			try
 			{
-				lock (mObject)
+				lock (mLock)
 				{
-					var voteStr = (int)vote;
-					string vote_string = mediaID + "," + searchID + "," + streamID + "," + voteStr.ToString() + "," + watch_time_in_seconds.ToString() + "," + strategy + ","
+					string vote_string = mediaID + "," + searchID + "," + streamID + "," + ((int)vote).ToString() + "," + watch_time_in_seconds.ToString() + "," + strategy + ","
 							+ adID + "," + returnCode.ToString();
 
 					if (string.IsNullOrWhiteSpace(mVotes))
@@ -91,10 +90,10 @@ namespace ElbeRel
 		public bool RetrieveVotes(bool emptyHistory, out string voteString)
 		{
 			bool ret = false;
-			voteString = ""; ;
+			voteString = "";
 			try
 			{
-				lock (mObject)
+				lock (mLock)
 				{
 					voteString = mVotes;
 					// Reading and clearing under one lock means a vote added concurrently is
@@ -119,7 +118,7 @@ namespace ElbeRel
 			bool ret = false;
 			try
 			{
-				lock (mObject)
+				lock (mLock)
 				{
 					if (string.IsNullOrWhiteSpace(mVotes))
 					{
