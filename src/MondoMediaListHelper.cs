@@ -304,12 +304,12 @@ namespace ElbeRel
 			var prefs = Android.App.Application.Context.GetSharedPreferences("CaldeNor.Prefs", FileCreationMode.Private);
 			// With no saved timestamp the default 0 gives DateTime.MinValue, and three hours past
 			// it is long gone, so the check fails.
-			DateTime SavedTimeStamp = new DateTime(prefs.GetLong("MediaList_timestamp", 0));
+			DateTime savedTimeStamp = new DateTime(prefs.GetLong("MediaList_timestamp", 0));
 			MondoAndroidHelper.LogDebug("MondoMediaListHelper checkSavedMediaList " + prefs.GetString("MediaList", ""));
 			// Example: saved at 09:00 UTC, it is still valid through 12:00 and stale after that.
-			if (DateTime.UtcNow > SavedTimeStamp.AddHours(3))
+			if (DateTime.UtcNow > savedTimeStamp.AddHours(3))
 			{
-				MondoAndroidHelper.LogDebug("MondoMediaListHelper checkSavedMediaList timestamp old, returning " + DateTime.UtcNow.ToString() + " - " + SavedTimeStamp.AddHours(3).ToString());
+				MondoAndroidHelper.LogDebug("MondoMediaListHelper checkSavedMediaList timestamp old, returning " + DateTime.UtcNow.ToString() + " - " + savedTimeStamp.AddHours(3).ToString());
 				return false;
 			}
 			else if (prefs.GetString("MediaList", "") == "")
@@ -332,13 +332,12 @@ namespace ElbeRel
 			prefs.GetLong("MediaList_timestamp", 0);
 
 			MondoMediaSearchResult result = new MondoMediaSearchResult();
-			var LoadedMediaList = JsonConvert.DeserializeObject<MondoMediaList>(prefs.GetString("MediaList", ""));
-			string sid = prefs.GetString("search_id", "");
-			result.SearchID = sid;
+			var loadedMediaList = JsonConvert.DeserializeObject<MondoMediaList>(prefs.GetString("MediaList", ""));
+			result.SearchID = prefs.GetString("search_id", "");
 
 			// Success is set without checking that anything was loaded.
 			result.Success = true;
-			result.MediaList.Copy(LoadedMediaList);
+			result.MediaList.Copy(loadedMediaList);
 
 			return result;
 		}
@@ -381,7 +380,7 @@ namespace ElbeRel
 			string listUri = MondoMediaListHelper.AdminQACgiUrl;
 
 			// The QA service's id field carries the search ID; registrationKey is not sent.
-			var post = new { platform = 1, id = searchID, job = jobID, result = resultCode };
+			var post = new { platform = PlatformID, id = searchID, job = jobID, result = resultCode };
 
 			try
 			{
