@@ -352,10 +352,10 @@ namespace ElbeRel
             {
                 //if there is no ID in the string then the ad server will not send us back the image
                 //so lets create the XML manually with the ID and the Image
-                var node = new XmlDocument();
+                var doc = new XmlDocument();
                 try
                 {
-                    var mediaNode = node.CreateElement("Media");
+                    var mediaNode = doc.CreateElement("Media");
                     mediaNode.SetAttribute("ID", HttpUtility.HtmlEncode(this.ID));
                     if (!string.IsNullOrEmpty(this.ImageBase64))
                     {
@@ -364,8 +364,8 @@ namespace ElbeRel
                         mediaNode.SetAttribute("Image", HttpUtility.HtmlEncode(this.ImageBase64));
 
                     }
-                    node.AppendChild(mediaNode);
-                    return node.InnerXml;
+                    doc.AppendChild(mediaNode);
+                    return doc.InnerXml;
                 }
                 catch (Exception exp)
                 {
@@ -376,8 +376,8 @@ namespace ElbeRel
                 }
                 finally
                 {
-                    node.RemoveAll();
-                    node = null;
+                    doc.RemoveAll();
+                    doc = null;
                 }
 
 

@@ -481,8 +481,8 @@ namespace ElbeRel
                 // Other element names are ignored.
                 XmlNode child = node.FirstChild;
                 while (child != null) {
-                    string attrName = child.Name;
-                    if (attrName == "MediaList") {
+                    string childName = child.Name;
+                    if (childName == "MediaList") {
                         MondoMediaList newMediaList = null;
                         try {
                             newMediaList = new MondoMediaList();
@@ -498,7 +498,7 @@ namespace ElbeRel
                                 newMediaList.Dispose();
                             }
                         }
-                    } else if (attrName == "Media") {
+                    } else if (childName == "Media") {
                         MondoMedia media = new MondoMedia();
                         if (media.FromXml(child)) {
                             mMediaItems.Add(media);

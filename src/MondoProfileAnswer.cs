@@ -179,7 +179,7 @@ namespace ElbeRel
             // Result is written only when nonzero. Reading it back without the attribute leaves
             // the current value, which is 0 on a new object.
             if(mResult != 0)
-                root.SetAttribute("Result", ((int)mResult).ToString());
+                root.SetAttribute("Result", mResult.ToString());
             if (!string.IsNullOrEmpty(mError))
                 root.SetAttribute("Error", HttpUtility.HtmlEncode(mError));
             if (!string.IsNullOrEmpty(mSearchID))
