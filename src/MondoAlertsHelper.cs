@@ -761,13 +761,13 @@ namespace ElbeRel
 				View clickedView = sender as View;
 				ViewHolder clickedHolder = (ViewHolder)clickedView.GetTag (Resource.Id.listview_item_title);
 				MondoAndroidHelper.LogDebug ("MondoAlertsHelper AddTopic click  " + clickedHolder.search_terms);
-				TextView clickedTopicListItemTitle = clickedView.FindViewById<TextView> (Resource.Id.topicListPlusMinus);
+				TextView clickedTopicListPlusMinus = clickedView.FindViewById<TextView> (Resource.Id.topicListPlusMinus);
 				if (keywords.Contains (clickedHolder.search_terms)) {
 					RemoveKeywordItem (clickedHolder.search_terms);
-					clickedTopicListItemTitle.Text = "+";
+					clickedTopicListPlusMinus.Text = "+";
 				} else {
 					if(AddKeyword (clickedHolder.search_terms)){
-						clickedTopicListItemTitle.Text = "×";
+						clickedTopicListPlusMinus.Text = "×";
 					}
 				}
 
@@ -961,7 +961,7 @@ namespace ElbeRel
 			topicScheduleHour.SetSelection (item.hour);
 			topicScheduleHour.ItemSelected += (object sender, AdapterView.ItemSelectedEventArgs e) => {
 				var position = (int)topicScheduleHour.GetTag (Resource.Id.listview_item_title);
-				current_topic.schedules [(int)position].hour = e.Position;
+				current_topic.schedules [position].hour = e.Position;
 			};
 
 			view.SetTag (Resource.Id.listview_item_title, counter);
