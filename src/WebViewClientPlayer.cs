@@ -1,5 +1,3 @@
-// Written for the first commit, which lacks it: the WebViewClient that plays each item, as its
-// callers (PlayerActivity, CaldeNorState, WebChromeClientPlayer) use it.
 using System;
 using Android.Graphics;
 using Android.Webkit;
