@@ -54,13 +54,13 @@ namespace ElbeRel
             }
             else
             {
-                // Here s holds total minutes and m holds the leftover seconds. For example, 5013
-                // gives s=83, m=33, h=1, then s=23, which formats as "1:23:33".
-                int s = seconds / 60;
-                int m = seconds % 60;
-                int h = s / 60;
-                s = s % 60;
-                return string.Format("{0}:{1:D2}:{2:D2}", h, s, m);                
+                // Here mins holds total minutes and secs holds the leftover seconds. For example,
+                // 5013 gives mins=83, secs=33, h=1, then mins=23, which formats as "1:23:33".
+                int mins = seconds / 60;
+                int secs = seconds % 60;
+                int h = mins / 60;
+                mins = mins % 60;
+                return string.Format("{0}:{1:D2}:{2:D2}", h, mins, secs);                
             }
         }
     }
