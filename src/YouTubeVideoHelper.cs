@@ -181,7 +181,7 @@ namespace ElbeRel
         #region CTV.com
         public static string FinesseCtvUrl(string mediaUrl)
         {
-            string youTubeVideoUrl;
+            string ctvVideoUrl;
             // Unlike the Is...Url checks this throws on a null or relative URL; FinesseUrl only
             // calls it after IsCtvUrl succeeded.
             var Uri = new Uri(mediaUrl);
@@ -189,13 +189,13 @@ namespace ElbeRel
             // decides between appending with & or starting a new query.
             if (Uri.Query.StartsWith("?"))
             {
-                youTubeVideoUrl = mediaUrl + "&noRedirect=true";
+                ctvVideoUrl = mediaUrl + "&noRedirect=true";
             }
             else
             {
-                youTubeVideoUrl = mediaUrl + "?noRedirect=true";
+                ctvVideoUrl = mediaUrl + "?noRedirect=true";
             }
-            return youTubeVideoUrl;
+            return ctvVideoUrl;
         }
 
         public static bool IsCtvUrl(string mediaUrl)
