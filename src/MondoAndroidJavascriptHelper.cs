@@ -112,43 +112,43 @@ namespace ElbeRel
         {
             //*** Update FindMediaJS
             MondoAndroidHelper.LogDebug("MondoAndroidJavascriptHelper UpdateJS Updating FindMediaJS");             
-            ScriptUpdateResult findMediaJSResult = UpdateAndroidJS("js_find", FindMediaJSVersion);
-            if (findMediaJSResult.Result)
+            ScriptUpdateResult scriptUpdateResult = UpdateAndroidJS("js_find", FindMediaJSVersion);
+            if (scriptUpdateResult.Result)
             {
-                FindMediaJSVersion = findMediaJSResult.ScriptVersion;
-                FindMediaJS = findMediaJSResult.ScriptText;
+                FindMediaJSVersion = scriptUpdateResult.ScriptVersion;
+                FindMediaJS = scriptUpdateResult.ScriptText;
             }
             //*** Update AlignMediaJS
             MondoAndroidHelper.LogDebug("MondoAndroidJavascriptHelper UpdateJS Updating AlignMediaJS");             
-            findMediaJSResult = UpdateAndroidJS("js_align", AlignMediaJSVersion);
-            if (findMediaJSResult.Result)
+            scriptUpdateResult = UpdateAndroidJS("js_align", AlignMediaJSVersion);
+            if (scriptUpdateResult.Result)
             {
-                AlignMediaJSVersion = findMediaJSResult.ScriptVersion;
-                AlignMediaJS = findMediaJSResult.ScriptText;
+                AlignMediaJSVersion = scriptUpdateResult.ScriptVersion;
+                AlignMediaJS = scriptUpdateResult.ScriptText;
             }
             //*** Update PlayVideoJS
             MondoAndroidHelper.LogDebug("MondoAndroidJavascriptHelper UpdateJS Updating PlayVideoJS");             
-            findMediaJSResult = UpdateAndroidJS("js_play", PlayVideoJSVersion);
-            if (findMediaJSResult.Result)
+            scriptUpdateResult = UpdateAndroidJS("js_play", PlayVideoJSVersion);
+            if (scriptUpdateResult.Result)
             {
-                PlayVideoJSVersion = findMediaJSResult.ScriptVersion;
-                PlayVideoJS = findMediaJSResult.ScriptText;
+                PlayVideoJSVersion = scriptUpdateResult.ScriptVersion;
+                PlayVideoJS = scriptUpdateResult.ScriptText;
             }
             //*** Update YouTubeVideoJS
             MondoAndroidHelper.LogDebug("MondoAndroidJavascriptHelper UpdateJS Updating YouTubeVideoJS");             
-            findMediaJSResult = UpdateAndroidJS("js_youtube", YouTubeVideoJSVersion);
-            if (findMediaJSResult.Result)
+            scriptUpdateResult = UpdateAndroidJS("js_youtube", YouTubeVideoJSVersion);
+            if (scriptUpdateResult.Result)
             {
-                YouTubeVideoJSVersion = findMediaJSResult.ScriptVersion;
-                YouTubeVideoJS = findMediaJSResult.ScriptText;
+                YouTubeVideoJSVersion = scriptUpdateResult.ScriptVersion;
+                YouTubeVideoJS = scriptUpdateResult.ScriptText;
             }
             //*** Update StrategyXml
             MondoAndroidHelper.LogDebug("MondoAndroidJavascriptHelper UpdateJS Updating StrategyXml");             
-            findMediaJSResult = UpdateAndroidJS("xml_strategy", StrategyXmlVersion);
-            if (findMediaJSResult.Result)
+            scriptUpdateResult = UpdateAndroidJS("xml_strategy", StrategyXmlVersion);
+            if (scriptUpdateResult.Result)
             {
-                StrategyXmlVersion = findMediaJSResult.ScriptVersion;
-                StrategyXml = findMediaJSResult.ScriptText;
+                StrategyXmlVersion = scriptUpdateResult.ScriptVersion;
+                StrategyXml = scriptUpdateResult.ScriptText;
             }
         }
 
