@@ -213,7 +213,7 @@ namespace ElbeRel
                                 }
                                 else
                                 {
-                                    mWebViewClientGui.OpenTagCloud(mWebViewGui, 6);
+                                    mWebViewClientGui.OpenTagCloud(mWebViewGui, (int)WebViewClientGuiControls.UIState.EditScreen);
                                 }
                             });
                         }
@@ -673,7 +673,7 @@ namespace ElbeRel
                                         CaldeNorState playerState = app.PlayerStatePlayer;
                                         if (playerState != null)
                                         {
-                                            WebViewClientPlayer thePlayerViewController = playerState.ViewClient;
+                                            WebViewClientPlayer viewClient = playerState.ViewClient;
                                             Android.Webkit.WebView currentWebView = playerState.WebView;
                                             // Polling ends once the player has ended or holds no
                                             // media. OnStartFrameVideoUpdate starts it again.
@@ -682,9 +682,9 @@ namespace ElbeRel
                                             {
                                                 mTimerFrameVideo.Stop();
                                             }
-                                            else if ((currentWebView != null) && (thePlayerViewController != null))
+                                            else if ((currentWebView != null) && (viewClient != null))
                                             {
-                                                thePlayerViewController.UpdateFrameVideoStatus(currentWebView, MondoAndroidSoundHelper.HasSound, "FrameVideo.Elapsed" );
+                                                viewClient.UpdateFrameVideoStatus(currentWebView, MondoAndroidSoundHelper.HasSound, "FrameVideo.Elapsed" );
                                             }
                                         }
                                     }
@@ -1408,7 +1408,7 @@ namespace ElbeRel
                     }
                     else
                     {
-                        mWebViewClientGui.OpenTagCloud(mWebViewGui, 6);
+                        mWebViewClientGui.OpenTagCloud(mWebViewGui, (int)WebViewClientGuiControls.UIState.EditScreen);
                         hide_navigation_buttons();
                     }
                 };
@@ -1438,9 +1438,9 @@ namespace ElbeRel
                 webView2.Visibility = ViewStates.Invisible;
                 webView2.SetOnTouchListener(this);
                 mLayoutWebView.AddView(webView2);
-                chromeClient1 = new WebChromeClientPlayer();
+                WebChromeClientPlayer chromeClient2 = new WebChromeClientPlayer();
                 WebViewClientPlayer viewClient2 = new WebViewClientPlayer();
-                FInitializeWebViewPlayer("WebViewPlayer2", webView2, chromeClient1, viewClient2, mTimerDelayedLoad2, mTimerLoadUrl2, app.PlayerState2, "[2]");
+                FInitializeWebViewPlayer("WebViewPlayer2", webView2, chromeClient2, viewClient2, mTimerDelayedLoad2, mTimerLoadUrl2, app.PlayerState2, "[2]");
                 mLayoutWebView.RequestLayout();
                 MondoAndroidHelper.LogDebug("OK9");
 
@@ -3200,7 +3200,7 @@ namespace ElbeRel
                         // was just playing. The unload on the next line therefore clears the old
                         // video's view, not the new one.
                         app.SwapPlayerPreloader(this);
-                        ((View)this.mLayoutPlayer).Invalidate();
+                        this.mLayoutPlayer.Invalidate();
                         // This must follow the swap. Unloading with loadNextVideo = true reloads
                         // that view from the list in preload mode, which is what refills the
                         // preloader.
