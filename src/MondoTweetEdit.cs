@@ -17,31 +17,29 @@ namespace ElbeRel
         public MondoTweetEdit()
         {
             var settings = Android.App.Application.Context.GetSharedPreferences("CaldeNor.Prefs", FileCreationMode.Private);
-            var fakevar = settings.Edit();
-            string panelisttext = settings.GetString("alertHashtags", "");
-            char[] characters2 = { '|' };
-            char[] characters = { ',' };
+            string saved_hashtags = settings.GetString("alertHashtags", "");
+            char[] group_separators = { '|' };
+            char[] field_separators = { ',' };
             // With no saved value, Split yields one empty group, so key "" gets an empty list. A
             // group "5,a,b" maps key "5" to ["a","b"].
-            string[] Panelists = panelisttext.Split(characters2);
-            foreach (string menu_panelist in Panelists)
+            string[] groups = saved_hashtags.Split(group_separators);
+            foreach (string group in groups)
             {
-                string[] panelistchamps = menu_panelist.Split(characters);
-                string panelistaddressee = panelistchamps[0];
-                List<string> thesechamps = new List<string>();
-                for (int i = 1; i < panelistchamps.Length; i++)
+                string[] fields = group.Split(field_separators);
+                string alert_id = fields[0];
+                List<string> tags = new List<string>();
+                for (int i = 1; i < fields.Length; i++)
                 {
-                    thesechamps.Add(panelistchamps[i]);
+                    tags.Add(fields[i]);
                 }
                 // A repeated key overwrites the earlier group's list.
-                hashtags[panelistaddressee] = thesechamps;
+                hashtags[alert_id] = tags;
             }
             // Hashtable returns null for a missing key rather than throwing, so this makes sure
             // key "0" always maps to a list, even when nothing was saved.
             if (hashtags["0"] == null)
             {
-                List<string> thesechamps = new List<string>();
-                hashtags["0"] = thesechamps;
+                hashtags["0"] = new List<string>();
             }
         }
     }
