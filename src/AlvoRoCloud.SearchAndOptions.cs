@@ -42,12 +42,12 @@ namespace ElbeRel
             mWebViewClientGui.UITimeoutTimerStop();
 
             InputMethodManager imm = (InputMethodManager)mContext.GetSystemService(Context.InputMethodService);
-            imm.HideSoftInputFromWindow(tagCloudEditEntry.WindowToken, 0);
+            imm.HideSoftInputFromWindow(tagCloudEditEntry.WindowToken, HideSoftInputFlags.None);
 
 
-            LinearLayout la = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tag_cloud_container_layout);
+            LinearLayout container_layout = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tag_cloud_container_layout);
             tagCloudTagCloudLayout.Visibility = ViewStates.Gone;
-            la.Visibility = ViewStates.Gone;
+            container_layout.Visibility = ViewStates.Gone;
             tagCloudTopSectionLayout.Visibility = ViewStates.Gone;
             RelativeLayout search_bar = mPlayerActivity.FindViewById<RelativeLayout>(Resource.Id.search_bar_layout);
             TextView whats_on = mPlayerActivity.FindViewById<TextView>(Resource.Id.whats_on);
@@ -295,25 +295,25 @@ namespace ElbeRel
                         // The response is expected to be a JSON array whose first object holds the
                         // option flags as integers; a missing flag makes the int cast throw, which
                         // the catch below logs.
-                        JArray x = JsonConvert.DeserializeObject<JArray>(response);
+                        JArray options = JsonConvert.DeserializeObject<JArray>(response);
                         MondoOptionDetails details = mContext.OptionDetails;
 
                         // The fields are written into one copy of the options, which is then saved.
-                        details.VideoPlayingOnlyDuringWifi = (int) x[0]["playOnlyDuringWifi"] == 1;
+                        details.VideoPlayingOnlyDuringWifi = (int) options[0]["playOnlyDuringWifi"] == 1;
                         // Roaming is inverted relative to the other flags: a server value of 0
                         // means playback during roaming is allowed.
-                        details.VideoPlayingDuringRoaming = (int)x[0]["playDuringRoaming"] == 0;
-                        details.OnlyPostVideosWithThumbnails = (int)x[0]["onlyPostVideosWithThumbnails"] == 1;
-                        details.PushNotificationAllowed = (int)x[0]["android_notification"] == 1;
-                        details.EmailNotificationAllowed = (int)x[0]["email_flag"] == 1;
+                        details.VideoPlayingDuringRoaming = (int)options[0]["playDuringRoaming"] == 0;
+                        details.OnlyPostVideosWithThumbnails = (int)options[0]["onlyPostVideosWithThumbnails"] == 1;
+                        details.PushNotificationAllowed = (int)options[0]["android_notification"] == 1;
+                        details.EmailNotificationAllowed = (int)options[0]["email_flag"] == 1;
 
                         // Cleared first so a missing or JSON-null value leaves an empty string
                         // rather than the old list.
                         details.excluded_domains = "";
-                        if( x[0]["excluded_domains"] != null && (string)x[0]["excluded_domains"] != null )
+                        if( options[0]["excluded_domains"] != null && (string)options[0]["excluded_domains"] != null )
                         {
-                            MondoAndroidHelper.LogDebug("excluded_domains: " + (string)x[0]["excluded_domains"] );
-                            details.excluded_domains = (string)x[0]["excluded_domains"];
+                            MondoAndroidHelper.LogDebug("excluded_domains: " + (string)options[0]["excluded_domains"] );
+                            details.excluded_domains = (string)options[0]["excluded_domains"];
                         }
 
                         MondoAndroidHelper.LogDebug("Options: " + JsonConvert.SerializeObject(mContext.OptionDetails));
@@ -355,7 +355,7 @@ namespace ElbeRel
         /// </summary>
         public void DrawExcludedDomains()
         {
-            HorizontalScrollView layout1 = mPlayerActivity.FindViewById<HorizontalScrollView>(Resource.Id.options_exclude_results_list);
+            HorizontalScrollView results_list = mPlayerActivity.FindViewById<HorizontalScrollView>(Resource.Id.options_exclude_results_list);
             LinearLayout layout = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.options_exclude_domains_layout);
             // Views are removed and one empty row is added first, because AddExcludeDomainsItem
             // always appends to the last child of this layout.
@@ -368,11 +368,11 @@ namespace ElbeRel
             // below.
             if (mContext.OptionDetails.excluded_domains == null || mContext.OptionDetails.excluded_domains == "")
             {
-                layout1.Visibility = ViewStates.Gone;
+                results_list.Visibility = ViewStates.Gone;
             }
             else
             {
-                layout1.Visibility = ViewStates.Visible;
+                results_list.Visibility = ViewStates.Visible;
             }
 
             // Stored format is "a.com|b.com"; empty pieces such as from "a.com||b.com" are
@@ -404,29 +404,29 @@ namespace ElbeRel
 
             LinearLayout domainsLayout = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.options_exclude_domains_layout);
 
-            var baseticket_layout = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tag_cloud_scroll_container);
-            baseticket_layout.Clickable = true;
+            var scroll_container = mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.tag_cloud_scroll_container);
+            scroll_container.Clickable = true;
             // The shared container keeps one Click handler: the one attached before is removed.
-            baseticket_layout.Click -= scrollContainerClick;
+            scroll_container.Click -= scrollContainerClick;
             scrollContainerClick = (object sender, EventArgs e) => {
                 mWebViewClientGui.updateUITimeout(tagCloudLayout);
             };
-            baseticket_layout.Click += scrollContainerClick;
+            scroll_container.Click += scrollContainerClick;
 
-            LinearLayout wibble = (LinearLayout)mPlayerActivity.LayoutInflater.Inflate(Resource.Layout.searchterm, null, false);
+            LinearLayout domain_item = (LinearLayout)mPlayerActivity.LayoutInflater.Inflate(Resource.Layout.searchterm, null, false);
 
             LinearLayout.LayoutParams item_params = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent);
-            TextView search_terms_textview = wibble.FindViewById<TextView>(Resource.Id.search_terms_textview);
+            TextView search_terms_textview = domain_item.FindViewById<TextView>(Resource.Id.search_terms_textview);
             search_terms_textview.Typeface = mContext.main_bold_font;
             search_terms_textview.Text = domain;
             var tag = new ViewHolder();
             tag.search_terms = domain;
             // The domain is kept on the view tag so the click handler removes the tapped chip's
             // own domain rather than a captured loop value.
-            wibble.SetTag(Resource.Id.search_terms_textview, tag);
+            domain_item.SetTag(Resource.Id.search_terms_textview, tag);
 
-            wibble.Clickable = true;
-            wibble.Click += (object sender, EventArgs e) => {
+            domain_item.Clickable = true;
+            domain_item.Click += (object sender, EventArgs e) => {
                 ViewHolder mytag = (ViewHolder)(sender as View).GetTag(Resource.Id.search_terms_textview);
                 RemoveExcludedDomainItem(mytag.search_terms);
                 MondoAndroidHelper.LogDebug("remove domain");
@@ -437,15 +437,15 @@ namespace ElbeRel
             LinearLayout domainRow = (LinearLayout)domainsLayout.GetChildAt(domainsLayout.ChildCount - 1);
 
             domainRow.Measure(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent);
-            wibble.Measure(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent);
-            baseticket_layout.Measure(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent);
+            domain_item.Measure(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent);
+            scroll_container.Measure(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent);
 
             // Usable width is overall_width less 40 dp; at a density of 2.0 that is 80 pixels.
-            int scrreenWidth = overall_width - (int)System.Math.Round(40 * Application.Context.Resources.DisplayMetrics.Density);
+            int screenWidth = overall_width - (int)System.Math.Round(40 * Application.Context.Resources.DisplayMetrics.Density);
 
-            MondoAndroidHelper.LogDebug("domainRow width: " + domainRow.MeasuredWidth + " object width: " + wibble.MeasuredWidth + " screen: " + scrreenWidth);
+            MondoAndroidHelper.LogDebug("domainRow width: " + domainRow.MeasuredWidth + " object width: " + domain_item.MeasuredWidth + " screen: " + screenWidth);
 
-            domainRow.AddView(wibble, item_params);
+            domainRow.AddView(domain_item, item_params);
 
             domainRow.RequestLayout();
 
