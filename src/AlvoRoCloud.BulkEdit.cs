@@ -153,9 +153,9 @@ namespace ElbeRel
             // the first day of 1970 gives 90.
             int epoch = (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
 
-            int taglist = tag_items.FindIndex(item => item.search_terms.Equals(search_terms, StringComparison.Ordinal));
+            int tag_index = tag_items.FindIndex(item => item.search_terms.Equals(search_terms, StringComparison.Ordinal));
 
-            if (taglist == -1)
+            if (tag_index == -1)
             {
                 var entry = new TagCloudEntry();
                 // New entries start at score 10. A repeat search only refreshes age and leaves
@@ -167,7 +167,7 @@ namespace ElbeRel
             }
             else
             {
-                tag_items[taglist].age = epoch;
+                tag_items[tag_index].age = epoch;
             }
         }
 
