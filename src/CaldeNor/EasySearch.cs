@@ -44,10 +44,10 @@ namespace CaldeNor
             if (!String.IsNullOrWhiteSpace(this.Hashtag))
             {
                 // split into words and add # to all words 
-                string knt = fancy_quote.Replace(this.Hashtag, "\"").Trim();
+                string hashtag_text = fancy_quote.Replace(this.Hashtag, "\"").Trim();
                 // The capturing group makes Split return the whitespace runs as well, which the
                 // blank check below throws away.
-                string[] tags = Regex.Split(knt, @"(\s+)");
+                string[] tags = Regex.Split(hashtag_text, @"(\s+)");
                 foreach (string tag in tags)
                 {
                     if (!String.IsNullOrWhiteSpace(tag))
