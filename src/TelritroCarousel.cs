@@ -767,25 +767,25 @@ namespace ElbeRel
                     
                     if (is_landscape)
                     {
-                        if ((carouselScrollView as View).Width == 0)
+                        if (carouselScrollView.Width == 0)
                         {
                             drawing_circles = false;
                             return;
                         }
-                        MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + (carouselScrollView as View).ScrollX + " - " + (mContext.mMediaList.MediaCount * object_width));
+                        MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + carouselScrollView.ScrollX + " - " + (mContext.mMediaList.MediaCount * object_width));
                         // Maps the scroll offset to a dot. Example: ScrollX 3000 over 20 * 274 =
                         // 5480 px total, times 5 dots, is 2.74, which selects dot 2.
-                        circle_temp_on = (float) (carouselScrollView as View).ScrollX / ((float) mContext.mMediaList.MediaCount * (float) object_width) * (float) media_count;
+                        circle_temp_on = (float) carouselScrollView.ScrollX / ((float) mContext.mMediaList.MediaCount * (float) object_width) * (float) media_count;
                     }
                     else
                     {
-                        if ((carouselScrollViewVertical as View).Height == 0)
+                        if (carouselScrollViewVertical.Height == 0)
                         {
                             drawing_circles = false;
                             return;
                         }
-                        MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + (carouselScrollViewVertical as View).ScrollY + " - " + (mContext.mMediaList.MediaCount * object_height));
-                        circle_temp_on = (float) (carouselScrollViewVertical as View).ScrollY / ((float) mContext.mMediaList.MediaCount * (float) object_height) * (float) media_count;
+                        MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + carouselScrollViewVertical.ScrollY + " - " + (mContext.mMediaList.MediaCount * object_height));
+                        circle_temp_on = (float) carouselScrollViewVertical.ScrollY / ((float) mContext.mMediaList.MediaCount * (float) object_height) * (float) media_count;
                     }
                     
                     // Scrolling to the very end can reach media_count itself, so it is clamped to
@@ -914,11 +914,11 @@ namespace ElbeRel
         #region OnOverScrolledListener implementation
         public void OnOverScrolled(com.alvoro.caldenor.ObservableHorizontalScrollView view)
         {
-            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel overscrolled  " + (view as View).ScrollX + " - " + view.ClampedX);
+            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel overscrolled  " + view.ScrollX + " - " + view.ClampedX);
             
             // ClampedX together with ScrollX > 0 means over-scroll at the far end of the strip,
             // not at its start.
-            if (view.ClampedX && (view as View).ScrollX > 0)
+            if (view.ClampedX && view.ScrollX > 0)
             {
                 // Only one loading tile exists at a time. UpdateCarousel removes it and clears the
                 // field when new items arrive.
@@ -951,9 +951,9 @@ namespace ElbeRel
                     loading_object.SetBackgroundColor(Color.ParseColor("#39B2AE"));
                     carouselObjectLayout.AddView(loading_object, carousel_item_lp);
                     
-                    (carouselObjectLayout as View).RequestLayout();
+                    carouselObjectLayout.RequestLayout();
                     
-                    (carouselScrollView as View).RequestLayout();
+                    carouselScrollView.RequestLayout();
                     
                     // After 50 ms the strip scrolls two slots further so the new loading tile
                     // comes into view. The delay lets the layout requests above take effect first.
@@ -966,9 +966,9 @@ namespace ElbeRel
                         scroll_timer.Enabled = false;
                         scroll_timer.Elapsed += (sender, e) => 
                         {
-                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + ((view as View).ScrollX + 2 * object_width));
+                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + (view.ScrollX + 2 * object_width));
                             scroll_timer.Stop();
-                            mPlayerActivity.RunOnUiThread(() => view.SmoothScrollTo((view as View).ScrollX + 2 * object_width, 0));
+                            mPlayerActivity.RunOnUiThread(() => view.SmoothScrollTo(view.ScrollX + 2 * object_width, 0));
                         };
                         scroll_timer.Start();
                     });
@@ -1000,7 +1000,7 @@ namespace ElbeRel
             MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel overscrolled");
             
             // Same end-of-list test as the horizontal case, on the vertical axis.
-            if (view.ClampedY && (view as View).ScrollY > 0)
+            if (view.ClampedY && view.ScrollY > 0)
             {
                 
                 if (loading_object == null)
@@ -1032,9 +1032,9 @@ namespace ElbeRel
                     loading_object.SetBackgroundColor(Color.ParseColor("#39B2AE"));
                     carouselObjectLayout.AddView(loading_object, carousel_item_lp);
                     
-                    (carouselObjectLayout as View).RequestLayout();
+                    carouselObjectLayout.RequestLayout();
                     
-                    (carouselScrollViewVertical as View).RequestLayout();
+                    carouselScrollViewVertical.RequestLayout();
                     
                     mPlayerActivity.RunOnUiThread(() =>
                     {
@@ -1044,9 +1044,9 @@ namespace ElbeRel
                         scroll_timer.Enabled = false;
                         scroll_timer.Elapsed += (sender, e) => 
                         {
-                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + ((view as View).ScrollY + 2 * object_height));
+                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + (view.ScrollY + 2 * object_height));
                             scroll_timer.Stop();
-                            mPlayerActivity.RunOnUiThread(() => view.SmoothScrollTo(0, (view as View).ScrollY + 2 * object_height));
+                            mPlayerActivity.RunOnUiThread(() => view.SmoothScrollTo(0, view.ScrollY + 2 * object_height));
                         };
                         scroll_timer.Start();
                     });
