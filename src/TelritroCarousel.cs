@@ -653,9 +653,9 @@ namespace ElbeRel
 
                 // The media ID is stored as a tag on the tile root. Click handlers read it back
                 // from the view instead of capturing the loop index.
-                ViewHolder profViewHolder = new ViewHolder();
-                profViewHolder.MediaID = mContext.mMediaList.MediaItems[i].ID + "";
-                cntrl.SetTag(Resource.Id.carousel_image_view, profViewHolder);
+                ViewHolder viewHolder = new ViewHolder();
+                viewHolder.MediaID = mContext.mMediaList.MediaItems[i].ID + "";
+                cntrl.SetTag(Resource.Id.carousel_image_view, viewHolder);
 
                 CheckBox box = cntrl.FindViewById<CheckBox>(Resource.Id.carousel_image_deselect);
                 box.Checked = mContext.mMediaList.MediaItems[i].Deselected;
@@ -688,11 +688,11 @@ namespace ElbeRel
                     MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel click  " + x.MediaID);
                 });
 
-                TextView info_layout = cntrl.FindViewById<TextView>(Resource.Id.carousel_details);
-                info_layout.Typeface = mContext.main_font;
-                info_layout.Text = Android_MondoPhoneLib.MondoUrlHelper.TrimHostName(mContext.mMediaList.MediaItems[i].ReferenceURL);
-                info_layout.Clickable = true;
-                info_layout.Click += ((sender, e) =>
+                TextView details_text = cntrl.FindViewById<TextView>(Resource.Id.carousel_details);
+                details_text.Typeface = mContext.main_font;
+                details_text.Text = Android_MondoPhoneLib.MondoUrlHelper.TrimHostName(mContext.mMediaList.MediaItems[i].ReferenceURL);
+                details_text.Clickable = true;
+                details_text.Click += ((sender, e) =>
                 {
                     var x = (ViewHolder)((View)(sender as View).Parent).GetTag(Resource.Id.carousel_image_view);
                     mWebViewClientGui.PlayMediaByID(x.MediaID);
@@ -756,11 +756,11 @@ namespace ElbeRel
                     
                     // There is one dot per screenful plus one, capped at 7. Example: 20 items / 5
                     // per screen = 4, plus 1 gives 5 dots.
-                    int media_count = mContext.mMediaList.MediaCount / display_objects + 1;
+                    int dot_count = mContext.mMediaList.MediaCount / display_objects + 1;
                     
-                    if (media_count > 7)
+                    if (dot_count > 7)
                     {
-                        media_count = 7;
+                        dot_count = 7;
                     }
                     
                     float circle_temp_on;
@@ -775,7 +775,7 @@ namespace ElbeRel
                         MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + carouselScrollView.ScrollX + " - " + (mContext.mMediaList.MediaCount * object_width));
                         // Maps the scroll offset to a dot. Example: ScrollX 3000 over 20 * 274 =
                         // 5480 px total, times 5 dots, is 2.74, which selects dot 2.
-                        circle_temp_on = (float) carouselScrollView.ScrollX / ((float) mContext.mMediaList.MediaCount * (float) object_width) * (float) media_count;
+                        circle_temp_on = (float) carouselScrollView.ScrollX / ((float) mContext.mMediaList.MediaCount * (float) object_width) * (float) dot_count;
                     }
                     else
                     {
@@ -785,26 +785,26 @@ namespace ElbeRel
                             return;
                         }
                         MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + carouselScrollViewVertical.ScrollY + " - " + (mContext.mMediaList.MediaCount * object_height));
-                        circle_temp_on = (float) carouselScrollViewVertical.ScrollY / ((float) mContext.mMediaList.MediaCount * (float) object_height) * (float) media_count;
+                        circle_temp_on = (float) carouselScrollViewVertical.ScrollY / ((float) mContext.mMediaList.MediaCount * (float) object_height) * (float) dot_count;
                     }
                     
-                    // Scrolling to the very end can reach media_count itself, so it is clamped to
+                    // Scrolling to the very end can reach dot_count itself, so it is clamped to
                     // the last dot.
-                    if ((int) circle_temp_on >= media_count)
+                    if ((int) circle_temp_on >= dot_count)
                     {
-                        circle_temp_on = media_count - 1;
+                        circle_temp_on = dot_count - 1;
                     }
                     
                     // The dots are rebuilt only when the count or the active dot changed.
-                    if (circle_count == media_count && circle_on == (int) circle_temp_on)
+                    if (circle_count == dot_count && circle_on == (int) circle_temp_on)
                     {
                         drawing_circles = false;
                         return;
                     }
                     
                     circleNavigator.RemoveAllViews();
-                    MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + media_count + " - " + circle_temp_on);
-                    circle_count = media_count;
+                    MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + dot_count + " - " + circle_temp_on);
+                    circle_count = dot_count;
                     circle_on = (int) circle_temp_on;
                     
                     for (int i = 0; i < circle_count; i++)
@@ -944,9 +944,9 @@ namespace ElbeRel
                     carousel_title_text.SetTypeface(null, TypefaceStyle.Bold);
                     carousel_title_text.Text = "\n\n\nLoading...";
 
-                    TextView info_layout = loading_object.FindViewById<TextView>(Resource.Id.carousel_details);
-                    info_layout.Typeface = mContext.main_bold_font;
-                    info_layout.Text = "";
+                    TextView details_text = loading_object.FindViewById<TextView>(Resource.Id.carousel_details);
+                    details_text.Typeface = mContext.main_bold_font;
+                    details_text.Text = "";
                     
                     loading_object.SetBackgroundColor(Color.ParseColor("#39B2AE"));
                     carouselObjectLayout.AddView(loading_object, carousel_item_lp);
@@ -1025,9 +1025,9 @@ namespace ElbeRel
                     carousel_title_text.SetTypeface(null, TypefaceStyle.Bold);
                     carousel_title_text.Text = "\n\n\nLoading...";
 
-                    TextView info_layout = loading_object.FindViewById<TextView>(Resource.Id.carousel_details);
-                    info_layout.Typeface = mContext.main_bold_font;
-                    info_layout.Text = "";
+                    TextView details_text = loading_object.FindViewById<TextView>(Resource.Id.carousel_details);
+                    details_text.Typeface = mContext.main_bold_font;
+                    details_text.Text = "";
                     
                     loading_object.SetBackgroundColor(Color.ParseColor("#39B2AE"));
                     carouselObjectLayout.AddView(loading_object, carousel_item_lp);
