@@ -342,36 +342,36 @@ namespace ElbeRel
 
             if (is_landscape)
             {
-                int lowerto_small = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 50, Application.Context.Resources.DisplayMetrics));
-                int lowerto = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 104, Application.Context.Resources.DisplayMetrics));
+                int button_size = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 50, Application.Context.Resources.DisplayMetrics));
+                int edit_button_width = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 104, Application.Context.Resources.DisplayMetrics));
                 shadowUp.Visibility = ViewStates.Gone;
 
-                RelativeLayout.LayoutParams cbp = new RelativeLayout.LayoutParams(lowerto, lowerto_small);
+                RelativeLayout.LayoutParams cbp = new RelativeLayout.LayoutParams(edit_button_width, button_size);
                 cbp.AddRule(LayoutRules.AlignParentBottom);
                 cbp.AddRule(LayoutRules.CenterHorizontal);
                 carousel_edit_button.LayoutParameters = cbp;
 
-                RelativeLayout.LayoutParams cpp1 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpp1 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpp1.AddRule(LayoutRules.LeftOf, carousel_dom_button.Id);
                 carousel_share_button.LayoutParameters = cpp1;
                 
-                RelativeLayout.LayoutParams cpp2 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpp2 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpp2.AddRule(LayoutRules.LeftOf, carousel_mute_button.Id);
                 carousel_dom_button.LayoutParameters = cpp2;
                 
-                RelativeLayout.LayoutParams cpp3 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpp3 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpp3.AddRule(LayoutRules.LeftOf, carousel_options_button.Id);
                 carousel_mute_button.LayoutParameters = cpp3;
                 
-                RelativeLayout.LayoutParams cpn1 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpn1 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpn1.AddRule(LayoutRules.LeftOf, carousel_search_button.Id);
                 carousel_options_button.LayoutParameters = cpn1;
                 
-                RelativeLayout.LayoutParams cpn2 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpn2 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpn2.AddRule(LayoutRules.LeftOf, carousel_close_button.Id);
                 carousel_search_button.LayoutParameters = cpn2;
                 
-                RelativeLayout.LayoutParams cn = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cn = new RelativeLayout.LayoutParams(button_size, button_size);
                 cn.AddRule(LayoutRules.AlignParentRight);
                 carousel_close_button.LayoutParameters = cn;
                 
@@ -397,36 +397,36 @@ namespace ElbeRel
             else
             {
 
-                int lowerto_small = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 40, Application.Context.Resources.DisplayMetrics));
-                int lowerto = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 84, Application.Context.Resources.DisplayMetrics));
+                int button_size = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 40, Application.Context.Resources.DisplayMetrics));
+                int edit_button_width = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 84, Application.Context.Resources.DisplayMetrics));
                 shadowUp.Visibility = ViewStates.Visible;
                 
-                RelativeLayout.LayoutParams cbp = new RelativeLayout.LayoutParams(lowerto, lowerto_small);
+                RelativeLayout.LayoutParams cbp = new RelativeLayout.LayoutParams(edit_button_width, button_size);
                 cbp.AddRule(LayoutRules.AlignParentBottom);
                 cbp.AddRule(LayoutRules.CenterHorizontal);
                 carousel_edit_button.LayoutParameters = cbp;
 
-                RelativeLayout.LayoutParams cpp1 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpp1 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpp1.AddRule(LayoutRules.LeftOf, carousel_dom_button.Id);
                 carousel_share_button.LayoutParameters = cpp1;
                 
-                RelativeLayout.LayoutParams cpp2 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpp2 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpp2.AddRule(LayoutRules.LeftOf, carousel_mute_button.Id);
                 carousel_dom_button.LayoutParameters = cpp2;
                 
-                RelativeLayout.LayoutParams cpp3 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpp3 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpp3.AddRule(LayoutRules.LeftOf, carousel_options_button.Id);
                 carousel_mute_button.LayoutParameters = cpp3;
                 
-                RelativeLayout.LayoutParams cpn1 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpn1 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpn1.AddRule(LayoutRules.LeftOf, carousel_search_button.Id);
                 carousel_options_button.LayoutParameters = cpn1;
                 
-                RelativeLayout.LayoutParams cpn2 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpn2 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpn2.AddRule(LayoutRules.LeftOf, carousel_close_button.Id);
                 carousel_search_button.LayoutParameters = cpn2;
                 
-                RelativeLayout.LayoutParams cn = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cn = new RelativeLayout.LayoutParams(button_size, button_size);
                 cn.AddRule(LayoutRules.AlignParentRight);
                 carousel_close_button.LayoutParameters = cn;
 
