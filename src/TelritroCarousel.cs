@@ -550,9 +550,9 @@ namespace ElbeRel
                     mp.AddRule(LayoutRules.AlignParentTop);
                     carouselScrollContainer.LayoutParameters = mp;
                     
-                    int cirlceNavicatorHeight = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 12, Application.Context.Resources.DisplayMetrics));
+                    int circleNavigatorHeight = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 12, Application.Context.Resources.DisplayMetrics));
                     
-                    RelativeLayout.LayoutParams le = new RelativeLayout.LayoutParams(RelativeLayout.LayoutParams.MatchParent, cirlceNavicatorHeight);
+                    RelativeLayout.LayoutParams le = new RelativeLayout.LayoutParams(RelativeLayout.LayoutParams.MatchParent, circleNavigatorHeight);
                     le.AddRule(LayoutRules.Below, carouselScrollContainer.Id);
                     circleNavigator.LayoutParameters = le;
 
@@ -593,8 +593,8 @@ namespace ElbeRel
                     mph.AddRule(LayoutRules.AlignParentRight);
                     carouselScrollContainer.LayoutParameters = mph;
                     
-                    int cirlceNavicatorWidth = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 12, Application.Context.Resources.DisplayMetrics));
-                    RelativeLayout.LayoutParams lex = new RelativeLayout.LayoutParams(cirlceNavicatorWidth, RelativeLayout.LayoutParams.MatchParent);
+                    int circleNavigatorWidth = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 12, Application.Context.Resources.DisplayMetrics));
+                    RelativeLayout.LayoutParams lex = new RelativeLayout.LayoutParams(circleNavigatorWidth, RelativeLayout.LayoutParams.MatchParent);
                     lex.AddRule(LayoutRules.LeftOf, carouselScrollContainer.Id);
                     circleNavigator.LayoutParameters = lex;
                     
