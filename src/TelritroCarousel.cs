@@ -149,7 +149,7 @@ namespace ElbeRel
                 // values here. They are computed further down in this method.
                 MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel display size " + overall_width + " " + overall_height + " " + display_objects + " - " + object_width + " " + object_height);
                 
-                mWebViewClientGui.UiState = 5;
+                mWebViewClientGui.UiState = (int)WebViewClientGuiControls.UIState.FullPageView;
                 
                 carousel_edit_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carousel_edit_button);
                 carousel_edit_button.Click += (sender, e) =>

@@ -92,7 +92,7 @@ namespace ElbeRel
 
                     switch (mUiState)
                     {
-                        case 2:
+                        case (int)UIState.WaitForPageReady:
                             if (mContext != null)
                             {
 
@@ -102,38 +102,38 @@ namespace ElbeRel
                                 ChangeOrientation(OrientationHelper.orientation_settings.Landscape_variable, ScreenOrientation.Sensor);
                             }
                             break;
-                        case 3:
+                        case (int)UIState.Playing:
                             if (mContext != null)
                             {
                                 mContext.SetTrackerScreenName("PlayerScreen");
                             }
                             ChangeOrientation(OrientationHelper.orientation_settings.Landscape_variable, ScreenOrientation.Sensor);
                             break;
-                        case 5:
+                        case (int)UIState.FullPageView:
                             if (mContext != null) {
                                 mContext.SetTrackerScreenName("ControlScreen");
                             }
                             ChangeOrientation(OrientationHelper.orientation_settings.Landscape_variable, ScreenOrientation.Sensor);
                             break;
-                        case 6:
+                        case (int)UIState.EditScreen:
                             if (mContext != null)
                             {
                                 mContext.SetTrackerScreenName("UiSearchScreen");
                             }
                             break;
-                        case 7:
+                        case (int)UIState.SelectTag:
                             if (mContext != null)
                             {
                                 mContext.SetTrackerScreenName("InitialTagCloud");
                             }
                             break;
-                        case 8:
+                        case (int)UIState.WaitForAdMediaPageReady:
                             if (mContext != null)
                             {
                                 mContext.SetTrackerScreenName("AdPrompt");
                             }
                             break;
-                        case 9:
+                        case (int)UIState.WaitForAdReady:
 
                             if (mContext != null)
                             {
@@ -193,7 +193,7 @@ namespace ElbeRel
         {
             carousel.DrawCarousel(this, webView);
             updateUITimeout(webView);
-            UiState = 5;
+            UiState = (int)UIState.FullPageView;
         }
 
         public void initializeTagCloud(View view)
@@ -221,7 +221,7 @@ namespace ElbeRel
         {
             ChangeOrientation(OrientationHelper.orientation_settings.Portrait_variable, ScreenOrientation.Sensor);
             tag_cloud.OpenEditPanel();
-            UiState = 5;
+            UiState = (int)UIState.FullPageView;
         }
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace ElbeRel
             } else {
                 tag_cloud.ReopenEditScreen(false);
             }
-            UiState = 5;
+            UiState = (int)UIState.FullPageView;
         }
 
         public void CloseEditScreen()
@@ -247,7 +247,7 @@ namespace ElbeRel
         public void OpenEditScreenApproved(View webView) {
             ChangeOrientation(OrientationHelper.orientation_settings.Portrait_variable, ScreenOrientation.Sensor);
             tag_cloud.OpenEditScreenApproved();
-            UiState = 5;
+            UiState = (int)UIState.FullPageView;
         } 
 
         /// <summary>
@@ -896,7 +896,7 @@ namespace ElbeRel
             {
                 // Swipes only act in UiState 2, 3 or 9; in any other state, or with no activity,
                 // they are ignored without updating mLastSwipe.
-                if ((parentActivity != null) && ((UiState == 2) || (UiState == 3) || (UiState == 9)))
+                if ((parentActivity != null) && ((UiState == (int)UIState.WaitForPageReady) || (UiState == (int)UIState.Playing) || (UiState == (int)UIState.WaitForAdReady)))
                 {
                     // In a QA list a left swipe does not animate or advance; it marks the current
                     // media as not playable and, when no more QA media are left, asks the player
@@ -947,7 +947,7 @@ namespace ElbeRel
 
             if (diff.TotalSeconds > WebViewClientGuiControls.swipe_timeout)
             {
-                if ((parentActivity != null) && ((UiState == 2) || (UiState == 3) || (UiState == 9)))
+                if ((parentActivity != null) && ((UiState == (int)UIState.WaitForPageReady) || (UiState == (int)UIState.Playing) || (UiState == (int)UIState.WaitForAdReady)))
                 {
                     // Unlike a left swipe, a right swipe in a QA list marks the media unplayable
                     // and then still animates and moves to the previous item.
@@ -989,7 +989,7 @@ namespace ElbeRel
         {
             if (parentActivity != null)
             {
-                if ((UiState == 2) || (UiState == 3) || (UiState == 9))
+                if ((UiState == (int)UIState.WaitForPageReady) || (UiState == (int)UIState.Playing) || (UiState == (int)UIState.WaitForAdReady))
                 {
                     float dp = Application.Context.Resources.DisplayMetrics.Density;
                     MondoAndroidHelper.LogDebug("State5Animation");
