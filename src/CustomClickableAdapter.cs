@@ -82,8 +82,8 @@ namespace ElbeRel
 			{
 				button.Click += (sender, e) =>
 				{
-					Button button1 = (Button) sender;
-					var button_position = (int) button1.GetTag( Resource.Id.position );
+					Button clicked_button = (Button) sender;
+					var button_position = (int) clicked_button.GetTag( Resource.Id.position );
 
 					EventArgsItemSelect args = new EventArgsItemSelect();
 					args.position = button_position;
