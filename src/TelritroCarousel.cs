@@ -149,7 +149,7 @@ namespace ElbeRel
                 // values here. They are computed further down in this method.
                 MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel display size " + overall_width + " " + overall_height + " " + display_objects + " - " + object_width + " " + object_height);
                 
-                mWebViewClientGui.UiState = 5;
+                mWebViewClientGui.UiState = (int)WebViewClientGuiControls.UIState.FullPageView;
                 
                 carousel_edit_button = mPlayerActivity.FindViewById<ImageButton>(Resource.Id.carousel_edit_button);
                 carousel_edit_button.Click += (sender, e) =>
@@ -342,36 +342,36 @@ namespace ElbeRel
 
             if (is_landscape)
             {
-                int lowerto_small = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 50, Application.Context.Resources.DisplayMetrics));
-                int lowerto = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 104, Application.Context.Resources.DisplayMetrics));
+                int button_size = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 50, Application.Context.Resources.DisplayMetrics));
+                int edit_button_width = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 104, Application.Context.Resources.DisplayMetrics));
                 shadowUp.Visibility = ViewStates.Gone;
 
-                RelativeLayout.LayoutParams cbp = new RelativeLayout.LayoutParams(lowerto, lowerto_small);
+                RelativeLayout.LayoutParams cbp = new RelativeLayout.LayoutParams(edit_button_width, button_size);
                 cbp.AddRule(LayoutRules.AlignParentBottom);
                 cbp.AddRule(LayoutRules.CenterHorizontal);
                 carousel_edit_button.LayoutParameters = cbp;
 
-                RelativeLayout.LayoutParams cpp1 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpp1 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpp1.AddRule(LayoutRules.LeftOf, carousel_dom_button.Id);
                 carousel_share_button.LayoutParameters = cpp1;
                 
-                RelativeLayout.LayoutParams cpp2 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpp2 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpp2.AddRule(LayoutRules.LeftOf, carousel_mute_button.Id);
                 carousel_dom_button.LayoutParameters = cpp2;
                 
-                RelativeLayout.LayoutParams cpp3 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpp3 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpp3.AddRule(LayoutRules.LeftOf, carousel_options_button.Id);
                 carousel_mute_button.LayoutParameters = cpp3;
                 
-                RelativeLayout.LayoutParams cpn1 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpn1 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpn1.AddRule(LayoutRules.LeftOf, carousel_search_button.Id);
                 carousel_options_button.LayoutParameters = cpn1;
                 
-                RelativeLayout.LayoutParams cpn2 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpn2 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpn2.AddRule(LayoutRules.LeftOf, carousel_close_button.Id);
                 carousel_search_button.LayoutParameters = cpn2;
                 
-                RelativeLayout.LayoutParams cn = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cn = new RelativeLayout.LayoutParams(button_size, button_size);
                 cn.AddRule(LayoutRules.AlignParentRight);
                 carousel_close_button.LayoutParameters = cn;
                 
@@ -397,36 +397,36 @@ namespace ElbeRel
             else
             {
 
-                int lowerto_small = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 40, Application.Context.Resources.DisplayMetrics));
-                int lowerto = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 84, Application.Context.Resources.DisplayMetrics));
+                int button_size = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 40, Application.Context.Resources.DisplayMetrics));
+                int edit_button_width = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 84, Application.Context.Resources.DisplayMetrics));
                 shadowUp.Visibility = ViewStates.Visible;
                 
-                RelativeLayout.LayoutParams cbp = new RelativeLayout.LayoutParams(lowerto, lowerto_small);
+                RelativeLayout.LayoutParams cbp = new RelativeLayout.LayoutParams(edit_button_width, button_size);
                 cbp.AddRule(LayoutRules.AlignParentBottom);
                 cbp.AddRule(LayoutRules.CenterHorizontal);
                 carousel_edit_button.LayoutParameters = cbp;
 
-                RelativeLayout.LayoutParams cpp1 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpp1 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpp1.AddRule(LayoutRules.LeftOf, carousel_dom_button.Id);
                 carousel_share_button.LayoutParameters = cpp1;
                 
-                RelativeLayout.LayoutParams cpp2 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpp2 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpp2.AddRule(LayoutRules.LeftOf, carousel_mute_button.Id);
                 carousel_dom_button.LayoutParameters = cpp2;
                 
-                RelativeLayout.LayoutParams cpp3 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpp3 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpp3.AddRule(LayoutRules.LeftOf, carousel_options_button.Id);
                 carousel_mute_button.LayoutParameters = cpp3;
                 
-                RelativeLayout.LayoutParams cpn1 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpn1 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpn1.AddRule(LayoutRules.LeftOf, carousel_search_button.Id);
                 carousel_options_button.LayoutParameters = cpn1;
                 
-                RelativeLayout.LayoutParams cpn2 = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cpn2 = new RelativeLayout.LayoutParams(button_size, button_size);
                 cpn2.AddRule(LayoutRules.LeftOf, carousel_close_button.Id);
                 carousel_search_button.LayoutParameters = cpn2;
                 
-                RelativeLayout.LayoutParams cn = new RelativeLayout.LayoutParams(lowerto_small, lowerto_small);
+                RelativeLayout.LayoutParams cn = new RelativeLayout.LayoutParams(button_size, button_size);
                 cn.AddRule(LayoutRules.AlignParentRight);
                 carousel_close_button.LayoutParameters = cn;
 
@@ -550,9 +550,9 @@ namespace ElbeRel
                     mp.AddRule(LayoutRules.AlignParentTop);
                     carouselScrollContainer.LayoutParameters = mp;
                     
-                    int cirlceNavicatorHeight = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 12, Application.Context.Resources.DisplayMetrics));
+                    int circleNavigatorHeight = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 12, Application.Context.Resources.DisplayMetrics));
                     
-                    RelativeLayout.LayoutParams le = new RelativeLayout.LayoutParams(RelativeLayout.LayoutParams.MatchParent, cirlceNavicatorHeight);
+                    RelativeLayout.LayoutParams le = new RelativeLayout.LayoutParams(RelativeLayout.LayoutParams.MatchParent, circleNavigatorHeight);
                     le.AddRule(LayoutRules.Below, carouselScrollContainer.Id);
                     circleNavigator.LayoutParameters = le;
 
@@ -593,8 +593,8 @@ namespace ElbeRel
                     mph.AddRule(LayoutRules.AlignParentRight);
                     carouselScrollContainer.LayoutParameters = mph;
                     
-                    int cirlceNavicatorWidth = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 12, Application.Context.Resources.DisplayMetrics));
-                    RelativeLayout.LayoutParams lex = new RelativeLayout.LayoutParams(cirlceNavicatorWidth, RelativeLayout.LayoutParams.MatchParent);
+                    int circleNavigatorWidth = Convert.ToInt32(TypedValue.ApplyDimension(ComplexUnitType.Dip, 12, Application.Context.Resources.DisplayMetrics));
+                    RelativeLayout.LayoutParams lex = new RelativeLayout.LayoutParams(circleNavigatorWidth, RelativeLayout.LayoutParams.MatchParent);
                     lex.AddRule(LayoutRules.LeftOf, carouselScrollContainer.Id);
                     circleNavigator.LayoutParameters = lex;
                     
@@ -653,9 +653,9 @@ namespace ElbeRel
 
                 // The media ID is stored as a tag on the tile root. Click handlers read it back
                 // from the view instead of capturing the loop index.
-                ViewHolder profViewHolder = new ViewHolder();
-                profViewHolder.MediaID = mContext.mMediaList.MediaItems[i].ID + "";
-                cntrl.SetTag(Resource.Id.carousel_image_view, profViewHolder);
+                ViewHolder viewHolder = new ViewHolder();
+                viewHolder.MediaID = mContext.mMediaList.MediaItems[i].ID + "";
+                cntrl.SetTag(Resource.Id.carousel_image_view, viewHolder);
 
                 CheckBox box = cntrl.FindViewById<CheckBox>(Resource.Id.carousel_image_deselect);
                 box.Checked = mContext.mMediaList.MediaItems[i].Deselected;
@@ -688,11 +688,11 @@ namespace ElbeRel
                     MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel click  " + x.MediaID);
                 });
 
-                TextView info_layout = cntrl.FindViewById<TextView>(Resource.Id.carousel_details);
-                info_layout.Typeface = mContext.main_font;
-                info_layout.Text = Android_MondoPhoneLib.MondoUrlHelper.TrimHostName(mContext.mMediaList.MediaItems[i].ReferenceURL);
-                info_layout.Clickable = true;
-                info_layout.Click += ((sender, e) =>
+                TextView details_text = cntrl.FindViewById<TextView>(Resource.Id.carousel_details);
+                details_text.Typeface = mContext.main_font;
+                details_text.Text = Android_MondoPhoneLib.MondoUrlHelper.TrimHostName(mContext.mMediaList.MediaItems[i].ReferenceURL);
+                details_text.Clickable = true;
+                details_text.Click += ((sender, e) =>
                 {
                     var x = (ViewHolder)((View)(sender as View).Parent).GetTag(Resource.Id.carousel_image_view);
                     mWebViewClientGui.PlayMediaByID(x.MediaID);
@@ -756,55 +756,55 @@ namespace ElbeRel
                     
                     // There is one dot per screenful plus one, capped at 7. Example: 20 items / 5
                     // per screen = 4, plus 1 gives 5 dots.
-                    int media_count = mContext.mMediaList.MediaCount / display_objects + 1;
+                    int dot_count = mContext.mMediaList.MediaCount / display_objects + 1;
                     
-                    if (media_count > 7)
+                    if (dot_count > 7)
                     {
-                        media_count = 7;
+                        dot_count = 7;
                     }
                     
                     float circle_temp_on;
                     
                     if (is_landscape)
                     {
-                        if ((carouselScrollView as View).Width == 0)
+                        if (carouselScrollView.Width == 0)
                         {
                             drawing_circles = false;
                             return;
                         }
-                        MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + (carouselScrollView as View).ScrollX + " - " + (mContext.mMediaList.MediaCount * object_width));
+                        MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + carouselScrollView.ScrollX + " - " + (mContext.mMediaList.MediaCount * object_width));
                         // Maps the scroll offset to a dot. Example: ScrollX 3000 over 20 * 274 =
                         // 5480 px total, times 5 dots, is 2.74, which selects dot 2.
-                        circle_temp_on = (float) (carouselScrollView as View).ScrollX / ((float) mContext.mMediaList.MediaCount * (float) object_width) * (float) media_count;
+                        circle_temp_on = (float) carouselScrollView.ScrollX / ((float) mContext.mMediaList.MediaCount * (float) object_width) * (float) dot_count;
                     }
                     else
                     {
-                        if ((carouselScrollViewVertical as View).Height == 0)
+                        if (carouselScrollViewVertical.Height == 0)
                         {
                             drawing_circles = false;
                             return;
                         }
-                        MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + (carouselScrollViewVertical as View).ScrollY + " - " + (mContext.mMediaList.MediaCount * object_height));
-                        circle_temp_on = (float) (carouselScrollViewVertical as View).ScrollY / ((float) mContext.mMediaList.MediaCount * (float) object_height) * (float) media_count;
+                        MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + carouselScrollViewVertical.ScrollY + " - " + (mContext.mMediaList.MediaCount * object_height));
+                        circle_temp_on = (float) carouselScrollViewVertical.ScrollY / ((float) mContext.mMediaList.MediaCount * (float) object_height) * (float) dot_count;
                     }
                     
-                    // Scrolling to the very end can reach media_count itself, so it is clamped to
+                    // Scrolling to the very end can reach dot_count itself, so it is clamped to
                     // the last dot.
-                    if ((int) circle_temp_on >= media_count)
+                    if ((int) circle_temp_on >= dot_count)
                     {
-                        circle_temp_on = media_count - 1;
+                        circle_temp_on = dot_count - 1;
                     }
                     
                     // The dots are rebuilt only when the count or the active dot changed.
-                    if (circle_count == media_count && circle_on == (int) circle_temp_on)
+                    if (circle_count == dot_count && circle_on == (int) circle_temp_on)
                     {
                         drawing_circles = false;
                         return;
                     }
                     
                     circleNavigator.RemoveAllViews();
-                    MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + media_count + " - " + circle_temp_on);
-                    circle_count = media_count;
+                    MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCircles " + dot_count + " - " + circle_temp_on);
+                    circle_count = dot_count;
                     circle_on = (int) circle_temp_on;
                     
                     for (int i = 0; i < circle_count; i++)
@@ -914,11 +914,11 @@ namespace ElbeRel
         #region OnOverScrolledListener implementation
         public void OnOverScrolled(com.alvoro.caldenor.ObservableHorizontalScrollView view)
         {
-            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel overscrolled  " + (view as View).ScrollX + " - " + view.ClampedX);
+            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel overscrolled  " + view.ScrollX + " - " + view.ClampedX);
             
             // ClampedX together with ScrollX > 0 means over-scroll at the far end of the strip,
             // not at its start.
-            if (view.ClampedX && (view as View).ScrollX > 0)
+            if (view.ClampedX && view.ScrollX > 0)
             {
                 // Only one loading tile exists at a time. UpdateCarousel removes it and clears the
                 // field when new items arrive.
@@ -944,16 +944,16 @@ namespace ElbeRel
                     carousel_title_text.SetTypeface(null, TypefaceStyle.Bold);
                     carousel_title_text.Text = "\n\n\nLoading...";
 
-                    TextView info_layout = loading_object.FindViewById<TextView>(Resource.Id.carousel_details);
-                    info_layout.Typeface = mContext.main_bold_font;
-                    info_layout.Text = "";
+                    TextView details_text = loading_object.FindViewById<TextView>(Resource.Id.carousel_details);
+                    details_text.Typeface = mContext.main_bold_font;
+                    details_text.Text = "";
                     
                     loading_object.SetBackgroundColor(Color.ParseColor("#39B2AE"));
                     carouselObjectLayout.AddView(loading_object, carousel_item_lp);
                     
-                    (carouselObjectLayout as View).RequestLayout();
+                    carouselObjectLayout.RequestLayout();
                     
-                    (carouselScrollView as View).RequestLayout();
+                    carouselScrollView.RequestLayout();
                     
                     // After 50 ms the strip scrolls two slots further so the new loading tile
                     // comes into view. The delay lets the layout requests above take effect first.
@@ -966,9 +966,9 @@ namespace ElbeRel
                         scroll_timer.Enabled = false;
                         scroll_timer.Elapsed += (sender, e) => 
                         {
-                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + ((view as View).ScrollX + 2 * object_width));
+                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + (view.ScrollX + 2 * object_width));
                             scroll_timer.Stop();
-                            mPlayerActivity.RunOnUiThread(() => view.SmoothScrollTo((view as View).ScrollX + 2 * object_width, 0));
+                            mPlayerActivity.RunOnUiThread(() => view.SmoothScrollTo(view.ScrollX + 2 * object_width, 0));
                         };
                         scroll_timer.Start();
                     });
@@ -1000,7 +1000,7 @@ namespace ElbeRel
             MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel overscrolled");
             
             // Same end-of-list test as the horizontal case, on the vertical axis.
-            if (view.ClampedY && (view as View).ScrollY > 0)
+            if (view.ClampedY && view.ScrollY > 0)
             {
                 
                 if (loading_object == null)
@@ -1025,16 +1025,16 @@ namespace ElbeRel
                     carousel_title_text.SetTypeface(null, TypefaceStyle.Bold);
                     carousel_title_text.Text = "\n\n\nLoading...";
 
-                    TextView info_layout = loading_object.FindViewById<TextView>(Resource.Id.carousel_details);
-                    info_layout.Typeface = mContext.main_bold_font;
-                    info_layout.Text = "";
+                    TextView details_text = loading_object.FindViewById<TextView>(Resource.Id.carousel_details);
+                    details_text.Typeface = mContext.main_bold_font;
+                    details_text.Text = "";
                     
                     loading_object.SetBackgroundColor(Color.ParseColor("#39B2AE"));
                     carouselObjectLayout.AddView(loading_object, carousel_item_lp);
                     
-                    (carouselObjectLayout as View).RequestLayout();
+                    carouselObjectLayout.RequestLayout();
                     
-                    (carouselScrollViewVertical as View).RequestLayout();
+                    carouselScrollViewVertical.RequestLayout();
                     
                     mPlayerActivity.RunOnUiThread(() =>
                     {
@@ -1044,9 +1044,9 @@ namespace ElbeRel
                         scroll_timer.Enabled = false;
                         scroll_timer.Elapsed += (sender, e) => 
                         {
-                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + ((view as View).ScrollY + 2 * object_height));
+                            MondoAndroidHelper.LogDebug("TelritroCarousel.DrawCarousel scroll to " + (view.ScrollY + 2 * object_height));
                             scroll_timer.Stop();
-                            mPlayerActivity.RunOnUiThread(() => view.SmoothScrollTo(0, (view as View).ScrollY + 2 * object_height));
+                            mPlayerActivity.RunOnUiThread(() => view.SmoothScrollTo(0, view.ScrollY + 2 * object_height));
                         };
                         scroll_timer.Start();
                     });
