@@ -109,20 +109,20 @@ namespace ElbeRel
 				return false;
 			}
 
-			Spinner campaignPicker = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_spredfast_company);
-			Spinner contextPicker = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_spredfast_initiative);
+			Spinner companyPicker = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_spredfast_company);
+			Spinner initiativePicker = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_spredfast_initiative);
 			// These handlers are attached on the first pass past the key check only, so a later
 			// draw does not stack another handler on each spinner.
 			if (!spredfast_pickers_wired)
 			{
 				spredfast_pickers_wired = true;
-				campaignPicker.ItemSelected += (object sender, AdapterView.ItemSelectedEventArgs e) =>
+				companyPicker.ItemSelected += (object sender, AdapterView.ItemSelectedEventArgs e) =>
 				{
 					mAlvoRoCloud.spredfast_company_id = mAlvoRoCloud.spredfast_companies[e.Position].id;
 					SpredfastInitiativeDraw();
 					SpredfastAccountsDraw();
 				};
-				contextPicker.ItemSelected += (object sender, AdapterView.ItemSelectedEventArgs e) =>
+				initiativePicker.ItemSelected += (object sender, AdapterView.ItemSelectedEventArgs e) =>
 				{
 					// Maps the visible spinner position back to the full initiative list, because the
 					// spinner shows only the current company's initiatives. Position 0 might be
@@ -197,16 +197,16 @@ namespace ElbeRel
 					// accounts keep the environment of their own company.
 					string spredfastURL = "https://api.spredfast.com/" + mAlvoRoCloud.spredfast_companies[iCompany].environment + "/v1/company/" + mAlvoRoCloud.spredfast_companies[iCompany].id + "/initiative";
 					MondoHTTPRequest request = new MondoHTTPRequest();
-					string initatives_response = request.SendAuthenticatedHTTPGet(spredfastURL, "Bearer " + mAlvoRoCloud.mWebViewClientGui.SpredfastKey);
+					string initiatives_response = request.SendAuthenticatedHTTPGet(spredfastURL, "Bearer " + mAlvoRoCloud.mWebViewClientGui.SpredfastKey);
 					MondoAndroidHelper.LogDebug("DrawSpredfastInitiatives URL:" + spredfastURL);
-					MondoAndroidHelper.LogDebug("DrawSpredfastInitiatives Response:" + initatives_response);
+					MondoAndroidHelper.LogDebug("DrawSpredfastInitiatives Response:" + initiatives_response);
 
 					// A single empty initiative response aborts the whole load, even when other
 					// companies answered.
-					if (!string.IsNullOrEmpty(initatives_response))
+					if (!string.IsNullOrEmpty(initiatives_response))
 					{
-						JObject iniitatives_dynamic = JObject.Parse(initatives_response);
-						foreach (JToken initiative_data in iniitatives_dynamic["data"])
+						JObject initiatives_dynamic = JObject.Parse(initiatives_response);
+						foreach (JToken initiative_data in initiatives_dynamic["data"])
 						{
 							AlvoRoCloud.SpredfastInitiative new_initiative = new AlvoRoCloud.SpredfastInitiative();
 							new_initiative.id = initiative_data["id"].ToString();
@@ -325,9 +325,9 @@ namespace ElbeRel
 			{
 				companyList.Add(mAlvoRoCloud.spredfast_companies[iCompany].name);
 			}
-			ArrayAdapter campaignSpinnerAdapter = new ArrayAdapter(mContext, Resource.Layout.SimpleSpinnerItem, companyList.ToArray());
-			campaignSpinnerAdapter.SetDropDownViewResource(Resource.Layout.SimpleSpinnerItem);
-			companyPicker.Adapter = campaignSpinnerAdapter;
+			ArrayAdapter companySpinnerAdapter = new ArrayAdapter(mContext, Resource.Layout.SimpleSpinnerItem, companyList.ToArray());
+			companySpinnerAdapter.SetDropDownViewResource(Resource.Layout.SimpleSpinnerItem);
+			companyPicker.Adapter = companySpinnerAdapter;
 			// Defaults to the first company. This throws when the list is empty, so callers must
 			// only draw after at least one company is loaded.
 			mAlvoRoCloud.spredfast_company_id = mAlvoRoCloud.spredfast_companies[0].id;
@@ -403,7 +403,7 @@ namespace ElbeRel
 				mAlvoRoCloud.spredfast_profile_ids.Add(mAlvoRoCloud.spredfast_accounts[iAccount].id);
 				MondoAndroidHelper.LogDebug($"AlvoRoCloud adding profile {mAlvoRoCloud.spredfast_accounts[iAccount].name}");
 				LinearLayout bufferProfileView = mAlvoRoCloud.mPlayerActivity.LayoutInflater.Inflate(Resource.Layout.AutopilotSpredfastAccountItem, bufferProfilesLayout, false) as LinearLayout;
-				LinearLayout.LayoutParams vLPFreq = new Android.Widget.LinearLayout.LayoutParams(Android.Widget.LinearLayout.LayoutParams.WrapContent, Android.Widget.LinearLayout.LayoutParams.WrapContent);
+				LinearLayout.LayoutParams accountParams = new Android.Widget.LinearLayout.LayoutParams(Android.Widget.LinearLayout.LayoutParams.WrapContent, Android.Widget.LinearLayout.LayoutParams.WrapContent);
 
 				ImageView bufferProfileAvatarView = (ImageView)bufferProfileView.FindViewById(Resource.Id.autopilot_spredfast_profile_avatar_img);
 				MondoAndroidHelper.LogDebug($"AlvoRoCloud profile service {mAlvoRoCloud.spredfast_accounts[iAccount].service}");
@@ -445,7 +445,7 @@ namespace ElbeRel
 					MondoAndroidHelper.LogDebug("spredfastAccountSwitch click  " + ci);
 				};
 
-				bufferProfilesLayout.AddView(bufferProfileView, vLPFreq);
+				bufferProfilesLayout.AddView(bufferProfileView, accountParams);
 			}
 		}
 
