@@ -89,8 +89,8 @@ namespace ElbeRel
 				feedDelete.Typeface = mContext.main_font;
 				feedEditButton.SetTag (Resource.Id.feed_position, i);
 				feedEditButton.Click += (sender, e) => {
-					var saveButton = (Button)sender;
-					EditFeed((int)saveButton.GetTag(Resource.Id.feed_position));
+					var editButton = (Button)sender;
+					EditFeed((int)editButton.GetTag(Resource.Id.feed_position));
 			};
 				feedDelete.SetTag (Resource.Id.feed_position, i);
 				feedDelete.Clickable = true;
@@ -174,13 +174,13 @@ namespace ElbeRel
 				campaignDelete.Typeface = mContext.main_font;
 				campaignEditButton.SetTag(Resource.Id.feed_position,i);
 				campaignEditButton.Click += (sender, e) => {
-					var saveButton = (Button)sender;
-					EditCampaign((int)saveButton.GetTag(Resource.Id.feed_position));
+					var editButton = (Button)sender;
+					EditCampaign((int)editButton.GetTag(Resource.Id.feed_position));
 				};
 				campaignDelete.SetTag(Resource.Id.feed_position,i);
 				campaignDelete.Clickable = true;
 				campaignDelete.Click += (sender, e) => {
-					var deleteButton = (TextView)sender;;
+					var deleteButton = (TextView)sender;
 					OpenConfirmDelete(2, (int)deleteButton.GetTag(Resource.Id.feed_position));
 				};
 				campaignButton.Clickable = true;
@@ -312,8 +312,8 @@ namespace ElbeRel
 				MondoAndroidHelper.LogDebug ("AlvoRoCloud feed_titles = " + mAlvoRoCloud.bulkSubmitSettings.fields [0].feeds);
 				
 				
-				InputMethodManager z = (InputMethodManager)mContext.GetSystemService(Context.InputMethodService);
-				z.HideSoftInputFromWindow(txtbox.WindowToken, 0);
+				InputMethodManager imm = (InputMethodManager)mContext.GetSystemService(Context.InputMethodService);
+				imm.HideSoftInputFromWindow(txtbox.WindowToken, 0);
 			}
 			mAlvoRoCloud.SaveSubmitFields();
 			// Runs even when the sanitised name is empty, so a blank submit still saves and
@@ -384,29 +384,29 @@ namespace ElbeRel
 			MondoAndroidHelper.LogDebug ("AlvoRoCloud UpdateCampaigns ");
 			
 			EditText txtbox = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotCampaignText);
-			string feed_name = txtbox.Text;
+			string campaign_name = txtbox.Text;
 			// Campaign names are not filtered the way feed names are, but the separator character
 			// is dropped, since the titles are joined with it.
-			feed_name = feed_name.Replace ("|", "");
-			if (feed_name.Trim () != "") {
+			campaign_name = campaign_name.Replace ("|", "");
+			if (campaign_name.Trim () != "") {
 				txtbox.Text = "";
 				
 				// Like feeds, an edited campaign keeps its row and a new one is added last; either
 				// way it becomes the selected and current campaign.
 				if (editing_campaign) {
-					mAlvoRoCloud.campaign_titles [mAlvoRoCloud.bulkSubmitSettings.fields [0].default_campaign] = feed_name;
+					mAlvoRoCloud.campaign_titles [mAlvoRoCloud.bulkSubmitSettings.fields [0].default_campaign] = campaign_name;
 				} else {
-					mAlvoRoCloud.campaign_titles.Add (feed_name);
+					mAlvoRoCloud.campaign_titles.Add (campaign_name);
 					mAlvoRoCloud.bulkSubmitSettings.fields [0].default_campaign = mAlvoRoCloud.campaign_titles.Count - 1;
 				}
-				current_autopilot.campaign = feed_name;
+				current_autopilot.campaign = campaign_name;
 				mAlvoRoCloud.bulkSubmitSettings.fields [0].campaigns = String.Join ("|", mAlvoRoCloud.campaign_titles);
 				
 				MondoAndroidHelper.LogDebug ("AlvoRoCloud campaign_titles = " + mAlvoRoCloud.bulkSubmitSettings.fields [0].campaigns);
 				
 				
-				InputMethodManager z = (InputMethodManager)mContext.GetSystemService(Context.InputMethodService);
-				z.HideSoftInputFromWindow(txtbox.WindowToken, 0);
+				InputMethodManager imm = (InputMethodManager)mContext.GetSystemService(Context.InputMethodService);
+				imm.HideSoftInputFromWindow(txtbox.WindowToken, 0);
 			}
 			mAlvoRoCloud.SaveSubmitFields();
 			ShowAutopilotSubmission();
@@ -523,7 +523,7 @@ namespace ElbeRel
 						
 						
 						LinearLayout bufferProfile = mAlvoRoCloud.mPlayerActivity.LayoutInflater.Inflate (Resource.Layout.buffer_profile, profilesView, false) as LinearLayout;
-						LinearLayout.LayoutParams details1 = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent);
+						LinearLayout.LayoutParams profileParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent);
 						
 						
 						
@@ -566,7 +566,7 @@ namespace ElbeRel
 							mAlvoRoCloud.mWebViewClientGui.updateUITimeout (bufferProfileName);
 							MondoAndroidHelper.LogDebug ("bufferProfileSwitch click  " + index);
 						};
-						profilesView.AddView (bufferProfile, details1);
+						profilesView.AddView (bufferProfile, profileParams);
 					
 					}
 				} else {
