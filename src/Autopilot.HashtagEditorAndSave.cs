@@ -502,10 +502,10 @@ namespace ElbeRel
 
                 current_autopilot.service = mAlvoRoCloud.bulkSubmitSettings.services[services.SelectedItemPosition - 1].service_id.ToString();
 
-                int wpFlags = 0;
+                int serviceFlags = 0;
                 if (services.SelectedItemPosition - 1 >= 0 && services.SelectedItemPosition - 1 < mAlvoRoCloud.bulkSubmitSettings.services.Length)
                 {
-                    wpFlags = mAlvoRoCloud.bulkSubmitSettings.services[services.SelectedItemPosition - 1].service_flags;
+                    serviceFlags = mAlvoRoCloud.bulkSubmitSettings.services[services.SelectedItemPosition - 1].service_flags;
                 }
 
 
@@ -530,7 +530,7 @@ namespace ElbeRel
                 }
 
                 // Bit 5 (value 32) of the service flags makes a feed required.
-                if ((wpFlags & (1 << 5)) > 0)
+                if ((serviceFlags & (1 << 5)) > 0)
                 {
                     if (current_autopilot.feed == "")
                     {
@@ -545,7 +545,7 @@ namespace ElbeRel
                 // not from anything picked on this screen; -1 (no campaigns) gives none.
                 current_autopilot.campaign = mAlvoRoCloud.bulkSubmitSettings.fields[0].default_campaign == -1 ? "" : mAlvoRoCloud.campaign_titles[mAlvoRoCloud.bulkSubmitSettings.fields[0].default_campaign];
                 // Bit 1 (value 2) of the service flags makes a campaign required.
-                if ((wpFlags & 2) > 0)
+                if ((serviceFlags & 2) > 0)
                 {
                     if (current_autopilot.campaign == "")
                     {
@@ -737,7 +737,7 @@ namespace ElbeRel
                         mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilot_detail_status).Visibility = ViewStates.Visible;
                         mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.autopilot_detail_body).Visibility = ViewStates.Gone;
                         mAlvoRoCloud.mPlayerActivity.FindViewById<LinearLayout>(Resource.Id.buttons_autopilot_detail_record_list).Visibility = ViewStates.Gone;
-                        mAlvoRoCloud.mPlayerActivity.FindViewById<TextView>(Resource.Id.autopilot_detail_status_heading).TextFormatted = Html.FromHtml(response, (FromHtmlOptions)0);
+                        mAlvoRoCloud.mPlayerActivity.FindViewById<TextView>(Resource.Id.autopilot_detail_status_heading).TextFormatted = Html.FromHtml(response, FromHtmlOptions.ModeLegacy);
                     }
                     else
                     {
