@@ -231,11 +231,9 @@ namespace ElbeRel
 
 
 
-			int[] outObj2 = schedule_item;
-
 			// The entry array itself is the tag. Removal then compares day and hour values, not
 			// the reference.
-			l.SetTag(Resource.Id.PostBox_ViewHolder, outObj2);
+			l.SetTag(Resource.Id.PostBox_ViewHolder, schedule_item);
 			l.Clickable = true;
 			l.Click += (sender, e) =>
 			{
