@@ -295,10 +295,10 @@ namespace ElbeRel
                 mUTMSettings.Visibility = ViewStates.Gone;
             }
             
-            EditText AutopilotTitle = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotTitle);
-            Button AutopilotDelete = mAlvoRoCloud.mPlayerActivity.FindViewById<Button>(Resource.Id.autopilotDeleteButton);
-            AutopilotTitle.Text = current_autopilot.title;
-            AutopilotDelete.Visibility = ViewStates.Visible;
+            EditText autopilotTitle = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotTitle);
+            Button autopilotDelete = mAlvoRoCloud.mPlayerActivity.FindViewById<Button>(Resource.Id.autopilotDeleteButton);
+            autopilotTitle.Text = current_autopilot.title;
+            autopilotDelete.Visibility = ViewStates.Visible;
 
             EditText mAutopilotEmail = mAlvoRoCloud.mPlayerActivity.FindViewById<EditText>(Resource.Id.autopilotEmail);
             mAutopilotEmail.Text = current_autopilot.email;
@@ -563,10 +563,10 @@ namespace ElbeRel
                     AddKeywordItem(keywords[i]);
                 }
             }
-            var adapter1 = new ArrayAdapter(mContext, Resource.Layout.spinner_item, tabHeadings);
-            adapter1.SetDropDownViewResource(Resource.Layout.spinner_item);
+            var adapter = new ArrayAdapter(mContext, Resource.Layout.spinner_item, tabHeadings);
+            adapter.SetDropDownViewResource(Resource.Layout.spinner_item);
             spinnerCustom.Prompt = "Select search term...";
-            spinnerCustom.Adapter = adapter1;
+            spinnerCustom.Adapter = adapter;
         }
 
         private void AddKeywordRow()
@@ -613,11 +613,11 @@ namespace ElbeRel
             innerLayout.Measure(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent);
             // Usable width is the overall width less 40dp. For example, at density 2 on a
             // 1080-pixel width this gives 1080 - 80 = 1000 pixels.
-            int macroWidth = mAlvoRoCloud.overall_width - (int)Math.Round(40 * Android.App.Application.Context.Resources.DisplayMetrics.Density);
-            MondoAndroidHelper.LogDebug("Autopilot keywordRow width: " + keywordRow.MeasuredWidth + " object width: " + listItem.MeasuredWidth + " screen: " + macroWidth);
+            int maxRowWidth = mAlvoRoCloud.overall_width - (int)Math.Round(40 * Android.App.Application.Context.Resources.DisplayMetrics.Density);
+            MondoAndroidHelper.LogDebug("Autopilot keywordRow width: " + keywordRow.MeasuredWidth + " object width: " + listItem.MeasuredWidth + " screen: " + maxRowWidth);
             // Wraps when the row plus the new chip would pass that width. A chip wider than the
             // whole width still gets a row to itself.
-            if (keywordRow.MeasuredWidth + listItem.MeasuredWidth > macroWidth)
+            if (keywordRow.MeasuredWidth + listItem.MeasuredWidth > maxRowWidth)
             {
                 AddKeywordRow();
                 keywordRow = (LinearLayout)outerLayout.GetChildAt(outerLayout.ChildCount - 1);
@@ -740,9 +740,9 @@ namespace ElbeRel
             domainRow.Measure(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent);
             listItem.Measure(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent);
             innerLayout.Measure(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent);
-            int macroWidth = mAlvoRoCloud.overall_width - (int)Math.Round(40 * Android.App.Application.Context.Resources.DisplayMetrics.Density);
-            MondoAndroidHelper.LogDebug("Autopilot domainRow width: " + domainRow.MeasuredWidth + " object width: " + listItem.MeasuredWidth + " screen: " + macroWidth);
-            if (domainRow.MeasuredWidth + listItem.MeasuredWidth > macroWidth)
+            int maxRowWidth = mAlvoRoCloud.overall_width - (int)Math.Round(40 * Android.App.Application.Context.Resources.DisplayMetrics.Density);
+            MondoAndroidHelper.LogDebug("Autopilot domainRow width: " + domainRow.MeasuredWidth + " object width: " + listItem.MeasuredWidth + " screen: " + maxRowWidth);
+            if (domainRow.MeasuredWidth + listItem.MeasuredWidth > maxRowWidth)
             {
                 AddCategoriesRow();
                 domainRow = (LinearLayout)outerLayout.GetChildAt(outerLayout.ChildCount - 1);
