@@ -105,23 +105,23 @@ namespace ElbeRel
 				ageAdapter.SetDropDownViewResource			(Resource.Layout.spinner);
 				autopilotAgeList.Adapter 					= ageAdapter;
 
-				Spinner autopilotFrequencyList				= mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner> (Resource.Id.autopilotService);
-				List<string> frequencyList 					= new List<string> ();
+				Spinner autopilotServiceList				= mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner> (Resource.Id.autopilotService);
+				List<string> serviceList 					= new List<string> ();
 				// This placeholder takes position 0, so spinner position p maps to services[p -
 				// 1]. For example, position 3 is services[2], and position 0 means no service is
 				// chosen.
-				frequencyList.Add 							("Service Name");
+				serviceList.Add 							("Service Name");
 				for (int i = 0; i < mAlvoRoCloud.bulkSubmitSettings.services.Length; i++)
 				{
-					frequencyList.Add 						(mAlvoRoCloud.bulkSubmitSettings.services[i].service_name);
+					serviceList.Add 						(mAlvoRoCloud.bulkSubmitSettings.services[i].service_name);
 				}
-				ArrayAdapter frequencyAdapter 				= new ArrayAdapter(mContext, Resource.Layout.spinner, frequencyList);
-				frequencyAdapter.SetDropDownViewResource	(Resource.Layout.spinner);
-				autopilotFrequencyList.Adapter 				= frequencyAdapter;
+				ArrayAdapter serviceAdapter 				= new ArrayAdapter(mContext, Resource.Layout.spinner, serviceList);
+				serviceAdapter.SetDropDownViewResource	(Resource.Layout.spinner);
+				autopilotServiceList.Adapter 				= serviceAdapter;
 
 				// Android also raises ItemSelected when the spinner first lays out its initial
 				// selection, so ShowServiceFields runs once without any user action.
-				autopilotFrequencyList.ItemSelected += delegate(object sender, AdapterView.ItemSelectedEventArgs e) 
+				autopilotServiceList.ItemSelected += delegate(object sender, AdapterView.ItemSelectedEventArgs e) 
 				{
 					ShowServiceFields();
 				};
