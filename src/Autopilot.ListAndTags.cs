@@ -574,8 +574,8 @@ namespace ElbeRel
 
 			// A pending save recorded before authorization takes priority over everything else and
 			// reopens the editor for a new autopilot.
-			string shouldAdmin = mPrefs.GetString("autopilotSaveBeforeAuthorize", "");
-			if (shouldAdmin != "")
+			string savedBeforeAuthorize = mPrefs.GetString("autopilotSaveBeforeAuthorize", "");
+			if (savedBeforeAuthorize != "")
 			{
 				phrasepickcontainer.Visibility = Android.Views.ViewStates.Gone;
 				phrasetopsection.Visibility = Android.Views.ViewStates.Gone;
