@@ -399,21 +399,22 @@ namespace ElbeRel
         private void SaveHashtag()
         {
             Spinner variable_count_spinner = mAlvoRoCloud.mPlayerActivity.FindViewById<Spinner>(Resource.Id.autopilot_edit_hashtags_variables_count);
+            // The count comes from the spinner rather than from temp_hashtags, so the user's
+            // choice is only stored on save. It is position + 1, so it is never below 1. With
+            // fewer than two variable tags the spinner is hidden and the set keeps its count.
+            int variable_count = temp_hashtags.variableHashtags.Length < 2 ? temp_hashtags.variableHashtags_count : variable_count_spinner.SelectedItemPosition + 1;
 
             if (temp_hashtag_id == -1)
             {
                 hashtags.fixedHashtags = temp_hashtags.fixedHashtags;
                 hashtags.variableHashtags = temp_hashtags.variableHashtags;
-                // The count comes from the spinner rather than from temp_hashtags, so the user's
-                // choice is only stored on save. It is position + 1, so it is never below 1. With
-                // fewer than two variable tags the spinner is hidden and the set keeps its count.
-                hashtags.variableHashtags_count = temp_hashtags.variableHashtags.Length < 2 ? temp_hashtags.variableHashtags_count : variable_count_spinner.SelectedItemPosition + 1;
+                hashtags.variableHashtags_count = variable_count;
             }
             else
             {
                 hashtags.search[temp_hashtag_id].fixedHashtags = temp_hashtags.fixedHashtags;
                 hashtags.search[temp_hashtag_id].variableHashtags = temp_hashtags.variableHashtags;
-                hashtags.search[temp_hashtag_id].variableHashtags_count = temp_hashtags.variableHashtags.Length < 2 ? temp_hashtags.variableHashtags_count : variable_count_spinner.SelectedItemPosition + 1;
+                hashtags.search[temp_hashtag_id].variableHashtags_count = variable_count;
             }
 
             EditHashtagClose();
